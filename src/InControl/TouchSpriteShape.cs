@@ -1,0 +1,11 @@
+namespace InControl
+{
+	/// <summary>
+	/// Oval is 0, so an unset shape is Oval.
+	/// </summary>
+	public enum TouchSpriteShape
+	{
+		Oval,
+		Rectangle
+	}
+}
