@@ -48,7 +48,7 @@ namespace Solvenex
                 monsterAnim.born();
             }
 
-            if (m_moveType == MonsterMoveType.MoveType_moveAround)
+            if (m_moveType == MonsterMoveType.None)
             {
                 beginMoveAroundForTargetOneSideAnotherWay(4, 2.7f, 0.12f);
             }

@@ -732,5 +732,69 @@ namespace Solvenex
 			GameObject effect_o = ddSystem.effectsMgr.getEffectByName("runningEffect");
 			effect_o.transform.localPosition = pos;
 		}
+
+		private static int kRpcRpcCastDemonExplode;
+		private static int kRpcRpcSpawnSmoke;
+
+		protected static void InvokeRpcRpcCastDemonExplode(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC RpcCastDemonExplode called on server.");
+				return;
+			}
+			((AI_Boss_Beettarius_C)obj).RpcCastDemonExplode(reader.ReadVector3());
+		}
+
+		protected static void InvokeRpcRpcSpawnSmoke(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC RpcSpawnSmoke called on server.");
+				return;
+			}
+			((AI_Boss_Beettarius_C)obj).RpcSpawnSmoke(reader.ReadVector3());
+		}
+
+		public void CallRpcCastDemonExplode(Vector3 explode_pos)
+		{
+			if (!NetworkServer.active)
+			{
+				Debug.LogError("RPC Function RpcCastDemonExplode called on client.");
+				return;
+			}
+			NetworkWriter networkWriter = new NetworkWriter();
+			networkWriter.Write((short)0);
+			networkWriter.Write((short)2);
+			networkWriter.WritePackedUInt32((uint)AI_Boss_Beettarius_C.kRpcRpcCastDemonExplode);
+			networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+			networkWriter.Write(explode_pos);
+			base.SendRPCInternal(networkWriter, 0, "RpcCastDemonExplode");
+		}
+
+		public void CallRpcSpawnSmoke(Vector3 pos)
+		{
+			if (!NetworkServer.active)
+			{
+				Debug.LogError("RPC Function RpcSpawnSmoke called on client.");
+				return;
+			}
+			NetworkWriter networkWriter = new NetworkWriter();
+			networkWriter.Write((short)0);
+			networkWriter.Write((short)2);
+			networkWriter.WritePackedUInt32((uint)AI_Boss_Beettarius_C.kRpcRpcSpawnSmoke);
+			networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+			networkWriter.Write(pos);
+			base.SendRPCInternal(networkWriter, 0, "RpcSpawnSmoke");
+		}
+
+		static AI_Boss_Beettarius_C()
+		{
+			AI_Boss_Beettarius_C.kRpcRpcCastDemonExplode = -232281620;
+			NetworkBehaviour.RegisterRpcDelegate(typeof(AI_Boss_Beettarius_C), AI_Boss_Beettarius_C.kRpcRpcCastDemonExplode, new NetworkBehaviour.CmdDelegate(AI_Boss_Beettarius_C.InvokeRpcRpcCastDemonExplode));
+			AI_Boss_Beettarius_C.kRpcRpcSpawnSmoke = -831756757;
+			NetworkBehaviour.RegisterRpcDelegate(typeof(AI_Boss_Beettarius_C), AI_Boss_Beettarius_C.kRpcRpcSpawnSmoke, new NetworkBehaviour.CmdDelegate(AI_Boss_Beettarius_C.InvokeRpcRpcSpawnSmoke));
+			NetworkCRC.RegisterBehaviour("AI_Boss_Beettarius_C", 0);
+		}
 	}
 }

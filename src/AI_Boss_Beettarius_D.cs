@@ -712,5 +712,69 @@ namespace Solvenex{
 			// Sets localPosition, while the demon explosions set world position.
 			smoke.transform.localPosition = pos;
 		}
+
+		private static int kRpcRpcCastDemonExplode;
+		private static int kRpcRpcSpawnSmoke;
+
+		protected static void InvokeRpcRpcCastDemonExplode(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC RpcCastDemonExplode called on server.");
+				return;
+			}
+			((AI_Boss_Beettarius_D)obj).RpcCastDemonExplode(reader.ReadVector3());
+		}
+
+		protected static void InvokeRpcRpcSpawnSmoke(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC RpcSpawnSmoke called on server.");
+				return;
+			}
+			((AI_Boss_Beettarius_D)obj).RpcSpawnSmoke(reader.ReadVector3());
+		}
+
+		public void CallRpcCastDemonExplode(Vector3 explode_pos)
+		{
+			if (!NetworkServer.active)
+			{
+				Debug.LogError("RPC Function RpcCastDemonExplode called on client.");
+				return;
+			}
+			NetworkWriter networkWriter = new NetworkWriter();
+			networkWriter.Write((short)0);
+			networkWriter.Write((short)2);
+			networkWriter.WritePackedUInt32((uint)AI_Boss_Beettarius_D.kRpcRpcCastDemonExplode);
+			networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+			networkWriter.Write(explode_pos);
+			base.SendRPCInternal(networkWriter, 0, "RpcCastDemonExplode");
+		}
+
+		public void CallRpcSpawnSmoke(Vector3 pos)
+		{
+			if (!NetworkServer.active)
+			{
+				Debug.LogError("RPC Function RpcSpawnSmoke called on client.");
+				return;
+			}
+			NetworkWriter networkWriter = new NetworkWriter();
+			networkWriter.Write((short)0);
+			networkWriter.Write((short)2);
+			networkWriter.WritePackedUInt32((uint)AI_Boss_Beettarius_D.kRpcRpcSpawnSmoke);
+			networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+			networkWriter.Write(pos);
+			base.SendRPCInternal(networkWriter, 0, "RpcSpawnSmoke");
+		}
+
+		static AI_Boss_Beettarius_D()
+		{
+			AI_Boss_Beettarius_D.kRpcRpcCastDemonExplode = 1248520204;
+			NetworkBehaviour.RegisterRpcDelegate(typeof(AI_Boss_Beettarius_D), AI_Boss_Beettarius_D.kRpcRpcCastDemonExplode, new NetworkBehaviour.CmdDelegate(AI_Boss_Beettarius_D.InvokeRpcRpcCastDemonExplode));
+			AI_Boss_Beettarius_D.kRpcRpcSpawnSmoke = -1050015490;
+			NetworkBehaviour.RegisterRpcDelegate(typeof(AI_Boss_Beettarius_D), AI_Boss_Beettarius_D.kRpcRpcSpawnSmoke, new NetworkBehaviour.CmdDelegate(AI_Boss_Beettarius_D.InvokeRpcRpcSpawnSmoke));
+			NetworkCRC.RegisterBehaviour("AI_Boss_Beettarius_D", 0);
+		}
 	}
 }

@@ -295,5 +295,41 @@ namespace Solvenex
         }
 
         #endregion
+
+        private static int kRpcRpcBornBullet;
+
+        protected static void InvokeRpcRpcBornBullet(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcBornBullet called on server.");
+                return;
+            }
+            ((AI_Boss_Big_Head)obj).RpcBornBullet(reader.ReadVector2(), reader.ReadSingle());
+        }
+
+        public void CallRpcBornBullet(Vector2 move_dir, float move_speed)
+        {
+            if (!NetworkServer.active)
+            {
+                Debug.LogError("RPC Function RpcBornBullet called on client.");
+                return;
+            }
+            NetworkWriter networkWriter = new NetworkWriter();
+            networkWriter.Write((short)0);
+            networkWriter.Write((short)2);
+            networkWriter.WritePackedUInt32((uint)AI_Boss_Big_Head.kRpcRpcBornBullet);
+            networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+            networkWriter.Write(move_dir);
+            networkWriter.Write(move_speed);
+            base.SendRPCInternal(networkWriter, 0, "RpcBornBullet");
+        }
+
+        static AI_Boss_Big_Head()
+        {
+            AI_Boss_Big_Head.kRpcRpcBornBullet = 633780639;
+            NetworkBehaviour.RegisterRpcDelegate(typeof(AI_Boss_Big_Head), AI_Boss_Big_Head.kRpcRpcBornBullet, new NetworkBehaviour.CmdDelegate(AI_Boss_Big_Head.InvokeRpcRpcBornBullet));
+            NetworkCRC.RegisterBehaviour("AI_Boss_Big_Head", 0);
+        }
     }
 }

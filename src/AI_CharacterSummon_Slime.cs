@@ -26,7 +26,7 @@ public class AI_CharacterSummon_Slime : AI_CharacterSummon_Monster {
 
 	protected override void move() {
 		base.move ();
-		if (m_moveType == MoveType.Normal) {
+		if (m_moveType == MonsterMoveType.None) {
 			// Range(0,10) yields 0..9, so values 0 and 1 give about a 20% chance to rest instead
 			// of moving.
 			int randV = UnityEngine.Random.Range (0,10);

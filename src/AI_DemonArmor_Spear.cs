@@ -34,7 +34,7 @@ namespace Solvenex
         {
             base.move();
 
-            if (m_moveType == MonsterMoveType.MoveType_moveAround)
+            if (m_moveType == MonsterMoveType.None)
             {
                 // Roughly 10% rest, 20% back off when close with the skill ready, and otherwise
                 // approach.

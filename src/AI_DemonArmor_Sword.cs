@@ -41,7 +41,7 @@ namespace Solvenex
         protected override void move()
         {
             base.move();
-            if (MonsterMoveType.MoveByTarget == m_moveType)
+            if (MonsterMoveType.None == m_moveType)
             {
                 // Roughly 10% rest, 10% back off (only when closer than 3), otherwise approach
                 // preferring to line up on Y.

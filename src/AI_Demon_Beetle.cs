@@ -49,7 +49,7 @@ namespace Solvenex
         protected override void move()
         {
             base.move();
-            if (MonsterMoveType.MoveByTarget == m_moveType)
+            if (MonsterMoveType.None == m_moveType)
             {
                 // A blocked path takes priority over every random choice.
                 if (monster.moveHandler.isBlock())

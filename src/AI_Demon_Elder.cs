@@ -49,7 +49,7 @@ namespace Solvenex
         protected override void move()
         {
             base.move();
-            if (MonsterMoveType.MoveByTarget == m_moveType)
+            if (MonsterMoveType.None == m_moveType)
             {
                 int ran = UnityEngine.Random.Range(0, 10);
 

@@ -38,7 +38,7 @@ namespace Solvenex
         {
             base.move();
 
-            if (MonsterMoveType.MoveByTarget == m_moveType)
+            if (MonsterMoveType.None == m_moveType)
             {
                 int ran = UnityEngine.Random.Range(0, 10);
 

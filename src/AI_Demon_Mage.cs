@@ -31,7 +31,7 @@ namespace Solvenex
         {
             base.move();
 
-            if (MonsterMoveType.MoveByTarget == m_moveType)
+            if (MonsterMoveType.None == m_moveType)
             {
                 // May be null when the target has no Creature; the low-health check guards for it.
                 Creature target_entity = attack_target.GetComponent<Creature>();

@@ -35,7 +35,7 @@ namespace Solvenex {
         protected override void move() {
             base.move();
 
-            if (m_moveType == MoveTypes.Normal) {
+            if (m_moveType == MonsterMoveType.None) {
                 // Randomizes the second argument per call, between 3 and 8 because the int range
                 // excludes 9.
                 beginMoveAroundForTargetOneSideAnotherWay(2.0f, Random.Range(3, 9), 0.2f);

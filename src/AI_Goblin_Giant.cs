@@ -35,7 +35,7 @@ namespace Solvenex {
         {
             base.move();
 
-            if (m_moveType == MoveTypes.Normal) {
+            if (m_moveType == MonsterMoveType.None) {
                 // r runs from 0 to 9. That gives a 10% chance to rest, 40% to close in or back
                 // away, and 50% to circle.
                 int r = Random.Range(0, 10);

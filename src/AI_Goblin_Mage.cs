@@ -25,7 +25,7 @@ namespace Solvenex {
 		{		
 			base.move();
 
-			if (m_moveType == MoveTypes.Normal)
+			if (m_moveType == MonsterMoveType.None)
 			{
 				// 10% rest, 10% cross to the target's other side, 80% circle on one side.
 				int r = Random.Range(0, 10);

@@ -28,7 +28,7 @@ namespace Solvenex {
 		{
 			base.move();
 
-			if (m_moveType == MoveTypes.Normal)
+			if (m_moveType == MonsterMoveType.None)
 			{
 				int r = Random.Range(0, 10);
 				if (r == 0)

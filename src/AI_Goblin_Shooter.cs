@@ -27,7 +27,7 @@ namespace Solvenex {
         protected override void move() {
             base.move();
 
-            if (m_moveType == MoveTypes.Normal) {
+            if (m_moveType == MonsterMoveType.None) {
                 if (Random.Range(0, 10) < 2) {
                     beginRest(Random.Range(0.5f, 1.5f));
                 } else {

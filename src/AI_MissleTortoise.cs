@@ -86,7 +86,7 @@ namespace Solvenex {
                     monsterAnim.animator.CrossFade("idle", 0.1f);
                     monsterAnim.animator.Update(0f);
                 }
-            } else if (m_moveType == MoveTypes.Normal) {
+            } else if (m_moveType == MonsterMoveType.None) {
                 if (Random.Range(0, 10) == 0)
                 {
                     beginRest(Random.Range(0.2f, 1.0f));

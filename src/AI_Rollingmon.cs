@@ -180,9 +180,9 @@ namespace Solvenex
                     {
                         // The child height is restored on the last landing, because it carried the
                         // -0.1 airborne offset.
-                        Vector3 p_pos = m_noumenon.localPosition;
-                        p_pos.y = noumenon_height_origin;
-                        m_noumenon.localPosition = p_pos;
+                        Vector3 land_pos = m_noumenon.localPosition;
+                        land_pos.y = noumenon_height_origin;
+                        m_noumenon.localPosition = land_pos;
 
                         isJumping = false;
                         monsterAnim.animator.Play("born");

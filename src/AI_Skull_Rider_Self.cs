@@ -24,7 +24,7 @@ namespace Solvenex {
 		protected override void move() {
 			base.move ();
 			
-			if(m_moveType == MonsterMoveType.NoMove) {
+			if(m_moveType == MonsterMoveType.None) {
 				// Roll 0 to 9: one in ten rests, four in ten take the three-way approach, five in
 				// ten prefer closing the vertical gap.
 				int r = Random.Range(0, 10);

@@ -24,7 +24,7 @@ namespace Solvenex {
 		protected override void move() {
 			base.move ();
 			
-			if(m_moveType == MonsterMoveType.NoMove) {
+			if(m_moveType == MonsterMoveType.None) {
 				int r = Random.Range(0, 10);
 				if(r == 0) {
 					beginRest(Random.Range(0.2f, 1.5f));

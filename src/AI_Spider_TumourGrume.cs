@@ -36,7 +36,7 @@ namespace Solvenex {
 		protected override void move() {
 			base.move ();
 			
-			if(m_moveType == MonsterMoveType.NoMove) {
+			if(m_moveType == MonsterMoveType.None) {
 				beginMoveToTargetYPrefered(3.0f, 5, 0.8f);
 			}
 			

@@ -145,7 +145,7 @@ namespace Solvenex{
 			}
 		}
 
-		public void SaveAchievementDataInPrefs(AchievementType achievement,int addup_value){
+		public void SaveAchievementDataInPrefs(AchievementType achievement,int addup_value = 1){
 			if (!SteamManager.Initialized) {
 				return;
 			}

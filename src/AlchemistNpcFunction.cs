@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
+using System.Runtime.InteropServices;
 using System.Collections.Generic;
 
 namespace Solvenex
@@ -179,6 +180,19 @@ namespace Solvenex
                 ResetFirstMeet();
             }
             base.InterruptTalking();
+        }
+
+        public int Networkm_isShow
+        {
+            get
+            {
+                return m_isShow;
+            }
+            [param: In]
+            set
+            {
+                SetSyncVar<int>(value, ref m_isShow, 2u);
+            }
         }
     }
 }

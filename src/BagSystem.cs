@@ -44,7 +44,7 @@ namespace Solvenex
 		/// clamped to 0..999, so 995 + 10 stores 999. Achievements count only positive deltas, and
 		/// only on the local player.
 		/// </summary>
-		public void SetMoney(int value, bool isUpdate){
+		public void SetMoney(int value, bool isUpdate = true){
 			if (value < 0) {
 				UIMgr uiMgr = GameObject.Find("UI_Root").GetComponent<UIMgr>();
 				GameObject moneyValueObj = uiMgr.moneyValueMgr.GetMoneyValue();
@@ -71,7 +71,7 @@ namespace Solvenex
 			}
 		}
 		[ClientRpc]
-		public void RpcSetMoney(int value, bool isUpdate){
+		public void RpcSetMoney(int value, bool isUpdate = true){
 			SetMoney(value, isUpdate);
 		}
 
@@ -245,7 +245,7 @@ namespace Solvenex
 				}
 			} else if (item is Equipment) {
 					Equipment equipment = (Equipment)item;
-					if (equipment.type == Equipment.EquipmentType.Weapon) {
+					if (equipment.type == Equipment.EquipType.WEAPON) {
 						// The equipped item is dropped before the swap, so only one weapon and one
 						// armor are held.
 						if (owner.Weapon != null) {

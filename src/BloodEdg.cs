@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 using UnityEngine.UI;
+using Solvenex;
 /// <summary>
 /// Red screen-edge overlay: a steady tint that grows as the local player's health drops below half,
 /// an optional heartbeat pulse, and a short flash when the local player is hit.

@@ -283,7 +283,7 @@ public class BodyCollideDetector : MonoBehaviour {
                         if (attacker != null) {
                             if (attacker.Weapon != null) {
                                 if (attacker.Weapon.category == Equipment.EquipCategory.SINGLE_HANDED_MELEE ||
-                                    attacker.Weapon.category == Equipment.EquipCategory.DOUBLE_HANDED_MELEE ||
+                                    attacker.Weapon.category == Equipment.EquipCategory.TWO_HANDED_MELEE ||
                                     attacker.Weapon.category == Equipment.EquipCategory.SPEAR) {
                                     // Melee weapons on non-critical hits: 0..14 shows "SE_Clank",
                                     // 15..29 "SE_Crack", so each has a 15% chance and 70% show

@@ -1,5 +1,6 @@
 using UnityEngine.Networking;
 using UnityEngine;
+using System.Runtime.InteropServices;
 
 namespace Solvenex
 {
@@ -111,6 +112,19 @@ namespace Solvenex
                     break;
             }
             return dest;
+        }
+
+        public NetworkInstanceId NetworkparentID
+        {
+            get
+            {
+                return parentID;
+            }
+            [param: In]
+            set
+            {
+                SetSyncVar<NetworkInstanceId>(value, ref parentID, 1u);
+            }
         }
     }
 }

@@ -82,5 +82,39 @@ namespace Solvenex
             UIMgr uiMgr = GameObject.Find("UI_Root").GetComponent<UIMgr>();
             uiMgr.bossUICtrl.StateChange();
         }
+
+        private static int kRpcRpcBossDie;
+
+        protected static void InvokeRpcRpcBossDie(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcBossDie called on server.");
+                return;
+            }
+            ((BossAI)obj).RpcBossDie();
+        }
+
+        public void CallRpcBossDie()
+        {
+            if (!NetworkServer.active)
+            {
+                Debug.LogError("RPC Function RpcBossDie called on client.");
+                return;
+            }
+            NetworkWriter networkWriter = new NetworkWriter();
+            networkWriter.Write((short)0);
+            networkWriter.Write((short)2);
+            networkWriter.WritePackedUInt32((uint)BossAI.kRpcRpcBossDie);
+            networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+            base.SendRPCInternal(networkWriter, 0, "RpcBossDie");
+        }
+
+        static BossAI()
+        {
+            BossAI.kRpcRpcBossDie = -741663439;
+            NetworkBehaviour.RegisterRpcDelegate(typeof(BossAI), BossAI.kRpcRpcBossDie, new NetworkBehaviour.CmdDelegate(BossAI.InvokeRpcRpcBossDie));
+            NetworkCRC.RegisterBehaviour("BossAI", 0);
+        }
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Solvenex;
 
 /// <summary>
 /// Stage-side holder for a boss's art and boss list; it passes them to the shared BossUICtrl once,

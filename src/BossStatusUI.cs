@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
+using Solvenex;
 
 /// <summary>
 /// Boss health bars and a shaking stage-change dialog; hpBar_list must hold at least as many images

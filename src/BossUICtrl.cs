@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
+using Solvenex;
 /// <summary>
 /// Plays the boss intro painting, then restores the game HUD and shows the boss health status.
 /// </summary>

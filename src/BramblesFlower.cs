@@ -124,5 +124,40 @@ namespace Solvenex
         {
             calcul_seed = seed;
         }
+
+        private static int kRpcRpcCalculSeed;
+
+        protected static void InvokeRpcRpcCalculSeed(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcCalculSeed called on server.");
+                return;
+            }
+            ((BramblesFlower)obj).RpcCalculSeed((int)reader.ReadPackedUInt32());
+        }
+
+        public void CallRpcCalculSeed(int seed)
+        {
+            if (!NetworkServer.active)
+            {
+                Debug.LogError("RPC Function RpcCalculSeed called on client.");
+                return;
+            }
+            NetworkWriter networkWriter = new NetworkWriter();
+            networkWriter.Write((short)0);
+            networkWriter.Write((short)2);
+            networkWriter.WritePackedUInt32((uint)BramblesFlower.kRpcRpcCalculSeed);
+            networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+            networkWriter.WritePackedUInt32((uint)seed);
+            base.SendRPCInternal(networkWriter, 0, "RpcCalculSeed");
+        }
+
+        static BramblesFlower()
+        {
+            BramblesFlower.kRpcRpcCalculSeed = -296250222;
+            NetworkBehaviour.RegisterRpcDelegate(typeof(BramblesFlower), BramblesFlower.kRpcRpcCalculSeed, new NetworkBehaviour.CmdDelegate(BramblesFlower.InvokeRpcRpcCalculSeed));
+            NetworkCRC.RegisterBehaviour("BramblesFlower", 0);
+        }
     }
 }

@@ -317,7 +317,7 @@ namespace Solvenex{
 			}else{
 				Camera.main.orthographicSize=camera_size;
 			}
-			if(ddSystem.inputCtrl.inputLayer==INPUT_LAYER.GAME){
+			if(ddSystem.inputCtrl.inputLayer==InputController.InputLayer.GAME){
 				// Half-width of view is 9.6 at size 5.4, scaled with the target size; heroes
 				// outside are pulled 1 unit inside so no player leaves the screen during play.
 				float left_size=Camera.main.transform.position.x-9.6f*(camera_size/5.4f);

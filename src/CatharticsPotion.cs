@@ -59,7 +59,7 @@ namespace Solvenex
             this.sync_seed = Random.seed;
             Random.seed = old_seed;
             takeEffect_interval = interval;
-            ((TR_MB_CharacterBehaviour)owner).GetComponent<HeroAnim>().beAttacked(1);
+            ((Hero)owner).GetComponent<HeroAnim>().beAttacked(1);
             ShowEffect();
 
             if (owner != null && owner.isLocalPlayer)

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Items;
 
 namespace Solvenex
 {
@@ -132,7 +131,7 @@ namespace Solvenex
         {
 
             base.Start();
-            if (ddSystem.stageCtrl.level == StageChangeCtrl.Level.Deep) {
+            if (ddSystem.stageCtrl.level == StageLevel.Level0) {
                 item_condition = ConditionLevel.StageLevel;
             } else {
                 item_condition = ConditionLevel.NextStageLevel;
@@ -536,6 +535,40 @@ namespace Solvenex
         void OnDestroy()
         {
             Destroy(newChoiceObj);
+        }
+
+        private static int kRpcRpcBuyItem;
+
+        protected static void InvokeRpcRpcBuyItem(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcBuyItem called on server.");
+                return;
+            }
+            ((CattinessMerchantNpcFunction)obj).RpcBuyItem();
+        }
+
+        public void CallRpcBuyItem()
+        {
+            if (!NetworkServer.active)
+            {
+                Debug.LogError("RPC Function RpcBuyItem called on client.");
+                return;
+            }
+            NetworkWriter networkWriter = new NetworkWriter();
+            networkWriter.Write((short)0);
+            networkWriter.Write((short)2);
+            networkWriter.WritePackedUInt32((uint)CattinessMerchantNpcFunction.kRpcRpcBuyItem);
+            networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+            base.SendRPCInternal(networkWriter, 0, "RpcBuyItem");
+        }
+
+        static CattinessMerchantNpcFunction()
+        {
+            CattinessMerchantNpcFunction.kRpcRpcBuyItem = 1453511195;
+            NetworkBehaviour.RegisterRpcDelegate(typeof(CattinessMerchantNpcFunction), CattinessMerchantNpcFunction.kRpcRpcBuyItem, new NetworkBehaviour.CmdDelegate(CattinessMerchantNpcFunction.InvokeRpcRpcBuyItem));
+            NetworkCRC.RegisterBehaviour("CattinessMerchantNpcFunction", 0);
         }
     }
 

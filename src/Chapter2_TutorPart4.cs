@@ -82,7 +82,7 @@ namespace Solvenex
 				h.ToIdleState ();
 				GameObject temp_obj = Instantiate (question_tip_prefab)as GameObject;
 
-				Solvenex.GameObjectProcessor.ChangeObjectSortingLayer(temp_obj,"Effect",null);
+				GameObjectProcessor.ChangeObjectSortingLayer(temp_obj,"Effect",null);
 				temp_obj.transform.name = temp_obj.transform.name.Replace ("(Clone)", string.Empty);
 				temp_obj.transform.parent = h.tip;
 				temp_obj.transform.localPosition = Vector3.zero;
@@ -99,7 +99,7 @@ namespace Solvenex
 				Destroy (h.tip.transform.FindChild (question_tip_prefab.name).gameObject);
 				GameObject temp_obj = Instantiate (astonish_tip_prefab)as GameObject;
 
-				Solvenex.GameObjectProcessor.ChangeObjectSortingLayer(temp_obj,"Effect",null);
+				GameObjectProcessor.ChangeObjectSortingLayer(temp_obj,"Effect",null);
 				temp_obj.transform.name = temp_obj.transform.name.Replace ("(Clone)", string.Empty);
 
 				temp_obj.transform.parent = h.tip;

@@ -189,5 +189,46 @@ namespace Solvenex {
                 hero.transform.FindChild("noumenon/body").gameObject.SetActive(false);
             }
         }
+
+        private static int kCmdCmdCocoonCtr;
+
+        protected static void InvokeCmdCmdCocoonCtr(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkServer.active)
+            {
+                Debug.LogError("Command CmdCocoonCtr called on client.");
+                return;
+            }
+            ((CharacterCocoon)obj).CmdCocoonCtr(reader.ReadNetworkId(), reader.ReadBoolean());
+        }
+
+        public void CallCmdCocoonCtr(NetworkInstanceId player_id, bool isEnd)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("Command function CmdCocoonCtr called on server.");
+                return;
+            }
+            if (base.isServer)
+            {
+                this.CmdCocoonCtr(player_id, isEnd);
+                return;
+            }
+            NetworkWriter networkWriter = new NetworkWriter();
+            networkWriter.Write((short)0);
+            networkWriter.Write((short)5);
+            networkWriter.WritePackedUInt32((uint)CharacterCocoon.kCmdCmdCocoonCtr);
+            networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+            networkWriter.Write(player_id);
+            networkWriter.Write(isEnd);
+            base.SendCommandInternal(networkWriter, 0, "CmdCocoonCtr");
+        }
+
+        static CharacterCocoon()
+        {
+            CharacterCocoon.kCmdCmdCocoonCtr = 322784468;
+            NetworkBehaviour.RegisterCommandDelegate(typeof(CharacterCocoon), CharacterCocoon.kCmdCmdCocoonCtr, new NetworkBehaviour.CmdDelegate(CharacterCocoon.InvokeCmdCmdCocoonCtr));
+            NetworkCRC.RegisterBehaviour("CharacterCocoon", 0);
+        }
     }
 }

@@ -506,7 +506,7 @@ namespace Solvenex
         }
 
         //伤害计算
-        public virtual int BeAttacked(int damage, float back_dis, bool isCritical, int hard_value, Transform attacker = null)
+        public virtual int BeAttacked(int damage, float back_dis, bool isCritical = false, int hard_value = 0, Transform attacker = null)
         {
             if (!isAlive) return 0;
 
@@ -617,7 +617,7 @@ namespace Solvenex
                     }
                 }
 
-                if (((Hero)this).Weapon.category == Weapon.Category.Melee)
+                if (((Hero)this).Weapon.category == Equipment.EquipCategory.SINGLE_HANDED_MELEE || ((Hero)this).Weapon.category == Equipment.EquipCategory.TWO_HANDED_MELEE)
                 {
                     HeroAnim heroAnim = GetComponent<HeroAnim>();
                     if (heroAnim.isCommonAttack() || heroAnim.isSpecialAction())
@@ -748,7 +748,7 @@ namespace Solvenex
 
         }
 
-        public virtual void DamageValueShow(int damage, int dir, bool isCritical, Vector3 pos, Debuff.DebuffType debuffType = Debuff.DebuffType.None)
+        public virtual void DamageValueShow(int damage, int dir, bool isCritical = false, Vector3 pos = default(Vector3), Debuff.DebuffType debuffType = Debuff.DebuffType.None)
         {
             DamageValue.DamageValueInfo damageValueInfo = new DamageValue.DamageValueInfo();
             damageValueInfo.offset = pos; 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Solvenex;
 
 /// <summary>
 /// Pooled floating number on a child of the prefab root. Position changes go to the parent, and

@@ -132,5 +132,67 @@ namespace Solvenex
             owner_lHand_effect = this.props.owner.transform.FindChild("noumenon/Lhand/spEffectLhand");
             owner_rHand_effect = this.props.owner.transform.FindChild("noumenon/Rhand/spEffectRhand");
         }
+
+        private static int kRpcRpcLoseDemonStrength;
+        private static int kRpcRpcGainDemonStrength;
+
+        protected static void InvokeRpcRpcLoseDemonStrength(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcLoseDemonStrength called on server.");
+                return;
+            }
+            ((DemonHand)obj).RpcLoseDemonStrength();
+        }
+
+        protected static void InvokeRpcRpcGainDemonStrength(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcGainDemonStrength called on server.");
+                return;
+            }
+            ((DemonHand)obj).RpcGainDemonStrength();
+        }
+
+        public void CallRpcLoseDemonStrength()
+        {
+            if (!NetworkServer.active)
+            {
+                Debug.LogError("RPC Function RpcLoseDemonStrength called on client.");
+                return;
+            }
+            NetworkWriter networkWriter = new NetworkWriter();
+            networkWriter.Write((short)0);
+            networkWriter.Write((short)2);
+            networkWriter.WritePackedUInt32((uint)DemonHand.kRpcRpcLoseDemonStrength);
+            networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+            base.SendRPCInternal(networkWriter, 0, "RpcLoseDemonStrength");
+        }
+
+        public void CallRpcGainDemonStrength()
+        {
+            if (!NetworkServer.active)
+            {
+                Debug.LogError("RPC Function RpcGainDemonStrength called on client.");
+                return;
+            }
+            NetworkWriter networkWriter = new NetworkWriter();
+            networkWriter.Write((short)0);
+            networkWriter.Write((short)2);
+            networkWriter.WritePackedUInt32((uint)DemonHand.kRpcRpcGainDemonStrength);
+            networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+            base.SendRPCInternal(networkWriter, 0, "RpcGainDemonStrength");
+        }
+
+        static DemonHand()
+        {
+            DemonHand.kRpcRpcLoseDemonStrength = -1347475416;
+            NetworkBehaviour.RegisterRpcDelegate(typeof(DemonHand), DemonHand.kRpcRpcLoseDemonStrength, new NetworkBehaviour.CmdDelegate(DemonHand.InvokeRpcRpcLoseDemonStrength));
+            DemonHand.kRpcRpcGainDemonStrength = -926321912;
+            NetworkBehaviour.RegisterRpcDelegate(typeof(DemonHand), DemonHand.kRpcRpcGainDemonStrength, new NetworkBehaviour.CmdDelegate(DemonHand.InvokeRpcRpcGainDemonStrength));
+            NetworkCRC.RegisterBehaviour("DemonHand", 0);
+        }
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Solvenex;
 /// <summary>
 /// Speech bubble that follows a creature on screen, types its text one character at a time, sizes
 /// itself by text length, and optionally shows a pulsing continue-key prompt.
@@ -143,7 +144,7 @@ public class DialogBox : MonoBehaviour
             contentOffset.x = 0;
         }
         isCanReuse = false;
-        if (GameSettingMgr.singleton.language == GameSettingMgr.GameSettingsLanguage.Chinese_SimplifiedChinese)
+        if (GameSettingMgr.singleton.language == GameLanguage.SimplifiedChinese)
         {
             contentText.fontSize = 50;
             contentText.fontStyle = FontStyle.Normal;

@@ -235,5 +235,39 @@ namespace Solvenex{
                 this.speed_y = reader.ReadSingle();
             }
         }
+
+		private static int kRpcRpcDrop;
+
+		protected static void InvokeRpcRpcDrop(NetworkBehaviour obj, NetworkReader reader)
+		{
+			if (!NetworkClient.active)
+			{
+				Debug.LogError("RPC RpcDrop called on server.");
+				return;
+			}
+			((DropEntity)obj).RpcDrop();
+		}
+
+		public void CallRpcDrop()
+		{
+			if (!NetworkServer.active)
+			{
+				Debug.LogError("RPC Function RpcDrop called on client.");
+				return;
+			}
+			NetworkWriter networkWriter = new NetworkWriter();
+			networkWriter.Write((short)0);
+			networkWriter.Write((short)2);
+			networkWriter.WritePackedUInt32((uint)DropEntity.kRpcRpcDrop);
+			networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+			base.SendRPCInternal(networkWriter, 0, "RpcDrop");
+		}
+
+		static DropEntity()
+		{
+			DropEntity.kRpcRpcDrop = 614284968;
+			NetworkBehaviour.RegisterRpcDelegate(typeof(DropEntity), DropEntity.kRpcRpcDrop, new NetworkBehaviour.CmdDelegate(DropEntity.InvokeRpcRpcDrop));
+			NetworkCRC.RegisterBehaviour("DropEntity", 0);
+		}
 	}
 }

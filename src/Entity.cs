@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
+using System.Runtime.InteropServices;
 
 namespace Solvenex
 {
@@ -368,6 +369,19 @@ namespace Solvenex
         protected virtual void OnDestroy()
         {
 
+        }
+
+        public int NetworkrootDir
+        {
+            get
+            {
+                return rootDir;
+            }
+            [param: In]
+            set
+            {
+                SetSyncVar<int>(value, ref rootDir, 1u);
+            }
         }
 	}
 }

@@ -478,8 +478,8 @@ namespace Solvenex
 
 
         /// <summary>
-        /// Exact level match. Levels above 3 are clamped to 3, so level_4 requests return the level
-        /// 3 set.
+        /// Exact level match. Levels above (StageLevel)3, level_4, are clamped to it, so level_5
+        /// requests return the level_4 set.
         /// </summary>
         public List<Equipment> GetEquipmentListEqualStageLevel(Equipment.EquipType type, StageLevel stage_level)
         {

@@ -116,7 +116,7 @@ namespace Solvenex
             {
 
                 Transform target;
-                if (this.ownerType == TeamType.Player)
+                if (this.ownerType == Creature.CreatureType.Player)
                 {
                     // Looks for a random foe within 9 units on the layer opposite the caster's
                     // team.

@@ -28,7 +28,7 @@ namespace Solvenex
         {
             base.TakeEffect();
 
-            ((TR_MB_CharacterBehaviour)owner).GetComponent<HeroAnim>().beAttacked(1);
+            ((Hero)owner).GetComponent<HeroAnim>().beAttacked(1);
         }
 
         /// <summary>

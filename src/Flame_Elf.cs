@@ -137,7 +137,7 @@ namespace Solvenex
                 effect.transform.position = pos;
 
                 ColorExplodeEffect colorEffect = effect.GetComponent<ColorExplodeEffect>();
-                if (this.props.elf_category == Props.ElfCategory.Fire_Elf)
+                if (this.props.elf_category == Props.ElfCategory.Flame_Elf)
                 {
                     colorEffect.SetColor(new Color(1, 0.4f, 0.2f));
                 }

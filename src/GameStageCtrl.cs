@@ -543,7 +543,7 @@ namespace Solvenex
 				// only the server asks the network manager to change the scene.
 				stageIndex++;
 				if (isServer) {
-					DDNetworkManager.singleton.ServerChangeScene (active_stageWay.to_scene_name);
+					NetworkManager.singleton.ServerChangeScene (active_stageWay.to_scene_name);
 				}
 			}
 
@@ -600,7 +600,7 @@ namespace Solvenex
 		public void ToNextLevelCallBack ()
 		{
 			if (isServer) {
-				DDNetworkManager.singleton.ServerChangeScene (active_stageWay.to_scene_name);
+				NetworkManager.singleton.ServerChangeScene (active_stageWay.to_scene_name);
 			}
 			UIMgr ui_mgr = GameObject.Find ("UI_Root").GetComponent<UIMgr> ();
 			ui_mgr.gameUI.Show ();

@@ -58,7 +58,7 @@ namespace Solvenex
         {
             string data = string.Empty;
             SetPrepareMessage msg = new SetPrepareMessage(netId, data);
-            NetworkManager.singleton.client.Send((short)MessageType.MessageTypes.SetPreare, msg);
+            NetworkManager.singleton.client.Send((short)MyNetworkMessage.Type.SetPrepare, msg);
         }
 
         public void GetPrepareData(SetPrepareMessage data)

@@ -157,5 +157,39 @@ namespace Solvenex
                 StopEffect();
             }
         }
+
+        private static int kRpcRpcDropMoney;
+
+        protected static void InvokeRpcRpcDropMoney(NetworkBehaviour obj, NetworkReader reader)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("RPC RpcDropMoney called on server.");
+                return;
+            }
+            ((ImpoverishmentPotion)obj).RpcDropMoney();
+        }
+
+        public void CallRpcDropMoney()
+        {
+            if (!NetworkServer.active)
+            {
+                Debug.LogError("RPC Function RpcDropMoney called on client.");
+                return;
+            }
+            NetworkWriter networkWriter = new NetworkWriter();
+            networkWriter.Write((short)0);
+            networkWriter.Write((short)2);
+            networkWriter.WritePackedUInt32((uint)ImpoverishmentPotion.kRpcRpcDropMoney);
+            networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+            base.SendRPCInternal(networkWriter, 0, "RpcDropMoney");
+        }
+
+        static ImpoverishmentPotion()
+        {
+            ImpoverishmentPotion.kRpcRpcDropMoney = -356268341;
+            NetworkBehaviour.RegisterRpcDelegate(typeof(ImpoverishmentPotion), ImpoverishmentPotion.kRpcRpcDropMoney, new NetworkBehaviour.CmdDelegate(ImpoverishmentPotion.InvokeRpcRpcDropMoney));
+            NetworkCRC.RegisterBehaviour("ImpoverishmentPotion", 0);
+        }
     }
 }

@@ -573,7 +573,7 @@ namespace Solvenex
         /// <summary>
         /// 为手柄绑定按键
         /// </summary>
-        public void SetInputDevice(ControllerType controller_type, bool isNeedKeyBoard)
+        public void SetInputDevice(ControllerType controller_type, bool isNeedKeyBoard = true)
         {
             if (input_map == null)
             {

@@ -2,6 +2,7 @@ namespace Solvenex
 {
 	using UnityEngine;
 	using UnityEngine.Networking;
+	using System.Runtime.InteropServices;
 
 	/// <summary>
 	/// Base for anything that can lie on the ground, sit on a pedestal or be carried; isPickup and
@@ -179,6 +180,45 @@ namespace Solvenex
 			Item item = Object.Instantiate(this) as Item;
 			item.transform.name = item.transform.name.Replace ("(Clone)", string.Empty);
 			return item;
+		}
+
+		public bool NetworkisForSale
+		{
+			get
+			{
+				return isForSale;
+			}
+			[param: In]
+			set
+			{
+				SetSyncVar<bool>(value, ref isForSale, 4u);
+			}
+		}
+
+		public bool NetworkisStartOnItemLayer
+		{
+			get
+			{
+				return isStartOnItemLayer;
+			}
+			[param: In]
+			set
+			{
+				SetSyncVar<bool>(value, ref isStartOnItemLayer, 8u);
+			}
+		}
+
+		public NetworkInstanceId NetworkparentId
+		{
+			get
+			{
+				return parentId;
+			}
+			[param: In]
+			set
+			{
+				SetSyncVar<NetworkInstanceId>(value, ref parentId, 16u);
+			}
 		}
 	}
 }

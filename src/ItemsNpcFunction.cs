@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
+using System.Runtime.InteropServices;
 using UnityEngine.UI;
 
 namespace Solvenex
@@ -154,6 +155,19 @@ namespace Solvenex
             }
 
 
+        }
+
+        public int Networkm_showChest_num
+        {
+            get
+            {
+                return m_showChest_num;
+            }
+            [param: In]
+            set
+            {
+                SetSyncVar<int>(value, ref m_showChest_num, 1u);
+            }
         }
         #endregion
 

@@ -47,9 +47,9 @@ public class MagicCrystal : ExtraObjInNet {
         if (cast_timer > 0) cast_timer -= Time.deltaTime;
         else {
             Transform target = null;
-            // A monster-owned crystal searches the monster layer within 8.5 units, any other owner
+            // A hero-owned crystal searches the monster layer within 8.5 units, any other owner
             // the hero layer within 9.
-            if (ownerType == OwnerType.Monster) {
+            if (ownerType == Creature.CreatureType.Player) {
                 target = MyAI.getRandomTransformDiscovered(ddSystem.stageCtrl.cur_stage.monster_layer, transform, 8.5f);
             }
             else {
@@ -91,6 +91,41 @@ public class MagicCrystal : ExtraObjInNet {
 
     #region UNET_ZONE
     void UNetVersion(){}
+
+    private static int kRpcRpcCastBullet;
+
+    protected static void InvokeRpcRpcCastBullet(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcCastBullet called on server.");
+            return;
+        }
+        ((MagicCrystal)obj).RpcCastBullet(reader.ReadVector3());
+    }
+
+    public void CallRpcCastBullet(Vector3 atk_pos)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcCastBullet called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)MagicCrystal.kRpcRpcCastBullet);
+        networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+        networkWriter.Write(atk_pos);
+        base.SendRPCInternal(networkWriter, 0, "RpcCastBullet");
+    }
+
+    static MagicCrystal()
+    {
+        MagicCrystal.kRpcRpcCastBullet = 1729244754;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(MagicCrystal), MagicCrystal.kRpcRpcCastBullet, new NetworkBehaviour.CmdDelegate(MagicCrystal.InvokeRpcRpcCastBullet));
+        NetworkCRC.RegisterBehaviour("MagicCrystal", 0);
+    }
     #endregion
 }
 }

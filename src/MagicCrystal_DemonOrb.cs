@@ -48,7 +48,7 @@ public class MagicCrystal_DemonOrb : ExtraObjInNet {
         if (cast_timer > 0) cast_timer -= Time.deltaTime;
         else {
             Transform target = null;
-            if (ownerType == OwnerType.Monster) {
+            if (ownerType == Creature.CreatureType.Player) {
                 target = MyAI.getRandomTransformDiscovered(ddSystem.stageCtrl.cur_stage.monster_layer, transform, 8.5f);
             }
             else {
@@ -86,6 +86,41 @@ public class MagicCrystal_DemonOrb : ExtraObjInNet {
 
     #region UNET_ZONE
     void UNetVersion(){}
+
+    private static int kRpcRpcCastBullet;
+
+    protected static void InvokeRpcRpcCastBullet(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcCastBullet called on server.");
+            return;
+        }
+        ((MagicCrystal_DemonOrb)obj).RpcCastBullet(reader.ReadVector3());
+    }
+
+    public void CallRpcCastBullet(Vector3 atk_pos)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcCastBullet called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)MagicCrystal_DemonOrb.kRpcRpcCastBullet);
+        networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+        networkWriter.Write(atk_pos);
+        base.SendRPCInternal(networkWriter, 0, "RpcCastBullet");
+    }
+
+    static MagicCrystal_DemonOrb()
+    {
+        MagicCrystal_DemonOrb.kRpcRpcCastBullet = -672565400;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(MagicCrystal_DemonOrb), MagicCrystal_DemonOrb.kRpcRpcCastBullet, new NetworkBehaviour.CmdDelegate(MagicCrystal_DemonOrb.InvokeRpcRpcCastBullet));
+        NetworkCRC.RegisterBehaviour("MagicCrystal_DemonOrb", 0);
+    }
     #endregion
 }
 }

@@ -19,6 +19,15 @@ namespace Solvenex
         /// </summary>
         private const float backDisHardValue = 2f;
 
+        /// <summary>
+        /// Hard values for HardValueHandle; Heavy knocks down, as CollideMakeHeroFly and PendantTrap do
+        /// with 100.
+        /// </summary>
+        public static class hitType
+        {
+            public const int Heavy = 100;
+        }
+
         protected MonsterAnim anim;
         private MonsterValue mv;
         private List<MonsterData.ActionData> m_attackData;

@@ -1193,5 +1193,42 @@ public class MonsterAI : NetworkBehaviour {
 			monsterAnim.idle();
 		}
 	}
+
+	private static int kRpcRpcSpawnSmallStone;
+
+	protected static void InvokeRpcRpcSpawnSmallStone(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcSpawnSmallStone called on server.");
+			return;
+		}
+		((MonsterAI)obj).RpcSpawnSmallStone(reader.ReadVector3(), (int)reader.ReadPackedUInt32(), reader.ReadSingle());
+	}
+
+	public void CallRpcSpawnSmallStone(Vector3 pos, int num, float stone_speed)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcSpawnSmallStone called on client.");
+			return;
+		}
+		NetworkWriter networkWriter = new NetworkWriter();
+		networkWriter.Write((short)0);
+		networkWriter.Write((short)2);
+		networkWriter.WritePackedUInt32((uint)MonsterAI.kRpcRpcSpawnSmallStone);
+		networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+		networkWriter.Write(pos);
+		networkWriter.WritePackedUInt32((uint)num);
+		networkWriter.Write(stone_speed);
+		base.SendRPCInternal(networkWriter, 0, "RpcSpawnSmallStone");
+	}
+
+	static MonsterAI()
+	{
+		MonsterAI.kRpcRpcSpawnSmallStone = -1132722156;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(MonsterAI), MonsterAI.kRpcRpcSpawnSmallStone, new NetworkBehaviour.CmdDelegate(MonsterAI.InvokeRpcRpcSpawnSmallStone));
+		NetworkCRC.RegisterBehaviour("MonsterAI", 0);
+	}
 }
 }

@@ -110,7 +110,7 @@ namespace Solvenex{
                 yield return new WaitForEndOfFrame();
             }
         }
-		public void Init(Vector3 bodyPos, Vector3 force, bool upORdown){
+		public void Init(Vector3 bodyPos, Vector3 force, bool upORdown = false){
 			this.force = force;
 			m_bodyPos = bodyPos;
 			

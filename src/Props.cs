@@ -107,6 +107,7 @@ namespace Solvenex
 			Common,
 			Elf,
 			Treasure,
+			None,
         }
 
 		//法器

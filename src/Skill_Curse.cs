@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.Networking;
-using Thor;
-using Deploy;
 
 namespace Solvenex
 {

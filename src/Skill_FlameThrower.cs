@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debuff;
 
 namespace Solvenex
 {
@@ -14,7 +13,7 @@ namespace Solvenex
             DamageInfo d_info= this.owner_net.transform.FindChild("noumenon/damageObject").GetComponent<DamageInfo>();
             // The burn amount is the owner's current hit damage divided by 6 plus 2, e.g. 30 gives
             // 7. The remaining arguments are 4 and 1.
-            DebuffInfo debuff = DebuffInfo.getBurnedInstance((d_info.damage/6)+2,4,1);
+            Debuff.DebuffInfo debuff = Debuff.DebuffInfo.getBurnedInstance((d_info.damage/6)+2,4,1);
             d_info.debuff_obj = debuff;
 
 

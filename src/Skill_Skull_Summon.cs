@@ -94,6 +94,41 @@ public class Skill_Skull_Summon : ExtraObjInNet {
 
     #region UNET_ZONE
     void UNetVersion(){}
+
+    private static int kRpcRpcSummonEffect;
+
+    protected static void InvokeRpcRpcSummonEffect(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcSummonEffect called on server.");
+            return;
+        }
+        ((Skill_Skull_Summon)obj).RpcSummonEffect(reader.ReadVector3());
+    }
+
+    public void CallRpcSummonEffect(Vector3 pos)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcSummonEffect called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)Skill_Skull_Summon.kRpcRpcSummonEffect);
+        networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+        networkWriter.Write(pos);
+        base.SendRPCInternal(networkWriter, 0, "RpcSummonEffect");
+    }
+
+    static Skill_Skull_Summon()
+    {
+        Skill_Skull_Summon.kRpcRpcSummonEffect = 1173943713;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(Skill_Skull_Summon), Skill_Skull_Summon.kRpcRpcSummonEffect, new NetworkBehaviour.CmdDelegate(Skill_Skull_Summon.InvokeRpcRpcSummonEffect));
+        NetworkCRC.RegisterBehaviour("Skill_Skull_Summon", 0);
+    }
     #endregion
 }
 }

@@ -5,9 +5,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;	
 using UnityEngine.SceneManagement;
 using UnityEngine.Networking;
-using Assets.Scripts.Table;
 using InControl;
-using OBEvent;
 
 namespace Solvenex
 {

@@ -59,7 +59,7 @@ public class SteamScript : MonoBehaviour
         DDSystem ddSystem = GameObject.Find("system").GetComponent<DDSystem>();
         // Only pauses or resumes during gameplay input, so opening the overlay from a menu leaves
         // menu state alone.
-        if (ddSystem.inputCtrl.inputLayer != InputController.InputLayer.game)
+        if (ddSystem.inputCtrl.inputLayer != InputController.InputLayer.GAME)
             return;
 
         // The overlay flag is a byte, 1 when the overlay opens and 0 when it closes.

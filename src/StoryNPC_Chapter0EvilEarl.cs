@@ -132,6 +132,40 @@ public class StoryNPC_Chapter0EvilEarl : StoryNPC {
 
     #region UNET_ZONE
     void UNetVersion(){}
+
+    private static int kRpcRpcCastStartTalk;
+
+    protected static void InvokeRpcRpcCastStartTalk(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcCastStartTalk called on server.");
+            return;
+        }
+        ((StoryNPC_Chapter0EvilEarl)obj).RpcCastStartTalk();
+    }
+
+    public void CallRpcCastStartTalk()
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcCastStartTalk called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)StoryNPC_Chapter0EvilEarl.kRpcRpcCastStartTalk);
+        networkWriter.Write(base.GetComponent<NetworkIdentity>().netId);
+        base.SendRPCInternal(networkWriter, 0, "RpcCastStartTalk");
+    }
+
+    static StoryNPC_Chapter0EvilEarl()
+    {
+        StoryNPC_Chapter0EvilEarl.kRpcRpcCastStartTalk = -2116828697;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(StoryNPC_Chapter0EvilEarl), StoryNPC_Chapter0EvilEarl.kRpcRpcCastStartTalk, new NetworkBehaviour.CmdDelegate(StoryNPC_Chapter0EvilEarl.InvokeRpcRpcCastStartTalk));
+        NetworkCRC.RegisterBehaviour("StoryNPC_Chapter0EvilEarl", 0);
+    }
     #endregion
 }
 }

@@ -5,7 +5,6 @@ using UnityEngine.Networking;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
-using HeroStatics;
 using Solvenex;
 
 /// <summary>

@@ -53,7 +53,7 @@ namespace Solvenex{
 				if (temp.isForSale) {
 					type = TipBox.TipsType.Buy;
 				} else {
-					type = TipBox.TipsType.Normalness;
+					type = TipBox.TipsType.PickUp;
 				}
 				tipBox.ShowTip (temp.GetItemName(), temp.GetIntro(),type,h);
 
@@ -66,7 +66,7 @@ namespace Solvenex{
 						Props prop = (Props)temp;
 						// The owned marker appears only for passive props with a passive type,
 						// checked against this hero's bag.
-						if (prop.props_type == Props.PropsType.Passive && prop.passive_type !=PassiveType.None) {
+						if (prop.props_type == Props.PropsType.Passive && prop.passive_type !=Props.PassiveType.None) {
 							tipBox.ShowHad (ddSystem.bagMgr.GetBagSystem (h.name).IsHasPassProps(temp.itemName));
 						}
 

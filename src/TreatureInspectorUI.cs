@@ -234,7 +234,7 @@ namespace Solvenex
 			for (int i = 0; i < item_list_size; i++)
 			{
 				Props now_prop = bag.passive_props[i];
-				if (now_prop.passive_type == PassiveType.common && bag.common_stack.ContainsKey(now_prop.common_category))
+				if (now_prop.passive_type == Props.PassiveType.Common && bag.common_stack.ContainsKey(now_prop.common_category))
 				{
 					selected_index = unique_index++;
 					UIPassviePropUnit ui_passive_prop = item_list.GetChild(selected_index).GetComponent<UIPassviePropUnit>();

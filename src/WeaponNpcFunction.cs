@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
+using System.Runtime.InteropServices;
 
 namespace Solvenex {
     public class WeaponNpcFunction : SpecialNpcFunction
@@ -171,6 +172,32 @@ namespace Solvenex {
                 Transform parent = m_pedestal[i].transform;
                 ddSystem.itemDropSys.equip_dropSys.GetEquipByName(weaponlist_1[i].name, parent, Vector3.zero);
                 int rand = Random.Range(0, 1);
+            }
+        }
+
+        public int Networkm_showPedestal_num
+        {
+            get
+            {
+                return m_showPedestal_num;
+            }
+            [param: In]
+            set
+            {
+                SetSyncVar<int>(value, ref m_showPedestal_num, 2u);
+            }
+        }
+
+        public bool NetworkisCanDropLevel2
+        {
+            get
+            {
+                return isCanDropLevel2;
+            }
+            [param: In]
+            set
+            {
+                SetSyncVar<bool>(value, ref isCanDropLevel2, 4u);
             }
         }
     }

@@ -1,0 +1,31 @@
+using UnityEngine;
+using System.Collections;
+
+namespace Solvenex
+{
+    /// <summary>
+    /// The scene object "firstDeathAnim" of the talent scene. After a player's first death,
+    /// GeniusSceneCtrl plays it instead of opening the talent screen; once it has been on screen
+    /// for showTime seconds, it hides and the talent screen opens.
+    /// </summary>
+    public class FirstDeathAnimCtrl : MonoBehaviour
+    {
+        public float showTime = 3f;
+
+        public void PlayAnim()
+        {
+            StartCoroutine(ShowGeniusAfterAnim());
+        }
+
+        IEnumerator ShowGeniusAfterAnim()
+        {
+            UIMgr uiMgr = GameObject.Find("UI_Root").GetComponent<UIMgr>();
+            DDSystem ddSystem = GameObject.Find("system").GetComponent<DDSystem>();
+            uiMgr.sceneChange.UnCover();
+            yield return new WaitForSeconds(showTime);
+            ddSystem.inputCtrl.inputLayer = InputController.InputLayer.GeniusUI;
+            uiMgr.geniusUI.Show();
+            gameObject.SetActive(false);
+        }
+    }
+}

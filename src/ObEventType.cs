@@ -1,0 +1,27 @@
+namespace Solvenex
+{
+	/// <summary>
+	/// What an ObEvent tells; each *Sub sends one of these.
+	/// </summary>
+	public enum ObEventType
+	{
+		GameLanguageChange,
+		CharacterAttack,
+		CharacterBeAttacked,
+		CharacterBeAttackedAfter,
+		CharacterDead,
+		CharacterDoActionEnd,
+		MonsterKilled,
+		EnemyKilled,
+		BossKilled,
+		MonsterSwitchDead,
+		BeforeStageChange,
+		StageChanged,
+		EffectiveStageChange,
+		GameRoundUp,
+		PickUpMoney,
+		PassivePropsTrigger,
+		ButtomPressed,
+		ButtomReleased
+	}
+}

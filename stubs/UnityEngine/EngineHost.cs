@@ -1,0 +1,164 @@
+// The engine stand-in's host-facing side (not Unity API): the start program (host/) and the tests drive
+// the engine through this class, in the place of the Unity player.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+	public static class EngineHost
+	{
+		static Dictionary<string, Func<GameObject>> s_PrefabBuilders = new Dictionary<string, Func<GameObject>>();
+		static Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
+
+		/// <summary>A fresh world, for a test: every object gone (marked destroyed, without callbacks), time,
+		/// frame count, input, Random, the active scene and the scene, prefab and animator-state registries
+		/// cleared; unsaved PlayerPrefs dropped (read again from the file). Handlers on
+		/// SceneManager.sceneLoaded are kept.</summary>
+		public static void Reset()
+		{
+			foreach (GameObject go in World.LiveObjects())
+			{
+				go.m_Destroyed = true;
+				foreach (Component c in go.m_Components)
+					c.m_Destroyed = true;
+			}
+			World.Reset();
+			Coroutines.Reset();
+			Physics2D.Reset();
+			Animator.Reset();
+			Camera.Reset();
+			Time.Reset();
+			Input.Reset();
+			Random.Reset();
+			SceneManager.Reset();
+			Resources.Reset();
+			LayerMask.Reset();
+			Application.Reset();
+			Screen.Reset();
+			PlayerPrefs.Reload();
+			Object.ResetIds();
+			s_PrefabBuilders.Clear();
+			s_Prefabs.Clear();
+		}
+
+		/// <summary>Registers a scene for SceneManager.LoadScene/LoadSceneAsync (build index = registration
+		/// order). The builder creates the scene's objects (new GameObject, AddComponent, fields set as in the
+		/// inspector); they get Awake/OnEnable only when it returns, in creation order, active ones only.</summary>
+		public static void RegisterScene(string name, Action build) { SceneManager.Register(name, build); }
+
+		/// <summary>Registers a prefab asset under a Resources path. Its builder runs once, lazily; what it
+		/// creates is an asset: never alive (no messages), not found by GameObject.Find or FindObjectsOfType,
+		/// untouched by scene loads. Instantiate gives live copies.</summary>
+		public static void RegisterPrefab(string path, Func<GameObject> build)
+		{
+			s_PrefabBuilders[path] = build;
+			s_Prefabs.Remove(path);
+		}
+
+		/// <summary>The prefab registered under the path (built on first use).</summary>
+		public static GameObject Prefab(string path)
+		{
+			GameObject prefab = FindPrefab(path);
+			if ((object)prefab == null)
+				throw new KeyNotFoundException("No prefab registered under '" + path + "'.");
+			return prefab;
+		}
+
+		internal static GameObject FindPrefab(string path)
+		{
+			GameObject prefab;
+			if (path == null)
+				return null;
+			if (s_Prefabs.TryGetValue(path, out prefab))
+				return prefab;
+			Func<GameObject> build;
+			if (!s_PrefabBuilders.TryGetValue(path, out build))
+				return null;
+			prefab = World.BuildAsset(build);
+			s_Prefabs[path] = prefab;
+			return prefab;
+		}
+
+		/// <summary>Runs one frame.</summary>
+		public static void Step() { World.Step(); }
+
+		/// <summary>Runs frames one after the other.</summary>
+		public static void Run(int frames)
+		{
+			for (int i = 0; i < frames; i++)
+				World.Step();
+		}
+
+		/// <summary>Presses (true) or releases (false) a key; Input sees it from the next frame.</summary>
+		public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
+
+		/// <summary>The names Input.GetJoystickNames answers (connected pads).</summary>
+		public static void SetJoystickNames(params string[] names) { Input.SetJoystickNames(names); }
+
+		/// <summary>Gives the animator controller of that name its states; the first is its default state.</summary>
+		public static void RegisterAnimatorStates(string controllerName, params AnimState[] states)
+		{
+			Animator.RegisterStates(controllerName, states);
+		}
+
+		/// <summary>The controller asset of that name (the same object for the same name), to put on an
+		/// Animator's runtimeAnimatorController or as an AnimatorOverrideController's base. Its
+		/// animationClips hold one clip per registered state, named with the state's short name.</summary>
+		public static RuntimeAnimatorController AnimatorController(string name) { return Animator.Controller(name); }
+
+		/// <summary>True once Application.Quit took effect (at the end of the frame it was called in, after
+		/// OnApplicationQuit and the destruction of every object).</summary>
+		public static bool QuitRequested { get { return Application.s_QuitDone; } }
+
+		/// <summary>An animator state: full path name ("Base Layer.attack.attackA"; its short name is the last
+		/// part), length in seconds, whether it loops, the state it goes to when it ends (by name, for a
+		/// state that does not loop), events and parameter transitions.</summary>
+		public sealed class AnimState
+		{
+			public readonly string Name;
+			public readonly float Length;
+			public readonly bool Loop;
+			public readonly string Next;
+			internal readonly List<AnimEvent> Events = new List<AnimEvent>();
+			internal readonly List<AnimTransition> Transitions = new List<AnimTransition>();
+
+			public AnimState(string name, float length = 1f, bool loop = false, string next = null)
+			{
+				Name = name.StartsWith("Base Layer.") ? name : "Base Layer." + name;
+				Length = length;
+				Loop = loop;
+				Next = next;
+			}
+
+			/// <summary>Adds an event: at time seconds into the state (every loop), SendMessage(function,
+			/// argument) on the animator's object; argument null, a string, an int or a float.</summary>
+			public AnimState Event(float time, string function, object argument = null)
+			{
+				Events.Add(new AnimEvent { Time = time, Function = function, Argument = argument });
+				return this;
+			}
+
+			/// <summary>Adds a transition: go to target as soon as the bool or int parameter equals value.</summary>
+			public AnimState When(string parameter, object value, string target)
+			{
+				Transitions.Add(new AnimTransition { Parameter = parameter, Value = value, Target = target });
+				return this;
+			}
+		}
+
+		internal sealed class AnimEvent
+		{
+			public float Time;
+			public string Function;
+			public object Argument;
+		}
+
+		internal sealed class AnimTransition
+		{
+			public string Parameter;
+			public object Value;
+			public string Target;
+		}
+	}
+}
