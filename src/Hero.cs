@@ -123,11 +123,14 @@ namespace Solvenex
         private bool isSaving;                                                  // 正在救队友
 
         private GameObject other_character;                                     // 变身后的角色（狼、动物、茧）
-        private bool isTransforming;
 
         private float imbue_timer;
         private Debuff.DebuffInfo imbue_debuff;
         private int action_times;
+        // The damage object's own values, which the skill overwrites and normal attacks restore.
+        private int base_hard_value;
+        private float base_back_dis;
+        private float base_fell_down_dis;
 
         #region 属性
 
@@ -190,6 +193,10 @@ namespace Solvenex
             base.Start();
             heroAnim = GetComponent<HeroAnim>();
             appearance = GetComponent<HumanAppearance>();
+            DamageInfo damage_info = damageObject.GetComponent<DamageInfo>();
+            base_hard_value = damage_info.hard_value;
+            base_back_dis = damage_info.back_dis;
+            base_fell_down_dis = damage_info.fell_dowm_dis;
 
             // DDSystem sorts heroes by the number after '_', and BodyCollideDetector knows a hero
             // by "character" in its name.
@@ -898,8 +905,8 @@ namespace Solvenex
 
         /// <summary>
         /// Every client sets up the hit of the action the hero has just started: the skill's
-        /// numbers for the skill clip, the hero's attack for the others. The clips themselves key
-        /// the hit box and, for normal attacks, its hard value and distances.
+        /// numbers for the skill clip, the hero's attack and the damage object's own values for
+        /// the others. The clips switch the hit box on and off.
         /// </summary>
         protected override void DoAction(string clip_name)
         {
@@ -935,6 +942,9 @@ namespace Solvenex
                     IsGainDemonStrength = false;
                 }
                 info.damage = damage;
+                info.hard_value = base_hard_value;
+                info.back_dis = base_back_dis;
+                info.fell_dowm_dis = base_fell_down_dis;
                 info.isEffectMoreThanOnce = false;
                 if (null != extra)
                 {
@@ -1452,9 +1462,8 @@ namespace Solvenex
         /// </summary>
         void BecomeOther(PlayerType type)
         {
-            if (!isLocalPlayer || !isAlive || null != other_character || isTransforming)
+            if (!isLocalPlayer || !isAlive || null != other_character)
                 return;
-            isTransforming = true;
             ToIdleState();
             ClientScene.AddPlayer((short)(playerControllerId + (short)type));
         }
@@ -1477,19 +1486,16 @@ namespace Solvenex
         public void SetCharacterAnimal(GameObject animal)
         {
             other_character = animal;
-            isTransforming = false;
         }
 
         public void SetCharacterWerewolf(GameObject werewolf)
         {
             other_character = werewolf;
-            isTransforming = false;
         }
 
         public void SetCharacterCocoon(GameObject cocoon)
         {
             other_character = cocoon;
-            isTransforming = false;
             heroAnim.Trapped();
         }
 

@@ -36,6 +36,7 @@ namespace UnityEngine
 			LayerMask.Reset();
 			Application.Reset();
 			Screen.Reset();
+			QualitySettings.Reset();
 			PlayerPrefs.Reload();
 			Object.ResetIds();
 			s_PrefabBuilders.Clear();
@@ -111,15 +112,16 @@ namespace UnityEngine
 		/// OnApplicationQuit and the destruction of every object).</summary>
 		public static bool QuitRequested { get { return Application.s_QuitDone; } }
 
-		/// <summary>An animator state: full path name ("Base Layer.attack.attackA"; its short name is the last
-		/// part), length in seconds, whether it loops, the state it goes to when it ends (by name, for a
-		/// state that does not loop), events and parameter transitions.</summary>
+		/// <summary>An animator state: full path name ("Base Layer.attack.attackA", its short name the last
+		/// part; "Base Layer." is put in front of a name without it), length in seconds, whether it loops, the
+		/// state it goes to when it ends (for a state that does not loop), events and parameter transitions.
+		/// Other states are named as Play takes them: full path, short name or path below the layer.</summary>
 		public sealed class AnimState
 		{
-			public readonly string Name;
-			public readonly float Length;
-			public readonly bool Loop;
-			public readonly string Next;
+			internal readonly string Name;
+			internal readonly float Length;
+			internal readonly bool Loop;
+			internal readonly string Next;
 			internal readonly List<AnimEvent> Events = new List<AnimEvent>();
 			internal readonly List<AnimTransition> Transitions = new List<AnimTransition>();
 

@@ -1,7 +1,6 @@
 // Stands in for UnityEngine.GameObject: name, tag, layer, active flag, components and GameObject.Find.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {

@@ -56,8 +56,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static List<Component> LiveComponents() { return s_Live; }
-
 		internal static void Register(GameObject go)
 		{
 			if (s_AssetDepth > 0)
@@ -88,8 +86,6 @@ namespace UnityEngine
 				s_AssetDepth--;
 			}
 		}
-
-		internal static bool BuildingAsset { get { return s_AssetDepth > 0; } }
 
 		/// <summary>Runs a scene builder, then brings what it created alive: Awake/OnEnable in creation
 		/// order for the active ones.</summary>
@@ -142,18 +138,17 @@ namespace UnityEngine
 		{
 			if (!IsLive(root))
 				return;
-			List<Component> added = new List<Component>();
-			AddTree(root.m_Transform, added);
+			AddTree(root.m_Transform);
 			if (root.activeInHierarchy)
 				ActivateTree(root.m_Transform);
 		}
 
-		static void AddTree(Transform t, List<Component> added)
+		static void AddTree(Transform t)
 		{
 			foreach (Component c in t.m_GameObject.m_Components)
 				s_Live.Add(c);
 			foreach (Transform child in t.m_Children)
-				AddTree(child, added);
+				AddTree(child);
 		}
 
 		/// <summary>Awake the first time, then OnEnable if enabled, for a MonoBehaviour on an active live object.</summary>
@@ -494,11 +489,11 @@ namespace UnityEngine
 				{
 					if (m.Name != name || m.IsGenericMethodDefinition || m.GetParameters().Length > 1)
 						continue;
-					// the most derived declaration for each parameter count wins (virtual calls dispatch anyway)
+					// the most derived declaration of each signature wins (virtual calls dispatch anyway)
 					bool shadowed = false;
 					foreach (MethodInfo k in list)
 					{
-						if (k.GetParameters().Length == m.GetParameters().Length)
+						if (SameParameters(k, m))
 							shadowed = true;
 					}
 					if (!shadowed)
@@ -510,11 +505,18 @@ namespace UnityEngine
 			return found;
 		}
 
+		static bool SameParameters(MethodInfo a, MethodInfo b)
+		{
+			ParameterInfo[] pa = a.GetParameters(), pb = b.GetParameters();
+			return pa.Length == pb.Length && (pa.Length == 0 || pa[0].ParameterType == pb[0].ParameterType);
+		}
+
 		internal static bool Has(Type type, string name) { return Find(type, name).Length > 0; }
 
-		/// <summary>Calls the message; true if the class has a method of that name. A returned IEnumerator is
-		/// started as a coroutine; an exception is logged.</summary>
-		internal static bool Call(MonoBehaviour mb, string name, object arg, bool hasArg)
+		/// <summary>Calls the message; true if the class has a method of that name. Without an argument only
+		/// a method without parameters is called, except for SendMessage (sent), which gives a one-parameter
+		/// method its default value. A returned IEnumerator is started as a coroutine; an exception is logged.</summary>
+		internal static bool Call(MonoBehaviour mb, string name, object arg, bool hasArg, bool sent = false)
 		{
 			MethodInfo[] methods = Find(mb.GetType(), name);
 			if (methods.Length == 0)
@@ -546,6 +548,8 @@ namespace UnityEngine
 			{
 				MethodInfo m = methods[0];
 				Type pt = m.GetParameters()[0].ParameterType;
+				if (!sent && !hasArg)
+					return false;
 				if (hasArg)
 				{
 					Debug.LogError("Failed to call function " + name + " of class " + mb.GetType().Name + ": the argument does not match the parameter type " + pt.Name);
@@ -601,7 +605,7 @@ namespace UnityEngine
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if ((object)mb != null && !mb.m_Destroyed && Call(mb, name, arg, hasArg))
+				if ((object)mb != null && !mb.m_Destroyed && Call(mb, name, arg, hasArg, true))
 					found = true;
 			}
 			return found;

@@ -7,12 +7,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space
-	{
-		World = 0,
-		Self = 1
-	}
-
 	public class Transform : Component, IEnumerable
 	{
 		[NonSerialized] internal Transform m_Parent;
@@ -72,7 +66,7 @@ namespace UnityEngine
 			m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
 		}
 
-		/// <summary>Moves along the object's own axes (rotation only, not scale), as Unity's Space.Self.</summary>
+		/// <summary>Moves along the object's own axes (rotation only, not scale), as Unity's default Space.Self.</summary>
 		public void Translate(Vector3 translation)
 		{
 			position = position + rotation * translation;

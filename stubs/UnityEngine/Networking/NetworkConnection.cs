@@ -9,7 +9,8 @@ namespace UnityEngine.Networking
     {
         public int connectionId;
 
-        internal readonly List<short> playerControllerIds = new List<short>();
+        // The player objects added for this connection, by playerControllerId.
+        internal readonly Dictionary<short, GameObject> players = new Dictionary<short, GameObject>();
 
         internal NetworkConnection(int connectionId)
         {

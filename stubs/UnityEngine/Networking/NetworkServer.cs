@@ -181,12 +181,14 @@ namespace UnityEngine.Networking
                 Debug.LogError("AddPlayer: playerGameObject has no NetworkIdentity. Please add a NetworkIdentity to " + player);
                 return false;
             }
-            if (conn.playerControllerIds.Contains(playerControllerId))
+            GameObject current;
+            // As in UNet, an id is in use only while its player object lives.
+            if (conn.players.TryGetValue(playerControllerId, out current) && current != null)
             {
                 Debug.LogError("AddPlayer: playerControllerId of " + playerControllerId + " already in use.");
                 return false;
             }
-            conn.playerControllerIds.Add(playerControllerId);
+            conn.players[playerControllerId] = player;
             identity.SetLocalPlayer(playerControllerId);
             Spawn(player);
             return true;
