@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using InControl;
 using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
@@ -29,6 +31,11 @@ namespace Solvenex.Tests
             Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", PrefsFile);
             EngineHost.Reset();
             NetworkHost.Reset();
+            // InControl's own static state: no pad plugged in, and no frame sampled yet (the frame count
+            // starts over, so a frame number kept from the last run would skip a sampling).
+            foreach (InputDevice device in InputManager.Devices.ToArray())
+                InputManager.DetachDevice(device);
+            typeof(InputManager).GetField("tickFrame", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -1);
             foreach (Type t in typeof(GameSettingMgr).Assembly.GetTypes())
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))

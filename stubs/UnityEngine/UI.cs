@@ -94,7 +94,10 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		public float value { get; set; }
+		float m_Value;
+
+		/// <summary>Kept within the slider's range, 0 to 1 as Unity's default.</summary>
+		public float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
 	}
 
 	public class Toggle : Selectable

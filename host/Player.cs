@@ -1,0 +1,42 @@
+// The host's public entry, in the Unity player's place: registers the scenes (in build order, the first scene
+// first), prefabs and animator controllers, and loads the first scene. A scene or prefab builder is registered
+// here with one line.
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Solvenex.Host
+{
+	public static class Player
+	{
+		public const string FirstScene = SplashScene.Name;
+
+		/// <summary>Registers every scene, prefab and animator controller.</summary>
+		public static void Register()
+		{
+			SplashScene.Register();
+			MainMenuScene.Register();
+			ServerUnitPrefab.Register();
+		}
+
+		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>
+		public static void Boot()
+		{
+			Register();
+			SceneManager.LoadScene(FirstScene);
+		}
+
+		/// <summary>Runs script lines (see Script) until they end or the program ends; returns what they
+		/// printed.</summary>
+		public static string Play(string script)
+		{
+			StringWriter output = new StringWriter();
+			foreach (string line in script.Split('\n'))
+			{
+				if (!Script.Run(line, output))
+					break;
+			}
+			return output.ToString();
+		}
+	}
+}

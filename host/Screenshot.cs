@@ -1,0 +1,109 @@
+// The `screen` command: what a player would see. The active UI texts on the 1920x1080 screen in drawing order
+// (texts at the same height share a line; an opaque full-screen background hides what was drawn before it),
+// "> " before the selected entry's text (yellow text, or an entry with its highlight mark shown), "(grey)" after a
+// greyed text, [x] or [ ] for a toggle; then a line per hero and per monster.
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Solvenex.Host
+{
+	public static class Screenshot
+	{
+		const float HalfWidth = 960f;
+		const float HalfHeight = 540f;
+
+		sealed class Item
+		{
+			public float Y;
+			public string Text;
+			public bool Selected;
+		}
+
+		public static string Take()
+		{
+			HashSet<Text> marked = MarkedTexts();
+			List<Item> items = new List<Item>();
+			foreach (Transform t in Object.FindObjectsOfType<Transform>())
+			{
+				if ((object)t.parent == null)
+					Walk(t, marked, items);
+			}
+
+			StringBuilder sb = new StringBuilder();
+			sb.Append("== ").Append(SceneManager.GetActiveScene().name).Append(" ==\n");
+			for (int i = 0; i < items.Count; )
+			{
+				sb.Append(items[i].Selected ? "> " : "  ").Append(items[i].Text);
+				int j = i + 1;
+				for (; j < items.Count && Mathf.Abs(items[j].Y - items[i].Y) < 1f; j++)
+					sb.Append(items[j].Selected ? "  > " : "  ").Append(items[j].Text);
+				sb.Append('\n');
+				i = j;
+			}
+			foreach (Hero hero in Object.FindObjectsOfType<Hero>())
+				sb.Append(CreatureLine("hero", hero));
+			foreach (Monster monster in Object.FindObjectsOfType<Monster>())
+				sb.Append(CreatureLine("monster", monster));
+			return sb.ToString();
+		}
+
+		static void Walk(Transform t, HashSet<Text> marked, List<Item> items)
+		{
+			if (!t.gameObject.activeSelf)
+				return;
+			Vector3 p = t.position;
+			if (Mathf.Abs(p.x) <= HalfWidth && Mathf.Abs(p.y) <= HalfHeight)
+			{
+				Image image = t.GetComponent<Image>();
+				if (image != null && image.enabled && Named(image.sprite, Build.BackgroundSprite))
+					items.Clear();
+				Text text = t.GetComponent<Text>();
+				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+				{
+					Color c = text.color;
+					bool grey = c.r == c.g && c.g == c.b && c.r < 0.9f;
+					bool yellow = c.r > 0.99f && Mathf.Abs(c.g - Color.yellow.g) < 0.01f && c.b < 0.05f;
+					items.Add(new Item { Y = p.y, Text = text.text + (grey ? " (grey)" : ""), Selected = yellow || marked.Contains(text) });
+				}
+				Toggle toggle = t.GetComponent<Toggle>();
+				if (toggle != null)
+					items.Add(new Item { Y = p.y, Text = toggle.isOn ? "[x]" : "[ ]" });
+			}
+			for (int i = 0; i < t.childCount; i++)
+				Walk(t.GetChild(i), marked, items);
+		}
+
+		/// <summary>The texts of the entries whose highlight mark is shown: the text on the mark's parent,
+		/// else the parent's first text below it.</summary>
+		static HashSet<Text> MarkedTexts()
+		{
+			HashSet<Text> marked = new HashSet<Text>();
+			foreach (Image image in Object.FindObjectsOfType<Image>())
+			{
+				if (!image.enabled || !Named(image.sprite, Build.HighlightSprite) || (object)image.transform.parent == null)
+					continue;
+				Text text = image.transform.parent.GetComponentInChildren<Text>();
+				if (text != null)
+					marked.Add(text);
+			}
+			return marked;
+		}
+
+		static bool Named(Sprite sprite, string name)
+		{
+			return sprite != null && sprite.name == name;
+		}
+
+		static string CreatureLine(string kind, Creature creature)
+		{
+			Vector3 p = creature.transform.position;
+			string hp = creature.propertiesInspector == null ? "" : " hp " + creature.propertiesInspector.CurrentHp + "/" + creature.propertiesInspector.maxHp;
+			return string.Format(CultureInfo.InvariantCulture, "{0} {1}{2}{3} at ({4:0.0}, {5:0.0})\n",
+				kind, creature.name, hp, creature.isAlive ? "" : " dead", p.x, p.y);
+		}
+	}
+}
