@@ -16,7 +16,17 @@ namespace Solvenex.Host
 		{
 			SplashScene.Register();
 			MainMenuScene.Register();
+			LoadDataScene.Register();
+			GeniusScene.Register();
+			StartStageScene.Register();
 			ServerUnitPrefab.Register();
+			HeroPrefab.Register();
+			EquipmentPrefabs.Register();
+			RecordMgrPrefab.Register();
+			BagSystemPrefab.Register();
+			SoulPrefab.Register();
+			CharacterInfoPrefab.Register();
+			DialogBoxPrefab.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>

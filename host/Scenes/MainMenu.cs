@@ -60,7 +60,7 @@ namespace Solvenex.Host
 
 			MainMenuCtrl ctrl = new GameObject("MainMenuCtrl").AddComponent<MainMenuCtrl>();
 			GameObject networkManager = new GameObject("NetworkManager");
-			networkManager.AddComponent<MyNetworkManager>();
+			networkManager.AddComponent<MyNetworkManager>().playerPrefab = EngineHost.Prefab(HeroPrefab.Path);
 			networkManager.AddComponent<NetworkManagerHUD>();
 			networkManager.SetActive(false);
 			GameObject inControl = new GameObject("InControl");
