@@ -45,7 +45,7 @@ namespace Solvenex.Host
 				i = j;
 			}
 			foreach (Hero hero in Object.FindObjectsOfType<Hero>())
-				sb.Append(CreatureLine("hero", hero));
+				sb.Append(CreatureLine("hero", hero).TrimEnd('\n')).Append(HeroState(hero)).Append('\n');
 			foreach (Monster monster in Object.FindObjectsOfType<Monster>())
 				sb.Append(CreatureLine("monster", monster));
 			return sb.ToString();
@@ -96,6 +96,17 @@ namespace Solvenex.Host
 		static bool Named(Sprite sprite, string name)
 		{
 			return sprite != null && sprite.name == name;
+		}
+
+		/// <summary>What the hero is seen doing: jumping, attacking, moving or standing.</summary>
+		static string HeroState(Hero hero)
+		{
+			HeroAnim anim = hero.GetComponent<HeroAnim>();
+			if (hero.IsJumping || anim.isJumpAttack())
+				return anim.isJumpAttack() ? ", jump attack" : ", jumping";
+			if (anim.isAttacking() || anim.isSpecialAction())
+				return ", attacking";
+			return anim.isMoving() ? ", moving" : "";
 		}
 
 		static string CreatureLine(string kind, Creature creature)
