@@ -19,6 +19,8 @@ namespace Solvenex.Host
 			LoadDataScene.Register();
 			GeniusScene.Register();
 			StartStageScene.Register();
+			Chapter0Scene.Register();
+			TutorScene.Register();
 			ServerUnitPrefab.Register();
 			HeroPrefab.Register();
 			EquipmentPrefabs.Register();
@@ -27,6 +29,10 @@ namespace Solvenex.Host
 			SoulPrefab.Register();
 			CharacterInfoPrefab.Register();
 			DialogBoxPrefab.Register();
+			MonsterPrefabs.Register();
+			TutorUIPrefab.Register();
+			DamageValuePrefab.Register();
+			HitEffects.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>

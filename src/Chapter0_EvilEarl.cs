@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Networking;
 using System.Collections;
 
 namespace Solvenex
@@ -24,6 +25,10 @@ namespace Solvenex
         {
             animator = GetComponent<Animator>();
             storyNpc = GetComponent<StoryNPC_Chapter0EvilEarl>();
+            // The story comes in under the record screen and the scene-change cover: both go.
+            UIMgr uiMgr = GameObject.Find("UI_Root").GetComponent<UIMgr>();
+            uiMgr.recordUI.Hide();
+            uiMgr.sceneChange.UnCover();
         }
 
         public void Talking()
@@ -61,6 +66,12 @@ namespace Solvenex
         {
             yield return new WaitForSeconds(storyDelay);
             storyAnim.SetActive(true);
+            // Shown after the scene's objects were spawned: the server spawns it now, so that its
+            // message and Rpc find it.
+            if (NetworkServer.active)
+            {
+                NetworkServer.Spawn(storyAnim);
+            }
         }
     }
 }

@@ -14,7 +14,6 @@ namespace Solvenex
 		MonsterKilled,
 		EnemyKilled,
 		BossKilled,
-		MonsterSwitchDead,
 		BeforeStageChange,
 		StageChanged,
 		EffectiveStageChange,
@@ -22,6 +21,8 @@ namespace Solvenex
 		PickUpMoney,
 		PassivePropsTrigger,
 		ButtomPressed,
-		ButtomReleased
+		ButtomReleased,
+		// The tutorial's name for a monster's death, which EnemyKilledSub tells as MonsterKilled.
+		MonsterSwitchDead = MonsterKilled
 	}
 }

@@ -24,6 +24,7 @@ namespace Solvenex.Host
 			dialog.contentText = Build.Text(bg.transform, "content", "");
 			dialog.continue_string = Build.Lang("Press to go on", "按键继续");
 			GameObject tips = Build.Child(box.transform, "tips", 0f, -60f, false);
+			tips.AddComponent<RectTransform>();
 			Build.Text(tips.transform, "tips_text", "");
 			CharacterInfoPrefab.KeySprite(tips.transform, "key_image", 150f);
 			return box;

@@ -101,6 +101,7 @@ namespace Solvenex.Host
 			e.itemNameForShow = shownName;
 			e.intro = intro;
 			e.pickupDialog = shownName;
+			e.m_dropConditions = new DropConditions();
 			e.basicAttributes = new List<Equipment.EquipAttribute>();
 			e.weaponAdditionAttributes = new List<Equipment.EquipAttribute>();
 			e.weaponCategory_of_additionAttributes = new List<Equipment.EquipCategory>();

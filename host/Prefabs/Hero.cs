@@ -53,7 +53,8 @@ namespace Solvenex.Host
 		/// <summary>A combo step: the next step while its flag is set, the special move, or the skill.</summary>
 		static EngineHost.AnimState Attack(string name, string flag, string next)
 		{
-			EngineHost.AnimState state = new EngineHost.AnimState("attack." + name, 0.4f, false, "idle");
+			// the blow's hit window
+			EngineHost.AnimState state = new EngineHost.AnimState("attack." + name, 0.4f, false, "idle").Enable("noumenon/damageObject", 0.1f, 0.25f);
 			if (flag != null)
 				state.When(flag, true, "attack." + next);
 			return state.When("to_sp", true, "specialAction").When("attack_2_skill", true, "skill.skill");

@@ -218,7 +218,7 @@ namespace Solvenex.Host
 			EquipmentPrefabs.Skills(actions.transform);
 			actions.AddComponent<ActionMgr>();
 
-			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = new List<GameObject>();
+			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = HitEffects.List();
 			PotionMgr potions = Build.Child(system.transform, "PotionMgr").AddComponent<PotionMgr>();
 			potions.potion_prefab_list = new List<Potion>();
 			potions.positive_prefab_list = new List<Potion>();
@@ -256,10 +256,12 @@ namespace Solvenex.Host
 
 			Build.Child(system.transform, "ItemDropSys").AddComponent<ItemDropSys>();
 			Build.Child(system.transform, "EquipmentDropSys").AddComponent<EquipmentDropSys>();
-			Build.Child(system.transform, "PotionDropSys").AddComponent<PotionDropSys>();
-			Build.Child(system.transform, "CoinDropSys").AddComponent<CoinDropSys>();
-			Build.Child(system.transform, "PropsDropSys").AddComponent<PropsDropSys>();
-			Build.Child(system.transform, "SuppliesDropSys").AddComponent<SuppliesDropSys>();
+			// no potions, coins, props or food to drop: a kill drops none (a roll drops when it is not above the
+			// chance, so only a chance below 0 never drops)
+			Build.Child(system.transform, "PotionDropSys").AddComponent<PotionDropSys>().soul_drop_prob_forEnemy = -1;
+			Build.Child(system.transform, "CoinDropSys").AddComponent<CoinDropSys>().coin_drop_prob_forEnemy = -1;
+			Build.Child(system.transform, "PropsDropSys").AddComponent<PropsDropSys>().common_props_drop_prob = -1;
+			Build.Child(system.transform, "SuppliesDropSys").AddComponent<SuppliesDropSys>().supply_drop_prob_forEnemy = -1;
 			Build.Child(system.transform, "KeyDropSys").AddComponent<KeyDropSys>();
 
 			GameDataMgr data = Build.Child(system.transform, "GameDataMgr").AddComponent<GameDataMgr>();

@@ -7,8 +7,10 @@
 // LateUpdate, or Animator.Update); CrossFade switches at once (no blending, never in transition); a played
 // state that is already current is not restarted unless a normalizedTime is given; normalizedTime grows
 // past 1 once a state has run its length; a state that ends goes to its next state if it has one; events
-// fire by SendMessage on the animator's object when the state's time passes them; the animator starts
-// over (default state, parameters cleared) when it is re-enabled or its controller changes.
+// fire by SendMessage on the animator's object when the state's time passes them; a state's windows (a
+// clip's curve on a collider's enabled flag, such as a hit window) enable a collider below the animator's
+// object while its time is inside them, and every other state of the controller disables it; the animator
+// starts over (default state, parameters cleared) when it is re-enabled or its controller changes.
 using System;
 using System.Collections.Generic;
 
@@ -121,6 +123,7 @@ namespace UnityEngine
 			public string next;
 			public List<EngineHost.AnimEvent> events = new List<EngineHost.AnimEvent>();
 			public List<EngineHost.AnimTransition> transitions = new List<EngineHost.AnimTransition>();
+			public List<EngineHost.AnimWindow> windows = new List<EngineHost.AnimWindow>();
 
 			public State(string path, int hash)
 			{
@@ -174,6 +177,7 @@ namespace UnityEngine
 				st.next = s.Next;
 				st.events.AddRange(s.Events);
 				st.transitions.AddRange(s.Transitions);
+				st.windows.AddRange(s.Windows);
 				table.Add(st);
 			}
 			s_Tables[controllerName] = table;
@@ -396,6 +400,44 @@ namespace UnityEngine
 		}
 
 		void Advance(float deltaTime)
+		{
+			Step(deltaTime);
+			ApplyWindows();
+		}
+
+		/// <summary>Enables each windowed collider while the current state's time is inside one of its
+		/// windows for it, and disables it otherwise.</summary>
+		void ApplyWindows()
+		{
+			List<State> table = Table;
+			if (table == null || m_Destroyed)
+				return;
+			foreach (State s in table)
+			{
+				foreach (EngineHost.AnimWindow w in s.windows)
+				{
+					Transform t = transform.Find(w.Path);
+					Collider2D c = (object)t == null ? null : t.GetComponent<Collider2D>();
+					if ((object)c != null)
+						c.enabled = Inside(w.Path);
+				}
+			}
+		}
+
+		bool Inside(string path)
+		{
+			if (m_Current == null)
+				return false;
+			float t = m_Current.loop && m_Current.length > 0f ? m_Time % m_Current.length : m_Time;
+			foreach (EngineHost.AnimWindow w in m_Current.windows)
+			{
+				if (w.Path == path && t >= w.From && t < w.To)
+					return true;
+			}
+			return false;
+		}
+
+		void Step(float deltaTime)
 		{
 			EnsureInit();
 			if (m_Pending != null)

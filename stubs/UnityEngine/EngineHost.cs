@@ -114,7 +114,8 @@ namespace UnityEngine
 
 		/// <summary>An animator state: full path name ("Base Layer.attack.attackA", its short name the last
 		/// part; "Base Layer." is put in front of a name without it), length in seconds, whether it loops, the
-		/// state it goes to when it ends (for a state that does not loop), events and parameter transitions.
+		/// state it goes to when it ends (for a state that does not loop), events, collider windows and parameter
+		/// transitions.
 		/// Other states are named as Play takes them: full path, short name or path below the layer.</summary>
 		public sealed class AnimState
 		{
@@ -124,6 +125,7 @@ namespace UnityEngine
 			internal readonly string Next;
 			internal readonly List<AnimEvent> Events = new List<AnimEvent>();
 			internal readonly List<AnimTransition> Transitions = new List<AnimTransition>();
+			internal readonly List<AnimWindow> Windows = new List<AnimWindow>();
 
 			public AnimState(string name, float length = 1f, bool loop = false, string next = null)
 			{
@@ -141,6 +143,15 @@ namespace UnityEngine
 				return this;
 			}
 
+			/// <summary>Adds a window, as a clip's curve on a collider's enabled flag (a hit window): the
+			/// Collider2D of the object at path below the animator's is enabled from time from until time to
+			/// in this state (every loop), and disabled in every other state of the controller.</summary>
+			public AnimState Enable(string path, float from, float to)
+			{
+				Windows.Add(new AnimWindow { Path = path, From = from, To = to });
+				return this;
+			}
+
 			/// <summary>Adds a transition: go to target as soon as the bool or int parameter equals value.</summary>
 			public AnimState When(string parameter, object value, string target)
 			{
@@ -154,6 +165,13 @@ namespace UnityEngine
 			public float Time;
 			public string Function;
 			public object Argument;
+		}
+
+		internal sealed class AnimWindow
+		{
+			public string Path;
+			public float From;
+			public float To;
 		}
 
 		internal sealed class AnimTransition
