@@ -14,6 +14,7 @@ namespace Solvenex.Host
 		/// <summary>Registers every scene, prefab and animator controller.</summary>
 		public static void Register()
 		{
+			StageContents.Clear();
 			SplashScene.Register();
 			MainMenuScene.Register();
 			LoadDataScene.Register();
