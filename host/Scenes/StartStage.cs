@@ -68,6 +68,7 @@ namespace Solvenex.Host
 			ctrl.start_player_dialog = Build.Lang("Where... am I?", "我……这是在哪？");
 
 			new GameObject("GameSceneChange").AddComponent<GameSceneChange>();
+			StageContents.Fill(Name, stage);
 		}
 
 		static Animator Gate(Transform stage, string name, Vector3 position)
