@@ -34,6 +34,8 @@ namespace Solvenex.Host
 			TutorUIPrefab.Register();
 			DamageValuePrefab.Register();
 			HitEffects.Register();
+			NpcPrefabs.Register();
+			Shops.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>

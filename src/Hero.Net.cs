@@ -230,6 +230,8 @@ namespace Solvenex
             GameDifficultyMode.DifficultyMode difficulty = (GameDifficultyMode.DifficultyMode)mode;
             GameDifficultyMode.getSingleton().Mode = difficulty;
             ddSystem.gameDataMgr.SetGameMode(difficulty);
+            // Each peer keeps its own record's choice.
+            ddSystem.gameDataMgr.SaveData();
             foreach (Hero h in ddSystem.heros)
             {
                 if (null != h.status)

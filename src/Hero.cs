@@ -232,6 +232,22 @@ namespace Solvenex
                 uiMgr.gameUI.AddCharacterStatus(this);
                 status = uiMgr.gameUI.GetCharacterStatus(transform.name);
             }
+
+            // A run plays in the mode its records were saved in (Nightmare only when all chose it).
+            GameDifficultyMode.getSingleton().Mode = ddSystem.gameDataMgr.GetGameMode();
+            StartCoroutine(ShowDifficultyMode());
+        }
+
+        /// <summary>
+        /// The status panel marks the mode once it has started.
+        /// </summary>
+        IEnumerator ShowDifficultyMode()
+        {
+            yield return null;
+            if (null != status)
+            {
+                status.ChangeDifficultMode(GameDifficultyMode.getSingleton().Mode);
+            }
         }
 
         public override void born()

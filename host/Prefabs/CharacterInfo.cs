@@ -29,7 +29,7 @@ namespace Solvenex.Host
 			Build.Image(status, "skill_cover", "skill_cover", 0f, -60f);
 			Build.Text(status, "money_text", "0", 100f, -60f);
 			Build.Text(status, "soul_text", "0", 200f, -60f);
-			Build.Child(status, "Nightmare", 300f, 20f, false);
+			Build.Text(status, "Nightmare", "Nightmare", 300f, 20f).gameObject.SetActive(false);
 			Build.Child(status, "ForMetrial").AddComponent<SpriteRenderer>();
 
 			GameObject bag = Build.Child(status, "Bag", 0f, -140f);

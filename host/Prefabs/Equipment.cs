@@ -109,6 +109,7 @@ namespace Solvenex.Host
 			e.skill = " ";
 			go.AddComponent<DropEntity>();
 			go.AddComponent<ItemOnGround>();
+			go.AddComponent<SortingObj>();
 			return e;
 		}
 

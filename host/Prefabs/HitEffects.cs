@@ -30,7 +30,7 @@ namespace Solvenex.Host
 			return list;
 		}
 
-		static GameObject Create(string name)
+		internal static GameObject Create(string name)
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<SpriteRenderer>().sprite = Build.Sprite(name);

@@ -87,6 +87,7 @@ namespace Solvenex.Host
 
 			Transform otherCanvas = Build.Child(uiRoot.transform, "Other_Canvas").transform;
 			Build.Child(otherCanvas, "Dialog");
+			NpcPrefabs.MoneyValues(otherCanvas);
 
 			Transform menuCanvas = Build.Child(uiRoot.transform, "Menu_Canvas").transform;
 			MainMenuScene.PauseMenu(menuCanvas);
@@ -244,6 +245,7 @@ namespace Solvenex.Host
 			souls.soul_prefab = EngineHost.Prefab(SoulPrefab.SoulPath).GetComponent<Soul>();
 			souls.soul_big_prefab = EngineHost.Prefab(SoulPrefab.BigSoulPath).GetComponent<Soul>();
 			MainMenuScene.AudioMgr(system.transform);
+			NpcPrefabs.SystemParts(system.transform);
 
 			GameObject bags = Build.Child(system.transform, "BagMgr");
 			Build.Child(bags.transform, "temp_props_layer");
