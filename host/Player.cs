@@ -17,6 +17,7 @@ namespace Solvenex.Host
 			StageContents.Clear();
 			SplashScene.Register();
 			MainMenuScene.Register();
+			GameLobbyScene.Register();
 			LoadDataScene.Register();
 			GeniusScene.Register();
 			StartStageScene.Register();

@@ -7,7 +7,14 @@ namespace Solvenex.Host
 {
 	public static class Program
 	{
-		public static int Main(string[] args)
+		/// <summary>Ends the process when the script ends, as the Unity player does, threads the game started
+		/// (LAN discovery) included.</summary>
+		public static void Main(string[] args)
+		{
+			Environment.Exit(Run(args));
+		}
+
+		static int Run(string[] args)
 		{
 			if (args.Length != 1)
 			{

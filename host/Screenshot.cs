@@ -1,7 +1,7 @@
 // The `screen` command: what a player would see. The active UI texts on the 1920x1080 screen in drawing order
 // (texts at the same height share a line; an opaque full-screen background hides what was drawn before it),
 // "> " before the selected entry's text (yellow text, or an entry with its highlight mark shown), "(grey)" after a
-// greyed text, [x] or [ ] for a toggle; then a line per hero and per monster.
+// greyed text, [x] or [ ] for a toggle, [TEXT] for an input field; then a line per hero and per monster.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -69,6 +69,9 @@ namespace Solvenex.Host
 					bool yellow = c.r > 0.99f && Mathf.Abs(c.g - Color.yellow.g) < 0.01f && c.b < 0.05f;
 					items.Add(new Item { Y = p.y, Text = text.text + (grey ? " (grey)" : ""), Selected = yellow || marked.Contains(text) });
 				}
+				InputField field = t.GetComponent<InputField>();
+				if (field != null)
+					items.Add(new Item { Y = p.y, Text = "[" + field.text + "]", Selected = field.isFocused });
 				Toggle toggle = t.GetComponent<Toggle>();
 				if (toggle != null)
 					items.Add(new Item { Y = p.y, Text = toggle.isOn ? "[x]" : "[ ]" });

@@ -2,6 +2,10 @@
 // released for one), `wait N` (frames of 1/60 s), `screen` (prints what a player sees), `quit`; `plug NAME`
 // and `unplug NAME` attach and detach a pad (a device; NAME is one word), whose controls are keys named
 // NAME.CONTROL (InControl's InputControlType names, e.g. pad1.DPadDown). KEY is a Unity KeyCode name.
+// The mouse: `point TARGET` moves the pointer onto a UI object, `click TARGET` clicks it (TARGET: the object's
+// path, or the text it shows); `type TEXT` writes TEXT into the input field that has the focus (`type` alone
+// empties it). `sleep SECONDS` lets real time pass with no frame run (for what runs on threads of its own, such as
+// the LAN discovery).
 // A # starts a comment; blank lines are skipped.
 using System;
 using System.Collections.Generic;
@@ -20,9 +24,10 @@ namespace Solvenex.Host
 			string[] words = (comment < 0 ? line : line.Substring(0, comment)).Split(new[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
 				return !EngineHost.QuitRequested;
-			if (words.Length > (words[0] == "screen" || words[0] == "quit" ? 1 : 2))
+			bool rest = words[0] == "point" || words[0] == "click" || words[0] == "type";
+			if (!rest && words.Length > (words[0] == "screen" || words[0] == "quit" ? 1 : 2))
 				throw new FormatException("too many words: " + line);
-			string argument = words.Length > 1 ? words[1] : null;
+			string argument = words.Length < 2 ? null : rest ? string.Join(" ", words, 1, words.Length - 1) : words[1];
 			switch (words[0])
 			{
 				case "press":
@@ -43,6 +48,12 @@ namespace Solvenex.Host
 						throw new FormatException("wait needs a number of frames: " + line);
 					Frames(frames);
 					break;
+				case "sleep":
+					double seconds;
+					if (!double.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds) || seconds < 0)
+						throw new FormatException("sleep needs a number of seconds: " + line);
+					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(seconds));
+					break;
 				case "screen":
 					output.Write(Screenshot.Take());
 					break;
@@ -53,6 +64,17 @@ namespace Solvenex.Host
 				case "unplug":
 					InputManager.DetachDevice(Pad(argument));
 					PadNames();
+					break;
+				case "point":
+					Pointer.Point(Word(argument, line));
+					Frames(1);
+					break;
+				case "click":
+					Pointer.Click(Word(argument, line));
+					Frames(1);
+					break;
+				case "type":
+					Pointer.Type(argument ?? "");
 					break;
 				case "quit":
 					return false;

@@ -420,6 +420,9 @@ namespace Solvenex
 
 		public void EndGame()
 		{
+			// the main menu's own system has no game to save (a LAN join that fails leaves from there)
+			if (gameDataMgr == null)
+				return;
 			//save Achievements
 			gameDataMgr.SaveData ();
 			gameDataMgr.EndGame ();

@@ -193,8 +193,7 @@ namespace Solvenex
                 {
                     case 1:
                         // isCanInput blocks repeated host, join or back presses until something
-                        // sets it true again. Here only BackMainMenu and OnFailedToConnect do
-                        // that.
+                        // sets it true again: BackMainMenu, OnFailedToConnect, or a refusal.
                         if(isCanInput)
                         {
                             isCanInput = false;
@@ -304,6 +303,7 @@ namespace Solvenex
             else
             {
                 isOtherInput = true;
+                isCanInput = true;
                 error_tips_obj.gameObject.SetActive(true);
                 error_text.text = server_error_stri[GameSettingMgr.singleton.language];
                 ddSystem.audioMgr.playSoundEffect(AudioCategory.error_button.ToString(), false, false, true);
@@ -337,6 +337,7 @@ namespace Solvenex
                     else
                     {
                         isOtherInput = true;
+                        isCanInput = true;
                         error_tips_obj.gameObject.SetActive(true);
                         error_text.text = server_full_str[GameSettingMgr.singleton.language];
                         ddSystem.audioMgr.playSoundEffect(AudioCategory.error_button.ToString(), false, false, true);
@@ -345,6 +346,7 @@ namespace Solvenex
                 else
                 {
                     isOtherInput = true;
+                    isCanInput = true;
                     error_tips_obj.gameObject.SetActive(true);
                     error_text.text = client_no_selected_str[GameSettingMgr.singleton.language];
                     ddSystem.audioMgr.playSoundEffect(AudioCategory.error_button.ToString(), false, false, true);
@@ -354,6 +356,7 @@ namespace Solvenex
             {
                 // This empty-name branch plays no error sound, unlike the other error branches.
                 isOtherInput = true;
+                isCanInput = true;
                 error_tips_obj.gameObject.SetActive(true);
                 error_text.text = client_error_str[GameSettingMgr.singleton.language];
             }

@@ -87,7 +87,7 @@ namespace Solvenex
 
 			currentCommand = ServerCommand.AddServer;
 
-			server_socket = new UdpClient(listen_port);
+			server_socket = new UdpClient();
 
 			string host_ip = Network.player.ipAddress.ToString();
 			ip = host_ip;

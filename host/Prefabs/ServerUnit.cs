@@ -1,6 +1,7 @@
 // The LAN screen's server row (LanCoopUI.server_unit_prefab): the server's name, its player count, and the
-// marks for the clicked and the selected row.
+// marks for the clicked and the selected row; a click on it picks that server.
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Solvenex.Host
 {
@@ -23,6 +24,8 @@ namespace Solvenex.Host
 			unit.clicked_img.enabled = false;
 			unit.selected_img = Build.Image(row.transform, "selected", Build.HighlightSprite);
 			unit.selected_img.enabled = false;
+			// a copy's click goes to the copy's own row
+			Pointer.On(row, EventTriggerType.PointerClick, data => ((PointerEventData)data).pointerPress.GetComponent<ServerUnitUI>().OnClickItem());
 			return row;
 		}
 	}

@@ -142,6 +142,8 @@ namespace Solvenex.Host
 			{
 				Text entry = Build.Text(menu.move_transform, "entry" + i, menu.menu_name_list[i][GameLanguage.English], 0f, -60f * i);
 				menu.menuList.Add(Build.Highlight(entry.transform, "selected", false));
+				int index = i;
+				Pointer.On(entry.gameObject, () => menu.MenuOver(index), () => menu.MenuClick(index));
 			}
 		}
 
@@ -173,6 +175,8 @@ namespace Solvenex.Host
 			{
 				Text entry = Build.Text(panel.transform, i == 0 ? "start" : "back", coop.menu_string_list[4 + i][GameLanguage.English], 0f, -250f - 70f * i);
 				Build.Highlight(entry.transform, "selected", false);
+				int index = 4 + i;
+				Pointer.On(entry.gameObject, null, () => coop.OnClickMenu(index));
 				coop.menu_list.Add(entry.gameObject);
 			}
 		}
@@ -193,6 +197,8 @@ namespace Solvenex.Host
 			{
 				Text button = Build.Text(panel.transform, buttons[i], lan.menu_name_str_list[i + 1][GameLanguage.English], -300f, 150f - 70f * i);
 				lan.menu_list.Add(Build.Highlight(button.transform, "selected", false));
+				int index = i + 1;
+				Pointer.On(button.gameObject, () => lan.MenuOver(index), lan.MenuClick);
 			}
 			lan.player_name_text = NameField(panel.transform, "player_name", 300f, 250f, lan.menu_list);
 			lan.room_list_text = Build.Text(panel.transform, "rooms", lan.menu_name_str_list[6][GameLanguage.English], 300f, 150f);
@@ -207,9 +213,19 @@ namespace Solvenex.Host
 			lan.server_full_str = Build.Lang("That server is full.", "该服务器已满。");
 			lan.connecting2Server_str = Build.Lang("Connecting...", "正在连接……");
 			lan.connectTimeOut_str = Build.Lang("Connection timed out.", "连接超时。");
-			GameObject master = Build.Child(panel.transform, "MasterServer", 0f, 0f, false);
+			foreach (int index in new[] { 0, 5 })
+			{
+				int field = index;
+				Pointer.On(lan.menu_list[field], () => lan.MenuOver(field), lan.MenuClick);
+			}
+			// the discovery goes on while the host waits in the lobby, so it is kept across the scene load; it
+			// sends to the address LAN_DISCOVERY_ADDRESS names, this machine unless it is set
+			GameObject master = new GameObject("MasterServer");
+			master.SetActive(false);
+			master.AddComponent<DontDestroyChangedScene>();
 			lan.masterServer = master.AddComponent<MyMasterServer>();
 			lan.masterServer.lanCoopUI = lan;
+			Build.Set(lan.masterServer, "ip_broadcast", Environment.GetEnvironmentVariable("LAN_DISCOVERY_ADDRESS") ?? "127.0.0.1");
 		}
 
 		static InputField NameField(Transform panel, string name, float x, float y, List<GameObject> menu)
@@ -234,6 +250,8 @@ namespace Solvenex.Host
 			{
 				Text entry = Build.Text(panel.transform, "entry" + i, pause.menu_name_list[i][GameLanguage.English], 0f, 100f - 70f * i);
 				pause.menuList.Add(Build.Highlight(entry.transform, "selected", false));
+				int index = i;
+				Pointer.On(entry.gameObject, () => pause.MenuOver(index), () => pause.MenuClick(index));
 			}
 			return pause;
 		}
@@ -253,6 +271,8 @@ namespace Solvenex.Host
 			{
 				Text entry = Build.Text(menu.transform, "entry" + i, setting.menu_name_list[i][GameLanguage.English], 0f, 150f - 80f * i);
 				setting.menu_list.Add(Build.Highlight(entry.transform, "selected", false));
+				int index = i;
+				Pointer.On(entry.gameObject, () => setting.OnOverItem(index), () => setting.OnClickItem(index));
 			}
 			GameSettingUI(panel.transform);
 			KeyboardInputCtrl(panel.transform);

@@ -6,6 +6,7 @@
 // - values: primitives, strings, enums and structs copied; arrays and List<T> copied element by element;
 //   [Serializable] classes copied field by field as the field's declared type (depth limit 7, as Unity);
 //   references to UnityEngine.Object inside the copied tree point at the copies, others are kept;
+// - a UnityEvent's listeners (UnityAction delegates, standing for its persistent calls) are kept;
 // - as Unity's serialized data never holds null strings, arrays, lists or [Serializable] class values,
 //   such a null comes out as "", an empty array or list, or a new instance;
 // - every other field keeps what the new instance's constructor gave it.
@@ -126,6 +127,8 @@ namespace UnityEngine
 					return false;
 				return !e.IsArray && !IsList(e) && Serializable(e, depth);
 			}
+			if (typeof(Delegate).IsAssignableFrom(t))
+				return t.Assembly == s_Engine;
 			if (t.IsValueType)
 				return t.Assembly == s_Engine || (!t.IsGenericType && t.IsSerializable && t.Assembly != typeof(object).Assembly);
 			return IsSerializableClass(t) && depth < MaxDepth;
@@ -150,7 +153,7 @@ namespace UnityEngine
 			}
 			if (declared == typeof(string))
 				return v ?? "";
-			if (declared.IsPrimitive || declared.IsEnum)
+			if (declared.IsPrimitive || declared.IsEnum || typeof(Delegate).IsAssignableFrom(declared))
 				return v;
 			if (declared.IsArray)
 			{

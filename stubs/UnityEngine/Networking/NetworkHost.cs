@@ -4,6 +4,8 @@
 //   no client active, and no NetworkManager.singleton. Call it with EngineHost.Reset(), which cannot know of this
 //   library. The Rpc and Command delegates stay registered: the classes' static constructors that register them run
 //   only once per process.
+// - NetworkHost.Connect(): another machine's client connects to the active server (the stand-in links no two
+//   programs, so a test says when one would have): a new connection in NetworkServer.connections, no player yet.
 namespace UnityEngine.Networking
 {
     public static class NetworkHost
@@ -13,6 +15,11 @@ namespace UnityEngine.Networking
             NetworkServer.Reset();
             NetworkClient.active = false;
             NetworkManager.singleton = null;
+        }
+
+        public static NetworkConnection Connect()
+        {
+            return NetworkServer.Connect();
         }
     }
 }

@@ -43,6 +43,14 @@ namespace UnityEngine.Networking
             SceneManager.sceneLoaded += OnSceneLoaded;
         }
 
+        // A client of another machine connects: a connection of its own, with the next id, and no player yet.
+        internal static NetworkConnection Connect()
+        {
+            NetworkConnection conn = new NetworkConnection(s_Connections.Count);
+            s_Connections.Add(conn);
+            return conn;
+        }
+
         // Stops the server: no connections, no handlers, and every spawned object back to unspawned.
         internal static void Shutdown()
         {
