@@ -20,6 +20,7 @@ namespace Solvenex.Host
 			LoadDataScene.Register();
 			GeniusScene.Register();
 			StartStageScene.Register();
+			StagesScene.Register();
 			Chapter0Scene.Register();
 			TutorScene.Register();
 			ServerUnitPrefab.Register();

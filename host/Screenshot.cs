@@ -44,6 +44,9 @@ namespace Solvenex.Host
 				sb.Append('\n');
 				i = j;
 			}
+			GameObject stage = GameObject.Find("stage");
+			if (stage != null && stage.GetComponent<GameStage>() != null && stage.GetComponent<GameStage>().stage_name != null)
+				sb.Append("stage ").Append(stage.GetComponent<GameStage>().stage_name[GameSettingMgr.singleton.language]).Append('\n');
 			foreach (Hero hero in Object.FindObjectsOfType<Hero>())
 				sb.Append(CreatureLine("hero", hero).TrimEnd('\n')).Append(HeroState(hero)).Append('\n');
 			foreach (Monster monster in Object.FindObjectsOfType<Monster>())
