@@ -17,9 +17,11 @@ namespace Solvenex.Host
 			StageContents.Clear();
 			SplashScene.Register();
 			MainMenuScene.Register();
+			GameLobbyScene.Register();
 			LoadDataScene.Register();
 			GeniusScene.Register();
 			StartStageScene.Register();
+			StagesScene.Register();
 			Chapter0Scene.Register();
 			TutorScene.Register();
 			ServerUnitPrefab.Register();
