@@ -8,15 +8,19 @@ namespace Solvenex.Tests
 {
     /// <summary>
     /// The NPCs, the shop, the gambling machine, the altar and the difficulty choice in the start stage's hall
-    /// (issue 20), played with the pick-up key as a player would; the hero is put beside each part.
+    /// (issue 20), played with the pick-up key as a player would; the hero is put beside each part. The side rooms'
+    /// parts are put in the start stage for the tests.
     /// </summary>
     public class NpcTests
     {
-        /// <summary>From the menu to the start stage's hall, on a played record.</summary>
-        static void ToHall(Dictionary<string, object> record)
+        /// <summary>From the menu to the start stage (its hall holds the evil mage), on a record; the stage also
+        /// holds the side rooms' part given, for this test.</summary>
+        static void ToStartStage(Dictionary<string, object> record, System.Action<GameStage> part = null)
         {
             StartAtMenu(record);
-            Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro + "press RightArrow\nwait 120\nrelease RightArrow\nwait 90\n");
+            if (part != null)
+                StageContents.Add(StartStageScene.Name, part);
+            Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro);
         }
 
         static Dictionary<string, object> RoundUp()
@@ -48,7 +52,7 @@ namespace Solvenex.Tests
         [Fact]
         public void NightmareChosenAtTheEvilMageIsSavedAndHoldsInTheNextRun()
         {
-            ToHall(RoundUp());
+            ToStartStage(RoundUp());
             Beside("npc_evilMage");
             Assert.Contains("  You beat the Earl once.", Lines(Screen(Talk)));
             string[] choice = Lines(Screen(Talk + Talk + Talk));
@@ -71,7 +75,7 @@ namespace Solvenex.Tests
         {
             Dictionary<string, object> record = RoundUp();
             record["DifficultyMode"] = 1;
-            ToHall(record);
+            ToStartStage(record);
             Assert.Equal(GameDifficultyMode.DifficultyMode.Nightmare, GameDifficultyMode.getSingleton().Mode);
             Beside("npc_evilMage");
             Assert.Contains("  Coward.", Lines(Screen(Talk + Talk + Talk + Talk + Talk)));
@@ -84,7 +88,7 @@ namespace Solvenex.Tests
         [Fact]
         public void TheEvilMageStaysAwayUntilARoundIsFinished()
         {
-            ToHall(Played(0));
+            ToStartStage(Played(0));
             Assert.Null(GameObject.Find("npc_evilMage"));
             Assert.Equal(GameDifficultyMode.DifficultyMode.Normal, GameDifficultyMode.getSingleton().Mode);
         }
@@ -92,7 +96,7 @@ namespace Solvenex.Tests
         [Fact]
         public void AWareIsRefusedWithoutTheMoneyAndBoughtWithIt()
         {
-            ToHall(Played(0));
+            ToStartStage(Played(0), Shops.Goods);
             // the armour ShopItemMgr puts out
             Item ware = null;
             foreach (Equipment e in GameObject.Find("goods").GetComponentsInChildren<Equipment>())
@@ -126,7 +130,7 @@ namespace Solvenex.Tests
         [Fact]
         public void TheGamblingMachineTakesItsRisingPriceAndSpitsThePrize()
         {
-            ToHall(Played(0));
+            ToStartStage(Played(0), Shops.Bandit);
             OneArmBandit bandit = Bandit();
             Beside("one_arm_bandit");
             Assert.Contains("  I can't afford that.", Lines(Screen(PickUp + "wait 60\n")));
@@ -142,7 +146,7 @@ namespace Solvenex.Tests
         [Fact]
         public void TheAltarTradesHpForAttackOnce()
         {
-            ToHall(Played(0));
+            ToStartStage(Played(0), Shops.Altar);
             int attack = LocalHero.propertiesInspector.attack;
             Beside("altar");
             Player.Play(PickUp + "wait 30\n");

@@ -1,9 +1,10 @@
 // The NPCs, the shop, the gambling machine and the altar in the stages. The start stage's hall holds the evil
-// mage (there once a record has finished a round: yes to his question plays on in Nightmare, no in Normal),
-// the shop "goods" (four pedestals: ShopItemMgr puts an armour and a weapon on two of them, each of the others
-// draws its wares from the catalogues; a hero buys with the pick-up key), the gambling machine (OneArmBandit:
-// its price rises with each go; three reels roll to the prize's symbol, or to three symbols that don't match,
-// and its mouth spits the prize) and the altar (HP for attack, once).
+// mage (there once a record has finished a round: yes to his question plays on in Nightmare, no in Normal).
+// Level 1's side rooms hold the shop "goods" (up: four pedestals; ShopItemMgr puts an armour and a weapon on
+// two of them, each of the others draws its wares from the catalogues; a hero buys with the pick-up key), the
+// gambling machine (down: OneArmBandit, its price rising with each go; three reels roll to the prize's symbol,
+// or to three symbols that don't match, and its mouth spits the prize) and the altar (left: HP for attack,
+// once).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -14,11 +15,10 @@ namespace Solvenex.Host
 	{
 		public const string BanditController = "OneArmBandit";
 
-		/// <summary>Where the hall's parts stand: the heroes come up at the hall's gate (0, 12).</summary>
+		/// <summary>Where the evil mage stands in the hall: the heroes come up at the hall's gate (0, 12).</summary>
 		public static readonly Vector3 EvilMagePosition = new Vector3(3f, 13.5f, 0f);
-		public static readonly Vector3 GoodsPosition = new Vector3(-3f, 12.5f, 0f);
-		public static readonly Vector3 BanditPosition = new Vector3(-3f, 14f, 0f);
-		public static readonly Vector3 AltarPosition = new Vector3(-6f, 14f, 0f);
+		/// <summary>Where the side rooms' parts stand (a room spans -8..8 by -4..4).</summary>
+		public static readonly Vector3 RoomPartPosition = new Vector3(2f, 1f, 0f);
 
 		public static void Register()
 		{
@@ -29,9 +29,9 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("opened", 1f, true),
 				new EngineHost.AnimState("close_mouth", 0.5f, false, "idle").Event(0.5f, "CanRoll"));
 			StageContents.Add(StartStageScene.Name, EvilMage);
-			StageContents.Add(StartStageScene.Name, Goods);
-			StageContents.Add(StartStageScene.Name, Bandit);
-			StageContents.Add(StartStageScene.Name, Altar);
+			StageContents.Add("level_1_room_UP", Goods);
+			StageContents.Add("level_1_room_DOWN", Bandit);
+			StageContents.Add("level_1_room_LEFT", Altar);
 		}
 
 		static void EvilMage(GameStage stage)
@@ -47,9 +47,9 @@ namespace Solvenex.Host
 
 		/// <summary>"goods": the shop's pedestals in a row, each with its price and the area where a hero's
 		/// feet reach its ware.</summary>
-		static void Goods(GameStage stage)
+		internal static void Goods(GameStage stage)
 		{
-			GameObject goods = Build.Child(stage.transform.Find("entity/other"), "goods", GoodsPosition.x, GoodsPosition.y);
+			GameObject goods = Build.Child(stage.transform.Find("entity/other"), "goods", RoomPartPosition.x, RoomPartPosition.y);
 			goods.AddComponent<NetworkIdentity>();
 			goods.AddComponent<ShopItemMgr>();
 			for (int i = 0; i < 4; i++)
@@ -68,9 +68,9 @@ namespace Solvenex.Host
 
 		/// <summary>The gambling machine: its three reels of nine symbols (the prizes in OneArmBandit.AwardType
 		/// order), three showing at a time.</summary>
-		static void Bandit(GameStage stage)
+		internal static void Bandit(GameStage stage)
 		{
-			GameObject go = SceneItem(stage, "one_arm_bandit", BanditPosition);
+			GameObject go = SceneItem(stage, "one_arm_bandit", RoomPartPosition);
 			Build.Animator(go, BanditController);
 			OneArmBandit bandit = go.AddComponent<OneArmBandit>();
 			bandit.itemName = Build.Lang("Gambling machine", "老虎机");
@@ -90,9 +90,9 @@ namespace Solvenex.Host
 			}
 		}
 
-		static void Altar(GameStage stage)
+		internal static void Altar(GameStage stage)
 		{
-			Altar altar = SceneItem(stage, "altar", AltarPosition).AddComponent<Altar>();
+			Altar altar = SceneItem(stage, "altar", RoomPartPosition).AddComponent<Altar>();
 			altar.alterType = Solvenex.Altar.AltarType.HpToAtk;
 			altar.itemName = Build.Lang("Altar of blood", "鲜血祭坛");
 			altar.itemIntro = Build.Lang("Give {0} HP for {1} attack.", "献出{0}点生命，换取{1}点攻击。");
