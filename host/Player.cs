@@ -38,6 +38,7 @@ namespace Solvenex.Host
 			HitEffects.Register();
 			NpcPrefabs.Register();
 			Shops.Register();
+			NpcStages.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>

@@ -32,7 +32,7 @@ namespace  Solvenex
 		public List<DictionaryOfGameLanguageAndString> m_selectionDialog = null;
         public GameObject choiceObj = null;
 		private GameObject newChoiceObj = null;
-		private TalkingState m_currentState = TalkingState.ChoiceTalk;
+		private TalkingState m_currentState = TalkingState.FirstMeetTalk;
 		private TalkingState m_lastState  =  TalkingState.ChoiceTalk;
 
 		public List<int> m_itemPriceList = null;

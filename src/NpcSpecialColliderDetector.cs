@@ -158,7 +158,7 @@ namespace Solvenex
             {
                 npc_func.focus_hero.InterruptTalking();
 
-                if (npc_func.focus_hero.FocusNpc != null)
+                if (npc_func.focus_hero != null && npc_func.focus_hero.FocusNpc != null)
                 {
                     npc_func.focus_hero.FocusNpc = null;
                 }

@@ -23,6 +23,22 @@ namespace Solvenex.Tests
             Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro);
         }
 
+        /// <summary>A played record with the fourth talent tree open: the weapon and treasure dealers at the
+        /// levels given.</summary>
+        static Dictionary<string, object> Dealers(int weapon, int treasure)
+        {
+            Dictionary<string, object> record = Played(0);
+            List<object> trees = (List<object>)((Dictionary<string, object>)record["genius"])["tree_list"];
+            Dictionary<string, object> dealers = (Dictionary<string, object>)trees[3];
+            dealers["isUnLock"] = true;
+            dealers["genius_list"] = new List<object>
+            {
+                new Dictionary<string, object> { { "index", 0 }, { "level", weapon }, { "maxLevel", 3 } },
+                new Dictionary<string, object> { { "index", 1 }, { "level", treasure }, { "maxLevel", 3 } }
+            };
+            return record;
+        }
+
         static Dictionary<string, object> RoundUp()
         {
             Dictionary<string, object> record = Played(0);
@@ -154,6 +170,42 @@ namespace Solvenex.Tests
             Assert.Equal(attack + 2, LocalHero.propertiesInspector.attack);
             Player.Play(PickUp + "wait 30\n");
             Assert.Equal(attack + 2, LocalHero.propertiesInspector.attack);
+        }
+
+        [Fact]
+        public void TheKeepersShowAsMuchStockAsTheirTalentsAndStayAwayWithout()
+        {
+            ToStartStage(Dealers(2, 1));
+            Assert.NotNull(GameObject.Find("weapon_pedestal_1"));
+            Assert.Null(GameObject.Find("weapon_pedestal_2"));
+            Assert.Equal("short_sword", GameObject.Find("weapon_pedestal_0").GetComponentInChildren<Equipment>().name);
+            Assert.NotNull(GameObject.Find("keeper_chest_0"));
+            Assert.Null(GameObject.Find("keeper_chest_1"));
+            Assert.Null(GameObject.Find("weapon_keeper_sign"));
+            Beside("npc_weaponKeeper");
+            Assert.Contains("  You freed me from the goblins!", Lines(Screen(Talk)));
+
+            ToStartStage(Dealers(0, 0));
+            Assert.Null(GameObject.Find("npc_weaponKeeper"));
+            Assert.Null(GameObject.Find("npc_itemsKeeper"));
+            Assert.NotNull(GameObject.Find("weapon_keeper_sign"));
+        }
+
+        [Fact]
+        public void TheMysteriousSmithAsksHisRisingPriceAndForgesAWeapon()
+        {
+            ToStartStage(Played(0), NpcStages.Smith);
+            Bag.RpcSetMoney(50);
+            Beside("npc_mysteriousSmith");
+            Assert.Contains("  I forge what you carry.", Lines(Screen("wait 200\n" + Talk)));
+            Assert.Contains("  A new weapon for 30 coins?", Lines(Screen(Talk)));
+            Assert.Contains("  Yes  > No", Lines(Screen(Talk)));
+            int before = Object.FindObjectsOfType<Equipment>().Length;
+            Assert.Contains("  Fresh from the anvil.", Lines(Screen(Up + Talk)));
+            Player.Play(Talk);
+            Assert.Equal(20, Bag.GetMoney());
+            Assert.Equal(before + 1, Object.FindObjectsOfType<Equipment>().Length);
+            Assert.Contains("  A new weapon for 60 coins?", Lines(Screen(Talk)));
         }
     }
 }

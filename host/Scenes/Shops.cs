@@ -1,6 +1,5 @@
-// The NPCs, the shop, the gambling machine and the altar in the stages. The start stage's hall holds the evil
-// mage (there once a record has finished a round: yes to his question plays on in Nightmare, no in Normal).
-// Level 1's side rooms hold the shop "goods" (up: four pedestals; ShopItemMgr puts an armour and a weapon on
+// The shop, the gambling machine and the altar in the stages (the NPCs are in NpcStages.cs). Level 1's side
+// rooms hold the shop "goods" (up: four pedestals; ShopItemMgr puts an armour and a weapon on
 // two of them, each of the others draws its wares from the catalogues; a hero buys with the pick-up key), the
 // gambling machine (down: OneArmBandit, its price rising with each go; three reels roll to the prize's symbol,
 // or to three symbols that don't match, and its mouth spits the prize) and the altar (left: HP for attack,
@@ -15,8 +14,6 @@ namespace Solvenex.Host
 	{
 		public const string BanditController = "OneArmBandit";
 
-		/// <summary>Where the evil mage stands in the hall: the heroes come up at the hall's gate (0, 12).</summary>
-		public static readonly Vector3 EvilMagePosition = new Vector3(3f, 13.5f, 0f);
 		/// <summary>Where the side rooms' parts stand (a room spans -8..8 by -4..4).</summary>
 		public static readonly Vector3 RoomPartPosition = new Vector3(2f, 1f, 0f);
 
@@ -28,21 +25,9 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("open_mouth", 0.5f, false, "opened").Event(0.5f, "DropItem"),
 				new EngineHost.AnimState("opened", 1f, true),
 				new EngineHost.AnimState("close_mouth", 0.5f, false, "idle").Event(0.5f, "CanRoll"));
-			StageContents.Add(StartStageScene.Name, EvilMage);
 			StageContents.Add("level_1_room_UP", Goods);
 			StageContents.Add("level_1_room_DOWN", Bandit);
 			StageContents.Add("level_1_room_LEFT", Altar);
-		}
-
-		static void EvilMage(GameStage stage)
-		{
-			EvilMageNpcFunction mage = NpcPrefabs.Npc<EvilMageNpcFunction>(stage, "npc_evilMage", EvilMagePosition.x, EvilMagePosition.y);
-			mage.m_introDialog = Build.Langs("You beat the Earl once.", "你打败过伯爵一次了。", "Want a crueler castle?", "想要更残酷的城堡吗？");
-			mage.m_choiceDiaolog = Build.Lang("Shall the nightmare begin?", "要开始噩梦吗？");
-			mage.m_selectionDialog = Build.Langs("Yes", "是", "No", "否");
-			mage.m_nightmareDialog = Build.Lang("Then suffer.", "那就受苦吧。");
-			mage.m_refuseDialog = Build.Lang("Coward.", "胆小鬼。");
-			mage.choiceObj = EngineHost.Prefab(NpcPrefabs.ChoicePath);
 		}
 
 		/// <summary>"goods": the shop's pedestals in a row, each with its price and the area where a hero's
@@ -102,7 +87,7 @@ namespace Solvenex.Host
 
 		/// <summary>A scene item at a place in the stage: its body, its shadow and the area where a hero's
 		/// feet focus it.</summary>
-		static GameObject SceneItem(GameStage stage, string name, Vector3 position)
+		internal static GameObject SceneItem(GameStage stage, string name, Vector3 position)
 		{
 			GameObject go = Build.Child(stage.transform.Find("entity/other"), name, position.x, position.y);
 			go.AddComponent<NetworkIdentity>();
@@ -114,7 +99,7 @@ namespace Solvenex.Host
 			return go;
 		}
 
-		static GameObject Area(Transform parent, string name, Vector2 size)
+		internal static GameObject Area(Transform parent, string name, Vector2 size)
 		{
 			GameObject area = Build.Child(parent, name);
 			BoxCollider2D box = area.AddComponent<BoxCollider2D>();
