@@ -207,5 +207,15 @@ namespace Solvenex.Tests
             Assert.Equal(before + 1, Object.FindObjectsOfType<Equipment>().Length);
             Assert.Contains("  A new weapon for 60 coins?", Lines(Screen(Talk)));
         }
+
+        [Fact]
+        public void TheGiftRoomKeepsOneOfItsTwoGifts()
+        {
+            ToStartStage(Played(0), Shops.Gifts);
+            bool award = GameObject.Find("award_pedestal") != null;
+            bool born = GameObject.Find("weapon_pedestal") != null;
+            Assert.Equal(born, GameObject.Find("armor_pedestal") != null);
+            Assert.NotEqual(award, born);
+        }
     }
 }

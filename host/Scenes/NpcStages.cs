@@ -2,8 +2,8 @@
 // round: yes to his question plays on in Nightmare, no in Normal) and the three keepers the talents look up by
 // name: "npc_weaponKeeper" with his three weapon pedestals, "npc_itemsKeeper" with her three chests (each shows
 // as many as its talent's level, and goes away at level 0, leaving the sign that stands for it), and
-// "npc_alchemist" by her crucible. Level 1's lower stage holds the passer-by (he asks for an item or coins, or
-// gives for nothing); level 2's side rooms the cat merchant (up: a random ware for a rising price) and the
+// "npc_alchemist" by her crucible. Level 1's lower stage holds, half the time (PossibleObject), the passer-by
+// (he asks for an item or coins, or gives for nothing); level 2's side rooms the cat merchant (up: a random ware for a rising price) and the
 // mysterious smith (left: a weapon of your weapon's tier); level 2's corridor the guard (he heals to half HP
 // and hands out food, once per hero); level 3's corridor the mysterious man, who opens the gate before its way
 // up once every hero holds a weapon.
@@ -127,6 +127,7 @@ namespace Solvenex.Host
 			passer.m_selectionDialog = YesNo();
 			passer.choiceObj = EngineHost.Prefab(NpcPrefabs.ChoicePath);
 			passer.askedItemList = new List<Item> { EquipmentPrefabs.Get(EquipmentPrefabs.SwordName) };
+			passer.gameObject.AddComponent<PossibleObject>();
 		}
 
 		static void CatMerchant(GameStage stage)

@@ -3,7 +3,9 @@
 // two of them, each of the others draws its wares from the catalogues; a hero buys with the pick-up key), the
 // gambling machine (down: OneArmBandit, its price rising with each go; three reels roll to the prize's symbol,
 // or to three symbols that don't match, and its mouth spits the prize) and the altar (left: HP for attack,
-// once).
+// once). Level 2's lower side room holds one of two gifts (PossibleChoiceObject): the award pedestal
+// (PedestalForAward: a ware for nothing, drawn from the catalogues) or a weapon and an armour on pedestals
+// (PedestalItemBorn); level 3's upper side room, half the time (PossibleSelectObject), an altar of defence.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -28,6 +30,8 @@ namespace Solvenex.Host
 			StageContents.Add("level_1_room_UP", Goods);
 			StageContents.Add("level_1_room_DOWN", Bandit);
 			StageContents.Add("level_1_room_LEFT", Altar);
+			StageContents.Add("level_2_room_DOWN", Gifts);
+			StageContents.Add("level_3_room_UP", DefenceAltar);
 		}
 
 		/// <summary>"goods": the shop's pedestals in a row, each with its price and the area where a hero's
@@ -83,6 +87,46 @@ namespace Solvenex.Host
 			altar.itemIntro = Build.Lang("Give {0} HP for {1} attack.", "献出{0}点生命，换取{1}点攻击。");
 			altar.cannot_use_dialog = Build.Lang("I would not survive that.", "我会撑不住的。");
 			altar.use_effect_prefab = EngineHost.Prefab(NpcPrefabs.AltarEffectPath);
+		}
+
+		/// <summary>One of two gifts, the award pedestal or the two pedestals that grow their wares.</summary>
+		internal static void Gifts(GameStage stage)
+		{
+			Transform other = stage.transform.Find("entity/other");
+			GameObject choice = Build.Child(other, "gifts");
+			choice.AddComponent<NetworkIdentity>();
+			PossibleChoiceObject.PossibleList award = new PossibleChoiceObject.PossibleList();
+			GameObject pedestal = Build.Child(other, "award_pedestal", RoomPartPosition.x, RoomPartPosition.y);
+			pedestal.AddComponent<NetworkIdentity>();
+			Build.Child(pedestal.transform, "noumenon").AddComponent<SpriteRenderer>().sprite = Build.Sprite("award_pedestal");
+			Build.Animator(pedestal, NpcStages.ChestController);
+			PedestalForAward gift = pedestal.AddComponent<PedestalForAward>();
+			gift.equip_weight = 40;
+			gift.passive_common_weight = gift.passive_treasure_weight = gift.passive_elf_weight = gift.supply_weight = gift.potion_weight = 12;
+			award.obj_list.Add(pedestal);
+			PossibleChoiceObject.PossibleList born = new PossibleChoiceObject.PossibleList();
+			foreach (PedestalItemBorn.PedestalItemType kind in new[] { PedestalItemBorn.PedestalItemType.Weapon, PedestalItemBorn.PedestalItemType.Armor })
+			{
+				GameObject stand = Build.Child(other, kind.ToString().ToLowerInvariant() + "_pedestal", RoomPartPosition.x - 1.5f * born.obj_list.Count, RoomPartPosition.y);
+				stand.AddComponent<SpriteRenderer>().sprite = Build.Sprite("pedestal");
+				PedestalItemBorn grows = stand.AddComponent<PedestalItemBorn>();
+				grows.itemType = kind;
+				grows.pickup_transform = Build.Child(stand.transform, "pickup", 0f, 0.05f).transform;
+				born.obj_list.Add(stand);
+			}
+			choice.AddComponent<PossibleChoiceObject>().possibleObjs_list = new List<PossibleChoiceObject.PossibleList> { award, born };
+		}
+
+		/// <summary>Half the time, an altar that trades HP for defence.</summary>
+		internal static void DefenceAltar(GameStage stage)
+		{
+			Altar(stage);
+			Altar altar = stage.transform.Find("entity/other/altar").GetComponent<Altar>();
+			altar.alterType = Solvenex.Altar.AltarType.HpToDef;
+			altar.itemIntro = Build.Lang("Give {0} HP for {1} defence.", "献出{0}点生命，换取{1}点防御。");
+			GameObject maybe = Build.Child(stage.transform.Find("entity/other"), "maybe_altar");
+			maybe.AddComponent<NetworkIdentity>();
+			maybe.AddComponent<PossibleSelectObject>().possible_obj = altar.gameObject;
 		}
 
 		/// <summary>A scene item at a place in the stage: its body, its shadow and the area where a hero's
