@@ -234,7 +234,10 @@ namespace Solvenex
             }
 
             // A run plays in the mode its records were saved in (Nightmare only when all chose it).
-            GameDifficultyMode.getSingleton().Mode = ddSystem.gameDataMgr.GetGameMode();
+            if (ddSystem.gameDataMgr.recordMgr_list.Count > 0)
+            {
+                GameDifficultyMode.getSingleton().Mode = ddSystem.gameDataMgr.GetGameMode();
+            }
             StartCoroutine(ShowDifficultyMode());
         }
 
