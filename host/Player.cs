@@ -18,6 +18,7 @@ namespace Solvenex.Host
 			SplashScene.Register();
 			MainMenuScene.Register();
 			GameLobbyScene.Register();
+			TestToolsScene.Register();
 			LoadDataScene.Register();
 			GeniusScene.Register();
 			StartStageScene.Register();
@@ -42,7 +43,7 @@ namespace Solvenex.Host
 		public static void Boot()
 		{
 			Register();
-			SceneManager.LoadScene(FirstScene);
+			SceneManager.LoadScene(TestToolsScene.FirstScene(FirstScene));
 		}
 
 		/// <summary>Runs script lines (see Script) until they end or the program ends; returns what they

@@ -272,6 +272,7 @@ namespace Solvenex.Host
 			Build.Child(system.transform, "NetworkMgr").AddComponent<NetworkMgr>();
 			Build.Child(system.transform, "NetworkMessageReceiver").AddComponent<NetworkMessageReceiver>();
 			Build.Child(system.transform, "KeepSyncRandomSeed").AddComponent<KeepSyncRandomSeed>();
+			TestToolsScene.SystemTools(system);
 		}
 	}
 }

@@ -74,6 +74,7 @@ namespace Solvenex.Host
 			anim.AddComponent<MainMenuAnim>();
 
 			new GameObject("MenuInputCtrl").AddComponent<MenuInputCtrl>();
+			TestToolsScene.MenuTools();
 		}
 
 		/// <summary>The camera tagged MainCamera that DDSystem.Awake asks for.</summary>

@@ -3,7 +3,8 @@
 // order. When a load takes effect: LoadScene at the start of the next frame; LoadSceneAsync at the start
 // of the first later frame where its allowSceneActivation is true. Loads run in the order
 // asked. A load destroys every root object not kept by DontDestroyOnLoad (OnDisable/OnDestroy), runs the
-// builder, gives its objects Awake/OnEnable, raises sceneLoaded, then sends OnLevelWasLoaded(buildIndex);
+// builder, gives its objects Awake/OnEnable, raises sceneLoaded, then sends OnLevelWasLoaded(buildIndex) (not
+// for the program's first scene, as Unity);
 // their Start comes before their first Update, in the same frame.
 using System;
 using System.Collections.Generic;
@@ -94,6 +95,7 @@ namespace UnityEngine.SceneManagement
 		static void Load(string sceneName)
 		{
 			World.DestroySceneObjects();
+			bool first = s_Active.m_BuildIndex < 0;
 			s_Active = new Scene { m_Name = sceneName, m_BuildIndex = s_Order.IndexOf(sceneName) };
 			World.BuildScene(s_Builders[sceneName]);
 			UnityAction<Scene, LoadSceneMode> handler = sceneLoaded;
@@ -108,7 +110,8 @@ namespace UnityEngine.SceneManagement
 					Debug.LogException(e);
 				}
 			}
-			World.SendToAll("OnLevelWasLoaded", s_Active.m_BuildIndex);
+			if (!first)
+				World.SendToAll("OnLevelWasLoaded", s_Active.m_BuildIndex);
 		}
 	}
 }
