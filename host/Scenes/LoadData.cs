@@ -84,6 +84,7 @@ namespace Solvenex.Host
 			gameUI.AddComponent<GameUI>();
 			Text stageName = Build.Text(gameUI.transform, "stage_name", "", 0f, 300f);
 			stageName.gameObject.AddComponent<StageName>().start_stage_name = Build.Lang("The castle gate", "城堡大门");
+			StagesScene.BloodEdge(gameCanvas);
 
 			Transform otherCanvas = Build.Child(uiRoot.transform, "Other_Canvas").transform;
 			Build.Child(otherCanvas, "Dialog");
@@ -190,6 +191,7 @@ namespace Solvenex.Host
 			single.AddComponent<AnimatorCtrlSystem>();
 			single.AddComponent<BeAttackedColorSystem>();
 			single.AddComponent<GameStageCtrl>().level = StageLevel.level_1;
+			single.GetComponent<GameStageCtrl>().ToNextLevel_prefab = StagesScene.ToNextLevelAnim();
 			Build.Child(single.transform, "DebuffMgr").AddComponent<DebuffMgr>();
 			PrefabsInNetwork inNet = Build.Child(single.transform, "PrefabsInNetwork").AddComponent<PrefabsInNetwork>();
 			inNet.monster_prefab = new List<GameObject>();
@@ -239,7 +241,7 @@ namespace Solvenex.Host
 			props.passive_treasure_list = new List<Props>();
 			props.lock_list = new List<Props>();
 			Build.Child(system.transform, "SuppliesMgr").AddComponent<SuppliesMgr>().supplies = new List<Supply>();
-			Build.Child(system.transform, "KeyMgr").AddComponent<KeyMgr>().key_prefab_list = new List<GateKey>();
+			Build.Child(system.transform, "KeyMgr").AddComponent<KeyMgr>().key_prefab_list = new List<GateKey> { StagesScene.GateKey() };
 			SoulMgr souls = Build.Child(system.transform, "SoulMgr").AddComponent<SoulMgr>();
 			souls.soul_prefab = EngineHost.Prefab(SoulPrefab.SoulPath).GetComponent<Soul>();
 			souls.soul_big_prefab = EngineHost.Prefab(SoulPrefab.BigSoulPath).GetComponent<Soul>();

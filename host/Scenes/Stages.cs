@@ -4,9 +4,15 @@
 // (level_N_room_LEFT, _UP, _DOWN: a dead end, left by the way in); the ten boss rooms of the fixed boss chain,
 // each with a "BossStageCtrl" object where the bosses' builder puts its controller, and a way out (to the next
 // level, except on level 4's chain); and the final room. Each has the camera, "stage" (GameStage) with its ways,
-// and GameSceneChange, which moves the heroes in; GameStageCtrl picks where each way out leads as the stage loads.
+// blank views and GameSceneChange, which moves the heroes in; GameStageCtrl picks where each way out leads as the
+// stage loads. A stage's way out to the right opens once its monsters are gone (ExitActiveWhenEnemiesOver); its
+// ways up and down, and a boss room's way out, stand behind gates that open a while after the last monster falls
+// (GateOpenWhenEnemiesOver), except the first stage's way up, behind a locked gate (GateLockedDetector) that the
+// key lying in that stage opens. A stage plays its level's music (AudioBkgMusicPlay); a side room shows its tips
+// (RoomTips). Also the level-change animation (GameStageCtrl.ToNextLevel_prefab) and the gate key.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Networking;
 
 namespace Solvenex.Host
 {
@@ -16,9 +22,22 @@ namespace Solvenex.Host
 		public const float HalfWidth = 8f;
 		public const float HalfHeight = 4f;
 
+		public const string GateController = "Gate";
+		public const string ToNextLevelController = "ToNextLevel";
+		public const string ToNextLevelPath = "UI/ToNextLevel";
+		public const string GateKeyPath = "Key/gate_key";
+
+		/// <summary>The stage with the locked gate (on its way up) and the key lying before it.</summary>
+		public const string LockedGateStage = "level_1_stage_LEFT_Right";
+		public static readonly Vector3 KeyPosition = new Vector3(-3f, 2f, 0f);
+
 		/// <summary>The levels' names, as a stage shows them.</summary>
 		static readonly string[] levelNames = { "The goblin tower", "哥布林塔", "The courtyard", "庭院", "The skull dungeon", "骷髅地牢",
 			"The demon castle", "恶魔城", "The abyss", "深渊" };
+
+		/// <summary>Each level's music (level 5 has none of its own: the castle's goes on).</summary>
+		static readonly AudioCategory[] levelMusic = { AudioCategory.sceneBGM_goblinTower, AudioCategory.sceneBGM_courtyard,
+			AudioCategory.sceneBGM_skullDungeon, AudioCategory.sceneBGM_demonCastle, AudioCategory.sceneBGM_demonCastle };
 
 		/// <summary>The boss rooms: scene name, level, the side the room is entered from, its name, and whether its
 		/// way out leads to the next level.</summary>
@@ -46,7 +65,7 @@ namespace Solvenex.Host
 				foreach (DIR side in new[] { DIR.LEFT, DIR.UP, DIR.DOWN })
 				{
 					DIR entry = side;
-					EngineHost.RegisterScene("level_" + level + "_stage_" + side + "_Right", () => LevelStage(stageLevel, entry));
+					EngineHost.RegisterScene(StageName(stageLevel, side), () => LevelStage(stageLevel, entry));
 					EngineHost.RegisterScene("level_" + level + "_room_" + side, () => SideRoom(stageLevel, entry));
 				}
 			}
@@ -56,6 +75,22 @@ namespace Solvenex.Host
 				EngineHost.RegisterScene((string)boss[0], () => BossRoom(boss));
 			}
 			EngineHost.RegisterScene(FinalRoom, FinalRoomScene);
+
+			EngineHost.RegisterAnimatorStates(GateController,
+				new EngineHost.AnimState("closed", 1f, true),
+				new EngineHost.AnimState("locked", 1f, true),
+				new EngineHost.AnimState("opened", 1f, true),
+				new EngineHost.AnimState("open", 0.5f, false, "opened").Event(0.45f, "HasOpened"),
+				new EngineHost.AnimState("unlock", 0.5f, false, "opened").Event(0.45f, "HasOpened"),
+				new EngineHost.AnimState("close", 0.3f, false, "closed"));
+			EngineHost.RegisterAnimatorStates(ToNextLevelController,
+				new EngineHost.AnimState("idle", 1f, true),
+				new EngineHost.AnimState("stageChange1", 2f, false, "idle").Event(1.95f, "EvtAnimEnd"),
+				new EngineHost.AnimState("stageChange2", 2f, false, "idle").Event(1.95f, "EvtAnimEnd"),
+				new EngineHost.AnimState("stageChange3", 2f, false, "idle").Event(1.95f, "EvtAnimEnd"));
+			EngineHost.RegisterPrefab(ToNextLevelPath, ToNextLevelAnimPrefab);
+			EngineHost.RegisterPrefab(GateKeyPath, GateKeyPrefab);
+			StageContents.Add(LockedGateStage, stage => Object.Instantiate(GateKey()).transform.position = KeyPosition);
 		}
 
 		/// <summary>The scene name a stage of that level and side has (GameStageCtrl's lists name them so).</summary>
@@ -64,37 +99,56 @@ namespace Solvenex.Host
 			return "level_" + ((int)level + 1) + "_stage_" + side + "_Right";
 		}
 
+		/// <summary>The key that opens a locked gate (KeyMgr's catalogue holds it).</summary>
+		public static GateKey GateKey()
+		{
+			return EngineHost.Prefab(GateKeyPath).GetComponent<GateKey>();
+		}
+
+		/// <summary>GameStageCtrl.ToNextLevel_prefab: the level change's picture, one clip per level left.</summary>
+		public static Animator ToNextLevelAnim()
+		{
+			return EngineHost.Prefab(ToNextLevelPath).GetComponent<Animator>();
+		}
+
 		/// <summary>A stage of a level: in from side, out to the right and, up or down, away from the way in (a
 		/// stage entered from the left has both).</summary>
 		static void LevelStage(StageLevel level, DIR side)
 		{
 			string part = side == DIR.LEFT ? "corridor" : side == DIR.UP ? "lower floor" : "upper floor";
 			string partZh = side == DIR.LEFT ? "走廊" : side == DIR.UP ? "下层" : "上层";
-			GameStage stage = Stage(StageName(level, side), level, part, partZh, side);
-			Exit(stage, DIR.RIGHT, false);
+			string scene = StageName(level, side);
+			GameStage stage = Stage(level, side, Build.Lang(levelNames[2 * (int)level] + ": " + part, levelNames[2 * (int)level + 1] + "·" + partZh));
+			Exit(stage, DIR.RIGHT, false).gameObject.AddComponent<ExitActiveWhenEnemiesOver>();
 			if (side != DIR.DOWN)
-				Exit(stage, DIR.DOWN, false);
+				GateOn(Exit(stage, DIR.DOWN, false), Solvenex.Gate.GateType.Closed);
 			if (side != DIR.UP)
-				Exit(stage, DIR.UP, false);
-			Finish(StageName(level, side), stage);
+				GateOn(Exit(stage, DIR.UP, false), scene == LockedGateStage ? Solvenex.Gate.GateType.Locked : Solvenex.Gate.GateType.Closed);
+			Build.Child(stage.transform, "bkg_music").AddComponent<AudioBkgMusicPlay>().bkgMusic_str = levelMusic[(int)level].ToString();
+			Finish(scene, stage);
 		}
 
-		/// <summary>A side room: only the way in, which leads back.</summary>
+		/// <summary>A side room: only the way in, which leads back, and the room's tips.</summary>
 		static void SideRoom(StageLevel level, DIR side)
 		{
 			string name = "level_" + ((int)level + 1) + "_room_" + side;
-			Finish(name, Stage(name, level, "side room", "密室", side));
+			GameStage stage = Stage(level, side, Build.Lang(levelNames[2 * (int)level] + ": side room", levelNames[2 * (int)level + 1] + "·密室"));
+			GameObject tips = Build.Child(stage.transform, "room_tips", 0f, 2f);
+			tips.AddComponent<SpriteRenderer>().sprite = Build.Sprite("room_tips");
+			tips.AddComponent<RoomTips>();
+			tips.AddComponent<RoomTipsUI>();
+			Finish(name, stage);
 		}
 
 		/// <summary>A boss room: the way in, the "BossStageCtrl" object (the bosses' builder adds the controller, the
-		/// bosses and the gold chest's place), and the way out to the right.</summary>
+		/// bosses and the gold chest's place), and the way out to the right behind a gate.</summary>
 		static void BossRoom(object[] boss)
 		{
 			string name = (string)boss[0];
-			GameStage stage = Stage(name, (StageLevel)boss[1], null, null, (DIR)boss[2], (string)boss[3], (string)boss[4]);
+			GameStage stage = Stage((StageLevel)boss[1], (DIR)boss[2], Build.Lang((string)boss[3], (string)boss[4]));
 			GameObject ctrl = new GameObject("BossStageCtrl");
 			Build.Child(ctrl.transform, "born_gold_chest_pos", 2f, 0f);
-			Exit(stage, DIR.RIGHT, (bool)boss[5]);
+			GateOn(Exit(stage, DIR.RIGHT, (bool)boss[5]), Solvenex.Gate.GateType.Closed);
 			Finish(name, stage);
 		}
 
@@ -102,28 +156,49 @@ namespace Solvenex.Host
 		/// room's own builder.</summary>
 		static void FinalRoomScene()
 		{
-			Finish(FinalRoom, Stage(FinalRoom, StageLevel.level_4, null, null, DIR.LEFT, "The duke's secret room", "公爵密室"));
+			Finish(FinalRoom, Stage(StageLevel.level_4, DIR.LEFT, Build.Lang("The duke's secret room", "公爵密室")));
 		}
 
-		/// <summary>The camera and "stage" of a level's level (named "level name: part"), or with a name of its own,
-		/// entered from side.</summary>
-		static GameStage Stage(string scene, StageLevel level, string part, string partZh, DIR side, string english = null,
-			string chinese = null)
+		/// <summary>The camera, and "stage" of a level, entered from side, with its blank views.</summary>
+		static GameStage Stage(StageLevel level, DIR side, DictionaryOfGameLanguageAndString shownName)
 		{
 			LoadDataScene.GameCamera();
-			int l = (int)level;
-			if (english == null)
-			{
-				english = levelNames[2 * l] + ": " + part;
-				chinese = levelNames[2 * l + 1] + "·" + partZh;
-			}
-			GameStage stage = LoadDataScene.Stage("stage", Build.Lang(english, chinese));
+			GameStage stage = LoadDataScene.Stage("stage", shownName);
 			stage.level = level;
 			stage.camera_min_x = -HalfWidth;
 			stage.camera_max_x = HalfWidth;
 			stage.camera_min_y = -HalfHeight;
+			stage.up_ground_y = HalfHeight;
 			stage.entry_way = Way(stage, "entry_way", side);
+			Views(stage.transform, level);
 			return stage;
+		}
+
+		/// <summary>The blank parallax layers, the nearby one with the walls at the stage's ends; under the sky
+		/// (the courtyard) also the sky and the view outside.</summary>
+		static void Views(Transform stage, StageLevel level)
+		{
+			Transform views = Build.Child(stage, "views").transform;
+			View<DistantView>(views, "distant_view").width = 4f * HalfWidth;
+			View<MiddleView>(views, "middle_view").width = 3f * HalfWidth;
+			NearbyView nearby = View<NearbyView>(views, "nearby_view");
+			nearby.width = 2f * HalfWidth + 4f;
+			nearby.height = 2f * HalfHeight;
+			if (level != StageLevel.level_2)
+				return;
+			View<SkyView>(views, "sky_view").width = 4f * HalfWidth;
+			StageOutsideView outside = View<StageOutsideView>(views, "outside_view");
+			outside.outside_sky = View<Transform>(outside.transform, "outside_sky").gameObject;
+			outside.outside_tree = View<Transform>(outside.transform, "outside_tree").gameObject;
+			outside.sky_move_speed_factor = 0.9f;
+			outside.tree_move_speed_factor = 0.5f;
+		}
+
+		static T View<T>(Transform parent, string name) where T : Component
+		{
+			GameObject view = Build.Child(parent, name);
+			view.AddComponent<SpriteRenderer>().sprite = Build.Sprite(name);
+			return view.GetComponent<T>() ?? view.AddComponent<T>();
 		}
 
 		/// <summary>A way out toward dir.</summary>
@@ -141,14 +216,46 @@ namespace Solvenex.Host
 		{
 			Vector2 toward = new Vector2(dir == DIR.LEFT ? -1f : dir == DIR.RIGHT ? 1f : 0f, dir == DIR.UP ? 1f : dir == DIR.DOWN ? -1f : 0f);
 			GameObject go = Build.Child(stage.transform, name, toward.x * HalfWidth, toward.y * HalfHeight);
-			BoxCollider2D area = go.AddComponent<BoxCollider2D>();
-			area.isTrigger = true;
-			area.offset = toward * 0.8f;
-			area.size = toward.x != 0f ? new Vector2(0.5f, 2f) : new Vector2(2f, 0.5f);
+			Trigger(go, toward.x != 0f ? new Vector2(0.5f, 2f) : new Vector2(2f, 0.5f)).offset = toward * 0.8f;
 			StageWay way = go.AddComponent<StageWay>();
 			way.wayType = StageWayType.StageExit;
 			way.inputToMove = dir;
 			return way;
+		}
+
+		/// <summary>A gate before the way: it lets no one through until it has opened. A closed one opens a while
+		/// after the stage's monsters are gone; a locked one opens for a hero with a key who stands before it and
+		/// presses the pick-up key.</summary>
+		static Gate GateOn(StageWay way, Gate.GateType type)
+		{
+			GameObject go = Build.Child(way.transform.parent, way.name + "_gate", way.transform.localPosition.x, way.transform.localPosition.y);
+			go.AddComponent<NetworkIdentity>();
+			go.AddComponent<SpriteRenderer>().sprite = Build.Sprite("gate");
+			Build.Animator(go, GateController);
+			GameObject block = Build.Child(go.transform, "move_collide");
+			block.tag = "move_collider";
+			Gate gate = go.AddComponent<Gate>();
+			gate.stageWay = way;
+			gate.gateType = type;
+			gate.move_collide = block.AddComponent<BoxCollider2D>();
+			gate.move_collide.size = way.GetComponent<BoxCollider2D>().size;
+			gate.move_collide.offset = way.GetComponent<BoxCollider2D>().offset;
+			if (type == Solvenex.Gate.GateType.Locked)
+			{
+				Vector2 before = way.GetComponent<BoxCollider2D>().offset * -1f;
+				Trigger(Build.Child(go.transform, "locked_detector", before.x, before.y), new Vector2(2f, 1f)).gameObject.AddComponent<GateLockedDetector>();
+			}
+			else
+				go.AddComponent<GateOpenWhenEnemiesOver>();
+			return gate;
+		}
+
+		static BoxCollider2D Trigger(GameObject go, Vector2 size)
+		{
+			BoxCollider2D area = go.AddComponent<BoxCollider2D>();
+			area.isTrigger = true;
+			area.size = size;
+			return area;
 		}
 
 		/// <summary>GameSceneChange, then the parts the other builders add to this scene.</summary>
@@ -156,6 +263,48 @@ namespace Solvenex.Host
 		{
 			new GameObject("GameSceneChange").AddComponent<GameSceneChange>();
 			StageContents.Fill(scene, stage);
+		}
+
+		/// <summary>The level change's picture: it follows the camera; at the end of its clip it moves the game on
+		/// to the next level (EvtAnimEnd).</summary>
+		static GameObject ToNextLevelAnimPrefab()
+		{
+			GameObject go = new GameObject("ToNextLevel");
+			go.AddComponent<SpriteRenderer>().sprite = Build.Sprite("to_next_level");
+			Build.Animator(go, ToNextLevelController);
+			go.AddComponent<ToNextLevelAnim>();
+			return go;
+		}
+
+		/// <summary>"BloodEdg", the red edge of the game screen (clear while the heroes are well), which the level
+		/// change hides with the game's UI.</summary>
+		internal static void BloodEdge(Transform gameCanvas)
+		{
+			GameObject edge = Build.Child(gameCanvas, "BloodEdg");
+			edge.AddComponent<RectTransform>();
+			Build.Image(edge.transform, "edg", "blood_edge");
+			edge.AddComponent<BloodEdg>();
+		}
+
+		/// <summary>The gate key: an item lying on the ground that a hero picks up with the pick-up key; it goes
+		/// to the hero's key count, not the bag.</summary>
+		static GameObject GateKeyPrefab()
+		{
+			GameObject go = new GameObject("gate_key");
+			go.AddComponent<NetworkIdentity>();
+			Build.Child(go.transform, "noumenon").AddComponent<SpriteRenderer>().sprite = Build.Sprite("gate_key");
+			Trigger(Build.Child(go.transform, "shadow"), new Vector2(0.3f, 0.1f));
+			Trigger(Build.Child(go.transform, "pickup_area"), new Vector2(0.6f, 0.4f)).gameObject.AddComponent<ItemCollideConfirmPickup>();
+			GateKey key = go.AddComponent<GateKey>();
+			key.itemName = "gate_key";
+			key.icon = Build.Sprite("gate_key");
+			key.itemNameForShow = Build.Lang("Gate key", "门钥匙");
+			key.intro = Build.Lang("Opens a locked gate.", "能打开一扇锁着的门。");
+			key.pickupDialog = Build.Lang("A key!", "一把钥匙！");
+			key.m_dropConditions = new DropConditions();
+			go.AddComponent<DropEntity>();
+			go.AddComponent<ItemOnGround>();
+			return go;
 		}
 	}
 }
