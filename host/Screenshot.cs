@@ -45,9 +45,9 @@ namespace Solvenex.Host
 				i = j;
 			}
 			foreach (Hero hero in Object.FindObjectsOfType<Hero>())
-				sb.Append(CreatureLine("hero", hero).TrimEnd('\n')).Append(HeroState(hero)).Append('\n');
+				sb.Append(CreatureLine("hero", hero).TrimEnd('\n')).Append(HeroState(hero)).Append(MonsterKinds.Seen(hero)).Append('\n');
 			foreach (Monster monster in Object.FindObjectsOfType<Monster>())
-				sb.Append(CreatureLine("monster", monster));
+				sb.Append(CreatureLine("monster", monster).TrimEnd('\n')).Append(MonsterKinds.Seen(monster)).Append('\n');
 			return sb.ToString();
 		}
 

@@ -30,7 +30,7 @@ namespace Solvenex.Host
 
 		/// <summary>A monster controller's states: idle first, the attack given, and the moves, hits, falls
 		/// and death MonsterAnim plays; IsDead 1 stands a fallen monster up, 2 lays it down dead.</summary>
-		static EngineHost.AnimState[] States(EngineHost.AnimState attack)
+		internal static EngineHost.AnimState[] States(EngineHost.AnimState attack)
 		{
 			return new[]
 			{
@@ -75,7 +75,7 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>A monster of that name on the controller of that name, its body of that size.</summary>
-		static GameObject Monster(string name, string controller, Vector2 body)
+		internal static GameObject Monster(string name, string controller, Vector2 body)
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<NetworkIdentity>();

@@ -190,7 +190,7 @@ namespace Solvenex.Host
 			single.AddComponent<AnimatorCtrlSystem>();
 			single.AddComponent<BeAttackedColorSystem>();
 			single.AddComponent<GameStageCtrl>().level = StageLevel.level_1;
-			Build.Child(single.transform, "DebuffMgr").AddComponent<DebuffMgr>();
+			Flying.Debuffs(Build.Child(single.transform, "DebuffMgr").AddComponent<DebuffMgr>());
 			PrefabsInNetwork inNet = Build.Child(single.transform, "PrefabsInNetwork").AddComponent<PrefabsInNetwork>();
 			inNet.monster_prefab = new List<GameObject>();
 			inNet.other_entity_prefab = new List<GameObject>();
@@ -218,7 +218,7 @@ namespace Solvenex.Host
 			EquipmentPrefabs.Skills(actions.transform);
 			actions.AddComponent<ActionMgr>();
 
-			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = HitEffects.List();
+			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = Flying.WithEffects(HitEffects.List());
 			PotionMgr potions = Build.Child(system.transform, "PotionMgr").AddComponent<PotionMgr>();
 			potions.potion_prefab_list = new List<Potion>();
 			potions.positive_prefab_list = new List<Potion>();
