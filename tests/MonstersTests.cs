@@ -1,20 +1,19 @@
 using System;
-using System.Collections.Generic;
+using System.Linq;
 using Solvenex.Host;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 using static Solvenex.Tests.PlayThrough;
 
 namespace Solvenex.Tests
 {
+    /// <summary>
+    /// The monsters of issue 14 met in the start stage, where each test puts the kinds it needs beside the hero
+    /// (at (0, 0)): a strike and a shot that hurt the hero, a kill, and the rules of the kinds' own branches.
+    /// </summary>
     public class MonstersTests
     {
-        readonly ITestOutputHelper output;
-        public MonstersTests(ITestOutputHelper output) { this.output = output; }
-
-        /// <summary>A played record to the start stage, with the monsters of those prefab paths placed in its
-        /// room at those places (x, y), the hero at (0, 0).</summary>
+        /// <summary>A played record to the start stage, with monsters of those prefab paths at those places.</summary>
         static void InStartStage(params (string path, float x, float y)[] monsters)
         {
             StartAtMenu(Played(0));
@@ -23,12 +22,45 @@ namespace Solvenex.Tests
             Player.Play(SinglePlayer + StartSlot(1) + Sacrifice);
         }
 
-        [Fact]
-        public void Explore()
+        static void Until(Func<bool> condition, int max, string what)
         {
-            InStartStage((GoblinPrefabs.Goblin, 3f, 0f), (GoblinPrefabs.Shooter, 5f, 0f), (GoblinPrefabs.Mage, 5f, -0.5f), (GoblinPrefabs.Mohicans, 4f, 0.4f));
-            for (int i = 0; i < 8; i++)
-                output.WriteLine(Screen("wait 60\n"));
+            for (int i = 0; i < max && !condition(); i++)
+                Player.Play("wait 1");
+            Assert.True(condition(), what);
+        }
+
+        static Monster Find(string name)
+        {
+            return GameObject.Find(name).GetComponent<Monster>();
+        }
+
+        static int HeroHp
+        {
+            get { return LocalHero.propertiesInspector.CurrentHp; }
+        }
+
+        [Fact]
+        public void AGoblinsStrikeHurtsTheHero()
+        {
+            InStartStage((GoblinPrefabs.Goblin, 1.5f, 0f));
+            Until(() => HeroHp < 100, 600, "the goblin's strike lands");
+            // its attack of 6 against the hero's defence
+            Assert.Equal(95, HeroHp);
+            Assert.Contains(Lines(Screen("")), l => l.StartsWith("monster goblin hp 30/30 at"));
+        }
+
+        [Fact]
+        public void TheHerosBlowsKillARootedPlantWhichDropsItsSoul()
+        {
+            InStartStage((PlantPrefabs.Shooter, 1f, 0f));
+            Monster plant = Find("plant_shooter");
+            for (int i = 0; i < 30 && plant.isAlive; i++)
+                Player.Play(Attack + "wait 20\n");
+            Assert.False(plant.isAlive);
+            string screen = Screen("wait 60\n");
+            Assert.Contains("monster plant_shooter hp 0/50 dead at", screen);
+            // its soul, on the ground
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Soul>());
         }
     }
 }

@@ -74,15 +74,15 @@ namespace Solvenex.Host
 			EngineHost.RegisterPrefab(Shooter, () => Caster<AI_Goblin_Shooter>("goblin_shooter", "GoblinShooter", Flying.Arrow, 600));
 			EngineHost.RegisterPrefab(Gate, GateKind);
 
-			Place("level_1_stage_LEFT_Right", Goblin, 6f, 0f);
-			Place("level_1_stage_LEFT_Right", Shooter, 9f, 0.6f);
-			Place("level_1_stage_UP_Right", Berserker, 8f, 0f);
-			Place("level_1_stage_UP_Right", Mage, 10f, -0.6f);
-			Place("level_1_stage_UP_Right", Drummer, 11f, 0.4f);
-			Place("level_1_stage_DOWN_Right", Mohicans, 7f, 0f);
-			Place("level_1_stage_DOWN_Right", Giant, 11f, 0f);
-			Place("level_1_room_UP", Gate, 6f, 1f);
-			Place("level_2_stage_LEFT_Right", ChaosMage, 9f, -0.6f);
+			Place("level_1_stage_LEFT_Right", Goblin, 3f, 0f);
+			Place("level_1_stage_LEFT_Right", Shooter, 5f, 1f);
+			Place("level_1_stage_UP_Right", Berserker, 4f, 0f);
+			Place("level_1_stage_UP_Right", Mage, 5f, -1f);
+			Place("level_1_stage_UP_Right", Drummer, 6f, 1f);
+			Place("level_1_stage_DOWN_Right", Mohicans, 3f, 0f);
+			Place("level_1_stage_DOWN_Right", Giant, 5f, 0f);
+			Place("level_1_room_UP", Gate, 4f, 1f);
+			Place("level_2_stage_LEFT_Right", ChaosMage, 5f, -1f);
 			StageContents.Add("level_1_room_DOWN", BomberCorner);
 			StageContents.Add("level_1_room_LEFT", ChairPusher);
 		}
@@ -132,13 +132,13 @@ namespace Solvenex.Host
 		/// <summary>A bomber with its bomb pile behind it and the mortar it carries the bombs to.</summary>
 		static void BomberCorner(GameStage stage)
 		{
-			AI_Goblin_Bomber ai = Spawn(stage, Bomber, 8f, 0f).GetComponent<AI_Goblin_Bomber>();
-			GameObject bombs = Build.Child(stage.other_layer, "bombs", 10f, 0.5f);
+			AI_Goblin_Bomber ai = Spawn(stage, Bomber, 3f, 0f).GetComponent<AI_Goblin_Bomber>();
+			GameObject bombs = Build.Child(stage.other_layer, "bombs", 5f, 0.5f);
 			bombs.AddComponent<SpriteRenderer>().sprite = Build.Sprite("bombs");
 			Build.Animator(bombs, "Bombs");
 			ai.bombs = bombs.transform;
 
-			GameObject mortar = Build.Child(stage.other_layer, "mortar", 6f, -0.5f);
+			GameObject mortar = Build.Child(stage.other_layer, "mortar", 1f, -0.5f);
 			mortar.AddComponent<NetworkIdentity>();
 			Build.Animator(mortar, "Mortar");
 			mortar.AddComponent<Entity>();
@@ -154,8 +154,8 @@ namespace Solvenex.Host
 		/// <summary>A goblin behind a chair, which it pushes at the first hero it sees.</summary>
 		static void ChairPusher(GameStage stage)
 		{
-			GameObject goblin = Spawn(stage, Goblin, 8f, 0f);
-			GameObject chair = Build.Child(stage.other_layer, "chair", 7.4f, 0f);
+			GameObject goblin = Spawn(stage, Goblin, 4f, 0f);
+			GameObject chair = Build.Child(stage.other_layer, "chair", 3.4f, 0f);
 			chair.AddComponent<SpriteRenderer>().sprite = Build.Sprite("chair");
 			AI_PushChair push = goblin.AddComponent<AI_PushChair>();
 			push.chair = chair.transform;

@@ -6,6 +6,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+// the tests place kinds in a stage of their own
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace Solvenex.Host
 {
 	internal static class MonsterKinds
@@ -22,6 +25,8 @@ namespace Solvenex.Host
 		{
 			Flying.Register();
 			GoblinPrefabs.Register();
+			BeastPrefabs.Register();
+			PlantPrefabs.Register();
 		}
 
 		/// <summary>The names of MonsterPrefabs.States' states, in its order (the attack given in between).</summary>
@@ -82,7 +87,12 @@ namespace Solvenex.Host
 			data.Attack_Dis = reach;
 			foreach (string action in new[] { "attack1", "attack2", "skill", "dashAttack" })
 				data.Attack_Data.Add(new MonsterData.ActionData { action = action, damage_width = 0.4f, hardValue = 2 });
-			go.transform.Find("noumenon/damageObject").localPosition = new Vector3(body.x / 2f, 0.2f, 0f);
+			// the hit box reaches from the body's front to the kind's reach
+			Transform damage = go.transform.Find("noumenon/damageObject");
+			damage.localPosition = new Vector3(body.x / 2f, 0.2f, 0f);
+			BoxCollider2D box = damage.GetComponent<BoxCollider2D>();
+			box.size = new Vector2(reach / 100f, 0.4f);
+			box.offset = new Vector2((reach / 100f - body.x) / 2f, 0f);
 			go.GetComponent<Monster>().m_dropSoulNum = souls;
 			go.AddComponent<T>();
 			return go;

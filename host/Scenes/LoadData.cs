@@ -196,6 +196,7 @@ namespace Solvenex.Host
 			inNet.other_entity_prefab = new List<GameObject>();
 			inNet.character_summon_prefab = new List<GameObject>();
 			inNet.character_skill_prefab = new List<GameObject>();
+			PlantPrefabs.Animals(inNet);
 			Build.Child(single.transform, "PrefabsNotInNetwork").AddComponent<PrefabsNotInNetwork>();
 
 			EquipmentMgr equipment = Build.Child(system.transform, "EquipmentMgr").AddComponent<EquipmentMgr>();
