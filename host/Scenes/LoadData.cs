@@ -192,12 +192,13 @@ namespace Solvenex.Host
 			single.AddComponent<BeAttackedColorSystem>();
 			single.AddComponent<GameStageCtrl>().level = StageLevel.level_1;
 			single.GetComponent<GameStageCtrl>().ToNextLevel_prefab = StagesScene.ToNextLevelAnim();
-			Build.Child(single.transform, "DebuffMgr").AddComponent<DebuffMgr>();
+			Flying.Debuffs(Build.Child(single.transform, "DebuffMgr").AddComponent<DebuffMgr>());
 			PrefabsInNetwork inNet = Build.Child(single.transform, "PrefabsInNetwork").AddComponent<PrefabsInNetwork>();
 			inNet.monster_prefab = new List<GameObject>();
 			inNet.other_entity_prefab = new List<GameObject>();
 			inNet.character_summon_prefab = new List<GameObject>();
 			inNet.character_skill_prefab = new List<GameObject>();
+			PlantPrefabs.Animals(inNet);
 			Build.Child(single.transform, "PrefabsNotInNetwork").AddComponent<PrefabsNotInNetwork>();
 
 			EquipmentMgr equipment = Build.Child(system.transform, "EquipmentMgr").AddComponent<EquipmentMgr>();
@@ -220,7 +221,7 @@ namespace Solvenex.Host
 			EquipmentPrefabs.Skills(actions.transform);
 			actions.AddComponent<ActionMgr>();
 
-			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = HitEffects.List();
+			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = Flying.WithEffects(HitEffects.List());
 			PotionMgr potions = Build.Child(system.transform, "PotionMgr").AddComponent<PotionMgr>();
 			potions.potion_prefab_list = new List<Potion>();
 			potions.positive_prefab_list = new List<Potion>();
