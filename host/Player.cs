@@ -35,6 +35,7 @@ namespace Solvenex.Host
 			TutorUIPrefab.Register();
 			DamageValuePrefab.Register();
 			HitEffects.Register();
+			BossRooms.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>

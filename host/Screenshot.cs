@@ -16,6 +16,9 @@ namespace Solvenex.Host
 		const float HalfWidth = 960f;
 		const float HalfHeight = 540f;
 
+		/// <summary>The sprite name of a bar (an hp bar): the screen shows its fill.</summary>
+		public const string BarSprite = "bar";
+
 		sealed class Item
 		{
 			public float Y;
@@ -64,6 +67,8 @@ namespace Solvenex.Host
 				Image image = t.GetComponent<Image>();
 				if (image != null && image.enabled && Named(image.sprite, Build.BackgroundSprite))
 					items.Clear();
+				if (image != null && image.enabled && Named(image.sprite, BarSprite))
+					items.Add(new Item { Y = p.y, Text = t.name + " [" + new string('#', Mathf.RoundToInt(image.fillAmount * 10f)) + new string('-', 10 - Mathf.RoundToInt(image.fillAmount * 10f)) + "]" });
 				Text text = t.GetComponent<Text>();
 				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
 				{

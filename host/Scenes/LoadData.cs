@@ -100,6 +100,7 @@ namespace Solvenex.Host
 			GeniusScene.GeniusUI(recordCanvas);
 
 			MainMenuScene.OffLineUI(uiRoot.transform);
+			BossUI.Add(uiRoot.transform);
 		}
 
 		/// <summary>The game-over menu, below the screen until every hero is down: the restart entry with

@@ -182,7 +182,8 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Messages.Broadcast(this, methodName, parameter, true, options); }
 
 		/// <summary>The first active live object with that name, or, for a path "a/b/c", an object c whose
-		/// parent is b whose parent is a ("/a/b" asks a to be a root object).</summary>
+		/// parent is b whose parent is a ("/a/b" asks a to be a root object). The objects of a scene being built
+		/// are found too, as a scene's objects are in Unity while it loads.</summary>
 		public static GameObject Find(string name)
 		{
 			if (name == null)
@@ -190,7 +191,7 @@ namespace UnityEngine
 			string[] parts = name.Split('/');
 			bool rooted = name.StartsWith("/");
 			int first = rooted ? 1 : 0;
-			foreach (GameObject go in World.LiveObjects())
+			foreach (GameObject go in World.LiveObjects(true))
 			{
 				if (!go.activeInHierarchy || go.name != parts[parts.Length - 1])
 					continue;

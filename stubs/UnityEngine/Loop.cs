@@ -46,12 +46,12 @@ namespace UnityEngine
 			s_FixedAccumulator = 0.0;
 		}
 
-		internal static IEnumerable<GameObject> LiveObjects()
+		internal static IEnumerable<GameObject> LiveObjects(bool withBuilding = false)
 		{
 			for (int i = 0; i < s_Objects.Count; i++)
 			{
 				GameObject go = s_Objects[i];
-				if (!go.m_Destroyed && !go.m_Pending)
+				if (!go.m_Destroyed && (!go.m_Pending || withBuilding))
 					yield return go;
 			}
 		}

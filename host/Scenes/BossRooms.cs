@@ -1,0 +1,95 @@
+// What the boss rooms (StagesScene's rooms) hold: on their "BossStageCtrl" object the room's BossStageCtrl (the
+// intro's timers: the camera turns to the boss, the boss's own opening, the painting, then the heroes get their
+// input back; when the bosses are dead the gold chest falls at the place Boss_GoldChestPosition keeps away from
+// the boss) and BossStageUI (the boss list and its art for the boss screen); the bosses in the monster layer; and
+// a gate before the way out that GateOpenWhenBossDie opens once the boss is dead.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Networking;
+
+namespace Solvenex.Host
+{
+	internal static class BossRooms
+	{
+		public const string GateController = "BossGate";
+
+		public static void Register()
+		{
+			BossUI.Register();
+			BossPrefabs.Register();
+			EngineHost.RegisterAnimatorStates(GateController,
+				new EngineHost.AnimState("closed", 1f, true),
+				new EngineHost.AnimState("open", 0.5f, false, "opened").Event(0.45f, "HasOpened"),
+				new EngineHost.AnimState("opened", 1f, true));
+			StageContents.Add("boss_devil_spider", stage => Room(stage, Boss(stage, BossPrefabs.DevilSpiderPath, 5f, 0f)));
+		}
+
+		/// <summary>A boss of the prefab at that path, in the stage's monster layer, facing the way in.</summary>
+		internal static Monster Boss(GameStage stage, string path, float x, float y)
+		{
+			GameObject boss = Object.Instantiate(EngineHost.Prefab(path));
+			boss.name = EngineHost.Prefab(path).name;
+			boss.transform.SetParent(stage.monster_layer);
+			boss.transform.position = new Vector3(x, y, 0f);
+			boss.transform.localScale = new Vector3(1f, 1f, -1f);
+			return boss.GetComponent<Monster>();
+		}
+
+		/// <summary>The room's controller and boss screen for these bosses, the gold chest's place and the
+		/// gate of the way out.</summary>
+		internal static BossStageCtrl Room(GameStage stage, params Monster[] bosses)
+		{
+			GameObject go = GameObject.Find("BossStageCtrl") ?? new GameObject("BossStageCtrl");
+			if (go.GetComponent<NetworkIdentity>() == null)
+				go.AddComponent<NetworkIdentity>();
+			BossStageUI ui = go.AddComponent<BossStageUI>();
+			ui.boss_list = new List<Monster>(bosses);
+			ui.boss_portrait_list = Build.Sprite("boss_portrait");
+			ui.boss_portrait_pos_list = new Vector2(-100f, 0f);
+			ui.boss_intro = Build.Sprite(bosses[0].name + "_intro");
+			ui.boss_painting = Build.Sprite(bosses[0].name + "_painting");
+			BossStageCtrl ctrl = go.AddComponent<BossStageCtrl>();
+			ctrl.boss_list = new List<Monster>(bosses);
+			ctrl.gold_chest_prefab = EngineHost.Prefab(BossPrefabs.GoldChestPath);
+			ctrl.isNeed_boss_enter_InputCtrl = true;
+			ctrl.can_show_boss_start_anim_timer = 1f;
+			ctrl.can_show_boss_painting_timer = 1.5f;
+			ctrl.cam_reset_timer = 1f;
+			ctrl.recover_input_timer = 0.5f;
+			ctrl.isNeed_boss_die_InputCtrl = true;
+			ctrl.boss_die_recover_input_timer = 2f;
+			ctrl.born_gold_chest_timer = 1.5f;
+
+			Transform chestPos = go.transform.Find("born_gold_chest_pos") ?? Build.Child(go.transform, "born_gold_chest_pos").transform;
+			ctrl.born_gold_chest_pos = chestPos;
+			Boss_GoldChestPosition keepAway = chestPos.gameObject.AddComponent<Boss_GoldChestPosition>();
+			keepAway.boss = bosses[0].transform;
+			keepAway.chest_min_away_boss_dist = 3f;
+			keepAway.goldChestPos_list = new List<Transform>
+			{
+				Build.Child(go.transform, "chest_place_left", -3f, 0f).transform,
+				Build.Child(go.transform, "chest_place_right", 3f, 0f).transform
+			};
+
+			foreach (StageWay way in stage.exit_ways)
+			{
+				if (way.inputToMove == DIR.RIGHT)
+					Gate(way, bosses[0]);
+			}
+			return ctrl;
+		}
+
+		/// <summary>A closed gate before the way, opened when the boss dies.</summary>
+		static void Gate(StageWay way, Monster boss)
+		{
+			GameObject go = Build.Child(way.transform, "boss_gate");
+			go.AddComponent<NetworkIdentity>();
+			go.AddComponent<SpriteRenderer>().sprite = Build.Sprite("gate");
+			Build.Animator(go, GateController);
+			Gate gate = go.AddComponent<Gate>();
+			gate.stageWay = way;
+			gate.gateType = Solvenex.Gate.GateType.Closed;
+			go.AddComponent<GateOpenWhenBossDie>().boss = boss;
+		}
+	}
+}
