@@ -48,6 +48,12 @@ namespace Solvenex.Host
 				sb.Append(CreatureLine("hero", hero).TrimEnd('\n')).Append(HeroState(hero)).Append('\n');
 			foreach (Monster monster in Object.FindObjectsOfType<Monster>())
 				sb.Append(CreatureLine("monster", monster));
+			foreach (Solvenex.Item item in Object.FindObjectsOfType<Solvenex.Item>())
+			{
+				if (!item.isPickup && item.owner == null && (object)item.transform.parent != null)
+					sb.Append(string.Format(CultureInfo.InvariantCulture, "item {0} at ({1:0.0}, {2:0.0})\n",
+						item.GetItemName(), item.transform.position.x, item.transform.position.y));
+			}
 			return sb.ToString();
 		}
 
@@ -62,7 +68,7 @@ namespace Solvenex.Host
 				if (image != null && image.enabled && Named(image.sprite, Build.BackgroundSprite))
 					items.Clear();
 				Text text = t.GetComponent<Text>();
-				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text) && text.color.a > 0f)
 				{
 					Color c = text.color;
 					bool grey = c.r == c.g && c.g == c.b && c.r < 0.9f;
@@ -72,9 +78,29 @@ namespace Solvenex.Host
 				Toggle toggle = t.GetComponent<Toggle>();
 				if (toggle != null)
 					items.Add(new Item { Y = p.y, Text = toggle.isOn ? "[x]" : "[ ]" });
+				if (t.GetComponent<BagUI>() != null)
+					items.Add(new Item { Y = p.y, Text = BagLine(t.GetComponent<BagUI>()) });
 			}
 			for (int i = 0; i < t.childCount; i++)
-				Walk(t.GetChild(i), marked, items);
+			{
+				if (t.GetChild(i).GetComponent<UIBagItemUnit>() == null)
+					Walk(t.GetChild(i), marked, items);
+			}
+		}
+
+		/// <summary>The bag ring from left to right: each item's picture and count, the middle one (the
+		/// item in hand) after "> ".</summary>
+		static string BagLine(BagUI bag)
+		{
+			List<UIBagItemUnit> slots = new List<UIBagItemUnit>(bag.item_list);
+			slots.Sort((a, b) => a.transform.localPosition.x.CompareTo(b.transform.localPosition.x));
+			StringBuilder sb = new StringBuilder("bag");
+			for (int i = 0; i < slots.Count; i++)
+			{
+				if (slots[i].icon_sprite.enabled)
+					sb.Append(i == slots.Count / 2 ? "  > " : "  ").Append(slots[i].icon_sprite.sprite.name).Append(slots[i].num_text.text.Length > 0 ? " x" + slots[i].num_text.text : "");
+			}
+			return sb.ToString();
 		}
 
 		/// <summary>The texts of the entries whose highlight mark is shown: the text on the mark's parent,

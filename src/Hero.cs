@@ -40,11 +40,19 @@ namespace Solvenex
         [System.NonSerialized]
         public Hero another_dying_hero;                                         // 正在救的队友
 
-        // 焦点：碰撞检测设置，拾取键使用
-        [System.NonSerialized]
-        public Item FocusItemOnGround;
-        [System.NonSerialized]
-        public SceneItem FocusSceneItem;
+        // 焦点：碰撞检测设置，拾取键使用；地上的物品和场景物品的提示框跟着焦点显示和隐藏
+        public Item FocusItemOnGround
+        {
+            get { return m_focusItemOnGround; }
+            set { m_focusItemOnGround = value; ShowFocusTips(value); }
+        }
+        public SceneItem FocusSceneItem
+        {
+            get { return m_focusSceneItem; }
+            set { m_focusSceneItem = value; ShowFocusTips(value); }
+        }
+        private Item m_focusItemOnGround;
+        private SceneItem m_focusSceneItem;
         [System.NonSerialized]
         public Npc FocusNpc;
         [System.NonSerialized]
@@ -574,6 +582,16 @@ namespace Solvenex
         #endregion
 
         #region 拾取与交互
+
+        void ShowFocusTips(MonoBehaviour focus)
+        {
+            if (null == uiMgr || null == uiMgr.tipBoxMgr)
+                return;
+            if (null != focus)
+                uiMgr.tipBoxMgr.ShowTips(this, focus);
+            else if (null == m_focusItemOnGround && null == m_focusSceneItem)
+                uiMgr.tipBoxMgr.HideTips(this);
+        }
 
         /// <summary>
         /// 拾取键：地上的物品，场景物品，npc，锁着的门，倒下的队友，按这个顺序

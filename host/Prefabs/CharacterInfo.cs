@@ -40,6 +40,7 @@ namespace Solvenex.Host
 				UIBagItemUnit unit = Build.Child(bag.transform, "item" + i, 110f * i, 0f).AddComponent<UIBagItemUnit>();
 				unit.bg_sprite = Build.Image(unit.transform, "bg", "bag_slot");
 				unit.icon_sprite = Build.Image(unit.transform, "icon", "bag_item");
+				unit.icon_sprite.enabled = false;
 				unit.num_text = Build.Text(unit.transform, "num", "", 30f, -30f);
 				bagUI.item_list.Add(unit);
 			}
@@ -53,7 +54,9 @@ namespace Solvenex.Host
 		/// the treasures page.</summary>
 		static void Properties(Transform panel)
 		{
-			GameObject properties = Build.Child(panel, "properties", 0f, 5000f);
+			// above the screen, where PropertiesUI slides it back to when hidden; a page is 215 below it when
+			// shown, and the pages' contents 250 to 650 above that, so that they all slide out of sight
+			GameObject properties = Build.Child(panel, "properties", 0f, 560f);
 			properties.AddComponent<RectTransform>();
 			properties.AddComponent<PropertiesUI>();
 
@@ -65,6 +68,7 @@ namespace Solvenex.Host
 			statsUI.attribute_string_list = Build.Langs("HP", "生命", "Defence", "防御", "Attack", "攻击", "Critical", "暴击",
 				"Weapon", "武器", "Skill", "技能", "Cooldown", "冷却", "Armour", "护甲", "Speed", "速度");
 			statsUI.attribute_text_list = new List<Text>();
+			Build.At(stats.transform, "scroll_rect").transform.localPosition = new Vector3(0f, 450f, 0f);
 			Transform grid = Build.At(stats.transform, "scroll_rect/grid").transform;
 			for (int i = 0; i < rows.Length; i++)
 			{
@@ -79,13 +83,14 @@ namespace Solvenex.Host
 			itemsUI.press_string = Build.Lang("Press", "按下");
 			itemsUI.action_1_string = Build.Lang("to use", "使用");
 			itemsUI.action_2_string = Build.Lang("to drop", "丢弃");
-			Build.Child(items.transform, "item_list");
+			Build.Child(items.transform, "item_list", 0f, 450f);
 			Build.Image(items.transform, "selected_sprite", Build.HighlightSprite);
 			Intro(items.transform, true);
 
 			GameObject treasures = Build.Child(properties.transform, "TreatureInspector");
 			treasures.AddComponent<RectTransform>();
 			treasures.AddComponent<TreatureInspectorUI>();
+			Build.Child(treasures.transform, "scroll_rect", 0f, 450f);
 			Build.At(treasures.transform, "scroll_rect/grid");
 			Build.Child(treasures.transform, "ScrollBar").AddComponent<Scrollbar>();
 			Build.Image(treasures.transform, "selected_sprite", Build.HighlightSprite);
@@ -95,7 +100,7 @@ namespace Solvenex.Host
 		/// <summary>A page's intro box: the text, and for the bag the key hints.</summary>
 		static void Intro(Transform page, bool keys)
 		{
-			GameObject intro = Build.Child(page, "intro_obj", 0f, -250f);
+			GameObject intro = Build.Child(page, "intro_obj", 0f, 300f);
 			Build.Text(intro.transform, "intro", "");
 			if (!keys)
 				return;

@@ -87,6 +87,7 @@ namespace Solvenex.Host
 
 			Transform otherCanvas = Build.Child(uiRoot.transform, "Other_Canvas").transform;
 			Build.Child(otherCanvas, "Dialog");
+			ItemPrefabs.Screens(otherCanvas);
 
 			Transform menuCanvas = Build.Child(uiRoot.transform, "Menu_Canvas").transform;
 			MainMenuScene.PauseMenu(menuCanvas);
@@ -219,14 +220,7 @@ namespace Solvenex.Host
 			actions.AddComponent<ActionMgr>();
 
 			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = HitEffects.List();
-			PotionMgr potions = Build.Child(system.transform, "PotionMgr").AddComponent<PotionMgr>();
-			potions.potion_prefab_list = new List<Potion>();
-			potions.positive_prefab_list = new List<Potion>();
-			potions.negative_prefab_list = new List<Potion>();
-			potions.DefaultItemName = Build.Lang("Unknown potion", "未知药水");
-			potions.DefaultItro = Build.Lang("Drink it to find out.", "喝下去才知道。");
-			potions.DefaultDialog = Build.Lang("What is this?", "这是什么？");
-			Build.Child(system.transform, "CoinMgr").AddComponent<CoinMgr>().coin_prefab_list = new List<Coin>();
+			ItemPrefabs.Catalogues(system.transform);
 			PropsMgr props = Build.Child(system.transform, "PropsMgr").AddComponent<PropsMgr>();
 			props.active_level_1_list = new List<Props>();
 			props.active_level_2_list = new List<Props>();
@@ -238,8 +232,6 @@ namespace Solvenex.Host
 			props.passive_common_list = new List<Props>();
 			props.passive_treasure_list = new List<Props>();
 			props.lock_list = new List<Props>();
-			Build.Child(system.transform, "SuppliesMgr").AddComponent<SuppliesMgr>().supplies = new List<Supply>();
-			Build.Child(system.transform, "KeyMgr").AddComponent<KeyMgr>().key_prefab_list = new List<GateKey>();
 			SoulMgr souls = Build.Child(system.transform, "SoulMgr").AddComponent<SoulMgr>();
 			souls.soul_prefab = EngineHost.Prefab(SoulPrefab.SoulPath).GetComponent<Soul>();
 			souls.soul_big_prefab = EngineHost.Prefab(SoulPrefab.BigSoulPath).GetComponent<Soul>();
@@ -256,12 +248,12 @@ namespace Solvenex.Host
 
 			Build.Child(system.transform, "ItemDropSys").AddComponent<ItemDropSys>();
 			Build.Child(system.transform, "EquipmentDropSys").AddComponent<EquipmentDropSys>();
-			// no potions, coins, props or food to drop: a kill drops none (a roll drops when it is not above the
-			// chance, so only a chance below 0 never drops)
-			Build.Child(system.transform, "PotionDropSys").AddComponent<PotionDropSys>().soul_drop_prob_forEnemy = -1;
-			Build.Child(system.transform, "CoinDropSys").AddComponent<CoinDropSys>().coin_drop_prob_forEnemy = -1;
+			// no props to drop: a kill drops none (a roll drops when it is not above the chance, so only a chance
+			// below 0 never drops); potions, coins and food drop at their own chances
+			Build.Child(system.transform, "PotionDropSys").AddComponent<PotionDropSys>();
+			Build.Child(system.transform, "CoinDropSys").AddComponent<CoinDropSys>();
 			Build.Child(system.transform, "PropsDropSys").AddComponent<PropsDropSys>().common_props_drop_prob = -1;
-			Build.Child(system.transform, "SuppliesDropSys").AddComponent<SuppliesDropSys>().supply_drop_prob_forEnemy = -1;
+			Build.Child(system.transform, "SuppliesDropSys").AddComponent<SuppliesDropSys>();
 			Build.Child(system.transform, "KeyDropSys").AddComponent<KeyDropSys>();
 
 			GameDataMgr data = Build.Child(system.transform, "GameDataMgr").AddComponent<GameDataMgr>();

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Solvenex.Host
 {
-	internal static class StageContents
+	public static class StageContents
 	{
 		static readonly Dictionary<string, List<Action<GameStage>>> parts = new Dictionary<string, List<Action<GameStage>>>();
 
