@@ -39,6 +39,7 @@ namespace Solvenex.Host
 			DamageValuePrefab.Register();
 			HitEffects.Register();
 			BossRooms.Register();
+			ItemPrefabs.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>
