@@ -25,6 +25,8 @@ namespace Solvenex.Host
 			ServerUnitPrefab.Register();
 			HeroPrefab.Register();
 			EquipmentPrefabs.Register();
+			WeaponPrefabs.Register();
+			SkillPrefabs.Register();
 			RecordMgrPrefab.Register();
 			BagSystemPrefab.Register();
 			SoulPrefab.Register();

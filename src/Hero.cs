@@ -737,6 +737,7 @@ namespace Solvenex
             if (null != info && null != info.ovrdCtrl)
             {
                 AnimatorOverrideController ovrdCtrl = new AnimatorOverrideController();
+                ovrdCtrl.name = info.ovrdCtrl.name;
                 ovrdCtrl.runtimeAnimatorController = info.ovrdCtrl.runtimeAnimatorController;
                 ovrdCtrl.clips = info.ovrdCtrl.clips;
                 GetComponent<Animator>().runtimeAnimatorController = ovrdCtrl;

@@ -1,7 +1,8 @@
-// The equipment catalogue (EquipmentMgr.weapons and .armors): two weapons and two armours, each an item that
-// lies on the ground and is picked up with the pick-up key. A weapon carries the override controller of its
-// category (CategoryInfo) and names its skill in ActionMgr's group for that category; the skills are built
-// here too, for ActionMgr's groups. "item_effect", the glow DropEntity puts on every item, is here as well.
+// The equipment catalogue's first entries (EquipmentMgr.weapons and .armors): the sword and the axe, the cloth
+// and the mail, each an item that lies on the ground and is picked up with the pick-up key, and the item every
+// piece of equipment is built on. A weapon carries the override controller of its category (CategoryInfo) and
+// names its skill in ActionMgr's group for that category (Weapons.cs, Skills.cs). "item_effect", the glow
+// DropEntity puts on every item, is here as well.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -14,8 +15,6 @@ namespace Solvenex.Host
 		public const string AxeName = "great_axe";
 		public const string ClothName = "cloth_tunic";
 		public const string MailName = "chain_mail";
-		public const string SlashWaveName = "slash_wave";
-		public const string GroundSmashName = "ground_smash";
 
 		public const string ItemEffectPath = "item_effect";
 
@@ -35,23 +34,16 @@ namespace Solvenex.Host
 
 		static GameObject Sword()
 		{
-			Equipment e = Item(SwordName, Equipment.EquipType.WEAPON, Equipment.EquipCategory.SINGLE_HANDED_MELEE,
-				Build.Lang("Short sword", "短剑"), Build.Lang("A light blade. Skill: {0}.", "轻便的短剑。技能：{0}。"));
-			e.basicAttributes.Add(Attribute(Equipment.EquipAttributeType.ATTACK, 5));
-			e.skill = SlashWaveName;
-			e.gameObject.AddComponent<CategoryInfo>().ovrdCtrl = HeroPrefab.Override("sword", "attackA", "attackAA", "attackAAA");
-			return e.gameObject;
+			return WeaponPrefabs.Weapon(SwordName, "sword", Equipment.EquipCategory.SINGLE_HANDED_MELEE, Build.Lang("Short sword", "短剑"),
+				Build.Lang("A light blade. Skill: {0}.", "轻便的短剑。技能：{0}。"), 5, SkillPrefabs.SlashWave, StageLevel.level_1, 20, null,
+				"attackA", "attackAA", "attackAAA", "dashAttack", "jump_attack", "specialAction");
 		}
 
 		static GameObject Axe()
 		{
-			Equipment e = Item(AxeName, Equipment.EquipType.WEAPON, Equipment.EquipCategory.TWO_HANDED_MELEE,
-				Build.Lang("Great axe", "巨斧"), Build.Lang("Slow and heavy. Skill: {0}.", "沉重而缓慢。技能：{0}。"));
-			e.basicAttributes.Add(Attribute(Equipment.EquipAttributeType.ATTACK, 12));
-			e.skill = GroundSmashName;
-			e.price = 60;
-			e.gameObject.AddComponent<CategoryInfo>().ovrdCtrl = HeroPrefab.Override("axe", "attackA", "attackAA", "dashAttack", "jump_attack");
-			return e.gameObject;
+			return WeaponPrefabs.Weapon(AxeName, "axe", Equipment.EquipCategory.TWO_HANDED_MELEE, Build.Lang("Great axe", "巨斧"),
+				Build.Lang("Slow and heavy. Skill: {0}.", "沉重而缓慢。技能：{0}。"), 12, SkillPrefabs.GroundSmash, StageLevel.level_1, 60, null,
+				"attackA", "attackAA", "dashAttack", "jump_attack", "specialAction");
 		}
 
 		static GameObject Cloth()
@@ -69,13 +61,14 @@ namespace Solvenex.Host
 			e.basicAttributes.Add(Attribute(Equipment.EquipAttributeType.DEFENCE, 5));
 			e.weaponAdditionAttributes.Add(Attribute(Equipment.EquipAttributeType.ATTACK, 2));
 			e.weaponCategory_of_additionAttributes.Add(Equipment.EquipCategory.TWO_HANDED_MELEE);
+			e.m_dropConditions.stageLevel = StageLevel.level_3;
 			e.price = 40;
 			return e.gameObject;
 		}
 
 		/// <summary>An equipment item: the body (noumenon) with its picture, the shadow it stands on, and
 		/// the area where a hero's feet focus it for the pick-up key.</summary>
-		static Equipment Item(string name, Equipment.EquipType type, Equipment.EquipCategory category,
+		internal static Equipment Item(string name, Equipment.EquipType type, Equipment.EquipCategory category,
 			DictionaryOfGameLanguageAndString shownName, DictionaryOfGameLanguageAndString intro)
 		{
 			GameObject go = new GameObject(name);
@@ -114,30 +107,7 @@ namespace Solvenex.Host
 
 		static Equipment.EquipAttribute Attribute(Equipment.EquipAttributeType type, int value)
 		{
-			return new Equipment.EquipAttribute { type = type, value = value };
-		}
-
-		/// <summary>ActionMgr's skill groups: one skill per weapon category in the catalogue.</summary>
-		internal static void Skills(Transform actionMgr)
-		{
-			Skill(Build.Child(actionMgr, "SINGLE_HANDED_MELEE_Skills").transform, SlashWaveName,
-				Build.Lang("Slash wave", "剑气斩"), 2f, 3, 4f);
-			Skill(Build.Child(actionMgr, "TWO_HANDED_MELEE_Skills").transform, GroundSmashName,
-				Build.Lang("Ground smash", "大地猛击"), 3f, 6, 6f);
-		}
-
-		static void Skill(Transform group, string name, DictionaryOfGameLanguageAndString shownName, float damage, int hardValue, float cd)
-		{
-			ActionInfo skill = Build.Child(group, name).AddComponent<ActionInfo>();
-			skill.anim_clip = new AnimationClip();
-			skill.anim_clip.name = name;
-			skill.anim_clip_name = name;
-			skill.damage = damage;
-			skill.hard_value = hardValue;
-			skill.cd_base = cd;
-			skill.damage_size = new Vector2(1f, 0.5f);
-			skill.skillName = shownName;
-			skill.icon = Build.Sprite(name);
+			return WeaponPrefabs.Attribute(type, value);
 		}
 	}
 }

@@ -23,7 +23,16 @@ namespace Solvenex.Host
 
 		public static void Register()
 		{
-			EngineHost.RegisterAnimatorStates(Controller,
+			EngineHost.RegisterAnimatorStates(Controller, States(null));
+			EngineHost.RegisterPrefab(Path, Create);
+		}
+
+		/// <summary>The Hero controller's states, in the order of Clips; a weapon's own table (its override
+		/// controller's name) is these with what its clips add: adjust gets each state with its clip's name.</summary>
+		internal static EngineHost.AnimState[] States(System.Action<string, EngineHost.AnimState> adjust)
+		{
+			EngineHost.AnimState[] states =
+			{
 				new EngineHost.AnimState("idle", 1f, true),
 				new EngineHost.AnimState("move", 0.6f, true),
 				new EngineHost.AnimState("run", 0.5f, true),
@@ -46,8 +55,11 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("pray", 1f, true),
 				new EngineHost.AnimState("drinkPotion", 0.5f, false, "idle"),
 				new EngineHost.AnimState("itemActivate", 0.5f, false, "idle"),
-				new EngineHost.AnimState("trapped", 1f, true));
-			EngineHost.RegisterPrefab(Path, Create);
+				new EngineHost.AnimState("trapped", 1f, true)
+			};
+			for (int i = 0; adjust != null && i < states.Length; i++)
+				adjust(Clips[i], states[i]);
+			return states;
 		}
 
 		/// <summary>A combo step: the next step while its flag is set, the special move, or the skill.</summary>
@@ -104,6 +116,11 @@ namespace Solvenex.Host
 			Build.Child(noumenon.transform, "Lfoot", -0.1f, 0f);
 			Build.Child(noumenon.transform, "Rfoot", 0.1f, 0f);
 			Build.Child(noumenon.transform, "revive_effect", 0f, 0f, false);
+			// the 1P/2P mark above the head
+			HeadTips tips = Build.Child(noumenon.transform, "head_tips").AddComponent<HeadTips>();
+			tips.gameObject.AddComponent<SpriteRenderer>();
+			tips.sprite_1p = Build.Sprite("tips_1p");
+			tips.sprite_2p = Build.Sprite("tips_2p");
 
 			GameObject shadow = Build.Child(hero.transform, "shadow");
 			BoxCollider2D feet = shadow.AddComponent<BoxCollider2D>();

@@ -198,27 +198,9 @@ namespace Solvenex.Host
 			inNet.character_skill_prefab = new List<GameObject>();
 			Build.Child(single.transform, "PrefabsNotInNetwork").AddComponent<PrefabsNotInNetwork>();
 
-			EquipmentMgr equipment = Build.Child(system.transform, "EquipmentMgr").AddComponent<EquipmentMgr>();
-			equipment.weapons = new List<Equipment> { EquipmentPrefabs.Get(EquipmentPrefabs.SwordName), EquipmentPrefabs.Get(EquipmentPrefabs.AxeName) };
-			equipment.armors = new List<Equipment> { EquipmentPrefabs.Get(EquipmentPrefabs.ClothName), EquipmentPrefabs.Get(EquipmentPrefabs.MailName) };
-			equipment.cthulhu_weapons = new List<Equipment>();
-			equipment.imperial_weapons = new List<Equipment>();
-			// the axe drops once a record has it unlocked
-			equipment.lock_list = new List<Equipment> { EquipmentPrefabs.Get(EquipmentPrefabs.AxeName) };
-			equipment.appendAttributeIntro = Build.Lang("Extra: ", "附加：");
-			equipment.attributeTypeNameList = Build.Langs("Attack", "攻击", "Defence", "防御", "HP", "生命", "Critical", "暴击",
-				"Cooldown", "冷却", "Speed", "速度");
+			WeaponPrefabs.Catalogue(system.transform);
 
-			AttributesMgr attributes = Build.Child(system.transform, "AttributesMgr").AddComponent<AttributesMgr>();
-			attributes.attribute_rare1 = new[] { new Equipment.EquipAttribute { type = Equipment.EquipAttributeType.HP, value = 10 } };
-			attributes.attribute_rare2 = new[] { new Equipment.EquipAttribute { type = Equipment.EquipAttributeType.CRITICAL, value = 5 } };
-			attributes.attribute_rare3 = new[] { new Equipment.EquipAttribute { type = Equipment.EquipAttributeType.ATTACK, value = 5 } };
-
-			GameObject actions = Build.Child(system.transform, "ActionMgr");
-			EquipmentPrefabs.Skills(actions.transform);
-			actions.AddComponent<ActionMgr>();
-
-			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = HitEffects.List();
+			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = SkillPrefabs.Effects(HitEffects.List());
 			PotionMgr potions = Build.Child(system.transform, "PotionMgr").AddComponent<PotionMgr>();
 			potions.potion_prefab_list = new List<Potion>();
 			potions.positive_prefab_list = new List<Potion>();
