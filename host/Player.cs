@@ -28,6 +28,8 @@ namespace Solvenex.Host
 			ServerUnitPrefab.Register();
 			HeroPrefab.Register();
 			EquipmentPrefabs.Register();
+			WeaponPrefabs.Register();
+			SkillPrefabs.Register();
 			RecordMgrPrefab.Register();
 			BagSystemPrefab.Register();
 			SoulPrefab.Register();
