@@ -42,6 +42,8 @@ namespace Solvenex.Host
 			HitEffects.Register();
 			BossRooms.Register();
 			ItemPrefabs.Register();
+			NpcPrefabs.Register();
+			Shops.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>

@@ -222,6 +222,7 @@ namespace Solvenex.Host
 			souls.soul_prefab = EngineHost.Prefab(SoulPrefab.SoulPath).GetComponent<Soul>();
 			souls.soul_big_prefab = EngineHost.Prefab(SoulPrefab.BigSoulPath).GetComponent<Soul>();
 			MainMenuScene.AudioMgr(system.transform);
+			NpcPrefabs.SystemParts(system.transform);
 
 			GameObject bags = Build.Child(system.transform, "BagMgr");
 			Build.Child(bags.transform, "temp_props_layer");
