@@ -5,8 +5,8 @@ namespace Solvenex
 {
     /// <summary>
     /// The scene object "firstDeathAnim" of the talent scene. After a player's first death,
-    /// GeniusSceneCtrl plays it instead of opening the talent screen; once it has been on screen
-    /// for showTime seconds, it hides and the talent screen opens.
+    /// GeniusSceneCtrl plays it instead of opening the talent screen: its pictures, hidden until then,
+    /// show for showTime seconds, then it hides and the talent screen opens.
     /// </summary>
     public class FirstDeathAnimCtrl : MonoBehaviour
     {
@@ -14,6 +14,8 @@ namespace Solvenex
 
         public void PlayAnim()
         {
+            foreach (Transform child in transform)
+                child.gameObject.SetActive(true);
             StartCoroutine(ShowGeniusAfterAnim());
         }
 

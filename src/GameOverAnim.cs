@@ -5,7 +5,7 @@ namespace Solvenex
 {
     /// <summary>
     /// The "game over" banner under Menu_Canvas. GameOverMenu activates it and calls Show; once it
-    /// has been on screen for showTime seconds, the game-over menu slides in.
+    /// has been on screen for showTime seconds, it gives way to the game-over menu, which slides in.
     /// </summary>
     public class GameOverAnim : MonoBehaviour
     {
@@ -20,6 +20,7 @@ namespace Solvenex
         {
             yield return new WaitForSeconds(showTime);
             GameObject.Find("UI_Root").GetComponent<UIMgr>().gameOverMenu.ShowMenuByAnim();
+            gameObject.SetActive(false);
         }
     }
 }

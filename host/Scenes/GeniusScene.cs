@@ -26,6 +26,7 @@ namespace Solvenex.Host
 			LoadDataScene.GameCamera();
 			GameObject firstDeath = new GameObject("firstDeathAnim");
 			firstDeath.AddComponent<FirstDeathAnimCtrl>();
+			Build.Text(Build.Child(firstDeath.transform, "scene", 0f, 0f, false).transform, "text", "You died. The demon smiles: your soul is his now.");
 			new GameObject("GeniusSceneCtrl").AddComponent<GeniusSceneCtrl>();
 		}
 

@@ -31,6 +31,7 @@ namespace Solvenex.Host
 			UIRoot();
 			GameSystem();
 			Stage("stage", Build.Lang("Loading", "读取中"));
+			new GameObject("MenuInputCtrl").AddComponent<MenuInputCtrl>(); // the record screen's devices, one a player
 		}
 
 		/// <summary>The main camera of a game scene: CameraCtrl follows the heroes, CameraEffectCtrl runs the
@@ -90,7 +91,6 @@ namespace Solvenex.Host
 
 			Transform menuCanvas = Build.Child(uiRoot.transform, "Menu_Canvas").transform;
 			MainMenuScene.PauseMenu(menuCanvas);
-			GameOverMenu(menuCanvas);
 			MainMenuScene.SettingUI(menuCanvas);
 
 			MainMenuScene.SceneChangeAnim(Build.At(uiRoot.transform, "Forward_Canvas").transform).startStageName = StartStageScene.Name;
@@ -100,19 +100,7 @@ namespace Solvenex.Host
 			GeniusScene.GeniusUI(recordCanvas);
 
 			MainMenuScene.OffLineUI(uiRoot.transform);
-		}
-
-		/// <summary>The game-over menu, below the screen until every hero is down: the restart entry with
-		/// its key.</summary>
-		static void GameOverMenu(Transform canvas)
-		{
-			GameObject panel = Build.Child(canvas, "GameOverMenu", 0f, -744f);
-			GameOverMenu over = panel.AddComponent<GameOverMenu>();
-			over.menu_sprite_list = Build.Sprites("restart_en", "restart_zh");
-			Image entry = Build.Image(panel.transform, "restart", "restart_en");
-			Build.Text(entry.transform, "text", "Press to try again", 0f, -60f);
-			CharacterInfoPrefab.KeySprite(entry.transform, "key", 250f, -60f);
-			over.menuList = new List<GameObject> { entry.gameObject };
+			GameOverUI.Add(uiRoot.transform);
 		}
 
 		/// <summary>The record screen, off screen until the records are read: four slots (name, round,
