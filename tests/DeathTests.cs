@@ -2,6 +2,7 @@ using System;
 using Solvenex.Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using static Solvenex.Tests.PlayThrough;
 
@@ -106,6 +107,66 @@ namespace Solvenex.Tests
             Assert.True(pad.propertiesInspector.CurrentHp > 0);
             Assert.DoesNotContain("  Press again in the zone", screen);
             Assert.DoesNotContain("  Help me up", screen);
+        }
+
+        [Fact]
+        public void OneFallenHeroIsNoGameOverButBothFallenAreAndTheRecordsAreSaved()
+        {
+            ToCoopStartStage();
+            Fall(GameSystem.heros[1]);
+            string[] screen = Lines(Screen(ToGameOverMenu));
+            Assert.DoesNotContain("  Press to try again  E", screen);
+            Assert.Equal(InputController.InputLayer.GAME, GameSystem.inputCtrl.inputLayer);
+
+            // the records as they were before the talent screen saved them
+            SaveRecords(Played(0), Played(0));
+            Fall(GameSystem.heros[0]);
+            screen = Lines(Screen(ToGameOverMenu));
+            Assert.Contains(screen, l => l.StartsWith("  Press to try again"));
+            Assert.NotEqual("2024/05/01 10:30", Saved(1)["time"]);
+            Assert.NotEqual("2024/05/01 10:30", Saved(2)["time"]);
+        }
+
+        [Fact]
+        public void ASecondPressOutsideTheZoneRevivesNoOneAndTheTipComesBack()
+        {
+            ToCoopStartStage();
+            Hero keys = GameSystem.heros[0], pad = GameSystem.heros[1];
+            Fall(pad);
+            keys.transform.position = pad.transform.position + new Vector3(0.5f, 0f, 0f);
+            string[] screen = Lines(Screen("wait 60\n" + PickUp + "wait 30\n" + PickUp + "wait 5\n"));
+            Assert.False(pad.isAlive);
+            Assert.Contains("  Help me up", screen);
+            Assert.DoesNotContain("  Press again in the zone", screen);
+            // a hero who is saving no one moves again
+            float x = keys.transform.position.x;
+            Player.Play("press RightArrow\nwait 20\nrelease RightArrow\n");
+            Assert.True(keys.transform.position.x > x + 0.5f);
+        }
+
+        [Fact]
+        public void UnpluggingAPadInPlayPausesTheGameAndPluggingItBackResumesIt()
+        {
+            ToCoopStartStage();
+            string[] screen = Lines(Screen("unplug " + Pad + "\nwait 2\n"));
+            Assert.Contains("> Resume", screen);
+            Assert.Equal(0f, Time.timeScale);
+            screen = Lines(Screen("plug " + Pad + "\nwait 2\n"));
+            Assert.DoesNotContain("> Resume", screen);
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
+        public void TheScreenEdgeReddensOnlyWhileTheHeroIsBelowHalfItsHp()
+        {
+            StartAtMenu(Played(0));
+            Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro);
+            Image edge = GameObject.Find("UI_Root/GameUI_Canvas/BloodEdg/edg").GetComponent<Image>();
+            Assert.Equal(0f, edge.color.a);
+            LocalHero.BeAttacked(70, 0.5f);
+            Player.Play("wait 60\n");
+            Assert.True(LocalHero.propertiesInspector.CurrentHp < 50);
+            Assert.True(edge.color.a > 0.2f);
         }
     }
 }
