@@ -33,13 +33,26 @@ namespace Solvenex.Tests
             return "tap " + Pad + "." + control + "\n";
         }
 
-        /// <summary>Local co-op from the menu, the keyboard for player 1 and the pad for player 2, each
-        /// choosing a played record in turn and sacrificing on the talent screen, to the start stage with
-        /// input.</summary>
-        static void ToCoopStartStage()
+        /// <summary>Single player on a played record, to the start stage with input.</summary>
+        static void ToStartStage()
+        {
+            StartAtMenu(Played(0));
+            Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro);
+        }
+
+        /// <summary>Local co-op from the menu, the keyboard for player 1 and the pad for player 2, to the
+        /// record screen, with two played records.</summary>
+        static void ToCoopRecordScreen()
         {
             StartAtMenu(Played(0), Played(0));
             Player.Play("plug " + Pad + "\n" + Down + PickUp + "wait 100\n" + Down + Right + Down + PickUp + "wait 300\n");
+        }
+
+        /// <summary>On from the record screen, each player choosing a record in turn and sacrificing on
+        /// the talent screen, to the start stage with input.</summary>
+        static void ToCoopStartStage()
+        {
+            ToCoopRecordScreen();
             // player 1 takes slot 1, then player 2 slot 2 on the pad (its menu's pick-up is the right trigger)
             Player.Play(StartSlot(1).Replace("wait 200\n", "wait 10\n"));
             Player.Play(PadTap("DPadDown") + PadTap("RightTrigger") + "wait 5\n" + PadTap("RightTrigger") + "wait 300\n");
@@ -50,8 +63,7 @@ namespace Solvenex.Tests
         [Fact]
         public void AFallenHeroEndsInTheGameOverMenuAndRestartGoesToTheTalentScreenAfterTheFirstDeathSceneOnce()
         {
-            StartAtMenu(Played(0));
-            Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro);
+            ToStartStage();
             // as a record fresh from the tutorial has it: its first death still to come
             GameSystem.gameDataMgr.recordMgr_list[0].isFirstDeath = true;
             Fall(LocalHero);
@@ -110,6 +122,23 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void TheCoopRecordScreenTakesEachPlayersDeviceInTurnAndASlotOnce()
+        {
+            ToCoopRecordScreen();
+            // player 1's turn: the pad moves nothing, the keyboard's Return opens the slot's menu
+            Assert.Contains("> Record 1  Round  1  Level  0  2024/05/01 10:30", Lines(Screen(PadTap("DPadDown"))));
+            Assert.Contains("  What do you want to do with this record?", Lines(Screen(PickUp)));
+            string[] screen = Lines(Screen(PickUp + "wait 10\n"));
+            Assert.Contains(screen, l => l.StartsWith("> Record 1  Round (grey)"));
+            // player 2's turn: the keyboard moves nothing, and the slot player 1 took cannot be taken
+            Assert.Contains(Lines(Screen(Down)), l => l.StartsWith("> Record 1"));
+            Assert.DoesNotContain("  What do you want to do with this record?", Lines(Screen(PadTap("RightTrigger"))));
+            Assert.Contains("  What do you want to do with this record?", Lines(Screen(PadTap("DPadDown") + PadTap("RightTrigger"))));
+            Player.Play(PadTap("RightTrigger"));
+            Assert.Equal(new[] { 0, 1 }, GameSystem.gameDataMgr.recordMgr_list.ConvertAll(r => r.record_index));
+        }
+
+        [Fact]
         public void OneFallenHeroIsNoGameOverButBothFallenAreAndTheRecordsAreSaved()
         {
             ToCoopStartStage();
@@ -159,8 +188,7 @@ namespace Solvenex.Tests
         [Fact]
         public void TheScreenEdgeReddensOnlyWhileTheHeroIsBelowHalfItsHp()
         {
-            StartAtMenu(Played(0));
-            Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro);
+            ToStartStage();
             Image edge = GameObject.Find("UI_Root/GameUI_Canvas/BloodEdg/edg").GetComponent<Image>();
             Assert.Equal(0f, edge.color.a);
             LocalHero.BeAttacked(70, 0.5f);
