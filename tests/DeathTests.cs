@@ -108,10 +108,9 @@ namespace Solvenex.Tests
             string[] screen = Lines(Screen("wait 60\n"));
             Assert.Contains("  Help me up", screen);
             Assert.Contains(screen, l => l.StartsWith("hero " + pad.name + " hp 0/100 dead"));
-            // the other walks up to it and presses pick-up: the bar runs for 5 s, and a second press in
+            // the other walks back to it and presses pick-up: the bar runs for 5 s, and a second press in
             // its zone (always around 3.5 s in) revives
-            keys.transform.position = pad.transform.position + new Vector3(0.5f, 0f, 0f);
-            screen = Lines(Screen(PickUp + "wait 200\n"));
+            screen = Lines(Screen("press RightArrow\nwait 40\nrelease RightArrow\n" + PickUp + "wait 200\n"));
             Assert.Contains("  Press again in the zone", screen);
             Assert.DoesNotContain("  Help me up", screen);
             screen = Lines(Screen(PickUp + "wait 60\n"));
@@ -161,8 +160,8 @@ namespace Solvenex.Tests
         {
             ToCoopStartStage();
             Hero keys = GameSystem.heros[0], pad = GameSystem.heros[1];
+            // the heroes stand side by side as they come in
             Fall(pad);
-            keys.transform.position = pad.transform.position + new Vector3(0.5f, 0f, 0f);
             string[] screen = Lines(Screen("wait 60\n" + PickUp + "wait 30\n" + PickUp + "wait 5\n"));
             Assert.False(pad.isAlive);
             Assert.Contains("  Help me up", screen);
