@@ -18,6 +18,7 @@ namespace Solvenex.Host
 			SplashScene.Register();
 			MainMenuScene.Register();
 			GameLobbyScene.Register();
+			TestToolsScene.Register();
 			LoadDataScene.Register();
 			GeniusScene.Register();
 			StartStageScene.Register();
@@ -27,15 +28,20 @@ namespace Solvenex.Host
 			ServerUnitPrefab.Register();
 			HeroPrefab.Register();
 			EquipmentPrefabs.Register();
+			WeaponPrefabs.Register();
+			SkillPrefabs.Register();
 			RecordMgrPrefab.Register();
 			BagSystemPrefab.Register();
 			SoulPrefab.Register();
 			CharacterInfoPrefab.Register();
 			DialogBoxPrefab.Register();
 			MonsterPrefabs.Register();
+			MonsterKinds.Register();
 			TutorUIPrefab.Register();
 			DamageValuePrefab.Register();
 			HitEffects.Register();
+			BossRooms.Register();
+			ItemPrefabs.Register();
 			NpcPrefabs.Register();
 			Shops.Register();
 			NpcStages.Register();
@@ -45,7 +51,7 @@ namespace Solvenex.Host
 		public static void Boot()
 		{
 			Register();
-			SceneManager.LoadScene(FirstScene);
+			SceneManager.LoadScene(TestToolsScene.FirstScene(FirstScene));
 		}
 
 		/// <summary>Runs script lines (see Script) until they end or the program ends; returns what they
