@@ -40,6 +40,7 @@ namespace Solvenex.Host
 			TutorUIPrefab.Register();
 			DamageValuePrefab.Register();
 			HitEffects.Register();
+			Transformations.Register();
 			BossRooms.Register();
 			ItemPrefabs.Register();
 			NpcPrefabs.Register();

@@ -52,6 +52,12 @@ namespace Solvenex.Host
 				sb.Append("stage ").Append(stage.GetComponent<GameStage>().stage_name[GameSettingMgr.singleton.language]).Append('\n');
 			foreach (Hero hero in Object.FindObjectsOfType<Hero>())
 				sb.Append(CreatureLine("hero", hero).TrimEnd('\n')).Append(HeroState(hero)).Append(MonsterKinds.Seen(hero)).Append('\n');
+			foreach (Entity other in Object.FindObjectsOfType<Entity>())
+			{
+				// what a hero has turned into
+				if (other is CharacterAnimal || other is CharacterCocoon || other is CharacterWereWolf)
+					sb.Append(string.Format(CultureInfo.InvariantCulture, "character {0} at ({1:0.0}, {2:0.0})\n", other.name, other.transform.position.x, other.transform.position.y));
+			}
 			foreach (Monster monster in Object.FindObjectsOfType<Monster>())
 				sb.Append(CreatureLine("monster", monster).TrimEnd('\n')).Append(MonsterKinds.Seen(monster)).Append('\n');
 			foreach (Solvenex.Item item in Object.FindObjectsOfType<Solvenex.Item>())

@@ -29,7 +29,9 @@ namespace Solvenex.Host
 		/// <summary>The effects of EffectsMgr (by name) that these monsters ask for.</summary>
 		static readonly string[] EffectNames =
 		{
-			"runningEffect", "SE_Pon", "SE_Boom", "getSupplyEffect", "blood_spread_effect", "worm_break", "beHit"
+			"runningEffect", "SE_Pon", "SE_Boom", "getSupplyEffect", "blood_spread_effect", "worm_break", "beHit",
+			// and the werewolf's (Transformations)
+			"movingEffect", "beScratch"
 		};
 
 		const string Damage = "noumenon/damageObject";

@@ -1,7 +1,7 @@
 // The Hero prefab (MyNetworkManager.playerPrefab) and the "Hero" animator controller's states. The root holds
 // the body (Rigidbody2D), the Animator on an override controller (HeroAnim asks for one), HeroAnim, Hero,
 // Extra_DamageObject and NetworkTransform; the children are the layout the code looks up: noumenon (the body
-// collider, raised by the fake height) with damageObject, dialogBox, body (with head), the hands with their
+// collider, raised by the fake height) with damageObject, dialogBox, body (with head and hair), the hands with their
 // weapon slots, the feet and revive_effect; and shadow, the trigger that gates and items meet.
 using UnityEngine;
 using UnityEngine.Networking;
@@ -112,11 +112,19 @@ namespace Solvenex.Host
 			Build.Child(noumenon.transform, "dialogBox", 0f, 1.2f);
 			GameObject body = Build.Child(noumenon.transform, "body");
 			body.AddComponent<SpriteRenderer>().sprite = Build.Sprite("hero_body");
-			Build.Child(body.transform, "head", 0f, 0.6f).AddComponent<SpriteRenderer>().sprite = Build.Sprite("hero_head");
-			Build.Child(Build.Child(noumenon.transform, "Lhand", -0.2f, 0.3f).transform, "Lweapon");
-			Build.Child(Build.Child(noumenon.transform, "Rhand", 0.2f, 0.3f).transform, "Rweapon");
-			Build.Child(noumenon.transform, "Lfoot", -0.1f, 0f);
-			Build.Child(noumenon.transform, "Rfoot", 0.1f, 0f);
+			GameObject head = Build.Child(body.transform, "head", 0f, 0.6f);
+			head.AddComponent<SpriteRenderer>().sprite = Build.Sprite("hero_head");
+			// the looks' parts, which an armour dresses
+			foreach (string part in new[] { "head/hair", "head/helmet", "clothes", "shoulderArmor" })
+				Build.At(body.transform, part).AddComponent<SpriteRenderer>();
+			foreach (string hand in new[] { "Lhand", "Rhand" })
+			{
+				GameObject handObj = Build.Child(noumenon.transform, hand, hand == "Lhand" ? -0.2f : 0.2f, 0.3f);
+				handObj.AddComponent<SpriteRenderer>().sprite = Build.Sprite("hero_hand");
+				Build.Child(handObj.transform, hand.Substring(0, 1) + "weapon");
+			}
+			Build.Child(noumenon.transform, "Lfoot", -0.1f, 0f).AddComponent<SpriteRenderer>();
+			Build.Child(noumenon.transform, "Rfoot", 0.1f, 0f).AddComponent<SpriteRenderer>();
 			Build.Child(noumenon.transform, "revive_effect", 0f, 0f, false);
 			// the 1P/2P mark above the head
 			HeadTips tips = Build.Child(noumenon.transform, "head_tips").AddComponent<HeadTips>();
@@ -130,6 +138,8 @@ namespace Solvenex.Host
 			feet.size = new Vector2(0.4f, 0.2f);
 			shadow.tag = "hero_shadow";
 
+			// the looks (skin, hair, the weapon in hand) from HumanAppearanceDataMgr
+			hero.AddComponent<HumanAppearance>();
 			hero.AddComponent<HeroAnim>();
 			Hero h = hero.AddComponent<Hero>();
 			h.hp = 100;

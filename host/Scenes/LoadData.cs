@@ -189,6 +189,7 @@ namespace Solvenex.Host
 			inNet.character_summon_prefab = new List<GameObject>();
 			inNet.character_skill_prefab = new List<GameObject>();
 			PlantPrefabs.Animals(inNet);
+			Transformations.Fill(inNet);
 			Build.Child(single.transform, "PrefabsNotInNetwork").AddComponent<PrefabsNotInNetwork>();
 
 			WeaponPrefabs.Catalogue(system.transform);

@@ -124,9 +124,11 @@ namespace UnityEngine
 
 		/// <summary>The descendant at the relative path "a/b/c" (children matched by name, inactive ones
 		/// included), or null.</summary>
+		/// <summary>The descendant at a path of names; an empty name (a slash at the end) is skipped, as Unity
+		/// does.</summary>
 		public Transform Find(string n)
 		{
-			return FindPath(this, n.Split('/'), 0);
+			return FindPath(this, n.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries), 0);
 		}
 
 		static Transform FindPath(Transform t, string[] parts, int i)
