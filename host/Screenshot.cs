@@ -47,6 +47,8 @@ namespace Solvenex.Host
 			GameObject stage = GameObject.Find("stage");
 			if (stage != null && stage.GetComponent<GameStage>() != null && stage.GetComponent<GameStage>().stage_name != null)
 				sb.Append("stage ").Append(stage.GetComponent<GameStage>().stage_name[GameSettingMgr.singleton.language]).Append('\n');
+			foreach (Gate gate in Object.FindObjectsOfType<Gate>())
+				sb.Append(string.Format(CultureInfo.InvariantCulture, "gate {0} at ({1:0.0}, {2:0.0})\n", gate.isOpen ? "open" : gate.gateType.ToString().ToLower(), gate.transform.position.x, gate.transform.position.y));
 			foreach (Hero hero in Object.FindObjectsOfType<Hero>())
 				sb.Append(CreatureLine("hero", hero).TrimEnd('\n')).Append(HeroState(hero)).Append('\n');
 			foreach (Monster monster in Object.FindObjectsOfType<Monster>())
@@ -65,7 +67,7 @@ namespace Solvenex.Host
 				if (image != null && image.enabled && Named(image.sprite, Build.BackgroundSprite))
 					items.Clear();
 				Text text = t.GetComponent<Text>();
-				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+				if (text != null && text.enabled && text.color.a > 0f && !string.IsNullOrEmpty(text.text))
 				{
 					Color c = text.color;
 					bool grey = c.r == c.g && c.g == c.b && c.r < 0.9f;

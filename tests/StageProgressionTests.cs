@@ -103,10 +103,14 @@ namespace Solvenex.Tests
             Collider2D way = gate.stageWay.GetComponent<Collider2D>();
             Vector3 before = gate.transform.position - new Vector3(0f, 0.8f, 0f);
 
+            GameStage stage = Ctrl.cur_stage;
             WalkTo(before.x, before.y);
             Player.Play(PickUp + "wait 60");
             Assert.False(gate.isOpen);
             Assert.False(way.enabled);
+            Hold("UpArrow", () => false, 60);
+            Assert.True(LocalHero.transform.position.y < gate.transform.position.y + 0.6f);
+            Assert.Same(stage, Ctrl.cur_stage);
 
             GateKey key = UnityEngine.Object.FindObjectsOfType<GateKey>().Single();
             WalkTo(key.transform.position.x, key.transform.position.y);
@@ -118,8 +122,7 @@ namespace Solvenex.Tests
             Assert.True(gate.isOpen);
             Assert.True(InState(gate.GetComponent<Animator>(), "opened"));
             Assert.True(way.enabled);
-            GameStage from = Ctrl.cur_stage;
-            GoThrough(gate.stageWay, () => Ctrl.cur_stage != from);
+            GoThrough(gate.stageWay, () => Ctrl.cur_stage != stage);
             Assert.Equal(gate.stageWay.to_scene_name, SceneManager.GetActiveScene().name);
         }
 

@@ -110,6 +110,7 @@ namespace Solvenex.Host
 			feet.isTrigger = true;
 			feet.size = new Vector2(0.4f, 0.2f);
 			shadow.tag = "hero_shadow";
+			shadow.AddComponent<MoveCollideDetector>();
 
 			hero.AddComponent<HeroAnim>();
 			Hero h = hero.AddComponent<Hero>();

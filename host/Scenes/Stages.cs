@@ -242,8 +242,7 @@ namespace Solvenex.Host
 			gate.move_collide.offset = way.GetComponent<BoxCollider2D>().offset;
 			if (type == Solvenex.Gate.GateType.Locked)
 			{
-				Vector2 before = way.GetComponent<BoxCollider2D>().offset * -1f;
-				Trigger(Build.Child(go.transform, "locked_detector", before.x, before.y), new Vector2(2f, 1f)).gameObject.AddComponent<GateLockedDetector>();
+				Trigger(Build.Child(go.transform, "locked_detector"), new Vector2(2f, 2f)).gameObject.AddComponent<GateLockedDetector>();
 			}
 			else
 				go.AddComponent<GateOpenWhenEnemiesOver>();
