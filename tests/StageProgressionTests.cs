@@ -18,6 +18,8 @@ namespace Solvenex.Tests
         static void ToHall()
         {
             StartAtMenu(Played(0));
+            // the stages as this issue builds them, without the monsters, NPCs and chests of the other issues
+            StageContents.Clear();
             Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro + "press RightArrow\nwait 120\nrelease RightArrow\nwait 90\n");
         }
 
@@ -130,8 +132,9 @@ namespace Solvenex.Tests
         public void ABossRoomsWayOutPlaysTheLevelChangeAndTheNextLevelsStagesFollow()
         {
             ToHall();
-            while (!SceneManager.GetActiveScene().name.StartsWith("boss_"))
+            for (int i = 0; i < 8 && !SceneManager.GetActiveScene().name.StartsWith("boss_"); i++)
                 GoOn();
+            Assert.StartsWith("boss_", SceneManager.GetActiveScene().name);
             Assert.Equal(StageLevel.level_1, Ctrl.level);
             Assert.True(Ctrl.stageIndex >= 5);
 
