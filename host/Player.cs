@@ -42,6 +42,9 @@ namespace Solvenex.Host
 			HitEffects.Register();
 			BossRooms.Register();
 			ItemPrefabs.Register();
+			NpcPrefabs.Register();
+			Shops.Register();
+			NpcStages.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>
