@@ -6,10 +6,10 @@
 // level, except on level 4's chain); and the final room. Each has the camera, "stage" (GameStage) with its ways,
 // blank views and GameSceneChange, which moves the heroes in; GameStageCtrl picks where each way out leads as the
 // stage loads. A stage's way out to the right opens once its monsters are gone (ExitActiveWhenEnemiesOver); its
-// ways up and down, and a boss room's way out, stand behind gates that open a while after the last monster falls
-// (GateOpenWhenEnemiesOver), except the first stage's way up, behind a locked gate (GateLockedDetector) that the
-// key lying in that stage opens. A stage plays its level's music (AudioBkgMusicPlay); a side room shows its tips
-// (RoomTips). Also the level-change animation (GameStageCtrl.ToNextLevel_prefab).
+// ways up and down stand behind gates that open a while after the last monster falls (GateOpenWhenEnemiesOver),
+// except the first stage's way up, behind a locked gate (GateLockedDetector) that the key lying in that stage
+// opens. A stage plays its level's music (AudioBkgMusicPlay); a side room shows its tips (RoomTips). Also the
+// level-change animation (GameStageCtrl.ToNextLevel_prefab).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -135,14 +135,15 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>A boss room: the way in, the "BossStageCtrl" object (the bosses' builder adds the controller, the
-		/// bosses and the gold chest's place), and the way out to the right behind a gate.</summary>
+		/// bosses, the gold chest's place and the gate that holds the way out until they are dead), and the way out
+		/// to the right.</summary>
 		static void BossRoom(object[] boss)
 		{
 			string name = (string)boss[0];
 			GameStage stage = Stage((StageLevel)boss[1], (DIR)boss[2], Build.Lang((string)boss[3], (string)boss[4]));
 			GameObject ctrl = new GameObject("BossStageCtrl");
 			Build.Child(ctrl.transform, "born_gold_chest_pos", 2f, 0f);
-			GateOn(Exit(stage, DIR.RIGHT, (bool)boss[5]), Solvenex.Gate.GateType.Closed);
+			Exit(stage, DIR.RIGHT, (bool)boss[5]);
 			Finish(name, stage);
 		}
 
