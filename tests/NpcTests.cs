@@ -46,7 +46,8 @@ namespace Solvenex.Tests
             return record;
         }
 
-        /// <summary>The hero stands beside the part of that name, which gets the hero's feet in its reach.</summary>
+        /// <summary>The hero stands beside the part of that name, which gets the hero's feet in its reach, and the
+        /// camera follows.</summary>
         static void Beside(string name)
         {
             Beside(GameObject.Find(name));
@@ -55,7 +56,8 @@ namespace Solvenex.Tests
         static void Beside(GameObject part)
         {
             LocalHero.transform.position = part.transform.position + new Vector3(0.3f, -0.1f, 0f);
-            Player.Play("wait 5\n");
+            // the camera catches up
+            Player.Play("wait 60\n");
         }
 
         static BagSystem Bag

@@ -4,9 +4,8 @@
 // talking), Npc with its looping lines, NpcMoveAI (it wanders until a hero comes near), NpcAppearance, its
 // NpcFunction kind, and "detection", the trigger that gives a hero near it the focus (NpcCollideDetector, or
 // NpcSpecialColliderDetector for the kinds with a first-meeting talk). Also HumanAppearanceDataMgr's data
-// (hair colours, haircuts, eyes, skins, NPC clothes and helmets), the effects the altar and the gambling
-// machine ask EffectsMgr for, the altar's glow, "UI/MoneyEffect" (the "-$20" that floats up from a hero who
-// pays, from UI_Root/Other_Canvas/MoneyValueMgr) and "UI/NpcChoice", the yes/no panel an NPC asks with
+// (hair colours, haircuts, eyes, skins, NPC clothes and helmets), the gambling machine's thunder (in
+// EffectsMgr), the altar's glow, and "UI/NpcChoice", the yes/no panel an NPC asks with
 // (select_text_0 and _1, each with its selectBox mark and selectArrow).
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,11 +19,9 @@ namespace Solvenex.Host
 		public const string Controller = "Npc";
 		public const string ChoicePath = "UI/NpcChoice";
 		public const string AltarEffectPath = "Effects/altar_glow";
-		public const string MoneyEffectPath = "UI/MoneyEffect";
-		public const string MoneyController = "MoneyValue";
 
-		/// <summary>EffectsMgr's effects for the altar's blood and the gambling machine's punishment.</summary>
-		static readonly string[] Effects = { "blood_spread_effect", "thunder", "dropMoney_effect" };
+		/// <summary>The gambling machine's punishment, from EffectsMgr.</summary>
+		public const string ThunderPath = "Effects/thunder";
 
 		public static void Register()
 		{
@@ -33,24 +30,15 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("move", 0.8f, true),
 				new EngineHost.AnimState("talking", 1f, false, "idle"));
 			EngineHost.RegisterPrefab(ChoicePath, Choice);
-			foreach (string name in Effects)
-			{
-				string n = name;
-				EngineHost.RegisterPrefab("Effects/" + n, () => HitEffects.Create(n));
-			}
+			EngineHost.RegisterPrefab(ThunderPath, () => HitEffects.Create("thunder"));
 			EngineHost.RegisterPrefab(AltarEffectPath, () => HitEffects.Create("altar_glow"));
-			EngineHost.RegisterAnimatorStates(MoneyController,
-				new EngineHost.AnimState("drop_money_right", 0.8f).Event(0.8f, "DestroySelf"),
-				new EngineHost.AnimState("drop_money_left", 0.8f).Event(0.8f, "DestroySelf"));
-			EngineHost.RegisterPrefab(MoneyEffectPath, MoneyEffect);
 		}
 
 		/// <summary>The parts of "system" that NPCs and scene items use: HumanAppearanceDataMgr, what NPC looks
-		/// are drawn from, and their effects in EffectsMgr.</summary>
+		/// are drawn from, and the thunder in EffectsMgr.</summary>
 		public static void SystemParts(Transform system)
 		{
-			foreach (string name in Effects)
-				system.Find("EffectsMgr").GetComponent<EffectsMgr>().effects_prefab.Add(EngineHost.Prefab("Effects/" + name));
+			system.Find("EffectsMgr").GetComponent<EffectsMgr>().effects_prefab.Add(EngineHost.Prefab(ThunderPath));
 			HumanAppearanceDataMgr data = Build.Child(system, "HumanAppearanceDataMgr").AddComponent<HumanAppearanceDataMgr>();
 			data.hair_color = new List<Color> { new Color(0.1f, 0.1f, 0.1f), new Color(0.6f, 0.4f, 0.2f), Color.yellow };
 			data.man_haircuts = Build.Sprites("man_hair_short", "man_hair_long");
@@ -130,21 +118,6 @@ namespace Solvenex.Host
 		{
 			GameObject go = Build.Child(parent, name, 0f, y);
 			go.AddComponent<SpriteRenderer>().sprite = Build.Sprite("npc_" + name);
-			return go;
-		}
-
-		/// <summary>UI_Root/Other_Canvas/MoneyValueMgr, where the money a hero pays shows.</summary>
-		public static void MoneyValues(Transform otherCanvas)
-		{
-			Build.Child(otherCanvas, "MoneyValueMgr").AddComponent<MoneyValueMgr>();
-		}
-
-		static GameObject MoneyEffect()
-		{
-			GameObject go = new GameObject("MoneyEffect");
-			Text value = Build.Text(go.transform, "value", "");
-			Build.Animator(value.gameObject, MoneyController);
-			value.gameObject.AddComponent<MoneyValue>();
 			return go;
 		}
 

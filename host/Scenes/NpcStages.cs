@@ -1,12 +1,12 @@
 // The NPC kinds in the stages. The start stage's hall holds the evil mage (there once a record has finished a
 // round: yes to his question plays on in Nightmare, no in Normal) and the three keepers the talents look up by
-// name: "npc_weaponKeeper" with his three weapon pedestals, "npc_itemsKeeper" with her three chests (each shows
-// as many as its talent's level, and goes away at level 0, leaving the sign that stands for it), and
-// "npc_alchemist" by her crucible. Level 1's lower stage holds, half the time (PossibleObject), the passer-by
-// (he asks for an item or coins, or gives for nothing); level 2's side rooms the cat merchant (up: a random ware for a rising price) and the
-// mysterious smith (left: a weapon of your weapon's tier); level 2's corridor the guard (he heals to half HP
-// and hands out food, once per hero); level 3's corridor the mysterious man, who opens the gate before its way
-// up once every hero holds a weapon.
+// name: "npc_weaponKeeper" with his three weapon pedestals, "npc_itemsKeeper" with her three chests
+// ("Items/chest"; each shows as many as its talent's level, and goes away at level 0, leaving the sign that
+// stands for it), and "npc_alchemist" by her crucible. Level 1's lower stage holds, half the time
+// (PossibleObject), the passer-by (he asks for an item or coins, or gives for nothing); level 2's side rooms
+// the cat merchant (up: a random ware for a rising price) and the mysterious smith (left: a weapon of your
+// weapon's tier); level 2's corridor the guard (he heals to half HP and hands out food, once per hero); level
+// 3's corridor the mysterious man, who opens the gate before its way up once every hero holds a weapon.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -16,7 +16,6 @@ namespace Solvenex.Host
 	internal static class NpcStages
 	{
 		public const string GateController = "NpcGate";
-		public const string ChestController = "KeeperChest";
 
 		/// <summary>Where the evil mage stands in the hall: the heroes come up at the hall's gate (0, 12).</summary>
 		public static readonly Vector3 EvilMagePosition = new Vector3(3f, 13.5f, 0f);
@@ -26,10 +25,6 @@ namespace Solvenex.Host
 			EngineHost.RegisterAnimatorStates(GateController,
 				new EngineHost.AnimState("closed", 1f, true),
 				new EngineHost.AnimState("open", 0.5f, false, "opened").Event(0.5f, "HasOpened"),
-				new EngineHost.AnimState("opened", 1f, true));
-			EngineHost.RegisterAnimatorStates(ChestController,
-				new EngineHost.AnimState("closed", 1f, true),
-				new EngineHost.AnimState("open", 0.5f, false, "opened").Event(0.5f, "dropThings"),
 				new EngineHost.AnimState("opened", 1f, true));
 			StageContents.Add(StartStageScene.Name, EvilMage);
 			StageContents.Add(StartStageScene.Name, Keepers);
@@ -82,7 +77,11 @@ namespace Solvenex.Host
 			items.tips_npc = Sign(other, "items_keeper_sign", -6f, 14f);
 			items.m_chestList = new List<Chest>();
 			for (int i = 0; i < 3; i++)
-				items.m_chestList.Add(Chest(stage, "keeper_chest_" + i, new Vector3(-7f + i, 13.5f, 0f)));
+			{
+				GameObject chest = ChestPrefabs.Place(other, ChestPrefabs.ChestPath, new Vector3(-7f + i, 13.5f, 0f));
+				chest.name = "keeper_chest_" + i;
+				items.m_chestList.Add(chest.GetComponent<Chest>());
+			}
 
 			AlchemistNpcFunction alchemist = NpcPrefabs.Npc<AlchemistNpcFunction>(stage, "npc_alchemist", -9f, 14.5f,
 				"Bubble, bubble...", "咕嘟，咕嘟……");
@@ -97,20 +96,6 @@ namespace Solvenex.Host
 			GameObject sign = Build.Child(parent, name, x, y);
 			sign.AddComponent<SpriteRenderer>().sprite = Build.Sprite(name);
 			return sign;
-		}
-
-		/// <summary>A chest of the items keeper: a potion, a gem or a treasure, as the catalogues hold them.</summary>
-		static Chest Chest(GameStage stage, string name, Vector3 position)
-		{
-			GameObject go = Shops.SceneItem(stage, name, position);
-			Build.Animator(go, ChestController);
-			Shops.Area(go.transform, "chest_collide", new Vector2(0.6f, 0.4f));
-			Chest chest = go.AddComponent<Chest>();
-			chest.itemName = Build.Lang("Chest", "宝箱");
-			chest.itemIntro = Build.Lang("Open it.", "打开它。");
-			chest.potion_num = 1;
-			chest.common_props_num = 1;
-			return chest;
 		}
 
 		static void Passerby(GameStage stage)

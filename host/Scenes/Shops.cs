@@ -99,7 +99,6 @@ namespace Solvenex.Host
 			GameObject pedestal = Build.Child(other, "award_pedestal", RoomPartPosition.x, RoomPartPosition.y);
 			pedestal.AddComponent<NetworkIdentity>();
 			Build.Child(pedestal.transform, "noumenon").AddComponent<SpriteRenderer>().sprite = Build.Sprite("award_pedestal");
-			Build.Animator(pedestal, NpcStages.ChestController);
 			PedestalForAward gift = pedestal.AddComponent<PedestalForAward>();
 			gift.equip_weight = 40;
 			gift.passive_common_weight = gift.passive_treasure_weight = gift.passive_elf_weight = gift.supply_weight = gift.potion_weight = 12;
