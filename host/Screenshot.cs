@@ -50,6 +50,8 @@ namespace Solvenex.Host
 			GameObject stage = GameObject.Find("stage");
 			if (stage != null && stage.GetComponent<GameStage>() != null && stage.GetComponent<GameStage>().stage_name != null)
 				sb.Append("stage ").Append(stage.GetComponent<GameStage>().stage_name[GameSettingMgr.singleton.language]).Append('\n');
+			foreach (Gate gate in Object.FindObjectsOfType<Gate>())
+				sb.Append(string.Format(CultureInfo.InvariantCulture, "gate {0} at ({1:0.0}, {2:0.0})\n", gate.isOpen ? "open" : gate.gateType.ToString().ToLower(), gate.transform.position.x, gate.transform.position.y));
 			foreach (Hero hero in Object.FindObjectsOfType<Hero>())
 				sb.Append(CreatureLine("hero", hero).TrimEnd('\n')).Append(HeroState(hero)).Append(MonsterKinds.Seen(hero)).Append('\n');
 			foreach (Entity other in Object.FindObjectsOfType<Entity>())

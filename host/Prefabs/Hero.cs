@@ -137,6 +137,7 @@ namespace Solvenex.Host
 			feet.isTrigger = true;
 			feet.size = new Vector2(0.4f, 0.2f);
 			shadow.tag = "hero_shadow";
+			shadow.AddComponent<MoveCollideDetector>();
 
 			// the looks (skin, hair, the weapon in hand) from HumanAppearanceDataMgr
 			hero.AddComponent<HumanAppearance>();
