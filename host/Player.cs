@@ -41,6 +41,7 @@ namespace Solvenex.Host
 			DamageValuePrefab.Register();
 			HitEffects.Register();
 			Transformations.Register();
+			Traps.Register();
 			BossRooms.Register();
 			ItemPrefabs.Register();
 			NpcPrefabs.Register();

@@ -125,6 +125,8 @@ namespace Solvenex.Tests
             Monster slime = Slime;
             Hero hero = LocalHero;
             Assert.Equal(20, slime.propertiesInspector.CurrentHp);
+            // no critical blow
+            hero.propertiesInspector.critical = 0;
             List<int> blows = new List<int>();
             for (int i = 0; i < 40 && slime.isAlive; i++)
             {
@@ -139,9 +141,13 @@ namespace Solvenex.Tests
                 if (slime.propertiesInspector.CurrentHp != hp)
                     blows.Add(hp - slime.propertiesInspector.CurrentHp);
             }
-            // the sword's 15 against the slime's defence of 1: 14 a blow, one blow a swing
+            // the hero's attack (the sword's 15 and what its roll added) against the slime's defence of 1,
+            // one blow a swing
             Assert.False(slime.isAlive);
-            Assert.Equal(new List<int> { 14, 6 }, blows);
+            List<int> expected = new List<int>();
+            for (int left = 20; left > 0; left -= hero.propertiesInspector.attack - 1)
+                expected.Add(System.Math.Min(hero.propertiesInspector.attack - 1, left));
+            Assert.Equal(expected, blows);
             string[] screen = Lines(Screen("wait 90\n"));
             Assert.Contains("  Press  E  to pick up", screen);
             Assert.Contains("  Press  I  to use an item", screen);

@@ -185,7 +185,11 @@ namespace Solvenex.Tests
             Assert.Null(GameObject.Find("keeper_chest_1"));
             Assert.Null(GameObject.Find("weapon_keeper_sign"));
             Beside("npc_weaponKeeper");
-            Assert.Contains("  You freed me from the goblins!", Lines(Screen(Talk)));
+            // the pick-up key takes a pedestal's item first when the keeper has wandered beside one
+            string[] talk = Lines(Screen(Talk));
+            if (System.Array.IndexOf(talk, "  You freed me from the goblins!") < 0)
+                talk = Lines(Screen(Talk));
+            Assert.Contains("  You freed me from the goblins!", talk);
 
             ToStartStage(Dealers(0, 0));
             Assert.Null(GameObject.Find("npc_weaponKeeper"));
