@@ -17,9 +17,12 @@ namespace Solvenex.Host
 			StageContents.Clear();
 			SplashScene.Register();
 			MainMenuScene.Register();
+			GameLobbyScene.Register();
+			TestToolsScene.Register();
 			LoadDataScene.Register();
 			GeniusScene.Register();
 			StartStageScene.Register();
+			StagesScene.Register();
 			Chapter0Scene.Register();
 			TutorScene.Register();
 			ServerUnitPrefab.Register();
@@ -41,7 +44,7 @@ namespace Solvenex.Host
 		public static void Boot()
 		{
 			Register();
-			SceneManager.LoadScene(FirstScene);
+			SceneManager.LoadScene(TestToolsScene.FirstScene(FirstScene));
 		}
 
 		/// <summary>Runs script lines (see Script) until they end or the program ends; returns what they

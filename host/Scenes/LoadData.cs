@@ -84,6 +84,7 @@ namespace Solvenex.Host
 			gameUI.AddComponent<GameUI>();
 			Text stageName = Build.Text(gameUI.transform, "stage_name", "", 0f, 300f);
 			stageName.gameObject.AddComponent<StageName>().start_stage_name = Build.Lang("The castle gate", "城堡大门");
+			StagesScene.BloodEdge(gameCanvas);
 
 			Transform otherCanvas = Build.Child(uiRoot.transform, "Other_Canvas").transform;
 			Build.Child(otherCanvas, "Dialog");
@@ -191,6 +192,7 @@ namespace Solvenex.Host
 			single.AddComponent<AnimatorCtrlSystem>();
 			single.AddComponent<BeAttackedColorSystem>();
 			single.AddComponent<GameStageCtrl>().level = StageLevel.level_1;
+			single.GetComponent<GameStageCtrl>().ToNextLevel_prefab = StagesScene.ToNextLevelAnim();
 			Build.Child(single.transform, "DebuffMgr").AddComponent<DebuffMgr>();
 			PrefabsInNetwork inNet = Build.Child(single.transform, "PrefabsInNetwork").AddComponent<PrefabsInNetwork>();
 			inNet.monster_prefab = new List<GameObject>();
@@ -232,6 +234,7 @@ namespace Solvenex.Host
 			props.passive_common_list = new List<Props>();
 			props.passive_treasure_list = new List<Props>();
 			props.lock_list = new List<Props>();
+			Build.Child(system.transform, "KeyMgr").AddComponent<KeyMgr>().key_prefab_list = new List<GateKey> { StagesScene.GateKey() };
 			SoulMgr souls = Build.Child(system.transform, "SoulMgr").AddComponent<SoulMgr>();
 			souls.soul_prefab = EngineHost.Prefab(SoulPrefab.SoulPath).GetComponent<Soul>();
 			souls.soul_big_prefab = EngineHost.Prefab(SoulPrefab.BigSoulPath).GetComponent<Soul>();
@@ -264,6 +267,7 @@ namespace Solvenex.Host
 			Build.Child(system.transform, "NetworkMgr").AddComponent<NetworkMgr>();
 			Build.Child(system.transform, "NetworkMessageReceiver").AddComponent<NetworkMessageReceiver>();
 			Build.Child(system.transform, "KeepSyncRandomSeed").AddComponent<KeepSyncRandomSeed>();
+			TestToolsScene.SystemTools(system);
 		}
 	}
 }
