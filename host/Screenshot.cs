@@ -94,17 +94,17 @@ namespace Solvenex.Host
 			}
 		}
 
-		/// <summary>The bag ring from left to right: each item's picture and count, the middle one (the
-		/// item in hand) after "> ".</summary>
+		/// <summary>The bag ring from left to right: each item's picture and count, the one in the middle
+		/// (the item in hand) after "> ".</summary>
 		static string BagLine(BagUI bag)
 		{
 			List<UIBagItemUnit> slots = new List<UIBagItemUnit>(bag.item_list);
 			slots.Sort((a, b) => a.transform.localPosition.x.CompareTo(b.transform.localPosition.x));
 			StringBuilder sb = new StringBuilder("bag");
-			for (int i = 0; i < slots.Count; i++)
+			foreach (UIBagItemUnit slot in slots)
 			{
-				if (slots[i].icon_sprite.enabled)
-					sb.Append(i == slots.Count / 2 ? "  > " : "  ").Append(slots[i].icon_sprite.sprite.name).Append(slots[i].num_text.text.Length > 0 ? " x" + slots[i].num_text.text : "");
+				if (slot.icon_sprite.enabled)
+					sb.Append(Mathf.Abs(slot.transform.localPosition.x) < 1f ? "  > " : "  ").Append(slot.icon_sprite.sprite.name).Append(slot.num_text.text.Length > 0 ? " x" + slot.num_text.text : "");
 			}
 			return sb.ToString();
 		}

@@ -17,7 +17,15 @@ namespace Solvenex.Tests
         /// <summary>A played record's start stage, with items (prefab paths) put in it at (x, y).</summary>
         static void ToStartStage(params (string path, float x, float y)[] items)
         {
+            ToStartStage(null, items);
+        }
+
+        /// <summary>The same, with a part of the test's own put in too.</summary>
+        static void ToStartStage(Action<GameStage> part, params (string path, float x, float y)[] items)
+        {
             StartAtMenu(Played(0));
+            if (part != null)
+                StageContents.Add(StartStage, part);
             StageContents.Add(StartStage, stage =>
             {
                 foreach ((string path, float x, float y) in items)
@@ -165,6 +173,12 @@ namespace Solvenex.Tests
             Assert.Contains("  My bag is full.", screen);
             Assert.Equal(6, Bag.item_list.Count);
             Assert.Single(Ground(screen));
+
+            // the next item: the ring turns one to the left, the item right of the middle comes to it
+            string[] ring = Array.Find(screen, l => l.StartsWith("  bag  ")).Split("  ", StringSplitOptions.RemoveEmptyEntries);
+            Assert.StartsWith("> ", ring[3]);
+            screen = Lines(Screen("tap O\nwait 30\n"));
+            Assert.Contains(screen, l => l.StartsWith("  bag  ") && l.Contains("  " + ring[3].Substring(2) + "  > " + ring[4]));
         }
 
         [Fact]
@@ -181,6 +195,29 @@ namespace Solvenex.Tests
             Assert.False(chest.IsCanInteraction());
             int count = Ground(screen).Count;
             Assert.Equal(count, Ground(Lines(Screen(PickUp + "wait 60\n"))).Count);
+        }
+
+        [Fact]
+        public void AStagesChestFallsOnlyOnceItsMonstersAreDead()
+        {
+            ToStartStage(stage =>
+            {
+                GameObject go = new GameObject("NormalSceneBornChest");
+                go.transform.SetParent(stage.transform);
+                go.AddComponent<UnityEngine.Networking.NetworkIdentity>();
+                NormalSceneBornChest born = go.AddComponent<NormalSceneBornChest>();
+                born.chest_prefab = Resources.Load<GameObject>("Items/born_chest");
+                born.born_pos = new List<Transform> { new GameObject("born_pos").transform };
+                born.born_pos[0].position = new Vector3(-1.5f, 0.8f, 0f);
+            }, ("Monsters/slime", 1.2f, 0f));
+            Transform chest = Array.Find(UnityEngine.Object.FindObjectsOfType<Chest>(), c => c.name.StartsWith("born_chest")).transform;
+            Assert.True(chest.position.x > 100f);
+            Monster slime = GameObject.Find("slime").GetComponent<Monster>();
+            for (int i = 0; i < 20 && slime.isAlive; i++)
+                Player.Play(Attack + "wait 30\n");
+            Assert.False(slime.isAlive);
+            Player.Play("wait 150\n");
+            Assert.Equal(new Vector3(-1.5f, 0.8f, 0f), chest.position);
         }
 
         [Fact]

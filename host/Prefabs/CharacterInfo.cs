@@ -37,7 +37,8 @@ namespace Solvenex.Host
 			bagUI.item_list = new List<UIBagItemUnit>();
 			for (int i = 0; i < 5; i++)
 			{
-				UIBagItemUnit unit = Build.Child(bag.transform, "item" + i, 110f * i, 0f).AddComponent<UIBagItemUnit>();
+				// the ring's five places, the item in hand in the middle: as far apart as BagUI slides them
+				UIBagItemUnit unit = Build.Child(bag.transform, "item" + i, new[] { -200f, -105f, 0f, 105f, 200f }[i], 0f).AddComponent<UIBagItemUnit>();
 				unit.bg_sprite = Build.Image(unit.transform, "bg", "bag_slot");
 				unit.icon_sprite = Build.Image(unit.transform, "icon", "bag_item");
 				unit.icon_sprite.enabled = false;

@@ -4,7 +4,8 @@
 // once a stage's monsters are all dead (BornChest puts one into a stage). "Items/barrel" is a BreakableEntity:
 // blows shake it and it breaks when its blood runs out; BarrelItemDrop then drops a coin or, failing that, food
 // (CoinDropSys and SuppliesDropSys roll for it). The start stage holds a chest, a key chest and a barrel, in
-// its first room left of where the heroes fall in.
+// its first room left of where the heroes fall in; each level's stages a barrel and a chest that falls once
+// their monsters are dead; each side room a chest, the key chest in the room up.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -39,6 +40,20 @@ namespace Solvenex.Host
 				Place(stage.other_layer, KeyChestPath, KeyChestPosition);
 				Place(stage.other_layer, BarrelPath, BarrelPosition);
 			});
+			for (int level = 1; level <= 5; level++)
+			{
+				foreach (string side in new[] { "LEFT", "UP", "DOWN" })
+				{
+					StageContents.Add("level_" + level + "_stage_" + side + "_Right", stage =>
+					{
+						Place(stage.other_layer, BarrelPath, new Vector3(2f, -2f, 0f));
+						BornChest(stage, new Vector3(0f, -1f, 0f), new Vector3(5f, -1f, 0f));
+					});
+					// the room up, behind a gate, keeps the better chest
+					string path = side == "UP" ? KeyChestPath : ChestPath;
+					StageContents.Add("level_" + level + "_room_" + side, stage => Place(stage.other_layer, path, new Vector3(0f, -1f, 0f)));
+				}
+			}
 		}
 
 		/// <summary>A copy of the prefab at a place in a stage's layer.</summary>

@@ -75,12 +75,24 @@ namespace Solvenex.Host
 		static readonly string[] Bad = { "rotten_potion", "poison", "rum", "blind_potion", "cathartics", "fart_machine",
 			"ice_magic_potion", "impoverishment_potion" };
 
-		static readonly string[] Flasks = { "red", "blue", "green", "yellow", "purple", "black", "white", "pink", "orange", "grey", "brown" };
+		static readonly string[] Flasks = { "red", "blue", "green", "yellow", "purple", "black", "white", "pink", "orange", "grey",
+			"brown", "gold", "silver", "teal", "violet", "cyan", "amber", "crimson", "olive", "navy" };
 
 		public static void Register()
 		{
+			int flask = 0;
 			foreach (KeyValuePair<string, Func<GameObject>> kind in Builders)
-				EngineHost.RegisterPrefab(Folder + kind.Key, kind.Value);
+			{
+				// what a player sees of it in the bag: a flask of its own colour
+				Func<GameObject> build = kind.Value;
+				string colour = Flasks[flask++];
+				EngineHost.RegisterPrefab(Folder + kind.Key, () =>
+				{
+					GameObject go = build();
+					go.GetComponent<Potion>().icon = Build.Sprite(colour + "_flask");
+					return go;
+				});
+			}
 			EngineHost.RegisterPrefab(Folder + "blind_cover", () => Body("blind_cover").gameObject.AddComponent<BlindCoverCtrl>().gameObject);
 			EngineHost.RegisterPrefab(Folder + "aura", () => Body("aura").gameObject);
 			EngineHost.RegisterPrefab(Folder + "god_of_wealth", () => God("god_of_wealth"));
@@ -127,8 +139,6 @@ namespace Solvenex.Host
 		{
 			T potion = ItemPrefabs.Item<T>(name, false, shownName, effect);
 			potion.type = type;
-			// what a player sees of it in the bag: a flask of a colour
-			potion.icon = Build.Sprite(Flasks[(int)type % Flasks.Length] + "_flask");
 			potion.duration = duration;
 			potion.effectName = effectName;
 			potion.drink_audio = string.Empty;
