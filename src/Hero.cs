@@ -44,12 +44,12 @@ namespace Solvenex
         public Item FocusItemOnGround
         {
             get { return m_focusItemOnGround; }
-            set { m_focusItemOnGround = value; ShowFocusTips(value); }
+            set { m_focusItemOnGround = value; ShowFocusTips(); }
         }
         public SceneItem FocusSceneItem
         {
             get { return m_focusSceneItem; }
-            set { m_focusSceneItem = value; ShowFocusTips(value); }
+            set { m_focusSceneItem = value; ShowFocusTips(); }
         }
         private Item m_focusItemOnGround;
         private SceneItem m_focusSceneItem;
@@ -583,13 +583,18 @@ namespace Solvenex
 
         #region 拾取与交互
 
-        void ShowFocusTips(MonoBehaviour focus)
+        /// <summary>
+        /// 提示框显示焦点（地上的物品优先），没有焦点时隐藏
+        /// </summary>
+        void ShowFocusTips()
         {
             if (null == uiMgr || null == uiMgr.tipBoxMgr)
                 return;
-            if (null != focus)
-                uiMgr.tipBoxMgr.ShowTips(this, focus);
-            else if (null == m_focusItemOnGround && null == m_focusSceneItem)
+            if (null != m_focusItemOnGround)
+                uiMgr.tipBoxMgr.ShowTips(this, m_focusItemOnGround);
+            else if (null != m_focusSceneItem)
+                uiMgr.tipBoxMgr.ShowTips(this, m_focusSceneItem);
+            else
                 uiMgr.tipBoxMgr.HideTips(this);
         }
 
