@@ -135,6 +135,11 @@ namespace Solvenex.Tests
             Assert.Single(Ground(screen), l => l.StartsWith("item Apple at"));
             Assert.DoesNotContain(screen, l => l.Contains("> Apple"));
             Assert.False(Bag.item_stack.ContainsKey("Apple"));
+
+            // the status screen's bag page: the banana left, what it does and its keys
+            screen = Lines(Screen("tap Tab\nwait 60\ntap O\nwait 10\n"));
+            Assert.Contains("  Heals 15 HP. Mind the peel.", screen);
+            Assert.Contains("  Press  I  to use  R  to drop", screen);
         }
 
         [Fact]

@@ -92,7 +92,7 @@ namespace Solvenex.Host
 			treasures.AddComponent<RectTransform>();
 			treasures.AddComponent<TreatureInspectorUI>();
 			Build.Child(treasures.transform, "scroll_rect", 0f, 450f);
-			Build.At(treasures.transform, "scroll_rect/grid");
+			Build.At(treasures.transform, "scroll_rect/grid").AddComponent<RectTransform>();
 			Build.Child(treasures.transform, "ScrollBar").AddComponent<Scrollbar>();
 			Build.Image(treasures.transform, "selected_sprite", Build.HighlightSprite);
 			Intro(treasures.transform, false);
@@ -106,10 +106,10 @@ namespace Solvenex.Host
 			if (!keys)
 				return;
 			Build.Text(intro.transform, "press_text", "", -200f, -60f);
+			KeySprite(intro.transform, "key_image_1", -100f, -60f);
 			Build.Text(intro.transform, "action_1", "", 0f, -60f);
+			KeySprite(intro.transform, "key_image_2", 100f, -60f);
 			Build.Text(intro.transform, "action_2", "", 200f, -60f);
-			KeySprite(intro.transform, "key_image_1", -100f);
-			KeySprite(intro.transform, "key_image_2", 100f);
 		}
 
 		/// <summary>A key's picture and name, as KeySpriteUI shows them.</summary>
