@@ -1,7 +1,8 @@
 // The `screen` command: what a player would see. The active UI texts on the 1920x1080 screen in drawing order
 // (texts at the same height share a line; an opaque full-screen background hides what was drawn before it),
 // "> " before the selected entry's text (yellow text, or an entry with its highlight mark shown), "(grey)" after a
-// greyed text, [x] or [ ] for a toggle, [TEXT] for an input field; then a line per hero and per monster.
+// greyed text, [x] or [ ] for a toggle, [TEXT] for an input field, a hero's bag ring as "bag" and its items'
+// pictures (a fully faded text is not seen); then a line per hero, per monster and per item on the ground.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
