@@ -206,6 +206,7 @@ namespace Solvenex.Host
 			props.passive_common_list = new List<Props>();
 			props.passive_treasure_list = new List<Props>();
 			props.lock_list = new List<Props>();
+			Build.Child(system.transform, "KeyMgr").AddComponent<KeyMgr>().key_prefab_list = KeyPrefabs.List();
 			SoulMgr souls = Build.Child(system.transform, "SoulMgr").AddComponent<SoulMgr>();
 			souls.soul_prefab = EngineHost.Prefab(SoulPrefab.SoulPath).GetComponent<Soul>();
 			souls.soul_big_prefab = EngineHost.Prefab(SoulPrefab.BigSoulPath).GetComponent<Soul>();
