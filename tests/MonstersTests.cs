@@ -22,6 +22,14 @@ namespace Solvenex.Tests
             Player.Play(SinglePlayer + StartSlot(1) + Sacrifice);
         }
 
+        /// <summary>The same, with a part of the start stage of the test's own.</summary>
+        static void InStartStage(Action<GameStage> part)
+        {
+            StartAtMenu(Played(0));
+            StageContents.Add(StartStage, part);
+            Player.Play(SinglePlayer + StartSlot(1) + Sacrifice);
+        }
+
         static void Until(Func<bool> condition, int max, string what)
         {
             for (int i = 0; i < max && !condition(); i++)
@@ -61,6 +69,80 @@ namespace Solvenex.Tests
             Assert.Contains("monster plant_shooter hp 0/50 dead at", screen);
             // its soul, on the ground
             Assert.Single(UnityEngine.Object.FindObjectsOfType<Soul>());
+        }
+
+        [Fact]
+        public void AShootersArrowHurtsTheHeroFromAfar()
+        {
+            InStartStage((GoblinPrefabs.Shooter, 4f, 0f));
+            Monster shooter = Find("goblin_shooter");
+            bool flew = false;
+            for (int i = 0; i < 600 && HeroHp == 100; i++)
+            {
+                Player.Play("wait 1");
+                flew |= GameObject.Find("arrow") != null;
+            }
+            Assert.True(flew);
+            Assert.Equal(94, HeroHp);
+            Assert.True(shooter.transform.position.x > 2f);
+        }
+
+        [Fact]
+        public void ABurningBulletBurnsTheHeroOnAfterItsHitUntilTheBurnEnds()
+        {
+            InStartStage((BeastPrefabs.Tortoise, 3f, 0f));
+            Until(() => Screen("").Contains(", burned"), 600, "a fire bullet burns the hero");
+            UnityEngine.Object.Destroy(Find("missle_tortoise").gameObject);
+            Player.Play("wait 2");
+            int hp = HeroHp;
+            // a tick a second, for 4 seconds
+            string screen = Screen("wait 70\n");
+            Assert.Contains(", burned", screen);
+            Assert.True(HeroHp < hp, screen);
+            Assert.DoesNotContain(", burned", Screen("wait 240\n"));
+        }
+
+        [Fact]
+        public void ABomberStaggeredWhileCarryingABombBlowsItUpInHand()
+        {
+            InStartStage(GoblinPrefabs.BomberCorner);
+            Monster bomber = Find("goblin_bomber");
+            Anim_Goblin_Bomber anim = bomber.GetComponent<Anim_Goblin_Bomber>();
+            Until(() => anim.isHoldBomb() && GameObject.Find("bomb") == null, 600, "the bomber carries a bomb");
+            // a blow hard enough to stagger it, as BodyCollideDetector hands it on
+            bomber.HardValueHandle(3, 0.2f, new Vector3(-1f, 0f, 0f), 0.8f);
+            GameObject bomb = GameObject.Find("bomb(Clone)");
+            Assert.NotNull(bomb);
+            // its blast hurts the bomber itself
+            Until(() => bomber.propertiesInspector.CurrentHp < 45, 120, "the blast hurts the bomber");
+        }
+
+        [Fact]
+        public void ADrummersBeatSpeedsUpTheOtherGoblinsUntilItIsGone()
+        {
+            InStartStage((GoblinPrefabs.Drummer, 3f, 0f), (GoblinPrefabs.Goblin, 4f, 1f));
+            Monster goblin = Find("goblin");
+            Until(() => goblin.moveSpeed_factor > 1f, 600, "the drum inspires the goblin");
+            Assert.Equal(1.25f, goblin.anim_speed_factor);
+            Assert.NotNull(goblin.transform.Find("noumenon/body/head/inspire"));
+            Assert.Equal(1f, Find("goblin_drummer").moveSpeed_factor);
+
+            UnityEngine.Object.Destroy(Find("goblin_drummer").gameObject);
+            Player.Play("wait 2");
+            Assert.Equal(1f, goblin.moveSpeed_factor);
+            Assert.Null(goblin.transform.Find("noumenon/body/head/inspire"));
+        }
+
+        [Fact]
+        public void AGoblinGateLetsOutAGoblinThatFadesInAndGoesForAHero()
+        {
+            InStartStage((GoblinPrefabs.Gate, 3f, 0f));
+            Until(() => UnityEngine.Object.FindObjectsOfType<MonsterAI>().Length > 0, 600, "the gate lets a goblin out");
+            MonsterAI born = UnityEngine.Object.FindObjectsOfType<MonsterAI>()[0];
+            Assert.False(born.enabled);
+            Until(() => born.enabled, 300, "the goblin has faded in");
+            Assert.Same(LocalHero.transform, born.getAttackTarget());
+            Assert.Contains(born.name, new[] { "goblin", "goblin_shooter", "goblin_mage", "goblin_berserker" });
         }
     }
 }

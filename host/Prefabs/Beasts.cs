@@ -50,7 +50,7 @@ namespace Solvenex.Host
 
 			EngineHost.RegisterPrefab(Wolf, () => Kind<AI_Wolf>("wolf", "Wolf", new Vector2(0.8f, 0.6f), 40, 7, 1, 150, 150));
 			EngineHost.RegisterPrefab(Werewolf, () => Kind<AI_Werewolf>("werewolf", "Werewolf", new Vector2(0.6f, 1.3f), 120, 12, 3, 130, 160, 2));
-			EngineHost.RegisterPrefab(ZombieBoar, () => Kind<AI_ZombieBoar>("zombie_boar", "ZombieBoar", new Vector2(1f, 0.8f), 80, 10, 2, 120, 140));
+			EngineHost.RegisterPrefab(ZombieBoar, () => Kind<AI_ZombieBoar>("zombie_boar", "ZombieBoar", new Vector2(1f, 0.8f), 80, 10, 2, 120, 180));
 			EngineHost.RegisterPrefab(Ostricock, () => Kind<AI_Ostricock>("ostricock", "Ostricock", new Vector2(0.6f, 1.1f), 50, 6, 1, 160, 130));
 			EngineHost.RegisterPrefab(Rollingmon, () => Kind<AI_Rollingmon>("rollingmon", "Rollingmon", new Vector2(0.6f, 0.6f), 45, 8, 2, 100, 100));
 			EngineHost.RegisterPrefab(Tortoise, () =>
@@ -62,7 +62,7 @@ namespace Solvenex.Host
 			EngineHost.RegisterPrefab(Bat, () => Kind<AI_Bat>("bat", "Bat", new Vector2(0.5f, 0.4f), 20, 5, 0, 180, 300));
 			EngineHost.RegisterPrefab(Worm, () =>
 			{
-				GameObject go = Kind<AI_Worm>("worm", "Worm", new Vector2(0.6f, 1.2f), 60, 9, 2, 150, 150);
+				GameObject go = Kind<AI_Worm>("worm", "Worm", new Vector2(0.6f, 1.2f), 60, 9, 2, 150, 250);
 				AI_Worm worm = go.GetComponent<AI_Worm>();
 				worm.head = go.transform.Find("noumenon/body");
 				worm.hide_sign = Build.Child(go.transform, "hide_sign").transform;

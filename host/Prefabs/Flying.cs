@@ -29,7 +29,7 @@ namespace Solvenex.Host
 		/// <summary>The effects of EffectsMgr (by name) that these monsters ask for.</summary>
 		static readonly string[] EffectNames =
 		{
-			"runningEffect", "SE_Pon", "SE_Boom", "getSupplyEffect", "blood_spread_effect", "worm_break", "beHit"
+			"runningEffect", "SE_Pon", "SE_Boom", "getSupplyEffect", "blood_spread_effect", "worm_break", "beHit", "JumpOnGroundEffect"
 		};
 
 		const string Damage = "noumenon/damageObject";
@@ -63,10 +63,18 @@ namespace Solvenex.Host
 			Register<Anim_FireBullet>(IceBullet, "Bullet", go => go.GetComponent<Anim_FireBullet>().debuffType = Solvenex.Debuff.DebuffType.Freezing);
 			Register<Anim_MagicBullet>(MagicBullet, "Bullet", null);
 			Register<Anim_MagicRandomBullet>(MagicRandomBullet, "Shot", null);
-			Register<Anim_Bomb>(Bomb, "Bomb", null);
+			// a bomb's blast hurts whoever stands in it
+			Register<Anim_Bomb>(Bomb, "Bomb", go => go.transform.Find(Damage).tag = "damage_collider");
 			Register<Anim_MortarBomb>(MortarBomb, "Bomb", go => go.GetComponent<Anim_MortarBomb>().bomb_warning_prefab = EngineHost.Prefab(BombWarning));
 			Register<Anim_RockThrowing>(Rock, "Rock", null);
-			Register<Anim_Throwing_Bullet>(ThrowingBullet, "Shot", null);
+			// it keeps its inspector way, toward the heroes' way in (left)
+			Register<Anim_Throwing_Bullet>(ThrowingBullet, "Shot", go =>
+			{
+				Anim_Throwing_Bullet spit = go.GetComponent<Anim_Throwing_Bullet>();
+				spit.move_dir = new Vector2(-0.8f, 0f);
+				spit.speed = 4f;
+				spit.fallDown_height = 0.1f;
+			});
 			Register<Anim_fruitBomb>(FruitBomb, "Bomb", null);
 			Register<Anim_Boomerang>(Boomerang, "Boomerang", null);
 			EngineHost.RegisterPrefab(BombWarning, () =>
@@ -119,6 +127,8 @@ namespace Solvenex.Host
 		static GameObject Projectile(string name, string controller)
 		{
 			GameObject go = new GameObject(name);
+			// a hit shows its spark by the body of what hit (attachedRigidbody)
+			go.AddComponent<Rigidbody2D>();
 			go.AddComponent<Entity>();
 			Build.Animator(go, controller);
 			GameObject noumenon = Build.Child(go.transform, "noumenon");
@@ -184,6 +194,7 @@ namespace Solvenex.Host
 		static GameObject BrambleSting()
 		{
 			GameObject go = new GameObject(Sting);
+			go.AddComponent<Rigidbody2D>();
 			Build.Animator(go, "Sting");
 			go.AddComponent<Effect_Animator>().effect_se = string.Empty;
 			GameObject noumenon = Build.Child(go.transform, "noumenon");

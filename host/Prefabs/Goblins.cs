@@ -130,7 +130,7 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>A bomber with its bomb pile behind it and the mortar it carries the bombs to.</summary>
-		static void BomberCorner(GameStage stage)
+		internal static void BomberCorner(GameStage stage)
 		{
 			AI_Goblin_Bomber ai = Spawn(stage, Bomber, 3f, 0f).GetComponent<AI_Goblin_Bomber>();
 			GameObject bombs = Build.Child(stage.other_layer, "bombs", 5f, 0.5f);

@@ -2,8 +2,8 @@
 // cursed monster turns into:
 // - plant_shooter: rooted, turns to the hero and lobs fruit bombs that follow it (Anim_fruitBomb); plant_spitter
 //   spits arcing shots (Anim_Throwing_Bullet);
-// - bramble_attacker: rooted, sends a row of stings out of the ground toward the hero (EvtAttackSting, the
-//   "bramble_sting" effect, which hurts);
+// - bramble_attacker: rooted, sends a row of stings out of the ground toward a hero right of it, low in the
+//   stage (EvtAttackSting, the "bramble_sting" effect, which hurts);
 // - giant: slow, walks up and clubs; granite_giant: a boulder (unactivated) until a hero comes near, then rises
 //   (born), strikes, and throws rocks at a far hero (Anim_RockThrowing) that shake whom they land by;
 // - path_finder (AI_FindPath): stands by a rock that MyAStarAddCollider marks on the path grid;
@@ -55,7 +55,8 @@ namespace Solvenex.Host
 			EngineHost.RegisterPrefab(Frog, () => Animal("animal_frog"));
 
 			Place("level_2_stage_LEFT_Right", Shooter, 6f, -1f);
-			Place("level_2_stage_UP_Right", Bramble, 4f, -2.5f);
+			// its stings march right, at heroes past it
+			Place("level_2_stage_UP_Right", Bramble, -4f, -2.5f);
 			Place("level_2_room_DOWN", Spitter, 5f, 0f);
 			Place("level_2_room_DOWN", Giant, 2f, 1f);
 			Place("level_2_room_UP", GraniteGiant, 1f, -1f);
