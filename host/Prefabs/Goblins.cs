@@ -133,12 +133,12 @@ namespace Solvenex.Host
 		internal static void BomberCorner(GameStage stage)
 		{
 			AI_Goblin_Bomber ai = Spawn(stage, Bomber, 3f, 0f).GetComponent<AI_Goblin_Bomber>();
-			GameObject bombs = Build.Child(stage.other_layer, "bombs", 5f, 0.5f);
+			GameObject bombs = Build.Child(stage.other_layer, "bombs", 4.5f, 0.5f);
 			bombs.AddComponent<SpriteRenderer>().sprite = Build.Sprite("bombs");
 			Build.Animator(bombs, "Bombs");
 			ai.bombs = bombs.transform;
 
-			GameObject mortar = Build.Child(stage.other_layer, "mortar", 1f, -0.5f);
+			GameObject mortar = Build.Child(stage.other_layer, "mortar", 6f, -0.5f);
 			mortar.AddComponent<NetworkIdentity>();
 			Build.Animator(mortar, "Mortar");
 			mortar.AddComponent<Entity>();
