@@ -144,5 +144,28 @@ namespace Solvenex.Tests
             Assert.Same(LocalHero.transform, born.getAttackTarget());
             Assert.Contains(born.name, new[] { "goblin", "goblin_shooter", "goblin_mage", "goblin_berserker" });
         }
+
+        [Fact]
+        public void ASlainBatFallsBeforeItLiesDeadAndDropsItsSoul()
+        {
+            InStartStage((BeastPrefabs.Bat, 2f, 0f));
+            Monster bat = Find("bat");
+            string fall = null;
+            for (int i = 0; i < 80 && bat.isAlive; i++)
+            {
+                // the hero turns to it and swings
+                string key = bat.transform.position.x < LocalHero.transform.position.x ? "LeftArrow" : "RightArrow";
+                Player.Play("tap " + key + "\n" + Attack);
+                for (int f = 0; f < 12 && fall == null; f++)
+                {
+                    string screen = Screen("wait 1\n");
+                    if (screen.Contains("monster bat hp 0/20 dead at"))
+                        fall = screen;
+                }
+            }
+            Assert.Contains(", beKnockedDown", fall);
+            Until(() => Screen("").Contains(", die"), 60, "the bat lies dead");
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Soul>());
+        }
     }
 }

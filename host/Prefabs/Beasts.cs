@@ -39,7 +39,9 @@ namespace Solvenex.Host
 			Controller("Rollingmon", S("attack0", 0.8f), S("attack1", 0.8f), S("born", 0.5f),
 				S("run", 0.5f, true).Enable("noumenon/damageObject", 0f, 0.5f));
 			Controller("MissleTortoise", Cast("attack0", 0.8f, 0.4f), S("unactivated", 1f, true), S("run", 0.5f, true));
-			Controller("Bat", Hit("attack0", 1f, 0.35f, 0.85f), S("unactivated", 1f, true), S("born", 0.6f));
+			// slain, it falls (beKnockedDown) and bat_die lays it down at the fall's end
+			Controller("Bat", Hit("attack0", 1f, 0.35f, 0.85f), S("unactivated", 1f, true), S("born", 0.6f),
+				S("beKnockedDown", 0.6f, true).When("IsDead", 1, "idle"));
 			Controller("Worm", S("attack0", 1f), Hit("attack1", 1f, 0.2f, 0.8f), S("born", 0.6f));
 			Controller("Dragon", Hit("attack0", 0.8f, 0.3f, 0.5f), Hit("attack1", 1.2f, 0.3f, 1f));
 			EngineHost.RegisterAnimatorStates("GiantDigge",

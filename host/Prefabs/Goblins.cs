@@ -5,7 +5,8 @@
 // - goblin_bomber (Anim_Goblin_Bomber): fetches a bomb from its pile and carries it to the mortar, which
 //   shells the hero (Mortar, Anim_MortarBomb), or throws it (Anim_Bomb); hit while carrying, it blows up;
 // - goblin_drummer: drums (showPon) and speeds up every other goblin of the stage (inspire mark on its head);
-// - goblin_giant: strikes, and now and then leaps and lands with a quake that shakes the heroes near it;
+// - goblin_giant: strikes, and now and then leaps and lands with a quake that shakes the heroes near it; its
+//   death may drop a treasure of its own (MonsterDeadDropItem);
 // - goblin_mage: casts magic bullets (Anim_MagicBullet); goblin_mage_chaos casts wandering ones
 //   (Anim_MagicRandomBullet);
 // - goblin_mohicans: strikes, and throws its axe, which comes back (Anim_Boomerang);
@@ -66,6 +67,8 @@ namespace Solvenex.Host
 			{
 				GameObject go = Kind<AI_Goblin_Giant>("goblin_giant", "GoblinGiant", 160, 14, 90, 160, 2);
 				go.GetComponent<Monster>().m_isCanFellDown = true;
+				// its own drop when slain: the treasures of the list (none in the catalogue yet)
+				go.AddComponent<MonsterDeadDropItem>().pass_treature_props_list = new System.Collections.Generic.List<Props>();
 				return go;
 			});
 			EngineHost.RegisterPrefab(Mage, () => Caster<AI_Goblin_Mage>("goblin_mage", "GoblinMage", Flying.MagicBullet, 500));
