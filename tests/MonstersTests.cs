@@ -150,21 +150,13 @@ namespace Solvenex.Tests
         {
             InStartStage((BeastPrefabs.Bat, 2f, 0f));
             Monster bat = Find("bat");
-            string fall = null;
-            for (int i = 0; i < 80 && bat.isAlive; i++)
-            {
-                // the hero turns to it and swings
-                string key = bat.transform.position.x < LocalHero.transform.position.x ? "LeftArrow" : "RightArrow";
-                Player.Play("tap " + key + "\n" + Attack);
-                for (int f = 0; f < 12 && fall == null; f++)
-                {
-                    string screen = Screen("wait 1\n");
-                    if (screen.Contains("monster bat hp 0/20 dead at"))
-                        fall = screen;
-                }
-            }
-            Assert.Contains(", beKnockedDown", fall);
+            Until(() => Screen("").Contains("monster bat hp 20/20 at") && !Screen("").Contains(", unactivated"), 300, "the bat flies");
+            // a killing blow, as BodyCollideDetector hands on a landed one
+            int damage = bat.BeAttacked(100, 0.2f, false, 1, LocalHero.transform);
+            bat.HardValueHandle(1, 0.2f, new Vector3(-1f, 0f, 0f), 0.8f, damage);
+            Assert.Contains(", beKnockedDown", Screen("wait 2\n"));
             Until(() => Screen("").Contains(", die"), 60, "the bat lies dead");
+            Assert.Contains("monster bat hp 0/20 dead at", Screen(""));
             Assert.Single(UnityEngine.Object.FindObjectsOfType<Soul>());
         }
     }

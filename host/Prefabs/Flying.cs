@@ -14,7 +14,6 @@ namespace Solvenex.Host
 	{
 		public const string Arrow = "Flying/arrow";
 		public const string FireBullet = "Flying/fire_bullet";
-		public const string IceBullet = "Flying/ice_bullet";
 		public const string MagicBullet = "Flying/magic_bullet";
 		public const string MagicRandomBullet = "Flying/magic_random_bullet";
 		public const string Bomb = "Flying/bomb";
@@ -43,40 +42,40 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("fall", 0.3f).Event(0.3f, "DestorySelf"),
 				new EngineHost.AnimState("hit", 0.2f).Event(0.2f, "DestorySelf")
 			};
-			EngineHost.RegisterAnimatorStates("Shot", shot);
-			EngineHost.RegisterAnimatorStates("Bullet", new[] { new EngineHost.AnimState("born", 0.1f, false, "flying").Enable(Damage, 0f, 0.1f) }.Concat(shot));
-			EngineHost.RegisterAnimatorStates("Bomb",
+			EngineHost.RegisterAnimatorStates("FlyingShot", shot);
+			EngineHost.RegisterAnimatorStates("FlyingBullet", new[] { new EngineHost.AnimState("born", 0.1f, false, "flying").Enable(Damage, 0f, 0.1f) }.Concat(shot));
+			EngineHost.RegisterAnimatorStates("FlyingBomb",
 				new EngineHost.AnimState("flying", 1f, true),
 				new EngineHost.AnimState("explode", 0.4f).Enable(Damage, 0f, 0.2f).Event(0.4f, "DestorySelf"));
-			EngineHost.RegisterAnimatorStates("Rock",
+			EngineHost.RegisterAnimatorStates("FlyingRock",
 				new EngineHost.AnimState("flying", 1f, true),
 				new EngineHost.AnimState("hit", 0.4f).Enable(Damage, 0f, 0.2f).Event(0.05f, "makeHeroBeAtked").Event(0.4f, "DestorySelf"));
-			EngineHost.RegisterAnimatorStates("Boomerang",
+			EngineHost.RegisterAnimatorStates("FlyingBoomerang",
 				new EngineHost.AnimState("flying", 1f, true).Enable(Damage, 0f, 1f),
 				new EngineHost.AnimState("fall", 0.5f).Event(0.5f, "DestorySelf"));
 			EngineHost.RegisterAnimatorStates("BombWarning", new EngineHost.AnimState("default", 0.5f, true));
-			EngineHost.RegisterAnimatorStates("Sting",
+			EngineHost.RegisterAnimatorStates("BrambleSting",
 				new EngineHost.AnimState("sting", 0.6f).Enable(Damage, 0.1f, 0.35f));
 
-			Register<Anim_NormalArrow>(Arrow, "Shot", null);
-			Register<Anim_FireBullet>(FireBullet, "Bullet", go => go.GetComponent<Anim_FireBullet>().debuffType = Solvenex.Debuff.DebuffType.Burned);
-			Register<Anim_FireBullet>(IceBullet, "Bullet", go => go.GetComponent<Anim_FireBullet>().debuffType = Solvenex.Debuff.DebuffType.Freezing);
-			Register<Anim_MagicBullet>(MagicBullet, "Bullet", null);
-			Register<Anim_MagicRandomBullet>(MagicRandomBullet, "Shot", null);
+			Register<Anim_NormalArrow>(Arrow, "FlyingShot", null);
+			Register<Anim_FireBullet>(FireBullet, "FlyingBullet", go => go.GetComponent<Anim_FireBullet>().debuffType = Solvenex.Debuff.DebuffType.Burned);
+			Register<Anim_MagicBullet>(MagicBullet, "FlyingBullet", null);
+			Register<Anim_MagicRandomBullet>(MagicRandomBullet, "FlyingShot", null);
 			// a bomb's blast hurts whoever stands in it
-			Register<Anim_Bomb>(Bomb, "Bomb", go => go.transform.Find(Damage).tag = "damage_collider");
-			Register<Anim_MortarBomb>(MortarBomb, "Bomb", go => go.GetComponent<Anim_MortarBomb>().bomb_warning_prefab = EngineHost.Prefab(BombWarning));
-			Register<Anim_RockThrowing>(Rock, "Rock", null);
-			// it keeps its inspector way, toward the heroes' way in (left)
-			Register<Anim_Throwing_Bullet>(ThrowingBullet, "Shot", go =>
+			Register<Anim_Bomb>(Bomb, "FlyingBomb", go => go.transform.Find(Damage).tag = "damage_collider");
+			Register<Anim_MortarBomb>(MortarBomb, "FlyingBomb", go => go.GetComponent<Anim_MortarBomb>().bomb_warning_prefab = EngineHost.Prefab(BombWarning));
+			Register<Anim_RockThrowing>(Rock, "FlyingRock", null);
+			// it flies its fixed way (move_dir), up and to the right
+			Register<Anim_Throwing_Bullet>(ThrowingBullet, "FlyingShot", go =>
 			{
 				Anim_Throwing_Bullet spit = go.GetComponent<Anim_Throwing_Bullet>();
-				spit.move_dir = new Vector2(-0.8f, 0f);
-				spit.speed = 4f;
+				spit.speed = 3f;
 				spit.fallDown_height = 0.1f;
+				// a poisonous spit
+				go.transform.Find(Damage).GetComponent<DamageInfo>().debuff_obj = Solvenex.Debuff.DebuffInfo.getPoisonedInstance(2);
 			});
-			Register<Anim_fruitBomb>(FruitBomb, "Bomb", null);
-			Register<Anim_Boomerang>(Boomerang, "Boomerang", null);
+			Register<Anim_fruitBomb>(FruitBomb, "FlyingBomb", null);
+			Register<Anim_Boomerang>(Boomerang, "FlyingBoomerang", null);
 			EngineHost.RegisterPrefab(BombWarning, () =>
 			{
 				GameObject go = new GameObject("bomb_warning");
@@ -195,7 +194,7 @@ namespace Solvenex.Host
 		{
 			GameObject go = new GameObject(Sting);
 			go.AddComponent<Rigidbody2D>();
-			Build.Animator(go, "Sting");
+			Build.Animator(go, "BrambleSting");
 			go.AddComponent<Effect_Animator>().effect_se = string.Empty;
 			GameObject noumenon = Build.Child(go.transform, "noumenon");
 			noumenon.AddComponent<SpriteRenderer>().sprite = Build.Sprite(Sting);

@@ -6,9 +6,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// the tests place kinds in a stage of their own
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
-
 namespace Solvenex.Host
 {
 	internal static class MonsterKinds
@@ -124,7 +121,8 @@ namespace Solvenex.Host
 		{
 			GameObject go = Object.Instantiate(EngineHost.Prefab(path));
 			go.name = EngineHost.Prefab(path).name;
-			go.transform.SetParent(stage.monster_layer);
+			// what is no creature (a goblin gate) stands beside the monsters, which the stage's ways wait on
+			go.transform.SetParent(go.GetComponent<Creature>() != null ? stage.monster_layer : stage.other_layer);
 			go.transform.localPosition = new Vector3(x, y, 0f);
 			go.transform.localScale = new Vector3(1f, 1f, -1f);
 			return go;

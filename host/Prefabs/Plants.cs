@@ -1,7 +1,7 @@
 // The plants and giants ("Monsters/<name>"), each a MonsterKinds kind with its AI and clips, and the animals a
 // cursed monster turns into:
 // - plant_shooter: rooted, turns to the hero and lobs fruit bombs that follow it (Anim_fruitBomb); plant_spitter
-//   spits arcing shots (Anim_Throwing_Bullet);
+//   spits arcing, poisonous shots up and to the right (Anim_Throwing_Bullet);
 // - bramble_attacker: rooted, sends a row of stings out of the ground toward a hero right of it, low in the
 //   stage (EvtAttackSting, the "bramble_sting" effect, which hurts);
 // - giant: slow, walks up and clubs; granite_giant: a boulder (unactivated) until a hero comes near, then rises
@@ -57,13 +57,15 @@ namespace Solvenex.Host
 			Place("level_2_stage_LEFT_Right", Shooter, 6f, -1f);
 			// its stings march right, at heroes past it
 			Place("level_2_stage_UP_Right", Bramble, -4f, -2.5f);
-			Place("level_2_room_DOWN", Spitter, 5f, 0f);
+			// its spit flies up and to the right, where the heroes come in from below
+			Place("level_2_room_DOWN", Spitter, -3f, -3.5f);
 			Place("level_2_room_DOWN", Giant, 2f, 1f);
 			Place("level_2_room_UP", GraniteGiant, 1f, -1f);
 			StageContents.Add("level_1_stage_LEFT_Right", stage =>
 			{
-				Spawn(stage, PathFinder, -2f, -2f);
-				GameObject rock = Build.Child(stage.other_layer, "rock", 0f, -2f);
+				// off the stage's ways
+				Spawn(stage, PathFinder, -5f, -2.5f);
+				GameObject rock = Build.Child(stage.other_layer, "rock", -4f, -2.5f);
 				rock.AddComponent<SpriteRenderer>().sprite = Build.Sprite("rock");
 				rock.AddComponent<BoxCollider2D>().size = new Vector2(1f, 0.5f);
 				rock.AddComponent<MyAStarAddCollider>();
