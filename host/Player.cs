@@ -44,6 +44,7 @@ namespace Solvenex.Host
 			ItemPrefabs.Register();
 			NpcPrefabs.Register();
 			Shops.Register();
+			NpcStages.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>

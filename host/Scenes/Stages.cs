@@ -6,10 +6,10 @@
 // level, except on level 4's chain); and the final room. Each has the camera, "stage" (GameStage) with its ways,
 // blank views and GameSceneChange, which moves the heroes in; GameStageCtrl picks where each way out leads as the
 // stage loads. A stage's way out to the right opens once its monsters are gone (ExitActiveWhenEnemiesOver); its
-// ways up and down, and a boss room's way out, stand behind gates that open a while after the last monster falls
-// (GateOpenWhenEnemiesOver), except the first stage's way up, behind a locked gate (GateLockedDetector) that the
-// key lying in that stage opens. A stage plays its level's music (AudioBkgMusicPlay); a side room shows its tips
-// (RoomTips). Also the level-change animation (GameStageCtrl.ToNextLevel_prefab) and the gate key.
+// ways up and down stand behind gates that open a while after the last monster falls (GateOpenWhenEnemiesOver),
+// except the first stage's way up, behind a locked gate (GateLockedDetector) that the key lying in that stage
+// opens. A stage plays its level's music (AudioBkgMusicPlay); a side room shows its tips (RoomTips). Also the
+// level-change animation (GameStageCtrl.ToNextLevel_prefab).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -25,7 +25,6 @@ namespace Solvenex.Host
 		public const string GateController = "Gate";
 		public const string ToNextLevelController = "ToNextLevel";
 		public const string ToNextLevelPath = "UI/ToNextLevel";
-		public const string GateKeyPath = "Key/gate_key";
 
 		/// <summary>The stage with the locked gate (on its way up) and the key lying before it.</summary>
 		public const string LockedGateStage = "level_1_stage_LEFT_Right";
@@ -89,20 +88,12 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("stageChange2", 2f, false, "idle").Event(1.95f, "EvtAnimEnd"),
 				new EngineHost.AnimState("stageChange3", 2f, false, "idle").Event(1.95f, "EvtAnimEnd"));
 			EngineHost.RegisterPrefab(ToNextLevelPath, ToNextLevelAnimPrefab);
-			EngineHost.RegisterPrefab(GateKeyPath, GateKeyPrefab);
-			StageContents.Add(LockedGateStage, stage => Object.Instantiate(GateKey()).transform.position = KeyPosition);
 		}
 
 		/// <summary>The scene name a stage of that level and side has (GameStageCtrl's lists name them so).</summary>
 		public static string StageName(StageLevel level, DIR side)
 		{
 			return "level_" + ((int)level + 1) + "_stage_" + side + "_Right";
-		}
-
-		/// <summary>The key that opens a locked gate (KeyMgr's catalogue holds it).</summary>
-		public static GateKey GateKey()
-		{
-			return EngineHost.Prefab(GateKeyPath).GetComponent<GateKey>();
 		}
 
 		/// <summary>GameStageCtrl.ToNextLevel_prefab: the level change's picture, one clip per level left.</summary>
@@ -126,6 +117,9 @@ namespace Solvenex.Host
 				GateOn(Exit(stage, DIR.UP, false), scene == LockedGateStage ? Solvenex.Gate.GateType.Locked : Solvenex.Gate.GateType.Closed);
 			Build.Child(stage.transform, "bkg_music").AddComponent<AudioBkgMusicPlay>().bkgMusic_str = levelMusic[(int)level].ToString();
 			Finish(scene, stage);
+			// the key comes alive after GameSceneChange, which makes this stage the current one, so it lies in this stage
+			if (scene == LockedGateStage)
+				Object.Instantiate(KeyPrefabs.List()[0]).transform.position = KeyPosition;
 		}
 
 		/// <summary>A side room: only the way in, which leads back, and the room's tips.</summary>
@@ -141,14 +135,15 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>A boss room: the way in, the "BossStageCtrl" object (the bosses' builder adds the controller, the
-		/// bosses and the gold chest's place), and the way out to the right behind a gate.</summary>
+		/// bosses, the gold chest's place and the gate that holds the way out until they are dead), and the way out
+		/// to the right.</summary>
 		static void BossRoom(object[] boss)
 		{
 			string name = (string)boss[0];
 			GameStage stage = Stage((StageLevel)boss[1], (DIR)boss[2], Build.Lang((string)boss[3], (string)boss[4]));
 			GameObject ctrl = new GameObject("BossStageCtrl");
 			Build.Child(ctrl.transform, "born_gold_chest_pos", 2f, 0f);
-			GateOn(Exit(stage, DIR.RIGHT, (bool)boss[5]), Solvenex.Gate.GateType.Closed);
+			Exit(stage, DIR.RIGHT, (bool)boss[5]);
 			Finish(name, stage);
 		}
 
@@ -242,8 +237,7 @@ namespace Solvenex.Host
 			gate.move_collide.offset = way.GetComponent<BoxCollider2D>().offset;
 			if (type == Solvenex.Gate.GateType.Locked)
 			{
-				Vector2 before = way.GetComponent<BoxCollider2D>().offset * -1f;
-				Trigger(Build.Child(go.transform, "locked_detector", before.x, before.y), new Vector2(2f, 1f)).gameObject.AddComponent<GateLockedDetector>();
+				Trigger(Build.Child(go.transform, "locked_detector"), new Vector2(2f, 2f)).gameObject.AddComponent<GateLockedDetector>();
 			}
 			else
 				go.AddComponent<GateOpenWhenEnemiesOver>();
@@ -273,37 +267,6 @@ namespace Solvenex.Host
 			go.AddComponent<SpriteRenderer>().sprite = Build.Sprite("to_next_level");
 			Build.Animator(go, ToNextLevelController);
 			go.AddComponent<ToNextLevelAnim>();
-			return go;
-		}
-
-		/// <summary>"BloodEdg", the red edge of the game screen (clear while the heroes are well), which the level
-		/// change hides with the game's UI.</summary>
-		internal static void BloodEdge(Transform gameCanvas)
-		{
-			GameObject edge = Build.Child(gameCanvas, "BloodEdg");
-			edge.AddComponent<RectTransform>();
-			Build.Image(edge.transform, "edg", "blood_edge");
-			edge.AddComponent<BloodEdg>();
-		}
-
-		/// <summary>The gate key: an item lying on the ground that a hero picks up with the pick-up key; it goes
-		/// to the hero's key count, not the bag.</summary>
-		static GameObject GateKeyPrefab()
-		{
-			GameObject go = new GameObject("gate_key");
-			go.AddComponent<NetworkIdentity>();
-			Build.Child(go.transform, "noumenon").AddComponent<SpriteRenderer>().sprite = Build.Sprite("gate_key");
-			Trigger(Build.Child(go.transform, "shadow"), new Vector2(0.3f, 0.1f));
-			Trigger(Build.Child(go.transform, "pickup_area"), new Vector2(0.6f, 0.4f)).gameObject.AddComponent<ItemCollideConfirmPickup>();
-			GateKey key = go.AddComponent<GateKey>();
-			key.itemName = "gate_key";
-			key.icon = Build.Sprite("gate_key");
-			key.itemNameForShow = Build.Lang("Gate key", "门钥匙");
-			key.intro = Build.Lang("Opens a locked gate.", "能打开一扇锁着的门。");
-			key.pickupDialog = Build.Lang("A key!", "一把钥匙！");
-			key.m_dropConditions = new DropConditions();
-			go.AddComponent<DropEntity>();
-			go.AddComponent<ItemOnGround>();
 			return go;
 		}
 	}
