@@ -66,9 +66,6 @@ namespace Solvenex.Tests
         static void GoOn()
         {
             GameStage from = Ctrl.cur_stage;
-            // its monsters slain first, as its ways wait for that: these tests are about the ways
-            foreach (Monster monster in from.monster_layer.GetComponentsInChildren<Monster>())
-                UnityEngine.Object.Destroy(monster.gameObject);
             StageWay way = from.exit_ways.First(w => !w.isRoomWay && !from.GetComponentsInChildren<Gate>().Any(g => g.stageWay == w && g.gateType == Gate.GateType.Locked));
             GoThrough(way, () => Ctrl.cur_stage != from);
             Player.Play("wait 60");
