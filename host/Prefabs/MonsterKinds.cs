@@ -20,6 +20,7 @@ namespace Solvenex.Host
 		/// <summary>Registers the flying objects, effects and debuffs, then the kinds and their places.</summary>
 		public static void Register()
 		{
+			Names.Clear();
 			Flying.Register();
 			GoblinPrefabs.Register();
 			BeastPrefabs.Register();
