@@ -39,7 +39,9 @@ namespace Solvenex.Host
 			Controller("Rollingmon", S("attack0", 0.8f), S("attack1", 0.8f), S("born", 0.5f),
 				S("run", 0.5f, true).Enable("noumenon/damageObject", 0f, 0.5f));
 			Controller("MissleTortoise", Cast("attack0", 0.8f, 0.4f), S("unactivated", 1f, true), S("run", 0.5f, true));
-			Controller("Bat", Hit("attack0", 1f, 0.35f, 0.85f), S("unactivated", 1f, true), S("born", 0.6f));
+			// slain, it falls (beKnockedDown) and bat_die lays it down at the fall's end
+			Controller("Bat", Hit("attack0", 1f, 0.35f, 0.85f), S("unactivated", 1f, true), S("born", 0.6f),
+				S("beKnockedDown", 0.6f, true).When("IsDead", 1, "idle"));
 			Controller("Worm", S("attack0", 1f), Hit("attack1", 1f, 0.2f, 0.8f), S("born", 0.6f));
 			Controller("Dragon", Hit("attack0", 0.8f, 0.3f, 0.5f), Hit("attack1", 1.2f, 0.3f, 1f));
 			EngineHost.RegisterAnimatorStates("GiantDigge",
@@ -50,7 +52,7 @@ namespace Solvenex.Host
 
 			EngineHost.RegisterPrefab(Wolf, () => Kind<AI_Wolf>("wolf", "Wolf", new Vector2(0.8f, 0.6f), 40, 7, 1, 150, 150));
 			EngineHost.RegisterPrefab(Werewolf, () => Kind<AI_Werewolf>("werewolf", "Werewolf", new Vector2(0.6f, 1.3f), 120, 12, 3, 130, 160, 2));
-			EngineHost.RegisterPrefab(ZombieBoar, () => Kind<AI_ZombieBoar>("zombie_boar", "ZombieBoar", new Vector2(1f, 0.8f), 80, 10, 2, 120, 140));
+			EngineHost.RegisterPrefab(ZombieBoar, () => Kind<AI_ZombieBoar>("zombie_boar", "ZombieBoar", new Vector2(1f, 0.8f), 80, 10, 2, 120, 180));
 			EngineHost.RegisterPrefab(Ostricock, () => Kind<AI_Ostricock>("ostricock", "Ostricock", new Vector2(0.6f, 1.1f), 50, 6, 1, 160, 130));
 			EngineHost.RegisterPrefab(Rollingmon, () => Kind<AI_Rollingmon>("rollingmon", "Rollingmon", new Vector2(0.6f, 0.6f), 45, 8, 2, 100, 100));
 			EngineHost.RegisterPrefab(Tortoise, () =>
@@ -62,7 +64,7 @@ namespace Solvenex.Host
 			EngineHost.RegisterPrefab(Bat, () => Kind<AI_Bat>("bat", "Bat", new Vector2(0.5f, 0.4f), 20, 5, 0, 180, 300));
 			EngineHost.RegisterPrefab(Worm, () =>
 			{
-				GameObject go = Kind<AI_Worm>("worm", "Worm", new Vector2(0.6f, 1.2f), 60, 9, 2, 150, 150);
+				GameObject go = Kind<AI_Worm>("worm", "Worm", new Vector2(0.6f, 1.2f), 60, 9, 2, 150, 250);
 				AI_Worm worm = go.GetComponent<AI_Worm>();
 				worm.head = go.transform.Find("noumenon/body");
 				worm.hide_sign = Build.Child(go.transform, "hide_sign").transform;
