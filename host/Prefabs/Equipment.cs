@@ -35,7 +35,7 @@ namespace Solvenex.Host
 		static GameObject Sword()
 		{
 			return WeaponPrefabs.Weapon(SwordName, "sword", Equipment.EquipCategory.SINGLE_HANDED_MELEE, Build.Lang("Short sword", "短剑"),
-				Build.Lang("A light blade. Skill: {0}.", "轻便的短剑。技能：{0}。"), 5, SkillPrefabs.SlashWave, StageLevel.level_1, 20, null,
+				Build.Lang("A light blade. Skill: {0}.", "轻便的短剑。技能：{0}。"), 5, SkillPrefabs.HolyShield, StageLevel.level_1, 20, null,
 				"attackA", "attackAA", "attackAAA", "dashAttack", "jump_attack", "specialAction");
 		}
 

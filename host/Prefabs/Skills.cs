@@ -14,7 +14,7 @@ namespace Solvenex.Host
 {
 	internal static class SkillPrefabs
 	{
-		public const string SlashWave = "slash_wave";
+		public const string HolyShield = "holy_shield";
 		public const string GroundSmash = "ground_smash";
 		public const string ImmortalShield = "immortal_shield";
 		public const string HolyGuard = "holy_guard";
@@ -51,8 +51,8 @@ namespace Solvenex.Host
 
 		static readonly Spec[] Specs =
 		{
-			new Spec { Group = "SINGLE_HANDED_MELEE_Skills", Name = SlashWave, English = "Slash wave", Chinese = "剑气斩", Damage = 2f, HardValue = 3, Cd = 4f, BackDis = 0.4f, Cast = Fly },
-			new Spec { Group = "TWO_HANDED_MELEE_Skills", Name = GroundSmash, English = "Ground smash", Chinese = "大地猛击", Damage = 3f, HardValue = 6, Cd = 6f, BackDis = 0.8f },
+			new Spec { Group = "SINGLE_HANDED_MELEE_Skills", Name = HolyShield, English = "Holy shield", Chinese = "神圣护盾", Damage = 1f, HardValue = 2, Cd = 10f, BackDis = 0.2f, Cast = InNet },
+			new Spec { Group = "TWO_HANDED_MELEE_Skills", Name = GroundSmash, English = "Ground smash", Chinese = "大地猛击", Damage = 3f, HardValue = 6, Cd = 6f, BackDis = 0.8f, Cast = Fly },
 			new Spec { Group = "SPEAR_Skills", Name = ImmortalShield, English = "Immortal shield", Chinese = "不朽之盾", Damage = 1f, HardValue = 2, Cd = 12f, BackDis = 0.2f, Cast = InNet },
 			new Spec { Group = "SPEAR_Skills", Name = HolyGuard, English = "Holy guard", Chinese = "神圣守卫", Damage = 1f, HardValue = 2, Cd = 15f, BackDis = 0.2f, Cast = InNet },
 			new Spec { Group = "STAFF_Skills", Name = HolyLight, English = "Holy light", Chinese = "圣光", Damage = 2.5f, HardValue = 4, Cd = 5f, BackDis = 0.3f, Cast = InNet },
@@ -87,7 +87,7 @@ namespace Solvenex.Host
 				guard.Add(new EngineHost.AnimState(blow, 0.4f, false, "idle").Enable(HitBox, 0.1f, 0.25f));
 			EngineHost.RegisterAnimatorStates(GuardController, guard.ToArray());
 
-			Prefab(SlashWave, () => Shot<Skill_ImpactWide>(SlashWave, 7f, 4f, new Vector2(0.6f, 0.6f)).gameObject);
+			Prefab(GroundSmash, () => Strike<Skill_ImpactWide>(GroundSmash, new Vector2(2f, 0.6f)).gameObject);
 			Prefab(Arrow, () => Shot<Anim_NormalArrow>(Arrow, 10f, 6f, new Vector2(0.4f, 0.1f)).gameObject);
 			Prefab(MagicBall, () => Shot<Anim_MagicBullet>(MagicBall, 6f, 5f, new Vector2(0.3f, 0.3f)).gameObject);
 			Prefab(Bullet, () => Shell(Bullet, Debuff.DebuffType.None));
@@ -97,12 +97,24 @@ namespace Solvenex.Host
 				Prefab("imbued_arrow_" + type, () => ImbuedArrow(type));
 				Prefab("imbued_ball_" + type, () => Shell("imbued_ball_" + type, type));
 			}
-			Prefab("fall_arrow", () => Strike("fall_arrow"));
+			Prefab("fall_arrow", () => Strike<Entity>("fall_arrow", new Vector2(0.4f, 0.4f)).gameObject);
 			Prefab(FireExplosion, () => Explosion(FireExplosion));
 			Prefab(EvilBlast, () => Explosion(EvilBlast));
 			Prefab(BerserkerBuff, () => Explosion(BerserkerBuff));
 
-			Prefab(ImmortalShield, () => CastObject<Skill_Immortal_Shield>(ImmortalShield, 0).invincible_effect_prefab = Mark("invincible_effect"));
+			Prefab(HolyShield, () =>
+			{
+				Skill_Shield s = CastObject<Skill_Shield>(HolyShield, 0);
+				s.shield_percent = 30;
+				s.shield_armlet_effect_prefab = Mark("shield_effect");
+				return s.gameObject;
+			});
+			Prefab(ImmortalShield, () =>
+			{
+				Skill_Immortal_Shield s = CastObject<Skill_Immortal_Shield>(ImmortalShield, 0);
+				s.invincible_effect_prefab = Mark("invincible_effect");
+				return s.gameObject;
+			});
 			Prefab(HolyGuard, HolyGuardObject);
 			Prefab(HolyLight, () => HolyLightObject());
 			Prefab(EvilExplosion, () =>
@@ -237,6 +249,7 @@ namespace Solvenex.Host
 		static GameObject Body(string name, Vector2 hit, int damage)
 		{
 			GameObject go = new GameObject(name);
+			go.AddComponent<Rigidbody2D>();
 			Transform noumenon = Build.Child(go.transform, "noumenon").transform;
 			Build.Child(noumenon, "body").AddComponent<SpriteRenderer>().sprite = Build.Sprite(name);
 			GameObject damageObject = Build.Child(noumenon, "damageObject");
@@ -281,13 +294,19 @@ namespace Solvenex.Host
 			return arrow.gameObject;
 		}
 
-		/// <summary>What falls from the sky and strikes once where it lands.</summary>
-		static GameObject Strike(string name)
+		/// <summary>What strikes once where it lands (falls from the sky, or bursts out of the ground), then is
+		/// gone.</summary>
+		static T Strike<T>(string name, Vector2 hit) where T : Component
 		{
-			GameObject go = Body(name, new Vector2(0.4f, 0.4f), 1);
-			go.AddComponent<Entity>();
+			GameObject go = Body(name, hit, 1);
+			if (typeof(T) != typeof(Entity))
+				go.AddComponent<Entity>();
 			Build.Animator(go, StrikeController);
-			return go;
+			T strike = go.AddComponent<T>();
+			FlyingObj fly = strike as FlyingObj;
+			if (fly != null)
+				fly.cast_audio_name = string.Empty;
+			return strike;
 		}
 
 		/// <summary>An effect EffectsMgr hands out by name, with its own hit box (the skill sets its damage).</summary>
