@@ -1,7 +1,7 @@
 // The `screen` command: what a player would see. The active UI texts on the 1920x1080 screen in drawing order
 // (texts at the same height share a line; an opaque full-screen background hides what was drawn before it),
 // "> " before the selected entry's text (yellow text, or an entry with its highlight mark shown), "(grey)" after a
-// greyed text, [x] or [ ] for a toggle; then a line per hero and per monster.
+// greyed text, [x] or [ ] for a toggle, [TEXT] for an input field; then a line per hero and per monster.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -15,6 +15,9 @@ namespace Solvenex.Host
 	{
 		const float HalfWidth = 960f;
 		const float HalfHeight = 540f;
+
+		/// <summary>The sprite name of a bar (an hp bar): the screen shows its fill.</summary>
+		public const string BarSprite = "bar";
 
 		sealed class Item
 		{
@@ -44,10 +47,19 @@ namespace Solvenex.Host
 				sb.Append('\n');
 				i = j;
 			}
+			GameObject stage = GameObject.Find("stage");
+			if (stage != null && stage.GetComponent<GameStage>() != null && stage.GetComponent<GameStage>().stage_name != null)
+				sb.Append("stage ").Append(stage.GetComponent<GameStage>().stage_name[GameSettingMgr.singleton.language]).Append('\n');
 			foreach (Hero hero in Object.FindObjectsOfType<Hero>())
-				sb.Append(CreatureLine("hero", hero).TrimEnd('\n')).Append(HeroState(hero)).Append('\n');
+				sb.Append(CreatureLine("hero", hero).TrimEnd('\n')).Append(HeroState(hero)).Append(MonsterKinds.Seen(hero)).Append('\n');
 			foreach (Monster monster in Object.FindObjectsOfType<Monster>())
-				sb.Append(CreatureLine("monster", monster));
+				sb.Append(CreatureLine("monster", monster).TrimEnd('\n')).Append(MonsterKinds.Seen(monster)).Append('\n');
+			foreach (Solvenex.Item item in Object.FindObjectsOfType<Solvenex.Item>())
+			{
+				if (!item.isPickup && item.owner == null && (object)item.transform.parent != null)
+					sb.Append(string.Format(CultureInfo.InvariantCulture, "item {0} at ({1:0.0}, {2:0.0})\n",
+						item.GetItemName(), item.transform.position.x, item.transform.position.y));
+			}
 			return sb.ToString();
 		}
 
@@ -61,20 +73,45 @@ namespace Solvenex.Host
 				Image image = t.GetComponent<Image>();
 				if (image != null && image.enabled && Named(image.sprite, Build.BackgroundSprite))
 					items.Clear();
+				if (image != null && image.enabled && Named(image.sprite, BarSprite))
+					items.Add(new Item { Y = p.y, Text = t.name + " [" + new string('#', Mathf.RoundToInt(image.fillAmount * 10f)) + new string('-', 10 - Mathf.RoundToInt(image.fillAmount * 10f)) + "]" });
 				Text text = t.GetComponent<Text>();
-				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text) && text.color.a > 0f)
 				{
 					Color c = text.color;
 					bool grey = c.r == c.g && c.g == c.b && c.r < 0.9f;
 					bool yellow = c.r > 0.99f && Mathf.Abs(c.g - Color.yellow.g) < 0.01f && c.b < 0.05f;
 					items.Add(new Item { Y = p.y, Text = text.text + (grey ? " (grey)" : ""), Selected = yellow || marked.Contains(text) });
 				}
+				InputField field = t.GetComponent<InputField>();
+				if (field != null)
+					items.Add(new Item { Y = p.y, Text = "[" + field.text + "]", Selected = field.isFocused });
 				Toggle toggle = t.GetComponent<Toggle>();
 				if (toggle != null)
 					items.Add(new Item { Y = p.y, Text = toggle.isOn ? "[x]" : "[ ]" });
+				if (t.GetComponent<BagUI>() != null)
+					items.Add(new Item { Y = p.y, Text = BagLine(t.GetComponent<BagUI>()) });
 			}
 			for (int i = 0; i < t.childCount; i++)
-				Walk(t.GetChild(i), marked, items);
+			{
+				if (t.GetChild(i).GetComponent<UIBagItemUnit>() == null)
+					Walk(t.GetChild(i), marked, items);
+			}
+		}
+
+		/// <summary>The bag ring from left to right: each item's picture and count, the middle one (the
+		/// item in hand) after "> ".</summary>
+		static string BagLine(BagUI bag)
+		{
+			List<UIBagItemUnit> slots = new List<UIBagItemUnit>(bag.item_list);
+			slots.Sort((a, b) => a.transform.localPosition.x.CompareTo(b.transform.localPosition.x));
+			StringBuilder sb = new StringBuilder("bag");
+			for (int i = 0; i < slots.Count; i++)
+			{
+				if (slots[i].icon_sprite.enabled)
+					sb.Append(i == slots.Count / 2 ? "  > " : "  ").Append(slots[i].icon_sprite.sprite.name).Append(slots[i].num_text.text.Length > 0 ? " x" + slots[i].num_text.text : "");
+			}
+			return sb.ToString();
 		}
 
 		/// <summary>The texts of the entries whose highlight mark is shown: the text on the mark's parent,
