@@ -140,10 +140,25 @@ namespace Solvenex.Host
 		{
 			HeroAnim anim = hero.GetComponent<HeroAnim>();
 			if (hero.IsJumping || anim.isJumpAttack())
-				return anim.isJumpAttack() ? ", jump attack" : ", jumping";
-			if (anim.isAttacking() || anim.isSpecialAction())
-				return ", attacking";
+				return anim.isJumpAttack() ? ", jump attack" + Move(anim) : ", jumping";
+			if (Move(anim) != "")
+				return ", attacking" + Move(anim);
 			return anim.isMoving() ? ", moving" : "";
+		}
+
+		static readonly string[] Moves = { "attack.attackA", "attack.attackAA", "attack.attackAAA", "attack.attackAAAA", "skill.skill",
+			"specialAction", "specialAction2", "dashAttack", "jump_attack" };
+
+		/// <summary>The move the hero is in, as its weapon's clip (" (spear_attackAA)", the skill's name for the
+		/// skill), or "".</summary>
+		static string Move(HeroAnim anim)
+		{
+			foreach (string state in Moves)
+			{
+				if (anim.cur_stateInfo.fullPathHash == Animator.StringToHash("Base Layer." + state))
+					return " (" + anim.GetClipNameByState(state.Substring(state.LastIndexOf('.') + 1)) + ")";
+			}
+			return "";
 		}
 
 		static string CreatureLine(string kind, Creature creature)

@@ -32,16 +32,22 @@ namespace Solvenex.Tests
         static Equipment TakeFromTheGround(Hero hero, string name)
         {
             Equipment e = GameSystem.equipMgr.getEquipmentCloneAndInit(name);
+            // a plain piece: no rare attributes rolled
+            e.appendRandomAttr1 = e.appendRandomAttr2 = e.appendRandomAttr3 = 0;
             e.transform.position = hero.transform.position;
             NetworkServer.Spawn(e.gameObject);
-            Player.Play("wait 40\n" + PickUp + "wait 10\n" + UseItem + "wait 10\n");
+            Player.Play("wait 40\n" + PickUp + "wait 10\n");
+            BagSystem bag = GameSystem.bagMgr.GetBagSystem(hero.name);
+            for (int i = 0; i < 5 && bag.GetCurrentItem() != e; i++)
+                Player.Play("tap O\n");
+            Player.Play(UseItem + "wait 10\n");
             return e;
         }
 
         /// <summary>A castle guard standing just right of the hero.</summary>
         static Monster GuardBeside(Hero hero, float dx = 0.6f)
         {
-            GameObject guard = Object.Instantiate(EngineHost.Prefab("Monsters/castle_guard"));
+            GameObject guard = Object.Instantiate(EngineHost.Prefab(MonsterPrefabs.GuardPath));
             guard.transform.position = hero.transform.position + new Vector3(dx, 0f, 0f);
             NetworkServer.Spawn(guard);
             // it can be hit half a second after it comes in
@@ -53,7 +59,7 @@ namespace Solvenex.Tests
         public void TheSpearTakenFromTheGroundThrustsFourTimesInACombo()
         {
             Hero hero = InStartStage();
-            Equipment spear = TakeFromTheGround(hero, "long_spear");
+            Equipment spear = TakeFromTheGround(hero, WeaponPrefabs.SpearName);
             Assert.Same(spear, hero.Weapon);
             HeroAnim anim = hero.GetComponent<HeroAnim>();
             List<string> seen = new List<string>();
@@ -70,10 +76,24 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void TheScreenShowsTheSpearsThrustAndTheTwinBladesLastCut()
+        {
+            Hero hero = InStartStage();
+            TakeFromTheGround(hero, WeaponPrefabs.SpearName);
+            Assert.Contains(Lines(Screen(Attack)), l => l.StartsWith("hero ") && l.EndsWith(", attacking (spear_attackA)"));
+            Player.Play("wait 60\n");
+            TakeFromTheGround(hero, WeaponPrefabs.BladesName);
+            string screen = "";
+            for (int i = 0; i < 40 && !screen.Contains("(blades_attackAAAA)"); i++)
+                screen = Screen(Attack + "wait 3\n");
+            Assert.Contains(", attacking (blades_attackAAAA)", screen);
+        }
+
+        [Fact]
         public void TheStaffsSkillCastsItsHolyLightOnTheGuardAndIsRefusedUntilItHasCooledDown()
         {
             Hero hero = InStartStage();
-            TakeFromTheGround(hero, "oak_staff");
+            TakeFromTheGround(hero, WeaponPrefabs.StaffName);
             Monster guard = GuardBeside(hero);
             HeroAnim anim = hero.GetComponent<HeroAnim>();
             int hp = guard.propertiesInspector.CurrentHp;
@@ -96,11 +116,72 @@ namespace Solvenex.Tests
         public void TheBowsArrowHitsAGuardOutOfASwordsReach()
         {
             Hero hero = InStartStage();
-            TakeFromTheGround(hero, "hunting_bow");
+            TakeFromTheGround(hero, WeaponPrefabs.BowName);
             Monster guard = GuardBeside(hero, 3f);
             int hp = guard.propertiesInspector.CurrentHp;
             Player.Play(Attack + "wait 40\n");
             Assert.True(guard.propertiesInspector.CurrentHp < hp);
+        }
+
+        [Fact]
+        public void ChainMailsDefenceShowsInTabAndTakesItsShareOffAGuardsBlow()
+        {
+            Hero hero = InStartStage();
+            Monster guard = GuardBeside(hero);
+            guard.changeDir(-1);
+            int clothLoss = GuardsBlow(hero, guard);
+
+            TakeFromTheGround(hero, EquipmentPrefabs.MailName);
+            Assert.Equal(EquipmentPrefabs.MailName, hero.Armor.itemName);
+            // 1 and the mail's 5
+            Assert.Contains("  Defence  6(+5)", Lines(Screen(Tab + "wait 60\n")));
+            Player.Play(Tab + "wait 30\n");
+            int mailLoss = GuardsBlow(hero, guard);
+
+            // the blow over 1 + defence / 30: the cloth's 3, then the mail's 6
+            int blow = guard.transform.Find("noumenon/damageObject").GetComponent<DamageInfo>().damage;
+            Assert.Equal((int)(blow / 1.1f), clothLoss);
+            Assert.Equal((int)(blow / 1.2f), mailLoss);
+            Assert.True(mailLoss < clothLoss);
+        }
+
+        /// <summary>The guard, just right of the hero (a blow knocks it back), swings at it as its AI would
+        /// have it; the hp the hero loses.</summary>
+        static int GuardsBlow(Hero hero, Monster guard)
+        {
+            guard.transform.position = hero.transform.position + new Vector3(0.6f, 0f, 0f);
+            int hp = hero.propertiesInspector.CurrentHp;
+            guard.GetComponent<MonsterAnim>().attack0();
+            Player.Play("wait 60\n");
+            return hp - hero.propertiesInspector.CurrentHp;
+        }
+
+        [Fact]
+        public void TheMailsAttackBonusCountsOnlyWithATwoHandedWeapon()
+        {
+            Hero hero = InStartStage();
+            TakeFromTheGround(hero, EquipmentPrefabs.MailName);
+            // 10 and the sword's 5
+            Assert.Equal(15, hero.propertiesInspector.attack);
+            TakeFromTheGround(hero, EquipmentPrefabs.AxeName);
+            // 10, the axe's 12 and the mail's 2
+            Assert.Equal(24, hero.propertiesInspector.attack);
+        }
+
+        [Fact]
+        public void ALevelOneDropIsAWeaponOfTheFirstOrSecondTierThatARecordHasUnlocked()
+        {
+            InStartStage();
+            EquipmentMgr equipment = GameSystem.equipMgr;
+            HashSet<StageLevel> tiers = new HashSet<StageLevel>();
+            for (int i = 0; i < 40; i++)
+            {
+                Equipment drop = equipment.GetEquipmentByConditionRandom(Equipment.EquipType.WEAPON);
+                Assert.True(drop.isCanDrop, drop.itemName);
+                tiers.Add(drop.m_dropConditions.stageLevel);
+                Object.Destroy(drop.gameObject);
+            }
+            Assert.Equal(new HashSet<StageLevel> { StageLevel.level_1, StageLevel.level_2 }, tiers);
         }
     }
 }
