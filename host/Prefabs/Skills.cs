@@ -24,6 +24,10 @@ namespace Solvenex.Host
 		public const string Volley = "volley";
 		public const string HolyArrowFall = "holy_arrow_fall";
 		public const string ExplosiveShot = "explosive_shot";
+		public const string Pray = "pray";
+		public const string BurstedBarrel = "bursted_barrel";
+		public const string FlameThrower = "flame_thrower";
+		public const string WalletAttack = "wallet_attack";
 
 		public const string Arrow = "arrow";
 		public const string MagicBall = "magic_ball";
@@ -60,6 +64,10 @@ namespace Solvenex.Host
 			new Spec { Group = "Dual_Sword_Skills", Name = Bloodthirst, English = "Bloodthirst", Chinese = "嗜血", Damage = 1f, HardValue = 2, Cd = 10f, BackDis = 0.2f, Cast = InNet },
 			new Spec { Group = "Bow_Skills", Name = Volley, English = "Volley", Chinese = "箭雨", Damage = 1f, HardValue = 2, Cd = 8f, BackDis = 0.2f, Cast = InNet },
 			new Spec { Group = "Bow_Skills", Name = HolyArrowFall, English = "Holy arrow fall", Chinese = "圣箭降临", Damage = 1f, HardValue = 2, Cd = 10f, BackDis = 0.2f, Cast = InNet },
+			new Spec { Group = "STAFF_Skills", Name = Pray, English = "Pray", Chinese = "祈祷", Damage = 1f, HardValue = 2, Cd = 12f, BackDis = 0.2f, Cast = InNet },
+			new Spec { Group = "GUN_Skills", Name = BurstedBarrel, English = "Bursted barrel", Chinese = "炸膛", Damage = 1f, HardValue = 6, Cd = 8f, BackDis = 0.8f, Cast = InNet },
+			new Spec { Group = "Dual_Sword_Skills", Name = FlameThrower, English = "Flame blades", Chinese = "烈焰之刃", Damage = 1f, HardValue = 2, Cd = 9f, BackDis = 0.2f, Cast = InNet },
+			new Spec { Group = "TWO_HANDED_MELEE_Skills", Name = WalletAttack, English = "Wallet strike", Chinese = "钱袋重击", Damage = 1f, HardValue = 4, Cd = 7f, BackDis = 0.6f, Cast = InNet },
 			new Spec { Group = "GUN_Skills", Name = ExplosiveShot, English = "Explosive shot", Chinese = "爆裂射击", Damage = 1.5f, HardValue = 5, Cd = 6f, BackDis = 0.5f, Cast = InNet },
 		};
 
@@ -102,6 +110,27 @@ namespace Solvenex.Host
 			Prefab(EvilBlast, () => Explosion(EvilBlast));
 			Prefab(BerserkerBuff, () => Explosion(BerserkerBuff));
 
+			Prefab(Pray, () =>
+			{
+				Skill_Pray s = CastObject<Skill_Pray>(Pray, 0);
+				s.recover_percent = 0.3f;
+				return s.gameObject;
+			});
+			Prefab(BurstedBarrel, () =>
+			{
+				Skill_BurstedBarrel s = CastObject<Skill_BurstedBarrel>(BurstedBarrel, 0);
+				s.atk_damage_factor = 2f;
+				return s.gameObject;
+			});
+			Prefab(FlameThrower, () => CastObject<Skill_FlameThrower>(FlameThrower, 0).gameObject);
+			Prefab(WalletAttack, () =>
+			{
+				// a swing of the purse in front: its own hit, and coins for what it strikes
+				Skill_Wallet_Atk s = CastObject<Skill_Wallet_Atk>(WalletAttack, 1);
+				s.coin_num = 2;
+				s.hit_ps = s.gameObject.AddComponent<ParticleSystem>();
+				return s.gameObject;
+			});
 			Prefab(HolyShield, () =>
 			{
 				Skill_Shield s = CastObject<Skill_Shield>(HolyShield, 0);

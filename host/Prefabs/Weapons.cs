@@ -1,6 +1,6 @@
-// The equipment catalogue beyond the first two weapons and armours: a weapon of every category Equipment names
-// (staff, gun, spear, dual swords, bow, and a second of some), the normal armour, the slot machine's eldritch
-// weapon, the tiers they drop from (DropConditions), their prices and chances of rare attributes, and
+// The equipment catalogue beyond the first two weapons and armours: weapons of every category Equipment names
+// (staff, gun, spear, dual swords, bow, and more of each, each with a skill of its category's group), the
+// normal armour, the slot machine's eldritch weapon, the tiers they drop from (DropConditions), their prices and chances of rare attributes, and
 // AttributesMgr's rare attribute tables. Catalogue() builds "system"'s EquipmentMgr, AttributesMgr and
 // ActionMgr from them.
 // A weapon's moves are the Hero controller's states seen through its override controller: the states it names
@@ -24,6 +24,10 @@ namespace Solvenex.Host
 		public const string LongbowName = "longbow";
 		public const string LeatherName = "leather_armor";
 		public const string EldritchName = "eldritch_staff";
+		public const string HealerName = "healer_staff";
+		public const string BlunderbussName = "blunderbuss";
+		public const string FlameBladesName = "flame_blades";
+		public const string HammerName = "greed_hammer";
 
 		const string HitBox = "noumenon/damageObject";
 
@@ -55,6 +59,18 @@ namespace Solvenex.Host
 			Equip(EldritchName, () => Weapon(EldritchName, "eldritch", Equipment.EquipCategory.STAFF, Build.Lang("Eldritch staff", "古神法杖"),
 				Build.Lang("It whispers. Skill: {0}.", "它在低语。技能：{0}。"), 11, SkillPrefabs.EvilExplosion,
 				StageLevel.level_3, 150, SkillPrefabs.Projectile(SkillPrefabs.MagicBall), "attackA", "attackAA", "attackAAA"));
+			Equip(HealerName, () => Weapon(HealerName, "healer", Equipment.EquipCategory.STAFF, Build.Lang("Healer's staff", "医者之杖"),
+				Build.Lang("Its light mends. Skill: {0}.", "它的光能治愈。技能：{0}。"), 5, SkillPrefabs.Pray,
+				StageLevel.level_1, 40, SkillPrefabs.Projectile(SkillPrefabs.MagicBall), "attackA", "attackAA"));
+			Equip(BlunderbussName, () => Weapon(BlunderbussName, "blunderbuss", Equipment.EquipCategory.GUN, Build.Lang("Blunderbuss", "喇叭枪"),
+				Build.Lang("Too much powder. Skill: {0}.", "火药太多了。技能：{0}。"), 14, SkillPrefabs.BurstedBarrel,
+				StageLevel.level_4, 140, SkillPrefabs.Projectile(SkillPrefabs.Bullet), "attackA", "attackAA", "specialAction"));
+			Equip(FlameBladesName, () => Weapon(FlameBladesName, "flame_blades", Equipment.EquipCategory.Dual_Sword, Build.Lang("Flame blades", "烈焰双刃"),
+				Build.Lang("They burn what they cut. Skill: {0}.", "砍到的都会燃烧。技能：{0}。"), 7, SkillPrefabs.FlameThrower,
+				StageLevel.level_3, 110, null, "attackA", "attackAA", "attackAAA", "attackAAAA", "dashAttack"));
+			Equip(HammerName, () => Weapon(HammerName, "hammer", Equipment.EquipCategory.TWO_HANDED_MELEE, Build.Lang("Greed hammer", "贪婪之锤"),
+				Build.Lang("Gold falls from what it hits. Skill: {0}.", "被砸中的会掉出金币。技能：{0}。"), 15, SkillPrefabs.WalletAttack,
+				StageLevel.level_3, 130, null, "attackA", "attackAA", "attackAAA", "jump_attack"));
 			Equip(LeatherName, Leather);
 		}
 
@@ -69,8 +85,8 @@ namespace Solvenex.Host
 		internal static void Catalogue(Transform system)
 		{
 			EquipmentMgr equipment = Build.Child(system, "EquipmentMgr").AddComponent<EquipmentMgr>();
-			equipment.weapons = Get(EquipmentPrefabs.SwordName, EquipmentPrefabs.AxeName, SpearName, StaffName, BowName, BladesName,
-				LongbowName, GunName, HalberdName);
+			equipment.weapons = Get(EquipmentPrefabs.SwordName, EquipmentPrefabs.AxeName, SpearName, HealerName, StaffName, BowName, BladesName,
+				LongbowName, FlameBladesName, HammerName, GunName, HalberdName, BlunderbussName);
 			equipment.armors = Get(EquipmentPrefabs.ClothName, LeatherName, EquipmentPrefabs.MailName);
 			equipment.cthulhu_weapons = Get(EldritchName);
 			equipment.imperial_weapons = new List<Equipment>();
