@@ -61,7 +61,7 @@ namespace Solvenex.Host
 				StageLevel.level_3, 150, SkillPrefabs.Projectile(SkillPrefabs.MagicBall), "attackA", "attackAA", "attackAAA"));
 			Equip(HealerName, () => Weapon(HealerName, "healer", Equipment.EquipCategory.STAFF, Build.Lang("Healer's staff", "医者之杖"),
 				Build.Lang("Its light mends. Skill: {0}.", "它的光能治愈。技能：{0}。"), 5, SkillPrefabs.Pray,
-				StageLevel.level_1, 40, SkillPrefabs.Projectile(SkillPrefabs.MagicBall), "attackA", "attackAA"));
+				StageLevel.level_2, 40, SkillPrefabs.Projectile(SkillPrefabs.MagicBall), "attackA", "attackAA"));
 			Equip(BlunderbussName, () => Weapon(BlunderbussName, "blunderbuss", Equipment.EquipCategory.GUN, Build.Lang("Blunderbuss", "喇叭枪"),
 				Build.Lang("Too much powder. Skill: {0}.", "火药太多了。技能：{0}。"), 14, SkillPrefabs.BurstedBarrel,
 				StageLevel.level_4, 140, SkillPrefabs.Projectile(SkillPrefabs.Bullet), "attackA", "attackAA", "specialAction"));
