@@ -85,7 +85,6 @@ namespace Solvenex.Host
 			gameUI.AddComponent<GameUI>();
 			Text stageName = Build.Text(gameUI.transform, "stage_name", "", 0f, 300f);
 			stageName.gameObject.AddComponent<StageName>().start_stage_name = Build.Lang("The castle gate", "城堡大门");
-			StagesScene.BloodEdge(gameCanvas);
 
 			Transform otherCanvas = Build.Child(uiRoot.transform, "Other_Canvas").transform;
 			Build.Child(otherCanvas, "Dialog");
