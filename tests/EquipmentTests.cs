@@ -10,12 +10,11 @@ namespace Solvenex.Tests
     /// <summary>
     /// Equipment and the hero's moves (issue 18): a weapon of each category taken from the ground and
     /// swung, its skill cast and refused while it cools down, an armour's defence against a monster's blow,
-    /// and the catalogue's rules (drop tiers, rare attributes, the armour's bonus for a weapon category).
+    /// the sword's shield, and the catalogue's rules (drop tiers, the armour's bonus for a weapon category).
     /// </summary>
     public class EquipmentTests
     {
         const string Skill = "tap L\n";
-        const string Special = "press J\nwait 20\nrelease J\n";
         const string UseItem = "tap I\n";
         const string Tab = "tap Tab\n";
 
@@ -182,6 +181,21 @@ namespace Solvenex.Tests
                 Object.Destroy(drop.gameObject);
             }
             Assert.Equal(new HashSet<StageLevel> { StageLevel.level_1, StageLevel.level_2 }, tiers);
+        }
+
+        [Fact]
+        public void TheSwordsShieldRaisedTowardsTheGuardTakesMostOfItsBlow()
+        {
+            Hero hero = InStartStage();
+            Monster guard = GuardBeside(hero);
+            guard.changeDir(-1);
+            Player.Play("tap RightArrow\npress J\nwait 5\n");
+            Assert.True(hero.isDefenseByShield);
+            int loss = GuardsBlow(hero, guard);
+            Player.Play("release J\n");
+            // a fifth of what the cloth lets through, and 1
+            int blow = guard.transform.Find("noumenon/damageObject").GetComponent<DamageInfo>().damage;
+            Assert.Equal((int)((int)(blow / 1.1f) * 0.2f) + 1, loss);
         }
     }
 }
