@@ -40,6 +40,8 @@ namespace Solvenex.Host
 			TutorUIPrefab.Register();
 			DamageValuePrefab.Register();
 			HitEffects.Register();
+			Transformations.Register();
+			Traps.Register();
 			BossRooms.Register();
 			ItemPrefabs.Register();
 			NpcPrefabs.Register();
