@@ -17,9 +17,12 @@ namespace Solvenex.Host
 			StageContents.Clear();
 			SplashScene.Register();
 			MainMenuScene.Register();
+			GameLobbyScene.Register();
+			TestToolsScene.Register();
 			LoadDataScene.Register();
 			GeniusScene.Register();
 			StartStageScene.Register();
+			StagesScene.Register();
 			Chapter0Scene.Register();
 			TutorScene.Register();
 			ServerUnitPrefab.Register();
@@ -31,16 +34,19 @@ namespace Solvenex.Host
 			CharacterInfoPrefab.Register();
 			DialogBoxPrefab.Register();
 			MonsterPrefabs.Register();
+			MonsterKinds.Register();
 			TutorUIPrefab.Register();
 			DamageValuePrefab.Register();
 			HitEffects.Register();
+			BossRooms.Register();
+			ItemPrefabs.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>
 		public static void Boot()
 		{
 			Register();
-			SceneManager.LoadScene(FirstScene);
+			SceneManager.LoadScene(TestToolsScene.FirstScene(FirstScene));
 		}
 
 		/// <summary>Runs script lines (see Script) until they end or the program ends; returns what they

@@ -85,9 +85,11 @@ namespace Solvenex.Host
 			gameUI.AddComponent<GameUI>();
 			Text stageName = Build.Text(gameUI.transform, "stage_name", "", 0f, 300f);
 			stageName.gameObject.AddComponent<StageName>().start_stage_name = Build.Lang("The castle gate", "城堡大门");
+			StagesScene.BloodEdge(gameCanvas);
 
 			Transform otherCanvas = Build.Child(uiRoot.transform, "Other_Canvas").transform;
 			Build.Child(otherCanvas, "Dialog");
+			ItemPrefabs.Screens(otherCanvas);
 
 			Transform menuCanvas = Build.Child(uiRoot.transform, "Menu_Canvas").transform;
 			MainMenuScene.PauseMenu(menuCanvas);
@@ -100,6 +102,7 @@ namespace Solvenex.Host
 			GeniusScene.GeniusUI(recordCanvas);
 
 			MainMenuScene.OffLineUI(uiRoot.transform);
+			BossUI.Add(uiRoot.transform);
 			GameOverUI.Add(uiRoot.transform);
 		}
 
@@ -178,12 +181,14 @@ namespace Solvenex.Host
 			single.AddComponent<AnimatorCtrlSystem>();
 			single.AddComponent<BeAttackedColorSystem>();
 			single.AddComponent<GameStageCtrl>().level = StageLevel.level_1;
-			Build.Child(single.transform, "DebuffMgr").AddComponent<DebuffMgr>();
+			single.GetComponent<GameStageCtrl>().ToNextLevel_prefab = StagesScene.ToNextLevelAnim();
+			Flying.Debuffs(Build.Child(single.transform, "DebuffMgr").AddComponent<DebuffMgr>());
 			PrefabsInNetwork inNet = Build.Child(single.transform, "PrefabsInNetwork").AddComponent<PrefabsInNetwork>();
 			inNet.monster_prefab = new List<GameObject>();
 			inNet.other_entity_prefab = new List<GameObject>();
 			inNet.character_summon_prefab = new List<GameObject>();
 			inNet.character_skill_prefab = new List<GameObject>();
+			PlantPrefabs.Animals(inNet);
 			Build.Child(single.transform, "PrefabsNotInNetwork").AddComponent<PrefabsNotInNetwork>();
 
 			EquipmentMgr equipment = Build.Child(system.transform, "EquipmentMgr").AddComponent<EquipmentMgr>();
@@ -206,15 +211,8 @@ namespace Solvenex.Host
 			EquipmentPrefabs.Skills(actions.transform);
 			actions.AddComponent<ActionMgr>();
 
-			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = HitEffects.List();
-			PotionMgr potions = Build.Child(system.transform, "PotionMgr").AddComponent<PotionMgr>();
-			potions.potion_prefab_list = new List<Potion>();
-			potions.positive_prefab_list = new List<Potion>();
-			potions.negative_prefab_list = new List<Potion>();
-			potions.DefaultItemName = Build.Lang("Unknown potion", "未知药水");
-			potions.DefaultItro = Build.Lang("Drink it to find out.", "喝下去才知道。");
-			potions.DefaultDialog = Build.Lang("What is this?", "这是什么？");
-			Build.Child(system.transform, "CoinMgr").AddComponent<CoinMgr>().coin_prefab_list = new List<Coin>();
+			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = Flying.WithEffects(HitEffects.List());
+			ItemPrefabs.Catalogues(system.transform);
 			PropsMgr props = Build.Child(system.transform, "PropsMgr").AddComponent<PropsMgr>();
 			props.active_level_1_list = new List<Props>();
 			props.active_level_2_list = new List<Props>();
@@ -226,8 +224,6 @@ namespace Solvenex.Host
 			props.passive_common_list = new List<Props>();
 			props.passive_treasure_list = new List<Props>();
 			props.lock_list = new List<Props>();
-			Build.Child(system.transform, "SuppliesMgr").AddComponent<SuppliesMgr>().supplies = new List<Supply>();
-			Build.Child(system.transform, "KeyMgr").AddComponent<KeyMgr>().key_prefab_list = new List<GateKey>();
 			SoulMgr souls = Build.Child(system.transform, "SoulMgr").AddComponent<SoulMgr>();
 			souls.soul_prefab = EngineHost.Prefab(SoulPrefab.SoulPath).GetComponent<Soul>();
 			souls.soul_big_prefab = EngineHost.Prefab(SoulPrefab.BigSoulPath).GetComponent<Soul>();
@@ -244,12 +240,12 @@ namespace Solvenex.Host
 
 			Build.Child(system.transform, "ItemDropSys").AddComponent<ItemDropSys>();
 			Build.Child(system.transform, "EquipmentDropSys").AddComponent<EquipmentDropSys>();
-			// no potions, coins, props or food to drop: a kill drops none (a roll drops when it is not above the
-			// chance, so only a chance below 0 never drops)
-			Build.Child(system.transform, "PotionDropSys").AddComponent<PotionDropSys>().soul_drop_prob_forEnemy = -1;
-			Build.Child(system.transform, "CoinDropSys").AddComponent<CoinDropSys>().coin_drop_prob_forEnemy = -1;
+			// no props to drop: a kill drops none (a roll drops when it is not above the chance, so only a chance
+			// below 0 never drops); potions, coins and food drop at their own chances
+			Build.Child(system.transform, "PotionDropSys").AddComponent<PotionDropSys>();
+			Build.Child(system.transform, "CoinDropSys").AddComponent<CoinDropSys>();
 			Build.Child(system.transform, "PropsDropSys").AddComponent<PropsDropSys>().common_props_drop_prob = -1;
-			Build.Child(system.transform, "SuppliesDropSys").AddComponent<SuppliesDropSys>().supply_drop_prob_forEnemy = -1;
+			Build.Child(system.transform, "SuppliesDropSys").AddComponent<SuppliesDropSys>();
 			Build.Child(system.transform, "KeyDropSys").AddComponent<KeyDropSys>();
 
 			GameDataMgr data = Build.Child(system.transform, "GameDataMgr").AddComponent<GameDataMgr>();
@@ -260,6 +256,7 @@ namespace Solvenex.Host
 			Build.Child(system.transform, "NetworkMgr").AddComponent<NetworkMgr>();
 			Build.Child(system.transform, "NetworkMessageReceiver").AddComponent<NetworkMessageReceiver>();
 			Build.Child(system.transform, "KeepSyncRandomSeed").AddComponent<KeepSyncRandomSeed>();
+			TestToolsScene.SystemTools(system);
 		}
 	}
 }
