@@ -28,6 +28,8 @@ namespace Solvenex.Host
 			ServerUnitPrefab.Register();
 			HeroPrefab.Register();
 			EquipmentPrefabs.Register();
+			WeaponPrefabs.Register();
+			SkillPrefabs.Register();
 			RecordMgrPrefab.Register();
 			BagSystemPrefab.Register();
 			SoulPrefab.Register();
@@ -40,6 +42,9 @@ namespace Solvenex.Host
 			HitEffects.Register();
 			BossRooms.Register();
 			ItemPrefabs.Register();
+			NpcPrefabs.Register();
+			Shops.Register();
+			NpcStages.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>

@@ -240,6 +240,25 @@ namespace Solvenex
                 uiMgr.gameUI.AddCharacterStatus(this);
                 status = uiMgr.gameUI.GetCharacterStatus(transform.name);
             }
+
+            // A run plays in the mode its records were saved in (Nightmare only when all chose it).
+            if (ddSystem.gameDataMgr.recordMgr_list.Count > 0)
+            {
+                GameDifficultyMode.getSingleton().Mode = ddSystem.gameDataMgr.GetGameMode();
+            }
+            StartCoroutine(ShowDifficultyMode());
+        }
+
+        /// <summary>
+        /// The status panel marks the mode once it has started.
+        /// </summary>
+        IEnumerator ShowDifficultyMode()
+        {
+            yield return null;
+            if (null != status)
+            {
+                status.ChangeDifficultMode(GameDifficultyMode.getSingleton().Mode);
+            }
         }
 
         public override void born()
@@ -755,6 +774,7 @@ namespace Solvenex
             if (null != info && null != info.ovrdCtrl)
             {
                 AnimatorOverrideController ovrdCtrl = new AnimatorOverrideController();
+                ovrdCtrl.name = info.ovrdCtrl.name;
                 ovrdCtrl.runtimeAnimatorController = info.ovrdCtrl.runtimeAnimatorController;
                 ovrdCtrl.clips = info.ovrdCtrl.clips;
                 GetComponent<Animator>().runtimeAnimatorController = ovrdCtrl;
