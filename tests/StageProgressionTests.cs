@@ -18,6 +18,8 @@ namespace Solvenex.Tests
         static void ToHall()
         {
             StartAtMenu(Played(0));
+            // the stages as this issue builds them, without the monsters, NPCs and chests of the other issues
+            StageContents.Clear();
             Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro + "press RightArrow\nwait 120\nrelease RightArrow\nwait 90\n");
         }
 
@@ -103,10 +105,14 @@ namespace Solvenex.Tests
             Collider2D way = gate.stageWay.GetComponent<Collider2D>();
             Vector3 before = gate.transform.position - new Vector3(0f, 0.8f, 0f);
 
+            GameStage stage = Ctrl.cur_stage;
             WalkTo(before.x, before.y);
             Player.Play(PickUp + "wait 60");
             Assert.False(gate.isOpen);
             Assert.False(way.enabled);
+            Hold("UpArrow", () => false, 60);
+            Assert.True(LocalHero.transform.position.y < gate.transform.position.y + 0.6f);
+            Assert.Same(stage, Ctrl.cur_stage);
 
             GateKey key = UnityEngine.Object.FindObjectsOfType<GateKey>().Single();
             WalkTo(key.transform.position.x, key.transform.position.y);
@@ -118,8 +124,7 @@ namespace Solvenex.Tests
             Assert.True(gate.isOpen);
             Assert.True(InState(gate.GetComponent<Animator>(), "opened"));
             Assert.True(way.enabled);
-            GameStage from = Ctrl.cur_stage;
-            GoThrough(gate.stageWay, () => Ctrl.cur_stage != from);
+            GoThrough(gate.stageWay, () => Ctrl.cur_stage != stage);
             Assert.Equal(gate.stageWay.to_scene_name, SceneManager.GetActiveScene().name);
         }
 
@@ -127,8 +132,9 @@ namespace Solvenex.Tests
         public void ABossRoomsWayOutPlaysTheLevelChangeAndTheNextLevelsStagesFollow()
         {
             ToHall();
-            while (!SceneManager.GetActiveScene().name.StartsWith("boss_"))
+            for (int i = 0; i < 8 && !SceneManager.GetActiveScene().name.StartsWith("boss_"); i++)
                 GoOn();
+            Assert.StartsWith("boss_", SceneManager.GetActiveScene().name);
             Assert.Equal(StageLevel.level_1, Ctrl.level);
             Assert.True(Ctrl.stageIndex >= 5);
 
