@@ -1,8 +1,8 @@
 // The death screens of LoadData's UI_Root. Under Menu_Canvas: the "game over" banner (GameOverAnim), shown once
 // every hero is down, then the game-over menu sliding up from below the screen, its restart entry with the key
 // that picks it (the picture and name InputMapping gives). Under GameUI_Canvas: the revive bar (ReviveUI) with the
-// tip over a fallen hero. (The game over also hides the red edge of the screen, the boss screen and the tip boxes,
-// which the stages', bosses' and items' builders make.)
+// tip over a fallen hero, and the red edge of the screen (BloodEdg) when a hero is low on hp. (The game over also
+// hides the boss screen and the tip boxes, which the bosses' and items' builders make.)
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,7 +23,14 @@ namespace Solvenex.Host
 			banner.AddComponent<GameOverAnim>();
 			GameOverMenu(menuCanvas);
 
-			ReviveUI(uiRoot.Find("GameUI_Canvas"));
+			Transform gameCanvas = uiRoot.Find("GameUI_Canvas");
+			ReviveUI(gameCanvas);
+			GameObject blood = Build.Child(gameCanvas, "BloodEdg");
+			blood.AddComponent<RectTransform>();
+			Image edge = Build.Image(blood.transform, "edg", "blood_edge");
+			edge.gameObject.AddComponent<RectTransform>();
+			edge.color = Color.clear;
+			blood.AddComponent<BloodEdg>();
 		}
 
 		/// <summary>The game-over menu, below the screen until every hero is down: the restart entry with

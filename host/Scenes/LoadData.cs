@@ -101,8 +101,8 @@ namespace Solvenex.Host
 			GeniusScene.GeniusUI(recordCanvas);
 
 			MainMenuScene.OffLineUI(uiRoot.transform);
-			BossUI.Add(uiRoot.transform);
 			GameOverUI.Add(uiRoot.transform);
+			BossUI.Add(uiRoot.transform);
 		}
 
 		/// <summary>The record screen, off screen until the records are read: four slots (name, round,
