@@ -100,6 +100,8 @@ namespace Solvenex.Tests
 
             // a key is counted on the hero, not kept in the bag
             GateKey key = UnityEngine.Object.FindObjectsOfType<GateKey>()[0];
+            // away from the food and the potion that fell beside it
+            key.transform.position = LocalHero.transform.position + new Vector3(-1f, 0f, 0f);
             WalkTo(key.transform.position.x, key.transform.position.y);
             screen = Lines(Screen("wait 40\n"));
             Assert.Contains("  Gate key  1P", screen);
