@@ -197,5 +197,46 @@ namespace Solvenex.Tests
             int blow = guard.transform.Find("noumenon/damageObject").GetComponent<DamageInfo>().damage;
             Assert.Equal((int)((int)(blow / 1.1f) * 0.2f) + 1, loss);
         }
+
+        [Fact]
+        public void TheFireSwordsChargeSetsItsBladeAflameAndItsBlowBurnsTheGuard()
+        {
+            Hero hero = InStartStage();
+            TakeFromTheGround(hero, WeaponPrefabs.FireSwordName);
+            Assert.NotNull(hero.weaponImbue_rHand);
+            Player.Play(Skill + "wait 40\n");
+            Assert.True(hero.IsImbueElement);
+            Assert.Equal(new List<WeaponImbue.WeaponImbueType> { WeaponImbue.WeaponImbueType.fire }, hero.imbueTypes);
+
+            Monster guard = GuardBeside(hero);
+            Player.Play(Attack + "wait 20\n");
+            Assert.Contains(guard.GetComponentsInChildren<Debuff>(), d => !d.isOver && d.getInfo().debuffType == Debuff.DebuffType.Burned);
+        }
+
+        [Fact]
+        public void TheBlastSwordsChargeBurstsWhereItsBlowLands()
+        {
+            Hero hero = InStartStage();
+            TakeFromTheGround(hero, WeaponPrefabs.BlastSwordName);
+            Player.Play(Skill + "wait 60\n");
+            GuardBeside(hero);
+            Player.Play(Attack + "wait 12\n");
+            Assert.Contains(Object.FindObjectsOfType<Effect_Animator>(), e => e.name == "fire_explode_effect");
+        }
+
+        [Fact]
+        public void TheBoneStaffsSkillSummonsTwoSkullsThatFightOnTheHerosSide()
+        {
+            Hero hero = InStartStage();
+            TakeFromTheGround(hero, WeaponPrefabs.BoneStaffName);
+            Player.Play(Skill + "wait 60\n");
+            AI_CharacterSummon_SkullSword[] skulls = Object.FindObjectsOfType<AI_CharacterSummon_SkullSword>();
+            Assert.Equal(2, skulls.Length);
+            foreach (AI_CharacterSummon_SkullSword skull in skulls)
+            {
+                Assert.Same(hero, skull.master);
+                Assert.Equal(Creature.CreatureType.Player, skull.GetComponent<Monster>().MyCreateureType);
+            }
+        }
     }
 }

@@ -4,8 +4,9 @@
 // every peer by Extra_DamageObject.bornExtraDamageObj) or a networked one (fly_prefab_inNet, spawned by the
 // server with bornExtraDamageObj_inNet): the Skill_* classes. Here too are the weapons' shots (the bow's arrow,
 // the staff's ball of light, the musket's bullet, and the element-imbued arrows and balls of
-// PrefabsNotInNetwork), what the skills throw down (arrows from the sky, the holy guard), and the effects
-// EffectsMgr hands the skills by name (explosions, the berserker's buff).
+// PrefabsNotInNetwork), what the skills throw down (arrows from the sky, the holy guard, meteors), the skull
+// servants the staff summons, and the effects EffectsMgr hands the skills by name (explosions, the
+// berserker's buff, the full moon's glow, the summoning).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -28,6 +29,15 @@ namespace Solvenex.Host
 		public const string BurstedBarrel = "bursted_barrel";
 		public const string FlameThrower = "flame_thrower";
 		public const string WalletAttack = "wallet_attack";
+		public const string Curse = "curse";
+		public const string FullMoon = "full_moon";
+		public const string SkullSummon = "skull_summon";
+		public const string MeteorShower = "meteor_shower";
+		public const string Reload = "reload";
+		public const string ExplodeCharge = "explode_charge";
+		public const string ElementCharge = "element_charge";
+		public const string FreezingBlazing = "freezing_blazing";
+		public const string SkullServant = "skull_servant";
 
 		public const string Arrow = "arrow";
 		public const string MagicBall = "magic_ball";
@@ -36,6 +46,12 @@ namespace Solvenex.Host
 		const string FireExplosion = "fire_explode_effect";
 		const string EvilBlast = "evil_explode_effect";
 		const string BerserkerBuff = "getBerserkerBuff";
+		const string Meteor = "meteor";
+		const string HugeMeteor = "meteor_huge";
+		const string WerewolfGlow = "skill_werewolfEffect";
+		const string SummonGlow = "summon_effect";
+		const string MeteorController = "Meteor";
+		const string GlowController = "Glow";
 		const string HitBox = "noumenon/damageObject";
 		const string FlyController = "FlyingShot";
 		const string StrikeController = "Strike";
@@ -69,6 +85,14 @@ namespace Solvenex.Host
 			new Spec { Group = "Dual_Sword_Skills", Name = FlameThrower, English = "Flame blades", Chinese = "烈焰之刃", Damage = 1f, HardValue = 2, Cd = 9f, BackDis = 0.2f, Cast = InNet },
 			new Spec { Group = "TWO_HANDED_MELEE_Skills", Name = WalletAttack, English = "Wallet strike", Chinese = "钱袋重击", Damage = 1f, HardValue = 4, Cd = 7f, BackDis = 0.6f, Cast = InNet },
 			new Spec { Group = "GUN_Skills", Name = ExplosiveShot, English = "Explosive shot", Chinese = "爆裂射击", Damage = 1.5f, HardValue = 5, Cd = 6f, BackDis = 0.5f, Cast = InNet },
+			new Spec { Group = "STAFF_Skills", Name = Curse, English = "Curse", Chinese = "诅咒", Damage = 1f, HardValue = 2, Cd = 12f, BackDis = 0.2f, Cast = InNet },
+			new Spec { Group = "TWO_HANDED_MELEE_Skills", Name = FullMoon, English = "Full moon", Chinese = "满月", Damage = 1f, HardValue = 2, Cd = 20f, BackDis = 0.2f, Cast = InNet },
+			new Spec { Group = "STAFF_Skills", Name = SkullSummon, English = "Skull servants", Chinese = "骷髅仆从", Damage = 1f, HardValue = 2, Cd = 15f, BackDis = 0.2f, Cast = InNet },
+			new Spec { Group = "STAFF_Skills", Name = MeteorShower, English = "Meteor shower", Chinese = "流星雨", Damage = 1f, HardValue = 2, Cd = 15f, BackDis = 0.2f, Cast = InNet },
+			new Spec { Group = "GUN_Skills", Name = Reload, English = "Reload", Chinese = "装填", Damage = 1f, HardValue = 2, Cd = 10f, BackDis = 0.2f, Cast = InNet },
+			new Spec { Group = "SINGLE_HANDED_MELEE_Skills", Name = ExplodeCharge, English = "Explosive charge", Chinese = "爆炸充能", Damage = 1f, HardValue = 2, Cd = 12f, BackDis = 0.2f, Cast = InNet },
+			new Spec { Group = "SINGLE_HANDED_MELEE_Skills", Name = ElementCharge, English = "Fire charge", Chinese = "火焰充能", Damage = 1f, HardValue = 2, Cd = 15f, BackDis = 0.2f, Cast = InNet },
+			new Spec { Group = "Dual_Sword_Skills", Name = FreezingBlazing, English = "Frost and fire", Chinese = "冰火交织", Damage = 1f, HardValue = 2, Cd = 15f, BackDis = 0.2f, Cast = InNet },
 		};
 
 		public static void Register()
@@ -85,6 +109,13 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("gone", 1f, true).Event(0f, "DestorySelf"));
 			// an explosion or burst EffectsMgr hands out: its hit, then back to the cache
 			EngineHost.RegisterAnimatorStates(BlastController, new EngineHost.AnimState("blast", 0.4f).Enable(HitBox, 0f, 0.3f));
+			// a meteor flies in (its hit box sits where it lands), bursts, then burns out back to the cache
+			EngineHost.RegisterAnimatorStates(MeteorController,
+				new EngineHost.AnimState("fall", 0.5f, false, "burst"),
+				new EngineHost.AnimState("burst", 0.3f, false, "out").Enable(HitBox, 0f, 0.2f),
+				new EngineHost.AnimState("out", 0.2f, true));
+			// a glow with no hit: the full moon's light on the hero, the summoning on the ground
+			EngineHost.RegisterAnimatorStates(GlowController, new EngineHost.AnimState("glow", 0.5f, true));
 			List<EngineHost.AnimState> guard = new List<EngineHost.AnimState>
 			{
 				new EngineHost.AnimState("idle", 1f, true),
@@ -109,6 +140,11 @@ namespace Solvenex.Host
 			Prefab(FireExplosion, () => Explosion(FireExplosion));
 			Prefab(EvilBlast, () => Explosion(EvilBlast));
 			Prefab(BerserkerBuff, () => Explosion(BerserkerBuff));
+			Prefab(Meteor, () => MeteorObject(Meteor, new Vector2(1f, 0.8f)));
+			Prefab(HugeMeteor, () => MeteorObject(HugeMeteor, new Vector2(2f, 1.2f)));
+			Prefab(WerewolfGlow, () => Glow(WerewolfGlow));
+			Prefab(SummonGlow, () => Glow(SummonGlow));
+			Prefab(SkullServant, SkullServantObject);
 
 			Prefab(Pray, () =>
 			{
@@ -145,6 +181,38 @@ namespace Solvenex.Host
 				return s.gameObject;
 			});
 			Prefab(HolyGuard, HolyGuardObject);
+			CastPrefab<Skill_Curse>(Curse, s => s.success_percent = 70);
+			CastPrefab<Skill_FullMoon>(FullMoon, s => s.success_percent = 50);
+			CastPrefab<Skill_Skull_Summon>(SkullSummon, s =>
+			{
+				s.skull_prefab = Projectile(SkullServant);
+				s.skull_num = 2;
+			});
+			CastPrefab<Skill_MeteorCtrl>(MeteorShower, s =>
+			{
+				s.meteor_prefab = Projectile(Meteor);
+				s.meteor_huge_prefab = Projectile(HugeMeteor);
+				s.meteor_num = 5;
+				s.atk_damage_factor = 1.5f;
+				s.cast_interval = 0.4f;
+				s.meteor_huge_percent = 20;
+			});
+			Prefab(Reload, ReloadObject);
+			// the glow and the bursts ride on the blades in the hero's hands
+			CastPrefab<Skill_Explode_Charge>(ExplodeCharge, s =>
+			{
+				s.active_times = 3;
+				s.damage_factor = 1.5f;
+				s.explode_effect_name = FireExplosion;
+				s.weapon_path = "noumenon/Rhand/Rweapon";
+				s.weapon_path_option = "noumenon/Lhand/Lweapon";
+			});
+			CastPrefab<Skill_ElementCharge>(ElementCharge, s =>
+			{
+				s.duration = 10f;
+				s.chargeType = WeaponImbue.WeaponImbueType.fire;
+			});
+			CastPrefab<Skill_FreezingBlazing>(FreezingBlazing, s => s.duration = 10f);
 			Prefab(HolyLight, () => HolyLightObject());
 			Prefab(EvilExplosion, () =>
 			{
@@ -193,6 +261,17 @@ namespace Solvenex.Host
 		static void Prefab(string name, System.Func<GameObject> build)
 		{
 			EngineHost.RegisterPrefab("Skills/" + name, build);
+		}
+
+		/// <summary>A networked cast object with no hit of its own, its fields set by set.</summary>
+		static void CastPrefab<T>(string name, System.Action<T> set) where T : ExtraObjInNet
+		{
+			Prefab(name, () =>
+			{
+				T cast = CastObject<T>(name, 0);
+				set(cast);
+				return cast.gameObject;
+			});
 		}
 
 		/// <summary>A shot, cast object or strike by its name.</summary>
@@ -270,6 +349,8 @@ namespace Solvenex.Host
 			sparks.Add(Projectile(FireExplosion));
 			sparks.Add(Projectile(EvilBlast));
 			sparks.Add(Projectile(BerserkerBuff));
+			foreach (string name in new[] { Meteor, HugeMeteor, WerewolfGlow, SummonGlow })
+				sparks.Add(Projectile(name));
 			return sparks;
 		}
 
@@ -383,6 +464,55 @@ namespace Solvenex.Host
 			guard.damage_factor = 1f;
 			Build.Animator(guard.gameObject, GuardController);
 			return guard.gameObject;
+		}
+	
+		/// <summary>A meteor EffectsMgr hands out: it starts 5 behind where it lands, so its body and hit box
+		/// sit 5 ahead (its flight is its clip's).</summary>
+		static GameObject MeteorObject(string name, Vector2 hit)
+		{
+			GameObject go = Body(name, hit, 1);
+			go.transform.Find("noumenon").localPosition = new Vector3(5f, 0f, 0f);
+			go.transform.Find("shadow").localPosition = new Vector3(5f, -0.4f, 0f);
+			Build.Animator(go, MeteorController);
+			go.AddComponent<Effect_Animator>().effect_se = string.Empty;
+			return go;
+		}
+
+		static GameObject Glow(string name)
+		{
+			GameObject go = Mark(name);
+			Build.Animator(go, GlowController);
+			go.AddComponent<Effect_Animator>().effect_se = string.Empty;
+			return go;
+		}
+
+		/// <summary>The reload: five bullets shown over the hero, one gone with each empowered shot.</summary>
+		static GameObject ReloadObject()
+		{
+			Skill_Reload s = CastObject<Skill_Reload>(Reload, 0);
+			s.attack_num = 5;
+			s.atk_damage_factor = 1.5f;
+			s.atk_critical_percent = 50;
+			GameObject[] bullets = new GameObject[5];
+			for (int i = 0; i < bullets.Length; i++)
+			{
+				bullets[i] = Build.Child(s.transform, "bullet_" + (i + 1), -0.2f + i * 0.1f, 1f);
+				bullets[i].AddComponent<SpriteRenderer>().sprite = Build.Sprite("reload_bullet");
+			}
+			s.bullet_1 = bullets[0];
+			s.bullet_2 = bullets[1];
+			s.bullet_3 = bullets[2];
+			s.bullet_4 = bullets[3];
+			s.bullet_5 = bullets[4];
+			return s.gameObject;
+		}
+
+		/// <summary>A skull servant the staff summons: a monster of the heroes' side, its sword swung at the
+		/// monsters near it.</summary>
+		static GameObject SkullServantObject()
+		{
+			MonsterKinds.Controller("SkullServant", MonsterKinds.Hit("attack0", 0.5f, 0.2f, 0.35f), MonsterKinds.S("born", 0.5f));
+			return MonsterKinds.Kind<AI_CharacterSummon_SkullSword>(SkullServant, "SkullServant", new Vector2(0.4f, 0.8f), 40, 6, 1, 120, 80);
 		}
 	}
 }

@@ -7,7 +7,8 @@
 // get clips of their own, and its own table (registered under the controller's name) adds what those clips
 // do: the hit windows of the dash attack, the jump attack, the special move and the skill, the dash of the dash
 // attack, a ranged weapon's shot on each blow (its fly_prefab, by Extra_DamageObject.bornExtraDamageObj), and
-// the cast of its skill (the skill's fly prefab, networked or not).
+// the cast of its skill (the skill's fly prefab, networked or not). What a hand holds of a weapon (its
+// main_hand_prefab, and the dual swords' off_hand_prefab) carries the WeaponImbue the elements show on.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -28,6 +29,14 @@ namespace Solvenex.Host
 		public const string BlunderbussName = "blunderbuss";
 		public const string FlameBladesName = "flame_blades";
 		public const string HammerName = "greed_hammer";
+		public const string WitchStaffName = "witch_staff";
+		public const string MoonAxeName = "moon_axe";
+		public const string BoneStaffName = "bone_staff";
+		public const string MeteorStaffName = "meteor_staff";
+		public const string RevolverName = "revolver";
+		public const string BlastSwordName = "blast_sword";
+		public const string FireSwordName = "fire_sword";
+		public const string FrostFireName = "frost_fire_blades";
 
 		const string HitBox = "noumenon/damageObject";
 
@@ -71,6 +80,14 @@ namespace Solvenex.Host
 			Equip(HammerName, () => Weapon(HammerName, "hammer", Equipment.EquipCategory.TWO_HANDED_MELEE, Build.Lang("Greed hammer", "贪婪之锤"),
 				Build.Lang("Gold falls from what it hits. Skill: {0}.", "被砸中的会掉出金币。技能：{0}。"), 15, SkillPrefabs.WalletAttack,
 				StageLevel.level_3, 130, null, "attackA", "attackAA", "attackAAA", "jump_attack"));
+			Equip(WitchStaffName, () => Weapon(WitchStaffName, "witch_staff", Equipment.EquipCategory.STAFF, Build.Lang("Witch's staff", "女巫法杖"), Build.Lang("Frogs, mostly. Skill: {0}.", "多半是青蛙。技能：{0}。"), 9, SkillPrefabs.Curse, StageLevel.level_3, 110, SkillPrefabs.Projectile(SkillPrefabs.MagicBall), "attackA", "attackAA"));
+			Equip(MoonAxeName, () => Weapon(MoonAxeName, "moon_axe", Equipment.EquipCategory.TWO_HANDED_MELEE, Build.Lang("Moon axe", "月斧"), Build.Lang("It howls at night. Skill: {0}.", "它在夜里嚎叫。技能：{0}。"), 16, SkillPrefabs.FullMoon, StageLevel.level_4, 160, null, "attackA", "attackAA", "attackAAA"));
+			Equip(BoneStaffName, () => Weapon(BoneStaffName, "bone_staff", Equipment.EquipCategory.STAFF, Build.Lang("Bone staff", "白骨法杖"), Build.Lang("The dead obey it. Skill: {0}.", "亡者听它号令。技能：{0}。"), 8, SkillPrefabs.SkullSummon, StageLevel.level_3, 120, SkillPrefabs.Projectile(SkillPrefabs.MagicBall), "attackA", "attackAA"));
+			Equip(MeteorStaffName, () => Weapon(MeteorStaffName, "meteor_staff", Equipment.EquipCategory.STAFF, Build.Lang("Star staff", "星辰法杖"), Build.Lang("The sky falls where it points. Skill: {0}.", "它指向哪里，天就塌向哪里。技能：{0}。"), 14, SkillPrefabs.MeteorShower, StageLevel.level_5, 200, SkillPrefabs.Projectile(SkillPrefabs.MagicBall), "attackA", "attackAA", "attackAAA"));
+			Equip(RevolverName, () => Weapon(RevolverName, "revolver", Equipment.EquipCategory.GUN, Build.Lang("Revolver", "左轮枪"), Build.Lang("Five shots, then reload. Skill: {0}.", "五发之后装填。技能：{0}。"), 7, SkillPrefabs.Reload, StageLevel.level_2, 70, SkillPrefabs.Projectile(SkillPrefabs.Bullet), "attackA", "attackAA"));
+			Equip(BlastSwordName, () => Weapon(BlastSwordName, "blast_sword", Equipment.EquipCategory.SINGLE_HANDED_MELEE, Build.Lang("Blast sword", "爆裂剑"), Build.Lang("Smells of powder. Skill: {0}.", "一股火药味。技能：{0}。"), 11, SkillPrefabs.ExplodeCharge, StageLevel.level_4, 150, null, "attackA", "attackAA", "attackAAA"));
+			Equip(FireSwordName, () => Weapon(FireSwordName, "fire_sword", Equipment.EquipCategory.SINGLE_HANDED_MELEE, Build.Lang("Fire sword", "火焰剑"), Build.Lang("Its blade catches fire. Skill: {0}.", "剑刃会燃起火焰。技能：{0}。"), 9, SkillPrefabs.ElementCharge, StageLevel.level_3, 100, null, "attackA", "attackAA", "attackAAA"));
+			Equip(FrostFireName, () => Weapon(FrostFireName, "frost_fire_blades", Equipment.EquipCategory.Dual_Sword, Build.Lang("Frost and fire blades", "冰火双刃"), Build.Lang("One freezes, one burns. Skill: {0}.", "一把冰冻，一把燃烧。技能：{0}。"), 10, SkillPrefabs.FreezingBlazing, StageLevel.level_4, 150, null, "attackA", "attackAA", "attackAAA", "attackAAAA", "dashAttack"));
 			Equip(LeatherName, Leather);
 		}
 
@@ -86,7 +103,8 @@ namespace Solvenex.Host
 		{
 			EquipmentMgr equipment = Build.Child(system, "EquipmentMgr").AddComponent<EquipmentMgr>();
 			equipment.weapons = Get(EquipmentPrefabs.SwordName, EquipmentPrefabs.AxeName, SpearName, HealerName, StaffName, BowName, BladesName,
-				LongbowName, FlameBladesName, HammerName, GunName, HalberdName, BlunderbussName);
+				LongbowName, FlameBladesName, HammerName, GunName, HalberdName, BlunderbussName, RevolverName, WitchStaffName, BoneStaffName,
+				FireSwordName, MoonAxeName, BlastSwordName, FrostFireName, MeteorStaffName);
 			equipment.armors = Get(EquipmentPrefabs.ClothName, LeatherName, EquipmentPrefabs.MailName);
 			equipment.cthulhu_weapons = Get(EldritchName);
 			equipment.imperial_weapons = new List<Equipment>();
@@ -141,7 +159,37 @@ namespace Solvenex.Host
 			e.appendRandomAttr2 = 10;
 			e.appendRandomAttr3 = 5;
 			e.gameObject.AddComponent<CategoryInfo>().ovrdCtrl = Moves(clips, category, shot != null, SkillPrefabs.Cast(skill), states);
+			e.main_hand_prefab = Hand(clips);
+			if (category == Equipment.EquipCategory.Dual_Sword)
+				e.off_hand_prefab = Hand(clips);
 			return e.gameObject;
+		}
+
+		/// <summary>What a hand holds: the weapon's look (noumenon) with the imbue's tint over it and the
+		/// explosive charge's glow, and each element's flame running along it, off until imbued.</summary>
+		static GameObject Hand(string name)
+		{
+			GameObject go = new GameObject(name);
+			WeaponImbue imbue = go.AddComponent<WeaponImbue>();
+			GameObject noumenon = Build.Child(go.transform, "noumenon");
+			noumenon.AddComponent<SpriteRenderer>().sprite = Build.Sprite(name);
+			Build.Child(noumenon.transform, "imbue_effect").AddComponent<SpriteRenderer>();
+			Build.Child(noumenon.transform, "explode_charge").AddComponent<ParticleSystem>();
+			imbue.fire_imbue = Flame(go, "fire");
+			imbue.ice_imbue = Flame(go, "ice");
+			imbue.poison_imbue = Flame(go, "poison");
+			imbue.electricity_imbue = Flame(go, "electricity");
+			return go;
+		}
+
+		static GameObject Flame(GameObject hand, string element)
+		{
+			GameObject go = Build.Child(hand.transform, element + "_imbue", 0f, 0f, false);
+			go.AddComponent<ParticleSystem>();
+			WeaponImbue_Move_A move = go.AddComponent<WeaponImbue_Move_A>();
+			move.end_pos = new Vector3(0f, 0.5f, 0f);
+			move.speed = 1.5f;
+			return go;
 		}
 
 		/// <summary>The weapon's override controller, named after it, and its table: the base states with
