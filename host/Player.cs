@@ -31,6 +31,7 @@ namespace Solvenex.Host
 			CharacterInfoPrefab.Register();
 			DialogBoxPrefab.Register();
 			MonsterPrefabs.Register();
+			MonsterKinds.Register();
 			TutorUIPrefab.Register();
 			DamageValuePrefab.Register();
 			HitEffects.Register();

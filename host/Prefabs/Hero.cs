@@ -88,6 +88,7 @@ namespace Solvenex.Host
 
 			GameObject noumenon = Build.Child(hero.transform, "noumenon");
 			noumenon.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.8f);
+			noumenon.AddComponent<BodyCollideDetector>().special_beAtkEffect = string.Empty;
 			GameObject damage = Build.Child(noumenon.transform, "damageObject", 0.4f, 0.4f);
 			BoxCollider2D hit = damage.AddComponent<BoxCollider2D>();
 			hit.isTrigger = true;

@@ -75,7 +75,7 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>A monster of that name on the controller of that name, its body of that size.</summary>
-		static GameObject Monster(string name, string controller, Vector2 body)
+		internal static GameObject Monster(string name, string controller, Vector2 body)
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<NetworkIdentity>();

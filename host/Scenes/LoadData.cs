@@ -218,7 +218,7 @@ namespace Solvenex.Host
 			EquipmentPrefabs.Skills(actions.transform);
 			actions.AddComponent<ActionMgr>();
 
-			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = HitEffects.List();
+			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = MonsterEffects.With(HitEffects.List());
 			PotionMgr potions = Build.Child(system.transform, "PotionMgr").AddComponent<PotionMgr>();
 			potions.potion_prefab_list = new List<Potion>();
 			potions.positive_prefab_list = new List<Potion>();

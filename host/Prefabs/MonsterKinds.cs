@@ -1,0 +1,147 @@
+// The second half of the monsters (spiders, skeletons, ghosts and demons, in Spiders.cs, Skeletons.cs, Ghosts.cs
+// and Demons.cs): what their builders share. A kind is a Monster of MonsterPrefabs' creature layout with its
+// numbers, the actions its attacks send (MonsterData.Attack_Data) and its MonsterAI kind; its controller holds
+// the states every monster plays and its own attack states, with their hit windows and events. The flying
+// objects they cast are in Missiles.cs, the effects they show in MonsterEffects.cs. Each kind is put into a
+// stage of its level with At().
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Solvenex.Host
+{
+	internal static class MonsterKinds
+	{
+		/// <summary>The hit box of the creature layout, for a state's hit window.</summary>
+		public const string HitBox = "noumenon/damageObject";
+
+		/// <summary>The actions the kinds' attacks send (MonsterData.Attack_Data).</summary>
+		static readonly string[] Actions = { "attack0", "attack1", "skill", "dashAttack", "run" };
+
+		public static void Register()
+		{
+			MonsterEffects.Register();
+			Missiles.Register();
+			Spiders.Register();
+			Skeletons.Register();
+			Ghosts.Register();
+			Demons.Register();
+		}
+
+		/// <summary>Registers a monster controller: its own states (attacks, born, ...) after idle, then the
+		/// moves, the discovery, the hits, the falls (IsDead 1 stands it up, 2 lays it down dead), death
+		/// and talk, as MonsterAnim plays them. An own state of a common state's name stands in for it (the
+		/// first of a name is played).</summary>
+		public static void Controller(string name, params EngineHost.AnimState[] own)
+		{
+			Controller(name, new EngineHost.AnimState("run", 0.6f, true), own);
+		}
+
+		/// <summary>The controller of a kind that charges: its hit box is out while it runs.</summary>
+		public static void Charger(string name, params EngineHost.AnimState[] own)
+		{
+			Controller(name, new EngineHost.AnimState("run", 0.6f, true).Enable(HitBox, 0f, 0.6f), own);
+		}
+
+		static void Controller(string name, EngineHost.AnimState run, EngineHost.AnimState[] own)
+		{
+			List<EngineHost.AnimState> states = new List<EngineHost.AnimState> { new EngineHost.AnimState("idle", 1f, true) };
+			states.AddRange(own);
+			states.Add(new EngineHost.AnimState("move", 0.8f, true));
+			states.Add(run);
+			foreach (string shortState in new[] { "discover", "beAttackedA", "beAttackedB" })
+				states.Add(new EngineHost.AnimState(shortState, 0.3f, false, "idle"));
+			states.Add(new EngineHost.AnimState("beKnockedDown", 0.6f, true).When("IsDead", 1, "idle").When("IsDead", 2, "die"));
+			states.Add(new EngineHost.AnimState("die", 1f, true));
+			states.Add(new EngineHost.AnimState("talking", 1f, false, "idle"));
+			EngineHost.RegisterAnimatorStates(name, states.ToArray());
+		}
+
+		/// <summary>An attack state of that length that goes back to idle, its hit box out in the window
+		/// given.</summary>
+		public static EngineHost.AnimState Strike(string state, float length, float from, float to)
+		{
+			return new EngineHost.AnimState(state, length, false, "idle").Enable(HitBox, from, to);
+		}
+
+		/// <summary>An attack state that casts the kind's flying object at time at.</summary>
+		public static EngineHost.AnimState Cast(string state, float length, float at)
+		{
+			return new EngineHost.AnimState(state, length, false, "idle").Event(at, "bornExtraDamageObj", Creature.CreatureType.Enemy);
+		}
+
+		/// <summary>A lunge: forward at speed for the duration from time at, the hit box out meanwhile.</summary>
+		public static EngineHost.AnimState Lunge(string state, float length, float at, string speedDuration, float to)
+		{
+			return Strike(state, length, at, to).Event(at, "DashFront", speedDuration);
+		}
+
+		/// <summary>A dormant kind's states: "unactivated", which it waits in, "born", which it rises in, and
+		/// its attacks.</summary>
+		public static EngineHost.AnimState[] Dormant(params EngineHost.AnimState[] attacks)
+		{
+			List<EngineHost.AnimState> states = new List<EngineHost.AnimState>
+			{
+				new EngineHost.AnimState("unactivated", 1f, true),
+				new EngineHost.AnimState("born", 0.8f, false, "idle")
+			};
+			states.AddRange(attacks);
+			return states.ToArray();
+		}
+
+		/// <summary>Registers the monster of that path (its name the path's last part) on the controller of
+		/// that name, with its numbers and its AI; the kind's own fields are set by own. One soul drops when
+		/// it dies.</summary>
+		public static void Prefab<T>(string path, string controller, Vector2 body, int hp, int attack, int defence,
+			int speed, int attackDis, Action<T> own = null) where T : MonsterAI
+		{
+			EngineHost.RegisterPrefab(path, () =>
+			{
+				GameObject go = MonsterPrefabs.Monster(path.Substring(path.IndexOf('/') + 1), controller, body);
+				MonsterData data = go.GetComponent<MonsterData>();
+				data.hp = hp;
+				data.attack = attack;
+				data.defence = defence;
+				data.Speed = speed;
+				data.Attack_Dis = attackDis;
+				data.Attack_Data = new List<MonsterData.ActionData>();
+				foreach (string action in Actions)
+					data.Attack_Data.Add(new MonsterData.ActionData { action = action, damage_width = 0.4f });
+				go.GetComponent<Monster>().m_dropSoulNum = 1;
+				// the hit box reaches from the body as far as it attacks from (1.5 at most: further off it casts),
+				// as high as the body
+				float reach = Mathf.Min(attackDis, 150) / 100f;
+				Transform hitBox = go.transform.Find(HitBox);
+				hitBox.localPosition = new Vector3(reach / 2f, body.y / 2f, 0f);
+				hitBox.GetComponent<BoxCollider2D>().size = new Vector2(reach, body.y);
+				T kind = go.AddComponent<T>();
+				if (own != null)
+					own(kind);
+				return go;
+			});
+		}
+
+		/// <summary>Gives a kind the flying object it casts (Extra_DamageObject, flying as far as given).</summary>
+		public static void Casts(MonsterAI kind, string missile)
+		{
+			kind.gameObject.AddComponent<Extra_DamageObject>().extra_damageObject = EngineHost.Prefab(missile);
+		}
+
+		/// <summary>Puts the monster of that prefab path into the stage of that scene at x, y, facing left
+		/// (the heroes come in from the left).</summary>
+		public static void At(string scene, string path, float x, float y)
+		{
+			StageContents.Add(scene, stage => Place(stage, path, x, y));
+		}
+
+		public static GameObject Place(GameStage stage, string path, float x, float y)
+		{
+			GameObject go = UnityEngine.Object.Instantiate(EngineHost.Prefab(path));
+			go.name = go.name.Replace("(Clone)", string.Empty);
+			go.transform.SetParent(stage.monster_layer);
+			go.transform.position = new Vector3(x, y, 0f);
+			go.transform.localScale = new Vector3(1f, 1f, -1f);
+			return go;
+		}
+	}
+}
