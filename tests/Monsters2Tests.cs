@@ -1,103 +1,115 @@
 using System;
+using System.Linq;
 using Solvenex.Host;
 using UnityEngine;
+using UnityEngine.Networking;
 using Xunit;
-using Xunit.Abstractions;
 using static Solvenex.Tests.PlayThrough;
 
 namespace Solvenex.Tests
 {
+    /// <summary>
+    /// Monsters, part 2 (issue 15): the rules of the spiders, skeletons and demons that go beyond an attack and a
+    /// kill: eggs that hatch, a summoner that summons, a monster that turns into another, met in the start stage.
+    /// </summary>
     public class Monsters2Tests
     {
-        readonly ITestOutputHelper output;
-        public Monsters2Tests(ITestOutputHelper output) { this.output = output; }
-
-        static void InStartStage(string path, float x, float y)
+        /// <summary>Single player to the start stage, where the hero stands at (0, 0) with input.</summary>
+        static void ToStartStage()
         {
             StartAtMenu(Played(0));
             Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro);
+        }
+
+        /// <summary>The monster of that prefab path, come into the stage at x, y facing the hero.</summary>
+        static Monster Meet(string path, float x, float y = 0f)
+        {
             GameObject go = UnityEngine.Object.Instantiate(EngineHost.Prefab(path));
             go.transform.SetParent(GameSystem.stageCtrl.cur_stage.monster_layer);
             go.transform.position = new Vector3(x, y, 0f);
             go.transform.localScale = new Vector3(1f, 1f, -1f);
-            UnityEngine.Networking.NetworkServer.Spawn(go);
+            NetworkServer.Spawn(go);
+            return go.GetComponent<Monster>();
         }
 
-        [Theory]
-        [InlineData("Monsters/spider_larva")]
-        [InlineData("Monsters/spider_tumour_grume")]
-        [InlineData("Monsters/spider_tumour_venom")]
-        [InlineData("Monsters/spider_venom_hunter")]
-        [InlineData("Monsters/spider_nest")]
-        [InlineData("Monsters/skeleton")]
-        [InlineData("Monsters/skeleton_soldier")]
-        [InlineData("Monsters/skeleton_sword")]
-        [InlineData("Monsters/skeleton_axe")]
-        [InlineData("Monsters/skeleton_archer")]
-        [InlineData("Monsters/skeleton_mage")]
-        [InlineData("Monsters/skeleton_bronze_guard")]
-        [InlineData("Monsters/skeleton_rider")]
-        [InlineData("Monsters/ghost")]
-        [InlineData("Monsters/ghost_wood")]
-        [InlineData("Monsters/demon_beetle")]
-        [InlineData("Monsters/demon_imp")]
-        [InlineData("Monsters/demon_eye")]
-        [InlineData("Monsters/demon_mage")]
-        [InlineData("Monsters/demon_elder")]
-        [InlineData("Monsters/demon_orthrus_small")]
-        [InlineData("Monsters/demon_orthrus")]
-        [InlineData("Monsters/demon_tamer")]
-        [InlineData("Monsters/demon_soldier")]
-        [InlineData("Monsters/demon_zealot")]
-        [InlineData("Monsters/demon_armor_spear")]
-        [InlineData("Monsters/demon_armor_sword")]
-        public void Explore(string path)
+        static Monster[] Alive<T>() where T : MonsterAI
         {
-            InStartStage(path, 2.5f, 0f);
-            Console.WriteLine("##### " + path);
-            for (int i = 0; i < 10; i++)
-            {
-                string sc = Screen("wait 30\n" + Attack + "wait 30\n" + Attack);
-                foreach (string l in Lines(sc))
-                    if (l.StartsWith("hero") || l.StartsWith("monster"))
-                        Console.WriteLine("## " + l + "  " + (l.StartsWith("monster") ? "" : ""));
-                foreach (Monster m in UnityEngine.Object.FindObjectsOfType<Monster>())
-                    Console.WriteLine("##   " + m.name + " state " + StateOf(m));
-            }
+            return UnityEngine.Object.FindObjectsOfType<T>().Select(ai => ai.GetComponent<Monster>()).Where(m => m.isAlive).ToArray();
+        }
+
+        /// <summary>Runs frames until the condition holds; fails after max frames.</summary>
+        static void Until(Func<bool> condition, int max, string what)
+        {
+            for (int i = 0; i < max && !condition(); i++)
+                Player.Play("wait 1");
+            Assert.True(condition(), what);
+        }
+
+        /// <summary>A killing blow, as a hero's lands: the damage, then its hard value.</summary>
+        static void Kill(Monster monster)
+        {
+            monster.DamageCalculate(monster.propertiesInspector.CurrentHp);
+            monster.HardValueHandle(1, 0.2f, new Vector3(1f, 0f, 0f), 0.8f);
         }
 
         [Fact]
-        public void Debug1()
+        public void TheMatriarchLaysEggsThatHatchIntoSpiders()
         {
-            InStartStage("Monsters/skeleton_soldier", 1.0f, 0f);
-            Monster m = UnityEngine.Object.FindObjectsOfType<AI_Skull_Soldier>()[0].GetComponent<Monster>();
-            Hero h = LocalHero;
-            Collider2D hit = m.transform.Find("noumenon/damageObject").GetComponent<Collider2D>();
-            Collider2D body = h.transform.Find("noumenon").GetComponent<Collider2D>();
-            for (int i = 0; i < 200; i++)
-            {
-                Player.Play("wait 1");
-                if (StateOf(m) == "attack0" || StateOf(m) == "attack1")
-                    Console.WriteLine("## " + i + " " + StateOf(m) + " hit " + hit.enabled + " " + B(hit.bounds) + " body " + body.enabled + " " + B(body.bounds) + " hp " + h.propertiesInspector.CurrentHp + " dmg " + hit.GetComponent<DamageInfo>().damage+ " tag " + hit.tag + " " + Probe(h));
-            }
+            ToStartStage();
+            Meet("Monsters/spider_matriarch", 2f);
+            Until(() => Alive<AI_Spider_Egg>().Length == 1, 600, "the matriarch lays an egg");
+            Monster egg = Alive<AI_Spider_Egg>()[0];
+            Assert.Empty(Alive<AI_Spider_Larva>().Concat(Alive<AI_Spider_TumourGrume>()).Concat(Alive<AI_Spider_VenomHunter>()));
+            Until(() => egg == null, 200, "the egg hatches and is gone");
+            Monster[] brood = Alive<AI_Spider_Larva>().Concat(Alive<AI_Spider_TumourGrume>()).Concat(Alive<AI_Spider_VenomHunter>()).ToArray();
+            // one spider, or two tumour spiders
+            Assert.True(brood.Length == 1 || brood.Length == 2 && brood.All(m => m.name.Contains("tumour")), brood.Length + " spiders");
         }
 
-        static string Probe(Hero h)
+        [Fact]
+        public void TheElderSummonsAnImpAndASmallOrthrusAndNoMoreWhileBothLive()
         {
-            var d = h.GetComponentInChildren<BodyCollideDetector>();
-            var t = typeof(BodyCollideDetector);
-            var f = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-            return d.name + " delay " + t.GetField("isCanBeAttacked_forStartDelay", f).GetValue(d) + " list " + ((System.Collections.IList)t.GetField("other_damage_list", f).GetValue(d)).Count + " last " + t.GetField("lastAtk_actionName", f).GetValue(d) + " canbe " + typeof(Creature).GetField("m_isCanBeAttacked", f).GetValue(h);
+            ToStartStage();
+            Meet("Monsters/demon_elder", 4f);
+            Until(() => Alive<AI_Demon_Imp>().Length + Alive<AI_Demon_Orthrus_Small>().Length == 1, 300, "the elder summons");
+            Player.Play("wait 600");
+            Assert.Single(Alive<AI_Demon_Imp>());
+            Assert.Single(Alive<AI_Demon_Orthrus_Small>());
+            // the summoned bring no drops
+            Assert.False(Alive<AI_Demon_Imp>()[0].m_isDropThings);
+
+            Kill(Alive<AI_Demon_Imp>()[0]);
+            Until(() => Alive<AI_Demon_Imp>().Length == 1, 600, "a slain imp is summoned again");
         }
 
-        static string B(Bounds b) { return "[" + b.min.x.ToString("0.00") + "," + b.min.y.ToString("0.00") + " - " + b.max.x.ToString("0.00") + "," + b.max.y.ToString("0.00") + "]"; }
-
-        static string StateOf(Monster m)
+        [Fact]
+        public void WhenItsTamerDiesTheSmallOrthrusGrowsIntoAnOrthrus()
         {
-            Animator a = m.GetComponent<Animator>();
-            foreach (string s in new[] { "idle", "move", "run", "attack0", "attack1", "skill", "dashAttack", "discover", "beAttackedA", "beAttackedB", "beKnockedDown", "die", "unactivated", "born", "hatch" })
-                if (a.GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash("Base Layer." + s)) return s;
-            return "?";
+            ToStartStage();
+            Monster tamer = Meet("Monsters/demon_tamer", 5f);
+            Monster small = Meet("Monsters/demon_orthrus_small", 4f);
+            small.GetComponent<AI_Demon_Orthrus_Small>().tamer = tamer.GetComponent<AI_Demon_Tamer>();
+            Player.Play("wait 120");
+            Assert.Empty(Alive<AI_Demon_Orthrus>());
+
+            Kill(tamer);
+            Until(() => Alive<AI_Demon_Orthrus>().Length == 1, 120, "the orthrus grows");
+            Until(() => small == null, 60, "the small one is gone");
+        }
+
+        [Theory]
+        [InlineData("Monsters/skeleton_bronze_guard", "skeleton_bronze_warrior")]
+        [InlineData("Monsters/skeleton_rider", "skeleton_rider_self")]
+        public void WhenTheShieldedGuardOrTheHorsemanFallsTheSkeletonBehindFightsOn(string path, string successor)
+        {
+            ToStartStage();
+            Monster fallen = Meet(path, 3f);
+            Player.Play("wait 30");
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Monster>(), m => m.name == successor);
+            Kill(fallen);
+            Until(() => UnityEngine.Object.FindObjectsOfType<Monster>().Count(m => m.name == successor && m.isAlive) == 1, 120,
+                successor + " fights on");
+            Until(() => fallen == null, 180, "the fallen one is gone");
         }
     }
 }

@@ -80,18 +80,13 @@ namespace Solvenex.Host
 			MonsterKinds.Prefab<AI_DemonArmor_Spear>(SpearPath, "DemonArmorSpear", new Vector2(0.7f, 1.4f), 90, 14, 5, 100, 200);
 			MonsterKinds.Prefab<AI_DemonArmor_Sword>(SwordPath, "DemonArmorSword", new Vector2(0.7f, 1.4f), 90, 14, 5, 100, 160);
 
-			MonsterKinds.At("level_4_stage_LEFT_Right", BeetlePath, 6f, 0f);
-			MonsterKinds.At("level_4_stage_LEFT_Right", ImpPath, 9f, 0.5f);
-			MonsterKinds.At("level_4_stage_LEFT_Right", SoldierPath, 8f, -0.5f);
-			MonsterKinds.At("level_4_stage_UP_Right", ElderPath, 9f, 0f);
-			MonsterKinds.At("level_4_stage_UP_Right", EyePath, 7f, 0.5f);
-			MonsterKinds.At("level_4_stage_UP_Right", MagePath, 8f, -0.5f);
-			StageContents.Add("level_4_stage_DOWN_Right", stage => Pack(stage, 7f, 0f));
-			MonsterKinds.At("level_4_stage_DOWN_Right", ZealotPath, 9f, -0.5f);
-			MonsterKinds.At("level_5_stage_LEFT_Right", OrthrusPath, 8f, 0f);
-			MonsterKinds.At("level_5_stage_LEFT_Right", SpearPath, 6f, -0.5f);
-			MonsterKinds.At("level_5_stage_UP_Right", SwordPath, 6f, 0f);
-			StageContents.Add("level_5_stage_DOWN_Right", stage => Pack(stage, 7f, 0f));
+			MonsterKinds.At("level_4_stage_LEFT_Right", (BeetlePath, 3f, 0f), (ImpPath, 6f, 1f), (SoldierPath, 5f, -1f));
+			MonsterKinds.At("level_4_stage_UP_Right", (ElderPath, 5f, 0f), (EyePath, 3f, 1f), (MagePath, 4f, -1f));
+			StageContents.Add("level_4_stage_DOWN_Right", stage => Pack(stage, 4f, 0f));
+			MonsterKinds.At("level_4_stage_DOWN_Right", (ZealotPath, 6f, -1f));
+			MonsterKinds.At("level_5_stage_LEFT_Right", (OrthrusPath, 5f, 0f), (SpearPath, 3f, -1f));
+			MonsterKinds.At("level_5_stage_UP_Right", (SwordPath, 3f, 0f));
+			StageContents.Add("level_5_stage_DOWN_Right", stage => Pack(stage, 4f, 0f));
 		}
 
 		/// <summary>A demon tamer at x, y and its small orthrus before it.</summary>

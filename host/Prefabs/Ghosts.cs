@@ -23,9 +23,9 @@ namespace Solvenex.Host
 			MonsterKinds.Prefab<AI_GhostWood>(WoodPath, "GhostWood", new Vector2(1f, 1.8f), 70, 10, 3, 60, 150,
 				wood => MonsterKinds.Casts(wood, Missiles.GhostFire));
 
-			MonsterKinds.At("level_3_room_LEFT", GhostPath, 4f, 0f);
-			MonsterKinds.At("level_3_room_UP", WoodPath, 4f, 0f);
-			MonsterKinds.At("level_3_stage_DOWN_Right", GhostPath, 8f, 0.5f);
+			MonsterKinds.At("level_3_room_LEFT", (GhostPath, 3f, 0f));
+			MonsterKinds.At("level_3_room_UP", (WoodPath, 3f, 0f));
+			MonsterKinds.At("level_3_stage_DOWN_Right", (GhostPath, 4f, 1.5f));
 		}
 	}
 }

@@ -52,9 +52,16 @@ namespace Solvenex.Host
 			foreach (string shortState in new[] { "discover", "beAttackedA", "beAttackedB" })
 				states.Add(new EngineHost.AnimState(shortState, 0.3f, false, "idle"));
 			states.Add(new EngineHost.AnimState("beKnockedDown", 0.6f, true).When("IsDead", 1, "idle").When("IsDead", 2, "die"));
-			states.Add(new EngineHost.AnimState("die", 1f, true));
+			// the body fades away after its death (and a summoner may call another in its place)
+			states.Add(Death());
 			states.Add(new EngineHost.AnimState("talking", 1f, false, "idle"));
 			EngineHost.RegisterAnimatorStates(name, states.ToArray());
+		}
+
+		/// <summary>The death: the body lies 1.5 s, then it is gone (DestorySelf).</summary>
+		public static EngineHost.AnimState Death()
+		{
+			return new EngineHost.AnimState("die", 1.5f).Event(1.4f, "DestorySelf");
 		}
 
 		/// <summary>An attack state of that length that goes back to idle, its hit box out in the window
@@ -127,11 +134,15 @@ namespace Solvenex.Host
 			kind.gameObject.AddComponent<Extra_DamageObject>().extra_damageObject = EngineHost.Prefab(missile);
 		}
 
-		/// <summary>Puts the monster of that prefab path into the stage of that scene at x, y, facing left
-		/// (the heroes come in from the left).</summary>
-		public static void At(string scene, string path, float x, float y)
+		/// <summary>Puts the monsters given (prefab path, x, y) into the stage of that scene, facing left (the
+		/// heroes come in from the left).</summary>
+		public static void At(string scene, params (string path, float x, float y)[] monsters)
 		{
-			StageContents.Add(scene, stage => Place(stage, path, x, y));
+			StageContents.Add(scene, stage =>
+			{
+				foreach ((string path, float x, float y) in monsters)
+					Place(stage, path, x, y);
+			});
 		}
 
 		public static GameObject Place(GameStage stage, string path, float x, float y)

@@ -43,7 +43,7 @@ namespace Solvenex.Host
 			MonsterKinds.Controller("SkeletonCaster", MonsterKinds.Dormant(MonsterKinds.Cast("attack0", 0.8f, 0.5f), slash));
 			MonsterKinds.Controller("BronzeWarrior", MonsterKinds.Dormant(thrust, slash, MonsterKinds.Strike("skill", 1f, 0.2f, 0.8f)));
 			MonsterKinds.Charger("SkeletonRider", MonsterKinds.Dormant(thrust,
-				new EngineHost.AnimState("die", 1f, true).Event(0.2f, "riderFellDown")));
+				MonsterKinds.Death().Event(0.2f, "riderFellDown")));
 
 			MonsterKinds.Prefab<AI_Skull>(SkeletonPath, "Skeleton", Body, 40, 8, 1, 110, 150, skull => skull.isSkullNeedBorn = true);
 			MonsterKinds.Prefab<AI_Skull_Soldier>(SoldierPath, "Skeleton", Body, 45, 8, 2, 110, 130);
@@ -63,14 +63,9 @@ namespace Solvenex.Host
 					rider.transform.Find("shadow").gameObject.AddComponent<RiderShadowCollideDetector>();
 				});
 
-			MonsterKinds.At("level_3_stage_LEFT_Right", SkeletonPath, 5f, 0f);
-			MonsterKinds.At("level_3_stage_LEFT_Right", SoldierPath, 7f, -0.5f);
-			MonsterKinds.At("level_3_stage_LEFT_Right", SwordPath, 9f, 0.5f);
-			MonsterKinds.At("level_3_stage_UP_Right", AxePath, 5f, 0f);
-			MonsterKinds.At("level_3_stage_UP_Right", ArcherPath, 9f, -0.5f);
-			MonsterKinds.At("level_3_stage_UP_Right", MagePath, 9f, 0.5f);
-			MonsterKinds.At("level_3_stage_DOWN_Right", GuardPath, 6f, 0f);
-			MonsterKinds.At("level_3_stage_DOWN_Right", RiderPath, 10f, -0.5f);
+			MonsterKinds.At("level_3_stage_LEFT_Right", (SkeletonPath, 2f, 0f), (SoldierPath, 4f, -1f), (SwordPath, 6f, 1f));
+			MonsterKinds.At("level_3_stage_UP_Right", (AxePath, 2f, 0f), (ArcherPath, 6f, -1f), (MagePath, 6f, 1f));
+			MonsterKinds.At("level_3_stage_DOWN_Right", (GuardPath, 3f, 0f), (RiderPath, 6f, -1f));
 		}
 
 		/// <summary>The bronze guard's shield: it breaks (with no fragments) into the bronze warrior after six

@@ -47,12 +47,9 @@ namespace Solvenex.Host
 			MonsterKinds.Prefab<AI_Spider_Egg>(EggPath, "SpiderEgg", Egg, 10, 0, 0, 0, 0, egg => egg.spider_prefab_list = Brood(egg));
 			MonsterKinds.Prefab<AI_Spider_Egg_InScene>(NestPath, "SpiderNest", Egg, 10, 0, 0, 0, 0, nest => nest.spider_prefab_list = Brood(nest));
 
-			MonsterKinds.At("level_2_stage_LEFT_Right", LarvaPath, 5f, 0f);
-			MonsterKinds.At("level_2_stage_LEFT_Right", NestPath, 7f, -0.5f);
-			MonsterKinds.At("level_2_stage_UP_Right", HunterPath, 6f, 0f);
-			MonsterKinds.At("level_2_stage_UP_Right", GrumePath, 8f, -0.5f);
-			MonsterKinds.At("level_2_stage_DOWN_Right", MatriarchPath, 7f, 0f);
-			MonsterKinds.At("level_2_stage_DOWN_Right", VenomPath, 5f, -0.5f);
+			MonsterKinds.At("level_2_stage_LEFT_Right", (LarvaPath, 3f, 0f), (NestPath, 5f, -1f));
+			MonsterKinds.At("level_2_stage_UP_Right", (HunterPath, 3f, 0f), (GrumePath, 5f, -1f));
+			MonsterKinds.At("level_2_stage_DOWN_Right", (MatriarchPath, 4f, 0f), (VenomPath, 2f, -1f));
 		}
 
 		/// <summary>What an egg may hatch; the egg itself stays where it is hit, and drops no soul.</summary>
@@ -74,7 +71,7 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("beAttackedA", 0.3f, false, afterBlow),
 				new EngineHost.AnimState("beAttackedB", 0.3f, false, afterBlow),
 				new EngineHost.AnimState("beKnockedDown", 0.6f, true).When("IsDead", 1, afterBlow).When("IsDead", 2, "die"),
-				new EngineHost.AnimState("die", 1f, true));
+				MonsterKinds.Death());
 		}
 	}
 }
