@@ -12,7 +12,8 @@
 //   grows (skill's turnBigOrthrus) into "Monsters/demon_orthrus".
 // - "Monsters/demon_orthrus": AI_Demon_Orthrus, runs at a far hero and leaps (attack0, attack1, skill: lunges).
 // - "Monsters/demon_tamer": AI_Demon_Tamer, a whip (attack0), a burst of demon power under its target (attack1's
-//   EvtBornDemonExplosion, the effect "demon_power_explode") and a spin (skill); placed with its small orthrus.
+//   EvtBornDemonExplosion, the effect "demon_power_explode") and a spin (skill); placed with its small orthrus. Its
+//   whip reaches a unit further than its AI's attack distance.
 // - "Monsters/demon_soldier", "Monsters/demon_zealot": AI_Demon_Soldier and AI_Demon_Zealot, run at a far hero and
 //   end the run in a lunge (dashAttack); a blow (attack0) and the soldier's thrust (skill).
 // - "Monsters/demon_armor_spear", "Monsters/demon_armor_sword": AI_DemonArmor_Spear and _Sword, empty armours
@@ -74,9 +75,10 @@ namespace Solvenex.Host
 			MonsterKinds.Prefab<AI_Demon_Orthrus>(OrthrusPath, "DemonOrthrus", new Vector2(1.4f, 1f), 110, 15, 4, 140, 200);
 			MonsterKinds.Prefab<AI_Demon_Orthrus_Small>(SmallOrthrusPath, "DemonOrthrusSmall", new Vector2(0.7f, 0.5f), 35, 8, 1, 150, 150,
 				small => small.Big_Orthrus_prefab = EngineHost.Prefab(OrthrusPath));
-			MonsterKinds.Prefab<AI_Demon_Tamer>(TamerPath, "DemonTamer", Body, 60, 11, 2, 110, 180);
+			MonsterKinds.Prefab<AI_Demon_Tamer>(TamerPath, "DemonTamer", Body, 60, 11, 2, 110, 220,
+				tamer => MonsterKinds.Reach(tamer, 3.2f));
 			MonsterKinds.Prefab<AI_Demon_Soldier>(SoldierPath, "DemonSoldier", Body, 70, 12, 3, 110, 150);
-			MonsterKinds.Prefab<AI_Demon_Zealot>(ZealotPath, "DemonSoldier", Body, 60, 13, 2, 120, 150);
+			MonsterKinds.Prefab<AI_Demon_Zealot>(ZealotPath, "DemonSoldier", Body, 60, 13, 2, 120, 250);
 			MonsterKinds.Prefab<AI_DemonArmor_Spear>(SpearPath, "DemonArmorSpear", new Vector2(0.7f, 1.4f), 90, 14, 5, 100, 200);
 			MonsterKinds.Prefab<AI_DemonArmor_Sword>(SwordPath, "DemonArmorSword", new Vector2(0.7f, 1.4f), 90, 14, 5, 100, 160);
 

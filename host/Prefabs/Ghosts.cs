@@ -20,7 +20,7 @@ namespace Solvenex.Host
 				MonsterKinds.Cast("attack1", 0.8f, 0.4f)));
 			MonsterKinds.Prefab<AI_Ghost>(GhostPath, "Ghost", new Vector2(0.6f, 1f), 35, 8, 0, 120, 700,
 				ghost => MonsterKinds.Casts(ghost, Missiles.GhostFire));
-			MonsterKinds.Prefab<AI_GhostWood>(WoodPath, "GhostWood", new Vector2(1f, 1.8f), 70, 10, 3, 60, 150,
+			MonsterKinds.Prefab<AI_GhostWood>(WoodPath, "GhostWood", new Vector2(1f, 1.8f), 70, 10, 3, 60, 600,
 				wood => MonsterKinds.Casts(wood, Missiles.GhostFire));
 
 			MonsterKinds.At("level_3_room_LEFT", (GhostPath, 3f, 0f));

@@ -115,20 +115,26 @@ namespace Solvenex.Host
 				foreach (string action in Actions)
 					data.Attack_Data.Add(new MonsterData.ActionData { action = action, damage_width = 0.4f });
 				go.GetComponent<Monster>().m_dropSoulNum = 1;
-				// the hit box reaches from the body as far as it attacks from (1.5 at most: further off it casts),
-				// as high as the body
-				float reach = Mathf.Min(attackDis, 150) / 100f;
-				Transform hitBox = go.transform.Find(HitBox);
-				hitBox.localPosition = new Vector3(reach / 2f, body.y / 2f, 0f);
-				hitBox.GetComponent<BoxCollider2D>().size = new Vector2(reach, body.y);
 				T kind = go.AddComponent<T>();
+				// a caster, which attacks from further than 3, strikes 1.5 far
+				Reach(kind, (attackDis > 300 ? 150 : attackDis) / 100f);
 				if (own != null)
 					own(kind);
 				return go;
 			});
 		}
 
-		/// <summary>Gives a kind the flying object it casts (Extra_DamageObject, flying as far as given).</summary>
+		/// <summary>Makes the kind's hit box reach that far from its body, as high as the body.</summary>
+		public static void Reach(MonsterAI kind, float reach)
+		{
+			Transform hitBox = kind.transform.Find(HitBox);
+			float height = kind.transform.Find("noumenon").GetComponent<BoxCollider2D>().size.y;
+			hitBox.localPosition = new Vector3(reach / 2f, height / 2f, 0f);
+			hitBox.GetComponent<BoxCollider2D>().size = new Vector2(reach, height);
+		}
+
+		/// <summary>Gives a kind the flying object it casts (Extra_DamageObject; it flies as far as the kind attacks
+		/// from, Monster.born).</summary>
 		public static void Casts(MonsterAI kind, string missile)
 		{
 			kind.gameObject.AddComponent<Extra_DamageObject>().extra_damageObject = EngineHost.Prefab(missile);

@@ -40,7 +40,7 @@ namespace Solvenex.Host
 			MonsterKinds.Prefab<AI_Spider_Larva>(LarvaPath, "SpiderLarva", new Vector2(0.5f, 0.3f), 18, 5, 0, 150, 100);
 			MonsterKinds.Prefab<AI_Spider_TumourGrume>(GrumePath, "SpiderTumour", new Vector2(0.5f, 0.4f), 15, 12, 0, 130, 100);
 			MonsterKinds.Prefab<AI_Spider_TumourVenom>(VenomPath, "SpiderTumour", new Vector2(0.5f, 0.4f), 15, 8, 0, 130, 100);
-			MonsterKinds.Prefab<AI_Spider_VenomHunter>(HunterPath, "SpiderHunter", new Vector2(0.7f, 0.5f), 40, 7, 1, 140, 150,
+			MonsterKinds.Prefab<AI_Spider_VenomHunter>(HunterPath, "SpiderHunter", new Vector2(0.7f, 0.5f), 40, 7, 1, 140, 600,
 				hunter => MonsterKinds.Casts(hunter, Missiles.Venom));
 			MonsterKinds.Prefab<AI_Spider_Matriarch>(MatriarchPath, "SpiderMatriarch", new Vector2(1f, 0.7f), 60, 0, 2, 80, 100,
 				matriarch => matriarch.spider_egg_prefab = EngineHost.Prefab(EggPath));
