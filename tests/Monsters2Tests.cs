@@ -111,5 +111,21 @@ namespace Solvenex.Tests
                 successor + " fights on");
             Until(() => fallen == null, 180, "the fallen one is gone");
         }
+
+        [Fact]
+        public void TheThirdGhostServantFightsTheMonstersNearItsOwner()
+        {
+            ToStartStage();
+            Monster soldier = Meet("Monsters/skeleton_soldier", 4f);
+            // as the GhostArmour treasure calls it up at its third level
+            GameObject ghost = UnityEngine.Object.Instantiate(EngineHost.Prefab("Monsters/ghost_armour_3"));
+            ghost.GetComponent<GhostArmourBase>().owner_netId = LocalHero.netId;
+            ghost.transform.position = new Vector3(0.5f, 0f, 0f);
+            NetworkServer.Spawn(ghost);
+            ghost.GetComponent<Animator>().Play("born", 0, 0f);
+
+            Assert.Contains("  I shall fight for you.", Lines(Screen("wait 90\n")));
+            Until(() => soldier.propertiesInspector.CurrentHp < 45, 600, "the ghost strikes the skeleton");
+        }
     }
 }

@@ -10,6 +10,10 @@
 // - "Missiles/energy_arrow": Anim_EnergyArrow, bursts into the effect "energy_explosion" at each hero it
 //   passes (demon eye).
 // - "Missiles/fireball": Anim_FireBullet, burns (imp, demon mage).
+// - "Missiles/demon_orb", "Missiles/magic_crystal": Anim_DemonOrb_Bullet, which falls from high up onto the place it
+//   is aimed at and bursts there into "demon_power_explode", and Anim_MagicCrystal_Bullet, which falls likewise;
+//   the bullets of the demon lord's crystals (MagicCrystal_DemonOrb.cast_bullet_prefab,
+//   AI_Boss_DemonLord_Final.bullet_prefab).
 using System;
 using UnityEngine;
 
@@ -23,6 +27,8 @@ namespace Solvenex.Host
 		public const string CrystalArrow = "Missiles/crystal_arrow";
 		public const string EnergyArrow = "Missiles/energy_arrow";
 		public const string Fireball = "Missiles/fireball";
+		public const string DemonOrb = "Missiles/demon_orb";
+		public const string MagicCrystal = "Missiles/magic_crystal";
 		const string CrystalExplosion = "Missiles/crystal_explosion";
 
 		public static void Register()
@@ -44,6 +50,8 @@ namespace Solvenex.Host
 			});
 			Kind<Anim_EnergyArrow>(EnergyArrow, arrow => arrow.explosion_name = MonsterEffects.EnergyExplosion);
 			Kind<Anim_FireBullet>(Fireball, fire => fire.debuffType = Debuff.DebuffType.Burned);
+			Kind<Anim_DemonOrb_Bullet>(DemonOrb, orb => orb.explosion_name = MonsterEffects.DemonPowerExplode);
+			Kind<Anim_MagicCrystal_Bullet>(MagicCrystal, crystal => { });
 			EngineHost.RegisterPrefab(CrystalExplosion, () => Blast<Entity>("crystal_explosion", "Burst").gameObject);
 		}
 
@@ -63,7 +71,8 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>An object of that Entity kind on that controller, with a hit box (noumenon/damageObject,
-		/// its DamageInfo left as the caster sets it); blasts and the EffectsMgr effects that hurt.</summary>
+		/// its DamageInfo left as the caster sets it); blasts, the EffectsMgr effects that hurt and the ghost
+		/// servants.</summary>
 		internal static T Blast<T>(string name, string controller) where T : Entity
 		{
 			GameObject go = new GameObject(name);

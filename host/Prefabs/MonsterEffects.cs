@@ -13,6 +13,7 @@ namespace Solvenex.Host
 	internal static class MonsterEffects
 	{
 		public const string EnergyExplosion = "energy_explosion";
+		public const string DemonPowerExplode = "demon_power_explode";
 		static readonly string[] Plain = { "runningEffect", "JumpOnGroundEffect", "beHit", "summon_effect" };
 
 		public static void Register()
@@ -33,7 +34,7 @@ namespace Solvenex.Host
 				});
 			}
 			EngineHost.RegisterPrefab("Effects/smallStoneEffect", Stone);
-			EngineHost.RegisterPrefab("Effects/demon_power_explode", () => Blast<DemonPowerExplode>("demon_power_explode"));
+			EngineHost.RegisterPrefab("Effects/" + DemonPowerExplode, () => Blast<Solvenex.DemonPowerExplode>(DemonPowerExplode));
 			EngineHost.RegisterPrefab("Effects/" + EnergyExplosion, () => Blast<Effect_Animator>(EnergyExplosion));
 		}
 
@@ -42,7 +43,7 @@ namespace Solvenex.Host
 		{
 			foreach (string name in Plain)
 				effects.Add(EngineHost.Prefab("Effects/" + name));
-			foreach (string name in new[] { "smallStoneEffect", "demon_power_explode", EnergyExplosion })
+			foreach (string name in new[] { "smallStoneEffect", DemonPowerExplode, EnergyExplosion })
 				effects.Add(EngineHost.Prefab("Effects/" + name));
 			return effects;
 		}
