@@ -3,6 +3,8 @@
 //   by, it vanishes and comes back beside the hero (skill, its EvtTelesport).
 // - "Monsters/ghost_wood": AI_GhostWood, a dead tree ("unactivated") that wakes ("born") as a hero comes near,
 //   lashes at a hero close by (attack0) and throws ghost fire at one further off (attack1); weak, it flees.
+// - "Monsters/lost_pendent_monster": an AI_Ghost marked LostPendentMonster, the ghost the LostPendent prop calls up
+//   (its monster_prefab); slain, it leaves the prop's chest.
 // The ghost servants the GhostArmour treasure calls up for its owner, one a level (its ghost_prefab_list; the
 // treasure sets owner_netId): a Creature on the heroes' side with the body layout above and the "GhostServant"
 // controller; each says a line as it is born.
@@ -20,6 +22,7 @@ namespace Solvenex.Host
 		public const string GhostPath = "Monsters/ghost";
 		public const string WoodPath = "Monsters/ghost_wood";
 		public const string ServantPath = "Monsters/ghost_armour_";
+		public const string PendentGhostPath = "Monsters/lost_pendent_monster";
 
 		public static void Register()
 		{
@@ -32,6 +35,11 @@ namespace Solvenex.Host
 			MonsterKinds.Prefab<AI_GhostWood>(WoodPath, "GhostWood", new Vector2(1f, 1.8f), 70, 10, 3, 60, 600,
 				wood => MonsterKinds.Casts(wood, Missiles.GhostFire));
 
+			MonsterKinds.Prefab<AI_Ghost>(PendentGhostPath, "Ghost", new Vector2(0.6f, 1f), 50, 10, 1, 120, 700, ghost =>
+			{
+				MonsterKinds.Casts(ghost, Missiles.GhostFire);
+				ghost.gameObject.AddComponent<LostPendentMonster>();
+			});
 			MonsterKinds.Controller("GhostServant", MonsterKinds.Dormant(MonsterKinds.Strike("attack0", 0.6f, 0.2f, 0.4f)));
 			EngineHost.RegisterPrefab(ServantPath + 1, () => Servant<GhostArmourLevel1>(1, "I shall follow you.", "我将追随你。"));
 			EngineHost.RegisterPrefab(ServantPath + 2, () => Servant<GhostArmourLevel2>(2, "I shall shield you.", "我将守护你。"));
