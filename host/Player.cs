@@ -17,6 +17,8 @@ namespace Solvenex.Host
 			StageContents.Clear();
 			SplashScene.Register();
 			MainMenuScene.Register();
+			GameLobbyScene.Register();
+			TestToolsScene.Register();
 			LoadDataScene.Register();
 			GeniusScene.Register();
 			StartStageScene.Register();
@@ -26,6 +28,8 @@ namespace Solvenex.Host
 			ServerUnitPrefab.Register();
 			HeroPrefab.Register();
 			EquipmentPrefabs.Register();
+			WeaponPrefabs.Register();
+			SkillPrefabs.Register();
 			RecordMgrPrefab.Register();
 			BagSystemPrefab.Register();
 			SoulPrefab.Register();
@@ -33,16 +37,22 @@ namespace Solvenex.Host
 			DialogBoxPrefab.Register();
 			MonsterPrefabs.Register();
 			MonsterKinds.Register();
+			DarkMonsters.Register();
 			TutorUIPrefab.Register();
 			DamageValuePrefab.Register();
 			HitEffects.Register();
+			BossRooms.Register();
+			ItemPrefabs.Register();
+			NpcPrefabs.Register();
+			Shops.Register();
+			NpcStages.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>
 		public static void Boot()
 		{
 			Register();
-			SceneManager.LoadScene(FirstScene);
+			SceneManager.LoadScene(TestToolsScene.FirstScene(FirstScene));
 		}
 
 		/// <summary>Runs script lines (see Script) until they end or the program ends; returns what they

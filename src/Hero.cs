@@ -40,11 +40,19 @@ namespace Solvenex
         [System.NonSerialized]
         public Hero another_dying_hero;                                         // 正在救的队友
 
-        // 焦点：碰撞检测设置，拾取键使用
-        [System.NonSerialized]
-        public Item FocusItemOnGround;
-        [System.NonSerialized]
-        public SceneItem FocusSceneItem;
+        // 焦点：碰撞检测设置，拾取键使用；地上的物品和场景物品的提示框跟着焦点显示和隐藏
+        public Item FocusItemOnGround
+        {
+            get { return m_focusItemOnGround; }
+            set { m_focusItemOnGround = value; ShowFocusTips(value); }
+        }
+        public SceneItem FocusSceneItem
+        {
+            get { return m_focusSceneItem; }
+            set { m_focusSceneItem = value; ShowFocusTips(value); }
+        }
+        private Item m_focusItemOnGround;
+        private SceneItem m_focusSceneItem;
         [System.NonSerialized]
         public Npc FocusNpc;
         [System.NonSerialized]
@@ -231,6 +239,25 @@ namespace Solvenex
             {
                 uiMgr.gameUI.AddCharacterStatus(this);
                 status = uiMgr.gameUI.GetCharacterStatus(transform.name);
+            }
+
+            // A run plays in the mode its records were saved in (Nightmare only when all chose it).
+            if (ddSystem.gameDataMgr.recordMgr_list.Count > 0)
+            {
+                GameDifficultyMode.getSingleton().Mode = ddSystem.gameDataMgr.GetGameMode();
+            }
+            StartCoroutine(ShowDifficultyMode());
+        }
+
+        /// <summary>
+        /// The status panel marks the mode once it has started.
+        /// </summary>
+        IEnumerator ShowDifficultyMode()
+        {
+            yield return null;
+            if (null != status)
+            {
+                status.ChangeDifficultMode(GameDifficultyMode.getSingleton().Mode);
             }
         }
 
@@ -575,6 +602,16 @@ namespace Solvenex
 
         #region 拾取与交互
 
+        void ShowFocusTips(MonoBehaviour focus)
+        {
+            if (null == uiMgr || null == uiMgr.tipBoxMgr)
+                return;
+            if (null != focus)
+                uiMgr.tipBoxMgr.ShowTips(this, focus);
+            else if (null == m_focusItemOnGround && null == m_focusSceneItem)
+                uiMgr.tipBoxMgr.HideTips(this);
+        }
+
         /// <summary>
         /// 拾取键：地上的物品，场景物品，npc，锁着的门，倒下的队友，按这个顺序
         /// </summary>
@@ -737,6 +774,7 @@ namespace Solvenex
             if (null != info && null != info.ovrdCtrl)
             {
                 AnimatorOverrideController ovrdCtrl = new AnimatorOverrideController();
+                ovrdCtrl.name = info.ovrdCtrl.name;
                 ovrdCtrl.runtimeAnimatorController = info.ovrdCtrl.runtimeAnimatorController;
                 ovrdCtrl.clips = info.ovrdCtrl.clips;
                 GetComponent<Animator>().runtimeAnimatorController = ovrdCtrl;

@@ -27,27 +27,27 @@ namespace Solvenex.Host
 		public static void Register()
 		{
 			EngineHost.AnimState fire = MonsterKinds.Cast("attack0", 0.8f, 0.4f);
-			MonsterKinds.Controller("Ghost", fire, new EngineHost.AnimState("skill", 0.8f, false, "idle").Event(0.4f, "EvtTelesport"));
-			MonsterKinds.Controller("GhostWood", MonsterKinds.Dormant(MonsterKinds.Strike("attack0", 0.7f, 0.3f, 0.5f),
+			DarkMonsters.Controller("Ghost", fire, MonsterKinds.S("skill", 0.8f).Event(0.4f, "EvtTelesport"));
+			DarkMonsters.Controller("GhostWood", DarkMonsters.Dormant(MonsterKinds.Hit("attack0", 0.7f, 0.3f, 0.5f),
 				MonsterKinds.Cast("attack1", 0.8f, 0.4f)));
-			MonsterKinds.Prefab<AI_Ghost>(GhostPath, "Ghost", new Vector2(0.6f, 1f), 35, 8, 0, 120, 700,
-				ghost => MonsterKinds.Casts(ghost, Missiles.GhostFire));
-			MonsterKinds.Prefab<AI_GhostWood>(WoodPath, "GhostWood", new Vector2(1f, 1.8f), 70, 10, 3, 60, 600,
-				wood => MonsterKinds.Casts(wood, Missiles.GhostFire));
+			DarkMonsters.Prefab<AI_Ghost>(GhostPath, "Ghost", new Vector2(0.6f, 1f), 35, 8, 0, 120, 700,
+				ghost => DarkMonsters.Casts(ghost, Missiles.GhostFire));
+			DarkMonsters.Prefab<AI_GhostWood>(WoodPath, "GhostWood", new Vector2(1f, 1.8f), 70, 10, 3, 60, 600,
+				wood => DarkMonsters.Casts(wood, Missiles.GhostFire));
 
-			MonsterKinds.Prefab<AI_Ghost>(PendentGhostPath, "Ghost", new Vector2(0.6f, 1f), 50, 10, 1, 120, 700, ghost =>
+			DarkMonsters.Prefab<AI_Ghost>(PendentGhostPath, "Ghost", new Vector2(0.6f, 1f), 50, 10, 1, 120, 700, ghost =>
 			{
-				MonsterKinds.Casts(ghost, Missiles.GhostFire);
+				DarkMonsters.Casts(ghost, Missiles.GhostFire);
 				ghost.gameObject.AddComponent<LostPendentMonster>();
 			});
-			MonsterKinds.Controller("GhostServant", MonsterKinds.Dormant(MonsterKinds.Strike("attack0", 0.6f, 0.2f, 0.4f)));
+			DarkMonsters.Controller("GhostServant", DarkMonsters.Dormant(MonsterKinds.Hit("attack0", 0.6f, 0.2f, 0.4f)));
 			EngineHost.RegisterPrefab(ServantPath + 1, () => Servant<GhostArmourLevel1>(1, "I shall follow you.", "我将追随你。"));
 			EngineHost.RegisterPrefab(ServantPath + 2, () => Servant<GhostArmourLevel2>(2, "I shall shield you.", "我将守护你。"));
 			EngineHost.RegisterPrefab(ServantPath + 3, () => Servant<GhostArmourLevel3>(3, "I shall fight for you.", "我将为你而战。"));
 
-			MonsterKinds.At("level_3_room_LEFT", (GhostPath, 3f, 0f));
-			MonsterKinds.At("level_3_room_UP", (WoodPath, 3f, 0f));
-			MonsterKinds.At("level_3_stage_DOWN_Right", (GhostPath, 4f, 1.5f));
+			DarkMonsters.At("level_3_room_LEFT", (GhostPath, 3f, 0f));
+			DarkMonsters.At("level_3_room_UP", (WoodPath, 3f, 0f));
+			DarkMonsters.At("level_3_stage_DOWN_Right", (GhostPath, 4f, 1.5f));
 		}
 
 		/// <summary>A ghost servant of that level: the hit box of a blast turned on by its attack (hurting the
@@ -63,7 +63,7 @@ namespace Solvenex.Host
 			body.size = new Vector2(0.5f, 0.9f);
 			body.offset = new Vector2(0f, 0.45f);
 			noumenon.gameObject.AddComponent<BodyCollideDetector>().special_beAtkEffect = string.Empty;
-			Transform damage = servant.transform.Find(MonsterKinds.HitBox);
+			Transform damage = servant.transform.Find(DarkMonsters.HitBox);
 			damage.localPosition = new Vector3(0.5f, 0.45f, 0f);
 			damage.tag = "mDamage_collider";
 			damage.GetComponent<BoxCollider2D>().size = new Vector2(1f, 0.9f);

@@ -1,7 +1,7 @@
 // The flying objects the monsters of part 2 cast (through Extra_DamageObject, which copies the caster's hit onto
 // the object's noumenon/damageObject and tags it as the enemy's): an Entity with a FlyingObj kind on the
-// "Missile" controller, born, then flying with its hit box out until it has flown its distance (fall) or
-// met a hero or a wall (hit); each ends with DestorySelf.
+// "Bullet" controller (Flying.cs), born, then flying with its hit box out until it has flown its distance (fall)
+// or met a hero or a wall (hit); each ends with DestorySelf.
 // - "Missiles/spider_venom": Anim_SpiderPoisonBullet, poisons (the venom hunter).
 // - "Missiles/ghost_fire": Anim_GhostFire, drops from above onto its target (ghosts).
 // - "Missiles/bone_arrow": Anim_PenetratingArrow, flies on through the heroes it hits (skeleton archer).
@@ -9,7 +9,6 @@
 //   (skeleton mage).
 // - "Missiles/energy_arrow": Anim_EnergyArrow, bursts into the effect "energy_explosion" at each hero it
 //   passes (demon eye).
-// - "Missiles/fireball": Anim_FireBullet, burns (imp, demon mage).
 // - "Missiles/demon_orb", "Missiles/magic_crystal": Anim_DemonOrb_Bullet, which falls from high up onto the place it
 //   is aimed at and bursts there into "demon_power_explode", and Anim_MagicCrystal_Bullet, which falls likewise;
 //   the bullets of the demon lord's crystals (MagicCrystal_DemonOrb.cast_bullet_prefab,
@@ -26,20 +25,14 @@ namespace Solvenex.Host
 		public const string BoneArrow = "Missiles/bone_arrow";
 		public const string CrystalArrow = "Missiles/crystal_arrow";
 		public const string EnergyArrow = "Missiles/energy_arrow";
-		public const string Fireball = "Missiles/fireball";
 		public const string DemonOrb = "Missiles/demon_orb";
 		public const string MagicCrystal = "Missiles/magic_crystal";
 		const string CrystalExplosion = "Missiles/crystal_explosion";
 
 		public static void Register()
 		{
-			EngineHost.RegisterAnimatorStates("Missile",
-				new EngineHost.AnimState("born", 0.1f, false, "flying").Enable(MonsterKinds.HitBox, 0f, 1f),
-				new EngineHost.AnimState("flying", 1f, true).Enable(MonsterKinds.HitBox, 0f, 1f),
-				new EngineHost.AnimState("fall", 0.3f).Event(0.25f, "DestorySelf"),
-				new EngineHost.AnimState("hit", 0.2f).Event(0.15f, "DestorySelf"));
 			EngineHost.RegisterAnimatorStates("Burst",
-				new EngineHost.AnimState("burst", 0.4f).Enable(MonsterKinds.HitBox, 0f, 0.2f).Event(0.35f, "DestorySelf"));
+				new EngineHost.AnimState("burst", 0.4f).Enable(DarkMonsters.HitBox, 0f, 0.2f).Event(0.35f, "DestorySelf"));
 			Kind<Anim_SpiderPoisonBullet>(Venom, venom => venom.debuffType = Debuff.DebuffType.Poisoned);
 			Kind<Anim_GhostFire>(GhostFire, fire => fire.max_angle = 30f);
 			Kind<Anim_PenetratingArrow>(BoneArrow, arrow => { });
@@ -49,7 +42,6 @@ namespace Solvenex.Host
 				arrow.explosion_damage_factor = 1.5f;
 			});
 			Kind<Anim_EnergyArrow>(EnergyArrow, arrow => arrow.explosion_name = MonsterEffects.EnergyExplosion);
-			Kind<Anim_FireBullet>(Fireball, fire => fire.debuffType = Debuff.DebuffType.Burned);
 			Kind<Anim_DemonOrb_Bullet>(DemonOrb, orb => orb.explosion_name = MonsterEffects.DemonPowerExplode);
 			Kind<Anim_MagicCrystal_Bullet>(MagicCrystal, crystal => { });
 			EngineHost.RegisterPrefab(CrystalExplosion, () => Blast<Entity>("crystal_explosion", "Burst").gameObject);
@@ -61,7 +53,7 @@ namespace Solvenex.Host
 		{
 			EngineHost.RegisterPrefab(path, () =>
 			{
-				GameObject go = Blast<Entity>(path.Substring(path.IndexOf('/') + 1), "Missile").gameObject;
+				GameObject go = Blast<Entity>(path.Substring(path.IndexOf('/') + 1), "Bullet").gameObject;
 				Build.Child(go.transform, "shadow");
 				T missile = go.AddComponent<T>();
 				missile.cast_audio_name = string.Empty;

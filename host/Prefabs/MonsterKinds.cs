@@ -1,164 +1,156 @@
-// The second half of the monsters (spiders, skeletons, ghosts and demons, in Spiders.cs, Skeletons.cs, Ghosts.cs
-// and Demons.cs): what their builders share. A kind is a Monster of MonsterPrefabs' creature layout with its
-// numbers, the actions its attacks send (MonsterData.Attack_Data) and its MonsterAI kind; its controller holds
-// the states every monster plays and its own attack states, with their hit windows and events. The flying
-// objects they cast are in Missiles.cs, the effects they show in MonsterEffects.cs. Each kind is put into a
-// stage of its level with At().
-using System;
+// What the monster builders of Goblins.cs, Beasts.cs and Plants.cs share: a kind's animator table (the states
+// every MonsterAnim plays, from MonsterPrefabs.States, and the kind's own), a kind built on MonsterPrefabs'
+// creature layout with its numbers, the shooting part (Extra_DamageObject, whose clip event casts the flying
+// object) and a kind put in a stage by its scene name. For `screen`: the state a monster is seen in and the
+// debuffs a creature carries.
 using System.Collections.Generic;
 using UnityEngine;
+
+// the tests place kinds in a stage of their own
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
 
 namespace Solvenex.Host
 {
 	internal static class MonsterKinds
 	{
-		/// <summary>The hit box of the creature layout, for a state's hit window.</summary>
-		public const string HitBox = "noumenon/damageObject";
+		/// <summary>Every state name of the monster tables, the common ones first.</summary>
+		static readonly List<string> StateNames = new List<string>
+		{
+			"idle", "move", "run", "attack0", "attack1", "attack2", "attack3", "skill", "dashAttack", "discover",
+			"born", "unactivated", "beAttackedA", "beAttackedB", "beKnockedDown", "die", "talking"
+		};
 
-		/// <summary>The actions the kinds' attacks send (MonsterData.Attack_Data).</summary>
-		static readonly string[] Actions = { "attack0", "attack1", "skill", "dashAttack", "run" };
-
+		/// <summary>Registers the flying objects, effects and debuffs, then the kinds and their places.</summary>
 		public static void Register()
 		{
-			MonsterEffects.Register();
-			Missiles.Register();
-			Spiders.Register();
-			Skeletons.Register();
-			Ghosts.Register();
-			Demons.Register();
+			Flying.Register();
+			GoblinPrefabs.Register();
+			BeastPrefabs.Register();
+			PlantPrefabs.Register();
 		}
 
-		/// <summary>Registers a monster controller: its own states (attacks, born, ...) after idle, then the
-		/// moves, the discovery, the hits, the falls (IsDead 1 stands it up, 2 lays it down dead), death
-		/// and talk, as MonsterAnim plays them. An own state of a common state's name stands in for it (the
-		/// first of a name is played).</summary>
-		public static void Controller(string name, params EngineHost.AnimState[] own)
+		/// <summary>The names of MonsterPrefabs.States' states, in its order (the attack given in between).</summary>
+		static readonly string[] CommonNames = { "idle", "move", "run", "", "discover", "beAttackedA", "beAttackedB", "beKnockedDown", "die", "talking" };
+
+		static readonly Dictionary<EngineHost.AnimState, string> Names = new Dictionary<EngineHost.AnimState, string>();
+
+		/// <summary>A state of a monster's table (its name kept for `screen`).</summary>
+		public static EngineHost.AnimState S(string name, float length, bool loop = false, string next = "idle")
 		{
-			Controller(name, new EngineHost.AnimState("run", 0.6f, true), own);
+			if (!StateNames.Contains(name))
+				StateNames.Add(name);
+			EngineHost.AnimState state = new EngineHost.AnimState(name, length, loop, loop ? null : next);
+			Names[state] = name;
+			return state;
 		}
 
-		/// <summary>The controller of a kind that charges: its hit box is out while it runs.</summary>
-		public static void Charger(string name, params EngineHost.AnimState[] own)
+		/// <summary>A melee attack: length seconds, its hit box out from from to to.</summary>
+		public static EngineHost.AnimState Hit(string name, float length, float from, float to)
 		{
-			Controller(name, new EngineHost.AnimState("run", 0.6f, true).Enable(HitBox, 0f, 0.6f), own);
+			return S(name, length).Enable("noumenon/damageObject", from, to);
 		}
 
-		static void Controller(string name, EngineHost.AnimState run, EngineHost.AnimState[] own)
+		/// <summary>A cast: at time, the Extra_DamageObject casts its flying object.</summary>
+		public static EngineHost.AnimState Cast(string name, float length, float time)
 		{
-			List<EngineHost.AnimState> states = new List<EngineHost.AnimState> { new EngineHost.AnimState("idle", 1f, true) };
-			states.AddRange(own);
-			states.Add(new EngineHost.AnimState("move", 0.8f, true));
-			states.Add(run);
-			foreach (string shortState in new[] { "discover", "beAttackedA", "beAttackedB" })
-				states.Add(new EngineHost.AnimState(shortState, 0.3f, false, "idle"));
-			states.Add(new EngineHost.AnimState("beKnockedDown", 0.6f, true).When("IsDead", 1, "idle").When("IsDead", 2, "die"));
-			// the body fades away after its death (and a summoner may call another in its place)
-			states.Add(Death());
-			states.Add(new EngineHost.AnimState("talking", 1f, false, "idle"));
-			EngineHost.RegisterAnimatorStates(name, states.ToArray());
+			return S(name, length).Event(time, "bornExtraDamageObj", Creature.CreatureType.Enemy);
 		}
 
-		/// <summary>The death: the body lies 1.5 s, then it is gone (DestorySelf).</summary>
-		public static EngineHost.AnimState Death()
+		/// <summary>Registers a monster controller: the common states (MonsterPrefabs.States) with the first
+		/// given, and the others, each of which replaces a common state of its name.</summary>
+		public static void Controller(string controller, params EngineHost.AnimState[] states)
 		{
-			return new EngineHost.AnimState("die", 1.5f).Event(1.4f, "DestorySelf");
-		}
-
-		/// <summary>An attack state of that length that goes back to idle, its hit box out in the window
-		/// given.</summary>
-		public static EngineHost.AnimState Strike(string state, float length, float from, float to)
-		{
-			return new EngineHost.AnimState(state, length, false, "idle").Enable(HitBox, from, to);
-		}
-
-		/// <summary>An attack state that casts the kind's flying object at time at.</summary>
-		public static EngineHost.AnimState Cast(string state, float length, float at)
-		{
-			return new EngineHost.AnimState(state, length, false, "idle").Event(at, "bornExtraDamageObj", Creature.CreatureType.Enemy);
-		}
-
-		/// <summary>A lunge: forward at speed for the duration from time at, the hit box out meanwhile.</summary>
-		public static EngineHost.AnimState Lunge(string state, float length, float at, string speedDuration, float to)
-		{
-			return Strike(state, length, at, to).Event(at, "DashFront", speedDuration);
-		}
-
-		/// <summary>A dormant kind's states: "unactivated", which it waits in, "born", which it rises in, and
-		/// its attacks.</summary>
-		public static EngineHost.AnimState[] Dormant(params EngineHost.AnimState[] attacks)
-		{
-			List<EngineHost.AnimState> states = new List<EngineHost.AnimState>
+			HashSet<string> own = new HashSet<string>();
+			foreach (EngineHost.AnimState s in states)
+				own.Add(Names[s]);
+			List<EngineHost.AnimState> all = new List<EngineHost.AnimState>(states);
+			EngineHost.AnimState[] common = MonsterPrefabs.States(states[0]);
+			for (int i = 0; i < common.Length; i++)
 			{
-				new EngineHost.AnimState("unactivated", 1f, true),
-				new EngineHost.AnimState("born", 0.8f, false, "idle")
-			};
-			states.AddRange(attacks);
-			return states.ToArray();
+				if (common[i] != states[0] && !own.Contains(CommonNames[i]))
+					all.Add(common[i]);
+			}
+			EngineHost.RegisterAnimatorStates(controller, all.ToArray());
 		}
 
-		/// <summary>Registers the monster of that path (its name the path's last part) on the controller of
-		/// that name, with its numbers and its AI; the kind's own fields are set by own. One soul drops when
-		/// it dies.</summary>
-		public static void Prefab<T>(string path, string controller, Vector2 body, int hp, int attack, int defence,
-			int speed, int attackDis, Action<T> own = null) where T : MonsterAI
+		/// <summary>A monster of that name, controller and body with its numbers (Speed and Attack_Dis
+		/// in hundredths, as MonsterData holds them) and its AI. Its hit box sits low, in the heroes'
+		/// reach, and what it casts starts from there.</summary>
+		public static GameObject Kind<T>(string name, string controller, Vector2 body, int hp, int attack, int defence, int speed, int reach, int souls = 1) where T : Component
 		{
-			EngineHost.RegisterPrefab(path, () =>
-			{
-				GameObject go = MonsterPrefabs.Monster(path.Substring(path.IndexOf('/') + 1), controller, body);
-				MonsterData data = go.GetComponent<MonsterData>();
-				data.hp = hp;
-				data.attack = attack;
-				data.defence = defence;
-				data.Speed = speed;
-				data.Attack_Dis = attackDis;
-				data.Attack_Data = new List<MonsterData.ActionData>();
-				foreach (string action in Actions)
-					data.Attack_Data.Add(new MonsterData.ActionData { action = action, damage_width = 0.4f });
-				go.GetComponent<Monster>().m_dropSoulNum = 1;
-				T kind = go.AddComponent<T>();
-				// a caster, which attacks from further than 3, strikes 1.5 far
-				Reach(kind, (attackDis > 300 ? 150 : attackDis) / 100f);
-				if (own != null)
-					own(kind);
-				return go;
-			});
+			GameObject go = MonsterPrefabs.Monster(name, controller, body);
+			MonsterData data = go.GetComponent<MonsterData>();
+			data.hp = hp;
+			data.attack = attack;
+			data.defence = defence;
+			data.Speed = speed;
+			data.Attack_Dis = reach;
+			foreach (string action in new[] { "attack1", "attack2", "skill", "dashAttack" })
+				data.Attack_Data.Add(new MonsterData.ActionData { action = action, damage_width = 0.4f, hardValue = 2 });
+			// the hit box reaches from the body's front to the kind's reach
+			Transform damage = go.transform.Find("noumenon/damageObject");
+			damage.localPosition = new Vector3(body.x / 2f, 0.2f, 0f);
+			BoxCollider2D box = damage.GetComponent<BoxCollider2D>();
+			box.size = new Vector2(reach / 100f, 0.4f);
+			box.offset = new Vector2((reach / 100f - body.x) / 2f, 0f);
+			go.GetComponent<Monster>().m_dropSoulNum = souls;
+			go.AddComponent<T>();
+			return go;
 		}
 
-		/// <summary>Makes the kind's hit box reach that far from its body, as high as the body.</summary>
-		public static void Reach(MonsterAI kind, float reach)
+		/// <summary>Swaps the kind's MonsterAnim for its own subclass.</summary>
+		public static void Anim<T>(GameObject go) where T : MonsterAnim
 		{
-			Transform hitBox = kind.transform.Find(HitBox);
-			float height = kind.transform.Find("noumenon").GetComponent<BoxCollider2D>().size.y;
-			hitBox.localPosition = new Vector3(reach / 2f, height / 2f, 0f);
-			hitBox.GetComponent<BoxCollider2D>().size = new Vector2(reach, height);
+			Object.DestroyImmediate(go.GetComponent<MonsterAnim>());
+			go.AddComponent<T>();
 		}
 
-		/// <summary>Gives a kind the flying object it casts (Extra_DamageObject; it flies as far as the kind attacks
-		/// from, Monster.born).</summary>
-		public static void Casts(MonsterAI kind, string missile)
+		/// <summary>The kind casts the flying object of that prefab path (its clip's cast event).</summary>
+		public static Extra_DamageObject Shoots(GameObject go, string flying)
 		{
-			kind.gameObject.AddComponent<Extra_DamageObject>().extra_damageObject = EngineHost.Prefab(missile);
+			Extra_DamageObject extra = go.AddComponent<Extra_DamageObject>();
+			extra.extra_damageObject = EngineHost.Prefab(flying);
+			return extra;
 		}
 
-		/// <summary>Puts the monsters given (prefab path, x, y) into the stage of that scene, facing left (the
-		/// heroes come in from the left).</summary>
-		public static void At(string scene, params (string path, float x, float y)[] monsters)
+		/// <summary>Puts a monster of that prefab path into the scene's stage each time it loads, at (x,
+		/// y) in the stage, facing the heroes' way in (left).</summary>
+		public static void Place(string scene, string path, float x, float y)
 		{
-			StageContents.Add(scene, stage =>
-			{
-				foreach ((string path, float x, float y) in monsters)
-					Place(stage, path, x, y);
-			});
+			StageContents.Add(scene, stage => Spawn(stage, path, x, y));
 		}
 
-		public static GameObject Place(GameStage stage, string path, float x, float y)
+		public static GameObject Spawn(GameStage stage, string path, float x, float y)
 		{
-			GameObject go = UnityEngine.Object.Instantiate(EngineHost.Prefab(path));
-			go.name = go.name.Replace("(Clone)", string.Empty);
+			GameObject go = Object.Instantiate(EngineHost.Prefab(path));
+			go.name = EngineHost.Prefab(path).name;
 			go.transform.SetParent(stage.monster_layer);
-			go.transform.position = new Vector3(x, y, 0f);
+			go.transform.localPosition = new Vector3(x, y, 0f);
 			go.transform.localScale = new Vector3(1f, 1f, -1f);
 			return go;
+		}
+
+		/// <summary>What a player sees a creature do beyond its place: a monster's state, and the debuffs
+		/// it carries (burned, freezing, poisoned, electrical).</summary>
+		public static string Seen(Creature creature)
+		{
+			string seen = "";
+			Animator animator = creature.GetComponent<Animator>();
+			if (creature is Monster && animator != null)
+			{
+				int hash = animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
+				foreach (string name in StateNames)
+				{
+					if (hash == Animator.StringToHash("Base Layer." + name))
+						seen += ", " + name;
+				}
+			}
+			foreach (Debuff debuff in creature.GetComponentsInChildren<Debuff>())
+			{
+				if (!debuff.isOver && debuff.getInfo() != null)
+					seen += ", " + debuff.getInfo().debuffType.ToString().ToLowerInvariant();
+			}
+			return seen;
 		}
 	}
 }

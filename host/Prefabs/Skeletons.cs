@@ -35,37 +35,37 @@ namespace Solvenex.Host
 
 		public static void Register()
 		{
-			EngineHost.AnimState thrust = MonsterKinds.Strike("attack0", 0.7f, 0.3f, 0.45f);
-			EngineHost.AnimState slash = MonsterKinds.Strike("attack1", 0.5f, 0.15f, 0.3f);
-			MonsterKinds.Controller("Skeleton", MonsterKinds.Dormant(thrust, slash));
-			MonsterKinds.Controller("SkeletonRunner", MonsterKinds.Dormant(thrust, slash,
-				MonsterKinds.Lunge("dashAttack", 0.6f, 0.1f, "4_0.3", 0.4f)));
-			MonsterKinds.Controller("SkeletonCaster", MonsterKinds.Dormant(MonsterKinds.Cast("attack0", 0.8f, 0.5f), slash));
-			MonsterKinds.Controller("BronzeWarrior", MonsterKinds.Dormant(thrust, slash, MonsterKinds.Strike("skill", 1f, 0.2f, 0.8f)));
-			MonsterKinds.Charger("SkeletonRider", MonsterKinds.Dormant(thrust,
-				MonsterKinds.Death().Event(0.2f, "riderFellDown")));
+			EngineHost.AnimState thrust = MonsterKinds.Hit("attack0", 0.7f, 0.3f, 0.45f);
+			EngineHost.AnimState slash = MonsterKinds.Hit("attack1", 0.5f, 0.15f, 0.3f);
+			DarkMonsters.Controller("Skeleton", DarkMonsters.Dormant(thrust, slash));
+			DarkMonsters.Controller("SkeletonRunner", DarkMonsters.Dormant(thrust, slash,
+				DarkMonsters.Lunge("dashAttack", 0.6f, 0.1f, "4_0.3", 0.4f)));
+			DarkMonsters.Controller("SkeletonCaster", DarkMonsters.Dormant(MonsterKinds.Cast("attack0", 0.8f, 0.5f), slash));
+			DarkMonsters.Controller("BronzeWarrior", DarkMonsters.Dormant(thrust, slash, MonsterKinds.Hit("skill", 1f, 0.2f, 0.8f)));
+			DarkMonsters.Charger("SkeletonRider", DarkMonsters.Dormant(thrust,
+				DarkMonsters.Death().Event(0.2f, "riderFellDown")));
 
-			MonsterKinds.Prefab<AI_Skull>(SkeletonPath, "Skeleton", Body, 40, 8, 1, 110, 150, skull => skull.isSkullNeedBorn = true);
-			MonsterKinds.Prefab<AI_Skull_Soldier>(SoldierPath, "Skeleton", Body, 45, 8, 2, 110, 130);
-			MonsterKinds.Prefab<AI_Skull_Rider_Self>(RiderSelfPath, "Skeleton", Body, 35, 8, 1, 120, 130);
-			MonsterKinds.Prefab<AI_Skull_Sword>(SwordPath, "SkeletonRunner", Body, 45, 9, 1, 120, 130);
-			MonsterKinds.Prefab<AI_Skull_Axe>(AxePath, "SkeletonRunner", Body, 55, 11, 2, 100, 140);
-			MonsterKinds.Prefab<AI_Skull_Shooter>(ArcherPath, "SkeletonCaster", Body, 35, 7, 0, 110, 600,
-				archer => MonsterKinds.Casts(archer, Missiles.BoneArrow));
-			MonsterKinds.Prefab<AI_Skull_Mage>(MagePath, "SkeletonCaster", Body, 35, 9, 0, 100, 600,
-				mage => MonsterKinds.Casts(mage, Missiles.CrystalArrow));
-			MonsterKinds.Prefab<AI_Skull_BronzeWarrior>(WarriorPath, "BronzeWarrior", Body, 50, 10, 2, 110, 140);
-			MonsterKinds.Prefab<AI_Skull_BronzeGuard>(GuardPath, "Skeleton", new Vector2(0.7f, 1.2f), 60, 8, 6, 90, 130, Shield);
-			MonsterKinds.Prefab<AI_Skull_Rider>(RiderPath, "SkeletonRider", new Vector2(1.2f, 1.4f), 60, 10, 2, 130, 150,
+			DarkMonsters.Prefab<AI_Skull>(SkeletonPath, "Skeleton", Body, 40, 8, 1, 110, 150, skull => skull.isSkullNeedBorn = true);
+			DarkMonsters.Prefab<AI_Skull_Soldier>(SoldierPath, "Skeleton", Body, 45, 8, 2, 110, 130);
+			DarkMonsters.Prefab<AI_Skull_Rider_Self>(RiderSelfPath, "Skeleton", Body, 35, 8, 1, 120, 130);
+			DarkMonsters.Prefab<AI_Skull_Sword>(SwordPath, "SkeletonRunner", Body, 45, 9, 1, 120, 130);
+			DarkMonsters.Prefab<AI_Skull_Axe>(AxePath, "SkeletonRunner", Body, 55, 11, 2, 100, 140);
+			DarkMonsters.Prefab<AI_Skull_Shooter>(ArcherPath, "SkeletonCaster", Body, 35, 7, 0, 110, 600,
+				archer => DarkMonsters.Casts(archer, Missiles.BoneArrow));
+			DarkMonsters.Prefab<AI_Skull_Mage>(MagePath, "SkeletonCaster", Body, 35, 9, 0, 100, 600,
+				mage => DarkMonsters.Casts(mage, Missiles.CrystalArrow));
+			DarkMonsters.Prefab<AI_Skull_BronzeWarrior>(WarriorPath, "BronzeWarrior", Body, 50, 10, 2, 110, 140);
+			DarkMonsters.Prefab<AI_Skull_BronzeGuard>(GuardPath, "Skeleton", new Vector2(0.7f, 1.2f), 60, 8, 6, 90, 130, Shield);
+			DarkMonsters.Prefab<AI_Skull_Rider>(RiderPath, "SkeletonRider", new Vector2(1.2f, 1.4f), 60, 10, 2, 130, 150,
 				rider =>
 				{
 					rider.skull_riderSelf_prefab = EngineHost.Prefab(RiderSelfPath);
 					rider.transform.Find("shadow").gameObject.AddComponent<RiderShadowCollideDetector>();
 				});
 
-			MonsterKinds.At("level_3_stage_LEFT_Right", (SkeletonPath, 2f, 0f), (SoldierPath, 4f, -1f), (SwordPath, 6f, 1f));
-			MonsterKinds.At("level_3_stage_UP_Right", (AxePath, 2f, 0f), (ArcherPath, 6f, -1f), (MagePath, 6f, 1f));
-			MonsterKinds.At("level_3_stage_DOWN_Right", (GuardPath, 3f, 0f), (RiderPath, 6f, -1f));
+			DarkMonsters.At("level_3_stage_LEFT_Right", (SkeletonPath, 2f, 0f), (SoldierPath, 4f, -1f), (SwordPath, 6f, 1f));
+			DarkMonsters.At("level_3_stage_UP_Right", (AxePath, 2f, 0f), (ArcherPath, 6f, -1f), (MagePath, 6f, 1f));
+			DarkMonsters.At("level_3_stage_DOWN_Right", (GuardPath, 3f, 0f), (RiderPath, 6f, -1f));
 		}
 
 		/// <summary>The bronze guard's shield: it breaks (with no fragments) into the bronze warrior after six

@@ -28,28 +28,28 @@ namespace Solvenex.Host
 
 		public static void Register()
 		{
-			MonsterKinds.Controller("SpiderLarva", MonsterKinds.Strike("attack0", 0.5f, 0.15f, 0.3f));
+			DarkMonsters.Controller("SpiderLarva", MonsterKinds.Hit("attack0", 0.5f, 0.15f, 0.3f));
 			// the burst, then the death it fades red in
-			MonsterKinds.Controller("SpiderTumour", MonsterKinds.Strike("attack0", 0.6f, 0.3f, 0.5f).Event(0.55f, "die"));
-			MonsterKinds.Controller("SpiderHunter", MonsterKinds.Strike("attack0", 0.5f, 0.15f, 0.3f),
+			DarkMonsters.Controller("SpiderTumour", MonsterKinds.Hit("attack0", 0.6f, 0.3f, 0.5f).Event(0.55f, "die"));
+			DarkMonsters.Controller("SpiderHunter", MonsterKinds.Hit("attack0", 0.5f, 0.15f, 0.3f),
 				MonsterKinds.Cast("attack1", 0.7f, 0.4f));
-			MonsterKinds.Controller("SpiderMatriarch", new EngineHost.AnimState("attack0", 1f, false, "idle").Event(0.6f, "BornSpiderEgg"));
-			EggController("SpiderEgg", new EngineHost.AnimState("born", 2f, false, "hatch"), "born");
-			EggController("SpiderNest", new EngineHost.AnimState("idle", 1f, true), "idle");
+			DarkMonsters.Controller("SpiderMatriarch", MonsterKinds.S("attack0", 1f).Event(0.6f, "BornSpiderEgg"));
+			EggController("BroodEgg", MonsterKinds.S("born", 2f, false, "hatch"), "born");
+			EggController("BroodNest", MonsterKinds.S("idle", 1f, true), "idle");
 
-			MonsterKinds.Prefab<AI_Spider_Larva>(LarvaPath, "SpiderLarva", new Vector2(0.5f, 0.3f), 18, 5, 0, 150, 100);
-			MonsterKinds.Prefab<AI_Spider_TumourGrume>(GrumePath, "SpiderTumour", new Vector2(0.5f, 0.4f), 15, 12, 0, 130, 100);
-			MonsterKinds.Prefab<AI_Spider_TumourVenom>(VenomPath, "SpiderTumour", new Vector2(0.5f, 0.4f), 15, 8, 0, 130, 100);
-			MonsterKinds.Prefab<AI_Spider_VenomHunter>(HunterPath, "SpiderHunter", new Vector2(0.7f, 0.5f), 40, 7, 1, 140, 600,
-				hunter => MonsterKinds.Casts(hunter, Missiles.Venom));
-			MonsterKinds.Prefab<AI_Spider_Matriarch>(MatriarchPath, "SpiderMatriarch", new Vector2(1f, 0.7f), 60, 0, 2, 80, 100,
+			DarkMonsters.Prefab<AI_Spider_Larva>(LarvaPath, "SpiderLarva", new Vector2(0.5f, 0.3f), 18, 5, 0, 150, 100);
+			DarkMonsters.Prefab<AI_Spider_TumourGrume>(GrumePath, "SpiderTumour", new Vector2(0.5f, 0.4f), 15, 12, 0, 130, 100);
+			DarkMonsters.Prefab<AI_Spider_TumourVenom>(VenomPath, "SpiderTumour", new Vector2(0.5f, 0.4f), 15, 8, 0, 130, 100);
+			DarkMonsters.Prefab<AI_Spider_VenomHunter>(HunterPath, "SpiderHunter", new Vector2(0.7f, 0.5f), 40, 7, 1, 140, 600,
+				hunter => DarkMonsters.Casts(hunter, Missiles.Venom));
+			DarkMonsters.Prefab<AI_Spider_Matriarch>(MatriarchPath, "SpiderMatriarch", new Vector2(1f, 0.7f), 60, 0, 2, 80, 100,
 				matriarch => matriarch.spider_egg_prefab = EngineHost.Prefab(EggPath));
-			MonsterKinds.Prefab<AI_Spider_Egg>(EggPath, "SpiderEgg", Egg, 10, 0, 0, 0, 0, egg => egg.spider_prefab_list = Brood(egg));
-			MonsterKinds.Prefab<AI_Spider_Egg_InScene>(NestPath, "SpiderNest", Egg, 10, 0, 0, 0, 0, nest => nest.spider_prefab_list = Brood(nest));
+			DarkMonsters.Prefab<AI_Spider_Egg>(EggPath, "BroodEgg", Egg, 10, 0, 0, 0, 0, egg => egg.spider_prefab_list = Brood(egg));
+			DarkMonsters.Prefab<AI_Spider_Egg_InScene>(NestPath, "BroodNest", Egg, 10, 0, 0, 0, 0, nest => nest.spider_prefab_list = Brood(nest));
 
-			MonsterKinds.At("level_2_stage_LEFT_Right", (LarvaPath, 3f, 0f), (NestPath, 5f, -1f));
-			MonsterKinds.At("level_2_stage_UP_Right", (HunterPath, 3f, 0f), (GrumePath, 5f, -1f));
-			MonsterKinds.At("level_2_stage_DOWN_Right", (MatriarchPath, 4f, 0f), (VenomPath, 2f, -1f));
+			DarkMonsters.At("level_2_stage_LEFT_Right", (LarvaPath, 3f, 0f), (NestPath, 5f, -1f));
+			DarkMonsters.At("level_2_stage_UP_Right", (HunterPath, 3f, 0f), (GrumePath, 5f, -1f));
+			DarkMonsters.At("level_2_stage_DOWN_Right", (MatriarchPath, 4f, 0f), (VenomPath, 2f, -1f));
 		}
 
 		/// <summary>What an egg may hatch; the egg itself stays where it is hit, and drops no soul.</summary>
@@ -66,12 +66,12 @@ namespace Solvenex.Host
 		static void EggController(string name, EngineHost.AnimState first, string afterBlow)
 		{
 			EngineHost.RegisterAnimatorStates(name, first,
-				new EngineHost.AnimState("discover", 0.5f, false, "hatch"),
-				new EngineHost.AnimState("hatch", 0.3f).Event(0.05f, "BornSpider").Event(0.25f, "DestorySelf"),
-				new EngineHost.AnimState("beAttackedA", 0.3f, false, afterBlow),
-				new EngineHost.AnimState("beAttackedB", 0.3f, false, afterBlow),
-				new EngineHost.AnimState("beKnockedDown", 0.6f, true).When("IsDead", 1, afterBlow).When("IsDead", 2, "die"),
-				MonsterKinds.Death());
+				MonsterKinds.S("discover", 0.5f, false, "hatch"),
+				MonsterKinds.S("hatch", 0.3f, false, null).Event(0.05f, "BornSpider").Event(0.25f, "DestorySelf"),
+				MonsterKinds.S("beAttackedA", 0.3f, false, afterBlow),
+				MonsterKinds.S("beAttackedB", 0.3f, false, afterBlow),
+				MonsterKinds.S("beKnockedDown", 0.6f, true).When("IsDead", 1, afterBlow).When("IsDead", 2, "die"),
+				DarkMonsters.Death());
 		}
 	}
 }

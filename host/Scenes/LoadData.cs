@@ -31,6 +31,7 @@ namespace Solvenex.Host
 			UIRoot();
 			GameSystem();
 			Stage("stage", Build.Lang("Loading", "读取中"));
+			new GameObject("MenuInputCtrl").AddComponent<MenuInputCtrl>(); // the record screen's devices, one a player
 		}
 
 		/// <summary>The main camera of a game scene: CameraCtrl follows the heroes, CameraEffectCtrl runs the
@@ -84,13 +85,14 @@ namespace Solvenex.Host
 			gameUI.AddComponent<GameUI>();
 			Text stageName = Build.Text(gameUI.transform, "stage_name", "", 0f, 300f);
 			stageName.gameObject.AddComponent<StageName>().start_stage_name = Build.Lang("The castle gate", "城堡大门");
+			StagesScene.BloodEdge(gameCanvas);
 
 			Transform otherCanvas = Build.Child(uiRoot.transform, "Other_Canvas").transform;
 			Build.Child(otherCanvas, "Dialog");
+			ItemPrefabs.Screens(otherCanvas);
 
 			Transform menuCanvas = Build.Child(uiRoot.transform, "Menu_Canvas").transform;
 			MainMenuScene.PauseMenu(menuCanvas);
-			GameOverMenu(menuCanvas);
 			MainMenuScene.SettingUI(menuCanvas);
 
 			MainMenuScene.SceneChangeAnim(Build.At(uiRoot.transform, "Forward_Canvas").transform).startStageName = StartStageScene.Name;
@@ -100,19 +102,8 @@ namespace Solvenex.Host
 			GeniusScene.GeniusUI(recordCanvas);
 
 			MainMenuScene.OffLineUI(uiRoot.transform);
-		}
-
-		/// <summary>The game-over menu, below the screen until every hero is down: the restart entry with
-		/// its key.</summary>
-		static void GameOverMenu(Transform canvas)
-		{
-			GameObject panel = Build.Child(canvas, "GameOverMenu", 0f, -744f);
-			GameOverMenu over = panel.AddComponent<GameOverMenu>();
-			over.menu_sprite_list = Build.Sprites("restart_en", "restart_zh");
-			Image entry = Build.Image(panel.transform, "restart", "restart_en");
-			Build.Text(entry.transform, "text", "Press to try again", 0f, -60f);
-			CharacterInfoPrefab.KeySprite(entry.transform, "key", 250f, -60f);
-			over.menuList = new List<GameObject> { entry.gameObject };
+			BossUI.Add(uiRoot.transform);
+			GameOverUI.Add(uiRoot.transform);
 		}
 
 		/// <summary>The record screen, off screen until the records are read: four slots (name, round,
@@ -190,43 +181,20 @@ namespace Solvenex.Host
 			single.AddComponent<AnimatorCtrlSystem>();
 			single.AddComponent<BeAttackedColorSystem>();
 			single.AddComponent<GameStageCtrl>().level = StageLevel.level_1;
-			Build.Child(single.transform, "DebuffMgr").AddComponent<DebuffMgr>();
+			single.GetComponent<GameStageCtrl>().ToNextLevel_prefab = StagesScene.ToNextLevelAnim();
+			Flying.Debuffs(Build.Child(single.transform, "DebuffMgr").AddComponent<DebuffMgr>());
 			PrefabsInNetwork inNet = Build.Child(single.transform, "PrefabsInNetwork").AddComponent<PrefabsInNetwork>();
 			inNet.monster_prefab = new List<GameObject>();
 			inNet.other_entity_prefab = new List<GameObject>();
 			inNet.character_summon_prefab = new List<GameObject>();
 			inNet.character_skill_prefab = new List<GameObject>();
+			PlantPrefabs.Animals(inNet);
 			Build.Child(single.transform, "PrefabsNotInNetwork").AddComponent<PrefabsNotInNetwork>();
 
-			EquipmentMgr equipment = Build.Child(system.transform, "EquipmentMgr").AddComponent<EquipmentMgr>();
-			equipment.weapons = new List<Equipment> { EquipmentPrefabs.Get(EquipmentPrefabs.SwordName), EquipmentPrefabs.Get(EquipmentPrefabs.AxeName) };
-			equipment.armors = new List<Equipment> { EquipmentPrefabs.Get(EquipmentPrefabs.ClothName), EquipmentPrefabs.Get(EquipmentPrefabs.MailName) };
-			equipment.cthulhu_weapons = new List<Equipment>();
-			equipment.imperial_weapons = new List<Equipment>();
-			// the axe drops once a record has it unlocked
-			equipment.lock_list = new List<Equipment> { EquipmentPrefabs.Get(EquipmentPrefabs.AxeName) };
-			equipment.appendAttributeIntro = Build.Lang("Extra: ", "附加：");
-			equipment.attributeTypeNameList = Build.Langs("Attack", "攻击", "Defence", "防御", "HP", "生命", "Critical", "暴击",
-				"Cooldown", "冷却", "Speed", "速度");
+			WeaponPrefabs.Catalogue(system.transform);
 
-			AttributesMgr attributes = Build.Child(system.transform, "AttributesMgr").AddComponent<AttributesMgr>();
-			attributes.attribute_rare1 = new[] { new Equipment.EquipAttribute { type = Equipment.EquipAttributeType.HP, value = 10 } };
-			attributes.attribute_rare2 = new[] { new Equipment.EquipAttribute { type = Equipment.EquipAttributeType.CRITICAL, value = 5 } };
-			attributes.attribute_rare3 = new[] { new Equipment.EquipAttribute { type = Equipment.EquipAttributeType.ATTACK, value = 5 } };
-
-			GameObject actions = Build.Child(system.transform, "ActionMgr");
-			EquipmentPrefabs.Skills(actions.transform);
-			actions.AddComponent<ActionMgr>();
-
-			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = MonsterEffects.With(HitEffects.List());
-			PotionMgr potions = Build.Child(system.transform, "PotionMgr").AddComponent<PotionMgr>();
-			potions.potion_prefab_list = new List<Potion>();
-			potions.positive_prefab_list = new List<Potion>();
-			potions.negative_prefab_list = new List<Potion>();
-			potions.DefaultItemName = Build.Lang("Unknown potion", "未知药水");
-			potions.DefaultItro = Build.Lang("Drink it to find out.", "喝下去才知道。");
-			potions.DefaultDialog = Build.Lang("What is this?", "这是什么？");
-			Build.Child(system.transform, "CoinMgr").AddComponent<CoinMgr>().coin_prefab_list = new List<Coin>();
+			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = MonsterEffects.With(SkillPrefabs.Effects(Flying.WithEffects(HitEffects.List())));
+			ItemPrefabs.Catalogues(system.transform);
 			PropsMgr props = Build.Child(system.transform, "PropsMgr").AddComponent<PropsMgr>();
 			props.active_level_1_list = new List<Props>();
 			props.active_level_2_list = new List<Props>();
@@ -238,12 +206,11 @@ namespace Solvenex.Host
 			props.passive_common_list = new List<Props>();
 			props.passive_treasure_list = new List<Props>();
 			props.lock_list = new List<Props>();
-			Build.Child(system.transform, "SuppliesMgr").AddComponent<SuppliesMgr>().supplies = new List<Supply>();
-			Build.Child(system.transform, "KeyMgr").AddComponent<KeyMgr>().key_prefab_list = new List<GateKey>();
 			SoulMgr souls = Build.Child(system.transform, "SoulMgr").AddComponent<SoulMgr>();
 			souls.soul_prefab = EngineHost.Prefab(SoulPrefab.SoulPath).GetComponent<Soul>();
 			souls.soul_big_prefab = EngineHost.Prefab(SoulPrefab.BigSoulPath).GetComponent<Soul>();
 			MainMenuScene.AudioMgr(system.transform);
+			NpcPrefabs.SystemParts(system.transform);
 
 			GameObject bags = Build.Child(system.transform, "BagMgr");
 			Build.Child(bags.transform, "temp_props_layer");
@@ -256,12 +223,12 @@ namespace Solvenex.Host
 
 			Build.Child(system.transform, "ItemDropSys").AddComponent<ItemDropSys>();
 			Build.Child(system.transform, "EquipmentDropSys").AddComponent<EquipmentDropSys>();
-			// no potions, coins, props or food to drop: a kill drops none (a roll drops when it is not above the
-			// chance, so only a chance below 0 never drops)
-			Build.Child(system.transform, "PotionDropSys").AddComponent<PotionDropSys>().soul_drop_prob_forEnemy = -1;
-			Build.Child(system.transform, "CoinDropSys").AddComponent<CoinDropSys>().coin_drop_prob_forEnemy = -1;
+			// no props to drop: a kill drops none (a roll drops when it is not above the chance, so only a chance
+			// below 0 never drops); potions, coins and food drop at their own chances
+			Build.Child(system.transform, "PotionDropSys").AddComponent<PotionDropSys>();
+			Build.Child(system.transform, "CoinDropSys").AddComponent<CoinDropSys>();
 			Build.Child(system.transform, "PropsDropSys").AddComponent<PropsDropSys>().common_props_drop_prob = -1;
-			Build.Child(system.transform, "SuppliesDropSys").AddComponent<SuppliesDropSys>().supply_drop_prob_forEnemy = -1;
+			Build.Child(system.transform, "SuppliesDropSys").AddComponent<SuppliesDropSys>();
 			Build.Child(system.transform, "KeyDropSys").AddComponent<KeyDropSys>();
 
 			GameDataMgr data = Build.Child(system.transform, "GameDataMgr").AddComponent<GameDataMgr>();
@@ -272,6 +239,7 @@ namespace Solvenex.Host
 			Build.Child(system.transform, "NetworkMgr").AddComponent<NetworkMgr>();
 			Build.Child(system.transform, "NetworkMessageReceiver").AddComponent<NetworkMessageReceiver>();
 			Build.Child(system.transform, "KeepSyncRandomSeed").AddComponent<KeepSyncRandomSeed>();
+			TestToolsScene.SystemTools(system);
 		}
 	}
 }
