@@ -37,6 +37,7 @@ namespace Solvenex.Host
 			DialogBoxPrefab.Register();
 			MonsterPrefabs.Register();
 			MonsterKinds.Register();
+			DarkMonsters.Register();
 			TutorUIPrefab.Register();
 			DamageValuePrefab.Register();
 			HitEffects.Register();

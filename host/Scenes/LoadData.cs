@@ -193,7 +193,7 @@ namespace Solvenex.Host
 
 			WeaponPrefabs.Catalogue(system.transform);
 
-			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = SkillPrefabs.Effects(Flying.WithEffects(HitEffects.List()));
+			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = MonsterEffects.With(SkillPrefabs.Effects(Flying.WithEffects(HitEffects.List())));
 			ItemPrefabs.Catalogues(system.transform);
 			PropsMgr props = Build.Child(system.transform, "PropsMgr").AddComponent<PropsMgr>();
 			props.active_level_1_list = new List<Props>();
