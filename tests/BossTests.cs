@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MiniJSON;
 using Solvenex.Host;
 using UnityEngine;
 using Xunit;
@@ -56,6 +57,27 @@ namespace Solvenex.Tests
             Gate gate = GameObject.Find("boss_gate").GetComponent<Gate>();
             Assert.True(gate.isOpen);
             Assert.True(gate.stageWay.GetComponent<Collider2D>().enabled);
+        }
+
+        [Fact]
+        public void TheFinalRoomRaisesTheRoundSavesItAndGoesBackToTheMenu()
+        {
+            ToBossRoom("chapterFinal_dukeSecretRoom_firstRound");
+            // the heroes walk in, the daggers strike, the figure walks in and turns into the earl, who speaks
+            string screen = Screen("wait 600\n");
+            Assert.Contains("You came all", screen);
+            Assert.Equal(1, GameSettingMgr.singleton.gameRound);
+            // his last line, then the round goes up, the record is saved and the ending shows
+            screen = Screen("wait 720\n");
+            Assert.Contains("  The end", Lines(screen));
+            Dictionary<string, object> record = Saved(1);
+            Assert.Equal(2L, record["gameRound"]);
+            Assert.Equal(true, record["isGameRoundUp"]);
+            List<object> trees = (List<object>)((Dictionary<string, object>)record["genius"])["tree_list"];
+            Assert.Equal(true, ((Dictionary<string, object>)trees[3])["isUnLock"]);
+            // then the main menu, and the record is in its second round
+            Assert.Equal("== MainMenu ==", Lines(Screen("wait 500\n"))[0]);
+            Assert.Contains("> Record 1  Round  2", Screen("wait 300\n" + SinglePlayer));
         }
     }
 }

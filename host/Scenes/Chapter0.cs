@@ -77,8 +77,22 @@ namespace Solvenex.Host
 		/// body) with his lines, entering as the scene starts.</summary>
 		static StoryNPC_Chapter0EvilEarl Earl()
 		{
-			GameObject go = Build.Child(null, "StoryNPC_Chapter0EvilEarl", EarlPosition.x, EarlPosition.y);
+			GameObject go = EarlBody(null, "StoryNPC_Chapter0EvilEarl", EarlPosition, "EvilEarl");
 			go.AddComponent<NetworkIdentity>();
+			StoryNPC_Chapter0EvilEarl npc = go.AddComponent<StoryNPC_Chapter0EvilEarl>();
+			npc.m_defaultDialog = Build.Langs(
+				"At last, the seal is broken.", "封印终于解开了。",
+				"Come forth, servant of the abyss!", "出来吧，深渊的仆从！",
+				"With you, this land will kneel before me.", "有了你，这片土地都将向我臣服。");
+			npc.castFailDialog = new List<DictionaryOfGameLanguageAndString>();
+			go.AddComponent<Chapter0_EvilEarl>();
+			return npc;
+		}
+
+		/// <summary>The earl's body: the creature's child layout, a speech bubble's place, on that controller.</summary>
+		internal static GameObject EarlBody(Transform parent, string name, Vector3 position, string controller)
+		{
+			GameObject go = Build.Child(parent, name, position.x, position.y);
 			GameObject noumenon = Build.Child(go.transform, "noumenon");
 			noumenon.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 1f);
 			GameObject damage = Build.Child(noumenon.transform, "damageObject");
@@ -89,16 +103,8 @@ namespace Solvenex.Host
 			BoxCollider2D shadow = Build.Child(go.transform, "shadow").AddComponent<BoxCollider2D>();
 			shadow.isTrigger = true;
 			shadow.size = new Vector2(0.5f, 0.2f);
-
-			Build.Animator(go, "EvilEarl");
-			StoryNPC_Chapter0EvilEarl npc = go.AddComponent<StoryNPC_Chapter0EvilEarl>();
-			npc.m_defaultDialog = Build.Langs(
-				"At last, the seal is broken.", "封印终于解开了。",
-				"Come forth, servant of the abyss!", "出来吧，深渊的仆从！",
-				"With you, this land will kneel before me.", "有了你，这片土地都将向我臣服。");
-			npc.castFailDialog = new List<DictionaryOfGameLanguageAndString>();
-			go.AddComponent<Chapter0_EvilEarl>();
-			return npc;
+			Build.Animator(go, controller);
+			return go;
 		}
 
 		/// <summary>The story text, one per language, hidden until the earl falls; the server spawns it as
