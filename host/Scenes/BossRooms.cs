@@ -23,6 +23,41 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("open", 0.5f, false, "opened").Event(0.45f, "HasOpened"),
 				new EngineHost.AnimState("opened", 1f, true));
 			StageContents.Add("boss_devil_spider", stage => Room(stage, Boss(stage, BossPrefabs.DevilSpiderPath, 5f, 0f)));
+			StageContents.Add("boss_goblin_king", GoblinKingRoom);
+			StageContents.Add("boss_death_lord", stage => Room(stage, Boss(stage, BossPrefabs.DeathLordPath, 4f, 0f)));
+			StageContents.Add("boss_the_puppy", PuppyRoom);
+			StageContents.Add("boss_the_puppy_level2", stage => Room(stage, Boss(stage, BossPrefabs.PuppyLevel2Path, 4f, 0f)));
+			StageContents.Add("boss_demon_Beettarius_C", stage => Room(stage, Boss(stage, BossPrefabs.BeettariusCPath, 4f, 0f)));
+			StageContents.Add("boss_demon_Beettarius_D", stage => Room(stage, Boss(stage, BossPrefabs.BeettariusDPath, 4f, 0f)));
+			StageContents.Add("boss_demon_Beettarius_CD", stage => Room(stage, Boss(stage, BossPrefabs.BeettariusCPath, 4f, 1f),
+				Boss(stage, BossPrefabs.BeettariusDPath, 4f, -1f)));
+		}
+
+		/// <summary>The goblin king's room: the tank comes from the right; the camera carries the "run!" tip
+		/// the king's chase shows.</summary>
+		static void GoblinKingRoom(GameStage stage)
+		{
+			Room(stage, Boss(stage, BossPrefabs.GoblinKingPath, 7f, 0f));
+			GameObject camera = GameObject.Find("MainCamera");
+			Build.Text(Build.Child(camera.transform, "ui_run", 0f, 0f, false).transform, "text", "Run!", 0f, 300f);
+		}
+
+		/// <summary>The puppy's room: the goblin king and three drudges stand before the dog as the heroes come
+		/// in; the king fires at it, the dog eats him (ThePuppyEatGoblinKing) and the drudges run to their gate.</summary>
+		static void PuppyRoom(GameStage stage)
+		{
+			Monster puppy = Boss(stage, BossPrefabs.PuppyPath, 5f, 0f);
+			BossStageCtrl ctrl = Room(stage, puppy);
+			GameObject go = new GameObject("ThePuppyEatGoblinKing");
+			go.AddComponent<NetworkIdentity>();
+			ThePuppyEatGoblinKing opening = go.AddComponent<ThePuppyEatGoblinKing>();
+			opening.the_puppy = puppy.GetComponent<Animator>();
+			opening.bossStageCtrl = ctrl;
+			opening.goblin_king = BossPrefabs.GoblinCrew(stage.transform.Find("entity/other"), "goblin_king", 2.5f, 0f);
+			opening.drudgery_list = new List<Animator>();
+			for (int i = 0; i < 3; i++)
+				opening.drudgery_list.Add(BossPrefabs.GoblinCrew(stage.transform.Find("entity/other"), "drudgery" + i, 1.5f, 0.6f * (i - 1)));
+			opening.goblin_gate = Build.Child(stage.transform, "goblin_gate", 7f, 2f).transform;
 		}
 
 		/// <summary>A boss of the prefab at that path, in the stage's monster layer, facing the way in.</summary>
@@ -30,7 +65,7 @@ namespace Solvenex.Host
 		{
 			GameObject boss = Object.Instantiate(EngineHost.Prefab(path));
 			boss.name = EngineHost.Prefab(path).name;
-			boss.transform.SetParent(stage.monster_layer);
+			boss.transform.SetParent(stage.transform.Find("entity/monster"));
 			boss.transform.position = new Vector3(x, y, 0f);
 			boss.transform.localScale = new Vector3(1f, 1f, -1f);
 			return boss.GetComponent<Monster>();
@@ -40,6 +75,7 @@ namespace Solvenex.Host
 		/// gate of the way out.</summary>
 		internal static BossStageCtrl Room(GameStage stage, params Monster[] bosses)
 		{
+			BossPrefabs.GiveEffects();
 			GameObject go = GameObject.Find("BossStageCtrl") ?? new GameObject("BossStageCtrl");
 			if (go.GetComponent<NetworkIdentity>() == null)
 				go.AddComponent<NetworkIdentity>();

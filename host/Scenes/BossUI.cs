@@ -2,7 +2,7 @@
 // - GameUI_Canvas/BossUI (BossUICtrl): the boss's intro and painting, which its "actived" clip shows when a boss
 //   fight starts (the clip ends with the PaintingEnd event, which gives the heroes their input back); the boss
 //   status is put under it.
-// - "UI/Game/BossStatus" (one boss) and "UI/Game/BossStatus_1" (two or three): BossStatusUI with a portrait, an
+// - "UI/Game/BossStatus" (one boss) and "UI/Game/BossStatus_1" (two): BossStatusUI with a portrait, an
 //   hp bar per boss (the screen shows a bar's fill) and the shaking line a boss says when it changes its ways.
 // - Menu_Canvas/ClearOverAnim and ClearOverMenu: the ending banner and the line under it, hidden until the final
 //   room is cleared; ClearOverMenu then takes the game back to the main menu.
@@ -24,7 +24,7 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("idle", 1f, true),
 				new EngineHost.AnimState("actived", 3f, false, "idle").Event(2.9f, "PaintingEnd"));
 			EngineHost.RegisterPrefab(StatusPath, () => Status("BossStatus", 1));
-			EngineHost.RegisterPrefab(StatusManyPath, () => Status("BossStatus_1", 3));
+			EngineHost.RegisterPrefab(StatusManyPath, () => Status("BossStatus_1", 2));
 		}
 
 		/// <summary>Adds the boss screen and the ending screens to UI_Root.</summary>

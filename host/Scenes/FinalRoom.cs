@@ -2,7 +2,8 @@
 // ChapterFinal_DukeSecretRoom_FirstRound, which walks the heroes in, throws a dagger at each, walks a hooded
 // figure in from the left, turns it into the earl, who taunts them; then the round goes up, the record is
 // saved and the ending screens show (ClearOverMenu then goes back to the main menu). The figure and the earl
-// wait off screen; the dagger is a prefab; the blood and the earl's summoning are effects EffectsMgr hands out.
+// wait off screen; the dagger is a prefab; the blood and the earl's summoning are effects EffectsMgr hands out
+// (BossPrefabs' effects).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -13,9 +14,6 @@ namespace Solvenex.Host
 	{
 		public const string Scene = "chapterFinal_dukeSecretRoom_firstRound";
 		public const string DaggerPath = "Items/flying_dagger";
-		// the hero a dagger strikes falls, raising dust where it lands
-		static readonly string[] EffectNames = { "blood_spread_effect", "summon_effect", "JumpOnGroundEffect" };
-
 		public static void Register()
 		{
 			EngineHost.RegisterAnimatorStates("FlyingDagger",
@@ -28,23 +26,13 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("idle", 1f, true),
 				new EngineHost.AnimState("talking", 1f, false, "idle"));
 			EngineHost.RegisterPrefab(DaggerPath, Dagger);
-			foreach (string name in EffectNames)
-			{
-				string n = name;
-				EngineHost.RegisterPrefab("Effects/FinalRoom/" + n, () => Effect(n));
-			}
 			StageContents.Add(Scene, Fill);
 		}
 
 		static void Fill(GameStage stage)
 		{
-			EffectsMgr effects = GameObject.Find("system").GetComponentInChildren<EffectsMgr>();
-			foreach (string name in EffectNames)
-			{
-				if (!effects.effects_prefab.Contains(EngineHost.Prefab("Effects/FinalRoom/" + name)))
-					effects.effects_prefab.Add(EngineHost.Prefab("Effects/FinalRoom/" + name));
-			}
-
+			// the blood of the daggers, the dust where a struck hero falls, the earl's summoning
+			BossPrefabs.GiveEffects();
 			GameObject go = new GameObject("ChapterFinal_DukeSecretRoom_FirstRound");
 			go.AddComponent<NetworkIdentity>();
 			ChapterFinal_DukeSecretRoom_FirstRound room = go.AddComponent<ChapterFinal_DukeSecretRoom_FirstRound>();
@@ -65,15 +53,6 @@ namespace Solvenex.Host
 			GameObject go = new GameObject("flying_dagger");
 			go.AddComponent<SpriteRenderer>().sprite = Build.Sprite("flying_dagger");
 			Build.Animator(go, "FlyingDagger");
-			return go;
-		}
-
-		static GameObject Effect(string name)
-		{
-			GameObject go = new GameObject(name);
-			go.AddComponent<SpriteRenderer>().sprite = Build.Sprite(name);
-			Build.Animator(go, "HitEffect");
-			go.AddComponent<Effect_Animator>().effect_se = string.Empty;
 			return go;
 		}
 	}
