@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using MiniJSON;
 using Solvenex.Host;
 using UnityEngine;
+using UnityEngine.Networking;
 using Xunit;
 using Xunit.Abstractions;
 using static Solvenex.Tests.PlayThrough;
@@ -23,10 +24,13 @@ namespace Solvenex.Tests
 
         /// <summary>From the menu, a played record in slot 1, through the start stage up to the hall, and out of
         /// its way to the boss room.</summary>
-        static void ToBossRoom(string scene)
+        static void ToBossRoom(string scene, GameDifficultyMode.DifficultyMode mode = GameDifficultyMode.DifficultyMode.Normal)
         {
             StartAtMenu(Played(0));
             Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro + "press RightArrow\nwait 120\nrelease RightArrow\nwait 90\n");
+            // the difficulty as the evil mage's choice sets it
+            if (mode != GameDifficultyMode.DifficultyMode.Normal)
+                LocalHero.ChangeDifficultyModeInGame(mode);
             GameSystem.stageCtrl.cur_stage.exit_ways[0].to_scene_name = scene;
             Player.Play("press RightArrow\nwait 150\nrelease RightArrow\nwait 30\n");
         }
@@ -40,15 +44,7 @@ namespace Solvenex.Tests
             output.WriteLine(screen);
             Assert.Contains("  boss hp [##########]", Lines(screen));
             Monster spider = GameObject.Find("devil_spider").GetComponent<Monster>();
-            // worn down: the last blows
-            spider.propertiesInspector.CurrentHp = 15;
-            // the hero stands at its side and strikes until it falls
-            for (int i = 0; i < 8 && spider.isAlive; i++)
-            {
-                LocalHero.transform.position = spider.transform.position - new Vector3(1f, 0f, 0f);
-                LocalHero.changeDir(1);
-                Player.Play(Attack + "wait 15\n");
-            }
+            StrikeDown(spider);
             screen = Screen("wait 240\n");
             output.WriteLine(screen);
             Assert.Contains("monster devil_spider hp 0/600 dead at", screen);
@@ -78,6 +74,50 @@ namespace Solvenex.Tests
             // then the main menu, and the record is in its second round
             Assert.Equal("== MainMenu ==", Lines(Screen("wait 500\n"))[0]);
             Assert.Contains("> Record 1  Round  2", Screen("wait 300\n" + SinglePlayer));
+        }
+
+        /// <summary>The hero stands at the boss's side and strikes until it falls.</summary>
+        static void StrikeDown(Monster boss)
+        {
+            boss.propertiesInspector.CurrentHp = 15;
+            for (int i = 0; i < 8 && boss.isAlive; i++)
+            {
+                LocalHero.transform.position = boss.transform.position - new Vector3(1f, 0f, 0f);
+                LocalHero.changeDir(1);
+                Player.Play(Attack + "wait 15\n");
+            }
+        }
+
+        [Fact]
+        public void InNightmareBossesGrowButTheGuardsKeepTheirHpAndBothGuardsMustFall()
+        {
+            ToBossRoom("boss_demon_Beettarius_CD", GameDifficultyMode.DifficultyMode.Nightmare);
+            // a spider put in with the guards for the test
+            GameObject spider = Object.Instantiate(EngineHost.Prefab("Monsters/Bosses/devil_spider"));
+            spider.transform.SetParent(GameSystem.stageCtrl.cur_stage.monster_layer);
+            spider.transform.position = new Vector3(-2f, 3f, 0f);
+            NetworkServer.Spawn(spider);
+            string screen = Screen("wait 240\n");
+            output.WriteLine(screen);
+            // the guards keep their hp and hit a fifth harder; any other boss has 1.6 times its hp
+            Assert.Contains("monster Beettarius_C hp 500/500", screen);
+            Assert.Contains("monster Beettarius_D hp 500/500", screen);
+            Assert.Contains("monster devil_spider hp 960/960", screen);
+            Assert.Contains("  boss 2 hp [##########]", Lines(screen));
+            Monster guardC = GameObject.Find("Beettarius_C").GetComponent<Monster>();
+            Assert.Equal(16, guardC.propertiesInspector.attack);
+
+            // one guard down: the room's fight goes on
+            StrikeDown(guardC);
+            screen = Screen("wait 240\n");
+            Assert.Contains("monster Beettarius_C hp 0/500 dead", screen);
+            Assert.Contains("  boss 2 hp [##########]", Lines(screen));
+            Assert.Null(GameObject.Find("gold_chest(Clone)"));
+            StrikeDown(GameObject.Find("Beettarius_D").GetComponent<Monster>());
+            screen = Screen("wait 240\n");
+            Assert.DoesNotContain("boss 2 hp", screen);
+            Assert.NotNull(GameObject.Find("gold_chest(Clone)"));
+            Assert.True(GameObject.Find("boss_gate").GetComponent<Gate>().isOpen);
         }
     }
 }

@@ -111,7 +111,7 @@ namespace Solvenex.Host
 			foreach (StageWay way in stage.exit_ways)
 			{
 				if (way.inputToMove == DIR.RIGHT)
-					Gate(way, bosses[0]);
+					Gate(way, bosses[bosses.Length - 1]);
 			}
 			return ctrl;
 		}
