@@ -19,6 +19,8 @@
 //   tank, drudgery0-2): the tank rolls at the heroes (move, its axe box a GoblinKing_DamageObject), stops, the
 //   king calls soldiers (castle guards stand in for them) and the tank fires bombs (GoblinKing_TankFire,
 //   bornFlyBomb); when it is beaten the tank breaks and the king falls.
+// - "Monsters/Bosses/slime_king": AI_Boss_Slime_King, the black slime born out of the goblin king's tank
+//   (born), which it breaks (Slime_King_Break_Tank).
 // - The goblin crew ("GoblinCrew" controller): the king and his drudges as they stand in the rooms' openings.
 // Effects the bosses ask EffectsMgr for by name are prefabs at "Effects/Bosses/<name>" (EffectPaths); the
 // rooms hand them to EffectsMgr.
@@ -43,6 +45,7 @@ namespace Solvenex.Host
 		public const string PuppyLevel2Path = "Monsters/Bosses/the_puppy_level2";
 		public const string GoblinKingPath = "Monsters/Bosses/goblin_king";
 		public const string TankBombPath = "Monsters/Bosses/goblin_tank_bomb";
+		public const string SlimeKingPath = "Monsters/Bosses/slime_king";
 		public const string EffectsPath = "Effects/Bosses/";
 		static readonly string[] EffectNames = { "demon_power_explode", "runningEffect", "JumpOnGroundEffect", "blood_spread_effect", "summon_effect" };
 
@@ -97,6 +100,15 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("pushHeavily", 0.6f, true), new EngineHost.AnimState("exhausted", 1f, true),
 				new EngineHost.AnimState("beKnockedDown", 1f, true), new EngineHost.AnimState("break", 1f, true),
 				new EngineHost.AnimState("die", 1f, true));
+			EngineHost.RegisterAnimatorStates("SlimeKing", States(
+				new EngineHost.AnimState("unactivated", 1f, true),
+				new EngineHost.AnimState("attack0", 1f, false, "idle").Enable("noumenon/damageObject", 0.4f, 0.7f)));
+			EngineHost.RegisterPrefab(SlimeKingPath, () =>
+			{
+				GameObject go = Boss<MonsterAnim>("slime_king", "SlimeKing", new Vector2(2f, 1.6f), 550, 13, 100);
+				go.AddComponent<AI_Boss_Slime_King>();
+				return go;
+			});
 			EngineHost.RegisterPrefab(GoblinKingPath, GoblinKing);
 			EngineHost.RegisterPrefab(TankBombPath, () => Cast<Anim_Bomb>("goblin_tank_bomb").gameObject);
 			EngineHost.RegisterPrefab(DeathLordPath, DeathLord);

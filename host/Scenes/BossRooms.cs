@@ -24,6 +24,7 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("opened", 1f, true));
 			StageContents.Add("boss_devil_spider", stage => Room(stage, Boss(stage, BossPrefabs.DevilSpiderPath, 5f, 0f)));
 			StageContents.Add("boss_goblin_king", GoblinKingRoom);
+			StageContents.Add("boss_demon_after_guard_1", SlimeKingRoom);
 			StageContents.Add("boss_death_lord", stage => Room(stage, Boss(stage, BossPrefabs.DeathLordPath, 4f, 0f)));
 			StageContents.Add("boss_the_puppy", PuppyRoom);
 			StageContents.Add("boss_the_puppy_level2", stage => Room(stage, Boss(stage, BossPrefabs.PuppyLevel2Path, 4f, 0f)));
@@ -38,8 +39,34 @@ namespace Solvenex.Host
 		static void GoblinKingRoom(GameStage stage)
 		{
 			Room(stage, Boss(stage, BossPrefabs.GoblinKingPath, 7f, 0f));
-			GameObject camera = GameObject.Find("MainCamera");
-			Build.Text(Build.Child(camera.transform, "ui_run", 0f, 0f, false).transform, "text", "Run!", 0f, 300f);
+			RunTip();
+		}
+
+		/// <summary>The room behind the nightmare gate: the goblin king's tank stands there with three drudges
+		/// (castle guards stand in for them); out of it the slime king is born, breaking the tank and killing
+		/// the crew (Slime_King_Break_Tank), and it is the room's boss.</summary>
+		static void SlimeKingRoom(GameStage stage)
+		{
+			Monster slimeKing = Boss(stage, BossPrefabs.SlimeKingPath, 4f, 6f);
+			Room(stage, slimeKing);
+			Monster goblinKing = Boss(stage, BossPrefabs.GoblinKingPath, 4f, 0f);
+			RunTip();
+			Slime_King_Break_Tank breakTank = Build.Child(stage.transform, "slime_king_break_tank").AddComponent<Slime_King_Break_Tank>();
+			breakTank.slimeKing_born_delay_timer = 2f;
+			breakTank.goblinKing_monster = goblinKing;
+			breakTank.tank_obj = goblinKing.transform.Find("tank").gameObject;
+			breakTank.goblin_king_anim = goblinKing.transform.Find("king").GetComponent<Animator>();
+			breakTank.slime_king_anim = slimeKing.GetComponent<Animator>();
+			breakTank.m_breakFragmentList = new List<GameObject>();
+			breakTank.goblin_drudgery_1_anim = Boss(stage, MonsterPrefabs.GuardPath, 6f, 0.4f).GetComponent<Animator>();
+			breakTank.goblin_drudgery_2_anim = Boss(stage, MonsterPrefabs.GuardPath, 6f, 0f).GetComponent<Animator>();
+			breakTank.goblin_drudgery_3_anim = Boss(stage, MonsterPrefabs.GuardPath, 6f, -0.4f).GetComponent<Animator>();
+		}
+
+		/// <summary>The "run!" tip the goblin king's chase shows on the camera.</summary>
+		static void RunTip()
+		{
+			Build.Text(Build.Child(GameObject.Find("MainCamera").transform, "ui_run", 0f, 0f, false).transform, "text", "Run!", 0f, 300f);
 		}
 
 		/// <summary>The puppy's room: the goblin king and three drudges stand before the dog as the heroes come
@@ -60,7 +87,8 @@ namespace Solvenex.Host
 			opening.goblin_gate = Build.Child(stage.transform, "goblin_gate", 7f, 2f).transform;
 		}
 
-		/// <summary>A boss of the prefab at that path, in the stage's monster layer, facing the way in.</summary>
+		/// <summary>A boss (or a monster) of the prefab at that path, in the stage's monster layer, facing the way
+		/// in.</summary>
 		internal static Monster Boss(GameStage stage, string path, float x, float y)
 		{
 			GameObject boss = Object.Instantiate(EngineHost.Prefab(path));

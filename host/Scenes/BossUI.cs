@@ -37,23 +37,6 @@ namespace Solvenex.Host
 			Build.Animator(boss, Controller);
 			ctrl.boss_intro = Build.Image(boss.transform, "boss_intro", "boss_intro", 500f, -300f).rectTransform;
 			ctrl.boss_painting = Build.Image(boss.transform, "boss_painting", "boss_painting").rectTransform;
-			// the boss screen hides the red edge and shows it again: a plain one where the death screens have
-			// not made theirs
-			if (gameCanvas.Find("BloodEdg") == null)
-			{
-				GameObject blood = Build.Child(gameCanvas, "BloodEdg");
-				blood.AddComponent<RectTransform>();
-				Build.Image(blood.transform, "edg", "blood_edge").color = Color.clear;
-				blood.AddComponent<BloodEdg>();
-			}
-			// the final room hides the tip boxes: two hidden ones where the items' screens have not made theirs
-			GameObject tips = Build.At(uiRoot.Find("Other_Canvas"), "TipBoxMgr");
-			if (tips.GetComponent<TipBoxMgr>() == null)
-			{
-				Build.Child(tips.transform, "tipBox_1", 0f, 0f, false).AddComponent<TipBox>();
-				Build.Child(tips.transform, "tipBox_2", 0f, 0f, false).AddComponent<TipBox>();
-				tips.AddComponent<TipBoxMgr>();
-			}
 
 			Transform menuCanvas = uiRoot.Find("Menu_Canvas");
 			GameObject banner = Build.Child(menuCanvas, "ClearOverAnim", 0f, 200f, false);
