@@ -40,10 +40,13 @@ namespace Solvenex.Host
 			TutorUIPrefab.Register();
 			DamageValuePrefab.Register();
 			HitEffects.Register();
+			Transformations.Register();
+			Traps.Register();
 			BossRooms.Register();
 			ItemPrefabs.Register();
 			NpcPrefabs.Register();
 			Shops.Register();
+			NpcStages.Register();
 		}
 
 		/// <summary>Registers everything and loads the first scene (it comes alive in the first frame).</summary>
