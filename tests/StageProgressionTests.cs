@@ -139,6 +139,12 @@ namespace Solvenex.Tests
             Assert.True(Ctrl.stageIndex >= 5);
 
             GameStage boss = Ctrl.cur_stage;
+            // the room's boss falls: its gate opens
+            foreach (Monster m in boss.GetComponentsInChildren<Monster>())
+            {
+                if (m.m_isBoss)
+                    m.NetworkisAlive = false;
+            }
             StageWay exit = boss.exit_ways.Single();
             Assert.True(exit.isToNextLayer);
             Assert.StartsWith("level_2_stage_", exit.to_scene_name);
