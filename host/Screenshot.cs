@@ -1,7 +1,8 @@
 // The `screen` command: what a player would see. The active UI texts on the 1920x1080 screen in drawing order
 // (texts at the same height share a line; an opaque full-screen background hides what was drawn before it),
 // "> " before the selected entry's text (yellow text, or an entry with its highlight mark shown), "(grey)" after a
-// greyed text, [x] or [ ] for a toggle, [TEXT] for an input field; then a line per hero and per monster.
+// greyed text, [x] or [ ] for a toggle, [TEXT] for an input field, a hero's bag ring as "bag" and its items'
+// pictures (a fully faded text is not seen); then a line per hero, per monster and per item on the ground.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -107,17 +108,17 @@ namespace Solvenex.Host
 			}
 		}
 
-		/// <summary>The bag ring from left to right: each item's picture and count, the middle one (the
-		/// item in hand) after "> ".</summary>
+		/// <summary>The bag ring from left to right: each item's picture and count, the one in the middle
+		/// (the item in hand) after "> ".</summary>
 		static string BagLine(BagUI bag)
 		{
 			List<UIBagItemUnit> slots = new List<UIBagItemUnit>(bag.item_list);
 			slots.Sort((a, b) => a.transform.localPosition.x.CompareTo(b.transform.localPosition.x));
 			StringBuilder sb = new StringBuilder("bag");
-			for (int i = 0; i < slots.Count; i++)
+			foreach (UIBagItemUnit slot in slots)
 			{
-				if (slots[i].icon_sprite.enabled)
-					sb.Append(i == slots.Count / 2 ? "  > " : "  ").Append(slots[i].icon_sprite.sprite.name).Append(slots[i].num_text.text.Length > 0 ? " x" + slots[i].num_text.text : "");
+				if (slot.icon_sprite.enabled)
+					sb.Append(Mathf.Abs(slot.transform.localPosition.x) < 1f ? "  > " : "  ").Append(slot.icon_sprite.sprite.name).Append(slot.num_text.text.Length > 0 ? " x" + slot.num_text.text : "");
 			}
 			return sb.ToString();
 		}
@@ -148,10 +149,25 @@ namespace Solvenex.Host
 		{
 			HeroAnim anim = hero.GetComponent<HeroAnim>();
 			if (hero.IsJumping || anim.isJumpAttack())
-				return anim.isJumpAttack() ? ", jump attack" : ", jumping";
-			if (anim.isAttacking() || anim.isSpecialAction())
-				return ", attacking";
+				return anim.isJumpAttack() ? ", jump attack" + Move(anim) : ", jumping";
+			if (Move(anim) != "")
+				return ", attacking" + Move(anim);
 			return anim.isMoving() ? ", moving" : "";
+		}
+
+		static readonly string[] Moves = { "attack.attackA", "attack.attackAA", "attack.attackAAA", "attack.attackAAAA", "skill.skill",
+			"specialAction", "specialAction2", "dashAttack", "jump_attack" };
+
+		/// <summary>The move the hero is in, as its weapon's clip (" (spear_attackAA)", the skill's name for the
+		/// skill), or "".</summary>
+		static string Move(HeroAnim anim)
+		{
+			foreach (string state in Moves)
+			{
+				if (anim.cur_stateInfo.fullPathHash == Animator.StringToHash("Base Layer." + state))
+					return " (" + anim.GetClipNameByState(state.Substring(state.LastIndexOf('.') + 1)) + ")";
+			}
+			return "";
 		}
 
 		static string CreatureLine(string kind, Creature creature)
