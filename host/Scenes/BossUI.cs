@@ -2,7 +2,7 @@
 // - GameUI_Canvas/BossUI (BossUICtrl): the boss's intro and painting, which its "actived" clip shows when a boss
 //   fight starts (the clip ends with the PaintingEnd event, which gives the heroes their input back); the boss
 //   status is put under it.
-// - "UI/Game/BossStatus" (one boss) and "UI/Game/BossStatus_1" (two or three): BossStatusUI with a portrait, an
+// - "UI/Game/BossStatus" (one boss) and "UI/Game/BossStatus_1" (two): BossStatusUI with a portrait, an
 //   hp bar per boss (the screen shows a bar's fill) and the shaking line a boss says when it changes its ways.
 // - Menu_Canvas/ClearOverAnim and ClearOverMenu: the ending banner and the line under it, hidden until the final
 //   room is cleared; ClearOverMenu then takes the game back to the main menu.
@@ -24,7 +24,7 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("idle", 1f, true),
 				new EngineHost.AnimState("actived", 3f, false, "idle").Event(2.9f, "PaintingEnd"));
 			EngineHost.RegisterPrefab(StatusPath, () => Status("BossStatus", 1));
-			EngineHost.RegisterPrefab(StatusManyPath, () => Status("BossStatus_1", 3));
+			EngineHost.RegisterPrefab(StatusManyPath, () => Status("BossStatus_1", 2));
 		}
 
 		/// <summary>Adds the boss screen and the ending screens to UI_Root.</summary>
@@ -37,23 +37,6 @@ namespace Solvenex.Host
 			Build.Animator(boss, Controller);
 			ctrl.boss_intro = Build.Image(boss.transform, "boss_intro", "boss_intro", 500f, -300f).rectTransform;
 			ctrl.boss_painting = Build.Image(boss.transform, "boss_painting", "boss_painting").rectTransform;
-			// the boss screen hides the red edge and shows it again: a plain one where the death screens have
-			// not made theirs
-			if (gameCanvas.Find("BloodEdg") == null)
-			{
-				GameObject blood = Build.Child(gameCanvas, "BloodEdg");
-				blood.AddComponent<RectTransform>();
-				Build.Image(blood.transform, "edg", "blood_edge").color = Color.clear;
-				blood.AddComponent<BloodEdg>();
-			}
-			// the final room hides the tip boxes: two hidden ones where the items' screens have not made theirs
-			GameObject tips = Build.At(uiRoot.Find("Other_Canvas"), "TipBoxMgr");
-			if (tips.GetComponent<TipBoxMgr>() == null)
-			{
-				Build.Child(tips.transform, "tipBox_1", 0f, 0f, false).AddComponent<TipBox>();
-				Build.Child(tips.transform, "tipBox_2", 0f, 0f, false).AddComponent<TipBox>();
-				tips.AddComponent<TipBoxMgr>();
-			}
 
 			Transform menuCanvas = uiRoot.Find("Menu_Canvas");
 			GameObject banner = Build.Child(menuCanvas, "ClearOverAnim", 0f, 200f, false);
