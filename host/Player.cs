@@ -42,6 +42,7 @@ namespace Solvenex.Host
 			HitEffects.Register();
 			BossRooms.Register();
 			ItemPrefabs.Register();
+			PropPrefabs.Register();
 			NpcPrefabs.Register();
 			Shops.Register();
 			NpcStages.Register();

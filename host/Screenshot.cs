@@ -58,6 +58,10 @@ namespace Solvenex.Host
 				sb.Append(CreatureLine("monster", monster).TrimEnd('\n')).Append(MonsterKinds.Seen(monster)).Append('\n');
 			foreach (Solvenex.Item item in Object.FindObjectsOfType<Solvenex.Item>())
 			{
+				Props elf = item as Props;
+				if (elf != null && elf.isPickup && elf.passive_type == Props.PassiveType.Elf && elf.owner != null)
+					sb.Append(string.Format(CultureInfo.InvariantCulture, "elf {0} beside {1} at ({2:0.0}, {3:0.0})\n",
+						elf.GetItemName(), elf.owner.name, elf.transform.position.x, elf.transform.position.y));
 				if (!item.isPickup && item.owner == null && (object)item.transform.parent != null)
 					sb.Append(string.Format(CultureInfo.InvariantCulture, "item {0} at ({1:0.0}, {2:0.0})\n",
 						item.GetItemName(), item.transform.position.x, item.transform.position.y));
@@ -91,6 +95,9 @@ namespace Solvenex.Host
 				Toggle toggle = t.GetComponent<Toggle>();
 				if (toggle != null)
 					items.Add(new Item { Y = p.y, Text = toggle.isOn ? "[x]" : "[ ]" });
+				UIPassviePropUnit prop = t.GetComponent<UIPassviePropUnit>();
+				if (prop != null && prop.icon_sprite.enabled && prop.icon_sprite.sprite != null)
+					items.Add(new Item { Y = p.y, Text = "[" + prop.icon_sprite.sprite.name + "]" });
 				if (t.GetComponent<BagUI>() != null)
 					items.Add(new Item { Y = p.y, Text = BagLine(t.GetComponent<BagUI>()) });
 			}

@@ -12,7 +12,6 @@ namespace Solvenex
 		CharacterDead,
 		CharacterDoActionEnd,
 		MonsterKilled,
-		EnemyKilled,
 		BossKilled,
 		BeforeStageChange,
 		StageChanged,
@@ -23,6 +22,8 @@ namespace Solvenex
 		ButtomPressed,
 		ButtomReleased,
 		// The tutorial's name for a monster's death, which EnemyKilledSub tells as MonsterKilled.
-		MonsterSwitchDead = MonsterKilled
+		MonsterSwitchDead = MonsterKilled,
+		// The vampire tooth's name for it.
+		EnemyKilled = MonsterKilled
 	}
 }

@@ -15,7 +15,7 @@ namespace Solvenex.Tests
     public class DropsTests
     {
         /// <summary>A played record's start stage, with items (prefab paths) put in it at (x, y).</summary>
-        static void ToStartStage(params (string path, float x, float y)[] items)
+        internal static void ToStartStage(params (string path, float x, float y)[] items)
         {
             StartAtMenu(Played(0));
             StageContents.Add(StartStage, stage =>
@@ -31,7 +31,7 @@ namespace Solvenex.Tests
         }
 
         /// <summary>The hero walks with the arrows until it stands at (x, y).</summary>
-        static void WalkTo(float x, float y)
+        internal static void WalkTo(float x, float y)
         {
             Transform hero = LocalHero.transform;
             for (int i = 0; i < 30; i++)
@@ -48,12 +48,12 @@ namespace Solvenex.Tests
             Assert.Fail("the hero does not get to (" + x + ", " + y + ")");
         }
 
-        static BagSystem Bag
+        internal static BagSystem Bag
         {
             get { return GameSystem.bagMgr.GetBagSystem(LocalHero.name); }
         }
 
-        static List<string> Ground(string[] screen)
+        internal static List<string> Ground(string[] screen)
         {
             return new List<string>(Array.FindAll(screen, l => l.StartsWith("item ")));
         }

@@ -91,7 +91,7 @@ namespace Solvenex.Host
 			treasures.AddComponent<RectTransform>();
 			treasures.AddComponent<TreatureInspectorUI>();
 			Build.Child(treasures.transform, "scroll_rect", 0f, 450f);
-			Build.At(treasures.transform, "scroll_rect/grid");
+			Build.At(treasures.transform, "scroll_rect/grid").AddComponent<RectTransform>();
 			Build.Child(treasures.transform, "ScrollBar").AddComponent<Scrollbar>();
 			Build.Image(treasures.transform, "selected_sprite", Build.HighlightSprite);
 			Intro(treasures.transform, false);

@@ -102,7 +102,7 @@ namespace Solvenex.Host
 			return all.ToArray();
 		}
 
-		static void Register<T>(string path, string controller, System.Action<GameObject> more) where T : FlyingObj
+		internal static void Register<T>(string path, string controller, System.Action<GameObject> more) where T : FlyingObj
 		{
 			EngineHost.RegisterPrefab(path, () =>
 			{

@@ -194,17 +194,7 @@ namespace Solvenex.Host
 
 			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = SkillPrefabs.Effects(Flying.WithEffects(HitEffects.List()));
 			ItemPrefabs.Catalogues(system.transform);
-			PropsMgr props = Build.Child(system.transform, "PropsMgr").AddComponent<PropsMgr>();
-			props.active_level_1_list = new List<Props>();
-			props.active_level_2_list = new List<Props>();
-			props.active_level_3_list = new List<Props>();
-			props.active_level_4_list = new List<Props>();
-			props.active_level_5_list = new List<Props>();
-			props.active_weight_list = new List<int>();
-			props.passive_elf_list = new List<Props>();
-			props.passive_common_list = new List<Props>();
-			props.passive_treasure_list = new List<Props>();
-			props.lock_list = new List<Props>();
+			PropPrefabs.Catalogue(system.transform, inNet);
 			SoulMgr souls = Build.Child(system.transform, "SoulMgr").AddComponent<SoulMgr>();
 			souls.soul_prefab = EngineHost.Prefab(SoulPrefab.SoulPath).GetComponent<Soul>();
 			souls.soul_big_prefab = EngineHost.Prefab(SoulPrefab.BigSoulPath).GetComponent<Soul>();

@@ -1,0 +1,85 @@
+using System;
+using Solvenex.Host;
+using UnityEngine;
+using Xunit;
+using static Solvenex.Tests.PlayThrough;
+using static Solvenex.Tests.DropsTests;
+
+namespace Solvenex.Tests
+{
+    /// <summary>
+    /// Props (issue 19), played in the start stage: props put where the hero stands and picked up with E
+    /// (Return), an active one used with I, the treasures on the status screen (Tab).
+    /// </summary>
+    public class PropsTests
+    {
+        /// <summary>The slime of the start stage, held still at x.</summary>
+        static Monster SlimeAt(float x)
+        {
+            Monster slime = GameObject.Find("slime").GetComponent<Monster>();
+            slime.transform.position = new Vector3(x, 0f, 0f);
+            slime.moveSpeed_factor = 0f;
+            slime.GetComponent<MonsterAI>().enabled = false;
+            return slime;
+        }
+
+        [Fact]
+        public void ABombUsedFromTheBagFliesAheadAndBurstsOnAMonster()
+        {
+            ToStartStage(("Props/bomb", 0.6f, 0f), ("Monsters/slime", 0f, 2f));
+            WalkTo(0.6f, 0f);
+            string[] screen = Lines(Screen("wait 40\n" + PickUp + "wait 20\n"));
+            Assert.Contains(screen, l => l.StartsWith("  bag  > bomb"));
+            Monster slime = SlimeAt(4.6f);
+            screen = Lines(Screen("tap I\nwait 120\n"));
+            Assert.DoesNotContain(screen, l => l.StartsWith("  bag  > bomb"));
+            Assert.Contains(screen, l => l.StartsWith("monster slime hp 0/20 dead"));
+        }
+
+        [Fact]
+        public void TheVampireToothHealsTheHeroForAKillAndShowsAmongTheTreasures()
+        {
+            ToStartStage(("Props/vampire_tooth", 0.6f, 0f), ("Monsters/slime", 0f, 2f));
+            WalkTo(0.6f, 0f);
+            Player.Play("wait 40\n" + PickUp + "wait 20\n");
+            // the status screen's third page: the treasures
+            Assert.Contains("  [vampire_tooth]", Lines(Screen("tap Tab\nwait 60\ntap O\nwait 20\ntap O\nwait 20\n")));
+            Player.Play("tap Tab\nwait 60\n");
+            Monster slime = SlimeAt(1.3f);
+            LocalHero.propertiesInspector.CurrentHp = 50;
+            for (int i = 0; i < 10 && slime.isAlive; i++)
+                Player.Play(Attack + "wait 30\n");
+            Assert.False(slime.isAlive);
+            // 2% of 100, and one more
+            Assert.Contains(Lines(Screen("wait 10\n")), l => l.StartsWith("hero ") && l.Contains(" hp 53/100"));
+        }
+
+        [Fact]
+        public void TheCureElfFollowsTheHeroAndHealsItWhileItIsHurt()
+        {
+            ToStartStage(("Props/cure_elf", 0.6f, 0f));
+            WalkTo(0.6f, 0f);
+            Player.Play("wait 40\n" + PickUp + "wait 20\n");
+            LocalHero.propertiesInspector.CurrentHp = 50;
+            WalkTo(-1.5f, 0f);
+            // the first heal five seconds on: 10% of 100
+            string[] screen = Lines(Screen("wait 300\n"));
+            Assert.Contains(screen, l => l.StartsWith("hero ") && l.Contains(" hp 60/100"));
+            string elf = Array.Find(screen, l => l.StartsWith("elf Cure elf beside " + LocalHero.name));
+            Assert.NotNull(elf);
+            Assert.Contains(" at (0.1, 0.0)", elf);
+        }
+
+        [Fact]
+        public void ATreasureAlreadyHeldIsRefusedWithTheAlreadyHadLine()
+        {
+            ToStartStage(("Props/eyepatch", 0.6f, 0f), ("Props/eyepatch", 0.6f, 0f));
+            WalkTo(0.6f, 0f);
+            Player.Play("wait 40\n" + PickUp + "wait 20\n");
+            string[] screen = Lines(Screen(PickUp + "wait 90\n"));
+            Assert.Contains("  I already have Eyepatch.", screen);
+            Assert.Single(Ground(screen), l => l.StartsWith("item Eyepatch at"));
+            Assert.Single(Bag.passive_props);
+        }
+    }
+}
