@@ -97,11 +97,11 @@ namespace Solvenex.Host
 					items.Add(new Item { Y = p.y, Text = toggle.isOn ? "[x]" : "[ ]" });
 				UIPassviePropUnit prop = t.GetComponent<UIPassviePropUnit>();
 				if (prop != null && prop.icon_sprite.enabled && prop.icon_sprite.sprite != null)
-					items.Add(new Item { Y = p.y, Text = "[" + prop.icon_sprite.sprite.name + "]" });
+					items.Add(new Item { Y = p.y, Text = "[" + prop.icon_sprite.sprite.name + (prop.num_text.enabled ? " x" + prop.num_text.text : "") + "]" });
 				if (t.GetComponent<BagUI>() != null)
 					items.Add(new Item { Y = p.y, Text = BagLine(t.GetComponent<BagUI>()) });
 			}
-			for (int i = 0; i < t.childCount; i++)
+			for (int i = 0; i < t.childCount && t.GetComponent<UIPassviePropUnit>() == null; i++)
 			{
 				if (t.GetChild(i).GetComponent<UIBagItemUnit>() == null)
 					Walk(t.GetChild(i), marked, items);

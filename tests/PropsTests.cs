@@ -37,6 +37,50 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void AHuntersTrapSetWhereTheHeroStandsHoldsTheMonsterThatStepsOnIt()
+        {
+            ToStartStage(("Props/hunter_trap_prop", 0.6f, 0f), ("Monsters/slime", 0f, 2f));
+            WalkTo(0.6f, 0f);
+            Player.Play("wait 40\n" + PickUp + "wait 20\n");
+            Monster slime = GameObject.Find("slime").GetComponent<Monster>();
+            slime.transform.position = new Vector3(3f, 0f, 0f);
+            Player.Play("tap I\nwait 10\n");
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<HunterTrapInGround>());
+            // the hero walks away, the slime follows over the trap
+            WalkTo(-2f, 0f);
+            for (int i = 0; i < 20 && slime.moveSpeed_factor > 0f; i++)
+                Player.Play("wait 10\n");
+            Assert.Equal(0f, slime.moveSpeed_factor);
+            // let go when the trap's four seconds are over
+            Player.Play("wait 250\n");
+            Assert.True(slime.moveSpeed_factor > 0f);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<HunterTrapInGround>());
+        }
+
+        [Fact]
+        public void GemsOfOneKindStackTheirAttribute()
+        {
+            ToStartStage(("Props/ruby", 0.6f, 0f), ("Props/ruby", 0.6f, 0f));
+            WalkTo(0.6f, 0f);
+            int attack = LocalHero.propertiesInspector.attack;
+            Player.Play("wait 40\n" + PickUp + "wait 20\n" + PickUp + "wait 20\n");
+            Assert.Equal(attack + 2, LocalHero.propertiesInspector.attack);
+            Assert.Single(Bag.passive_props);
+            Assert.Contains("  [ruby x2]", Lines(Screen("tap Tab\nwait 60\ntap O\nwait 20\ntap O\nwait 20\n")));
+        }
+
+        [Fact]
+        public void ALockedPropDropsOnlyOnceTheRecordsUnlockIt()
+        {
+            ToStartStage();
+            PropsMgr props = GameSystem.propsMgr;
+            Assert.Empty(props.GetActivePropsByLevel(3));
+            props.UnLockProps(new System.Collections.Generic.List<string> { "spell_book" });
+            Assert.Equal("spell_book", Assert.Single(props.GetActivePropsByLevel(3)).name);
+            Assert.Empty(props.GetActivePropsByLevel(4));
+        }
+
+        [Fact]
         public void TheVampireToothHealsTheHeroForAKillAndShowsAmongTheTreasures()
         {
             ToStartStage(("Props/vampire_tooth", 0.6f, 0f), ("Monsters/slime", 0f, 2f));
