@@ -212,11 +212,10 @@ namespace Solvenex.Host
 
 			Build.Child(system.transform, "ItemDropSys").AddComponent<ItemDropSys>();
 			Build.Child(system.transform, "EquipmentDropSys").AddComponent<EquipmentDropSys>();
-			// no props to drop: a kill drops none (a roll drops when it is not above the chance, so only a chance
-			// below 0 never drops); potions, coins and food drop at their own chances
+			// a kill drops a gem at PropsDropSys's own chance; potions, coins and food drop at their own chances
 			Build.Child(system.transform, "PotionDropSys").AddComponent<PotionDropSys>();
 			Build.Child(system.transform, "CoinDropSys").AddComponent<CoinDropSys>();
-			Build.Child(system.transform, "PropsDropSys").AddComponent<PropsDropSys>().common_props_drop_prob = -1;
+			Build.Child(system.transform, "PropsDropSys").AddComponent<PropsDropSys>();
 			Build.Child(system.transform, "SuppliesDropSys").AddComponent<SuppliesDropSys>();
 			Build.Child(system.transform, "KeyDropSys").AddComponent<KeyDropSys>();
 
