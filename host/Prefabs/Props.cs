@@ -18,6 +18,8 @@ namespace Solvenex.Host
 		const string Folder = "Props/";
 		const string Cast = Folder + "cast";
 		const string Trap = Folder + "hunter_trap";
+		const string Bone = Folder + "bone_armlet";
+		const string PendantBullet = Folder + "pendant_bullet";
 		const string ThrownBomb = Folder + "thrown_bomb";
 		const string ThrownBoomerang = Folder + "thrown_boomerang";
 		const string ElfController = "Elf";
@@ -50,7 +52,7 @@ namespace Solvenex.Host
 			{ "scarecrow_doll", () => Active<ScareCrowDoll>("scarecrow_doll", Props.ActiveCategory.ScareCrowDoll, Build.Lang("Scarecrow doll", "稻草人娃娃"), Build.Lang("A scarecrow draws the monsters' blows.", "稻草人吸引怪物的攻击。"),
 				d => d.scareCrow_prefab = EngineHost.Prefab(Cast)) },
 			{ "magic_pendant_b", () => Active<MagicPendantTypeB>("magic_pendant_b", Props.ActiveCategory.MagicPendantTypeB, Build.Lang("Bullet pendant", "飞弹吊坠"), Build.Lang("Bullets circle you.", "飞弹环绕着你。"),
-				p => p.magicPendantTypeB_bullet_prefab = EngineHost.Prefab(Cast)) },
+				p => p.magicPendantTypeB_bullet_prefab = EngineHost.Prefab(PendantBullet)) },
 			{ "summon_skull", () => Active<SummonSkull>("summon_skull", Props.ActiveCategory.SummonSkull, Build.Lang("Summoning skull", "召唤髅骨"), Build.Lang("A skull rises to fight for you.", "召唤骷髅为你战斗。"),
 				s => s.skull_prefab = EngineHost.Prefab(Cast)) },
 			{ "lost_pendent", () => Active<LostPendent>("lost_pendent", Props.ActiveCategory.LostPendent, Build.Lang("Lost pendant", "遗失的吊坠"), Build.Lang("Someone is looking for it.", "有人在找它。"),
@@ -98,7 +100,7 @@ namespace Solvenex.Host
 			{ "money_duplicator", () => Treasure<MoneyDuplicator>("money_duplicator", Props.TreasureCategory.DemonFoot, Build.Lang("Money duplicator", "金钱复制器"), Build.Lang("Money picked up may count twice.", "捡到的钱可能翻倍。")) },
 			{ "money_is_power", () => Treasure<MoneyIsPower>("money_is_power", Props.TreasureCategory.DemonFoot, Build.Lang("Money is power", "金钱就是力量"), Build.Lang("The more money, the harder you hit.", "钱越多，攻击越强。")) },
 			{ "mysterious_bone", () => Treasure<MysteriousBone>("mysterious_bone", Props.TreasureCategory.DemonFoot, Build.Lang("Mysterious bone", "奇异骨"), Build.Lang("Bones circle you and block blows.", "骨头环绕你，挡下攻击。"),
-				t => t.bone_prefab = EngineHost.Prefab(Cast)) },
+				t => t.bone_prefab = EngineHost.Prefab(Bone)) },
 			{ "potion_probe", () => Treasure<PotionProbe>("potion_probe", Props.TreasureCategory.PotionProbe, Build.Lang("Potion probe", "药水探测仪"), Build.Lang("You know the potions you find.", "识别找到的药水。"),
 				t => t.potionProbe_effect_prefab = EngineHost.Prefab(Cast)) },
 			{ "price_of_blood", () => Treasure<PriceOfBlood>("price_of_blood", Props.TreasureCategory.DemonFoot, Build.Lang("Price of blood", "血之代价"), Build.Lang("A blow taken may drop coins.", "受到攻击时可能掉落钱币。")) },
@@ -126,7 +128,9 @@ namespace Solvenex.Host
 			foreach (Dictionary<string, Func<GameObject>> builders in new[] { Builders, TreasureBuilders })
 				foreach (KeyValuePair<string, Func<GameObject>> kind in builders)
 					EngineHost.RegisterPrefab(Folder + kind.Key, kind.Value);
-			EngineHost.RegisterPrefab(Cast, () => ItemPrefabs.Effect<Effect_Animator>("prop_cast"));
+			EngineHost.RegisterPrefab(Cast, CastThing);
+			EngineHost.RegisterPrefab(Bone, () => CastThing().AddComponent<BoneArmlet>().gameObject);
+			Flying.Register<Anim_MagicBullet>(PendantBullet, "Bullet", HurtsMonsters);
 			EngineHost.RegisterPrefab(Trap, TrapInGround);
 			// a hero's bomb and boomerang hurt monsters
 			Flying.Register<Anim_Bomb>(ThrownBomb, "Bomb", HurtsMonsters);
@@ -210,6 +214,18 @@ namespace Solvenex.Host
 			props.props_type = Props.PropsType.Passive;
 			props.passive_type = type;
 			return props;
+		}
+
+		/// <summary>What a prop casts that has no look of its own here (a ray, a hammer, a fire...): it plays
+		/// once, hurting monsters in its box.</summary>
+		static GameObject CastThing()
+		{
+			GameObject go = ItemPrefabs.Effect<Effect_Animator>("prop_cast");
+			go.AddComponent<NetworkIdentity>();
+			go.AddComponent<DamageInfo>();
+			ItemPrefabs.Trigger(Build.Child(go.transform, "noumenon").transform, "damageObject", new Vector2(1f, 0.4f)).AddComponent<DamageInfo>();
+			HurtsMonsters(go);
+			return go;
 		}
 
 		static void HurtsMonsters(GameObject thrown)
