@@ -37,9 +37,12 @@ namespace Solvenex.Host
 			DialogBoxPrefab.Register();
 			MonsterPrefabs.Register();
 			MonsterKinds.Register();
+			DarkMonsters.Register();
 			TutorUIPrefab.Register();
 			DamageValuePrefab.Register();
 			HitEffects.Register();
+			Transformations.Register();
+			Traps.Register();
 			BossRooms.Register();
 			ItemPrefabs.Register();
 			PropPrefabs.Register();

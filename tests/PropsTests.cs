@@ -30,7 +30,8 @@ namespace Solvenex.Tests
             WalkTo(0.6f, 0f);
             string[] screen = Lines(Screen("wait 40\n" + PickUp + "wait 20\n"));
             Assert.Contains(screen, l => l.StartsWith("  bag  > bomb"));
-            Monster slime = SlimeAt(4.6f);
+            // it lands four ahead of where the hero faces
+            SlimeAt(LocalHero.transform.position.x + LocalHero.getDir() * 4f);
             screen = Lines(Screen("tap I\nwait 120\n"));
             Assert.DoesNotContain(screen, l => l.StartsWith("  bag  > bomb"));
             Assert.Contains(screen, l => l.StartsWith("monster slime hp 0/20 dead"));

@@ -1,5 +1,5 @@
-// What drops and is picked up, besides the equipment: the item catalogues of "system" (PotionMgr, SuppliesMgr,
-// CoinMgr, KeyMgr; their prefabs are in Potions.cs, Supplies.cs, Coins.cs and Keys.cs), the effects they ask
+// What drops and is picked up, besides the equipment and the gate key: the item catalogues of "system" (PotionMgr,
+// SuppliesMgr, CoinMgr; their prefabs are in Potions.cs, Supplies.cs and Coins.cs), the effects they ask
 // EffectsMgr for by name, and the screens of Other_Canvas they show: PotionTipsMgr (what a drunk potion does),
 // TipBoxMgr (the name and intro of the item a hero stands at, with the pick-up key) and MoneyValueMgr (money
 // lost, "-$5", rising from a hero). An item is the body (noumenon) with its picture, the shadow it stands on and
@@ -54,7 +54,6 @@ namespace Solvenex.Host
 			PotionPrefabs.Catalogue(Build.Child(system, "PotionMgr").AddComponent<PotionMgr>());
 			Build.Child(system, "CoinMgr").AddComponent<CoinMgr>().coin_prefab_list = CoinPrefabs.List();
 			Build.Child(system, "SuppliesMgr").AddComponent<SuppliesMgr>().supplies = SupplyPrefabs.List();
-			Build.Child(system, "KeyMgr").AddComponent<KeyMgr>().key_prefab_list = KeyPrefabs.List();
 		}
 
 		/// <summary>Other_Canvas's item screens: the potion tips, the item tips and the money lost.</summary>

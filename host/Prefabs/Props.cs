@@ -130,11 +130,11 @@ namespace Solvenex.Host
 					EngineHost.RegisterPrefab(Folder + kind.Key, kind.Value);
 			EngineHost.RegisterPrefab(Cast, CastThing);
 			EngineHost.RegisterPrefab(Bone, () => CastThing().AddComponent<BoneArmlet>().gameObject);
-			Flying.Register<Anim_MagicBullet>(PendantBullet, "Bullet", HurtsMonsters);
+			Flying.Register<Anim_MagicBullet>(PendantBullet, "FlyingBullet", HurtsMonsters);
 			EngineHost.RegisterPrefab(Trap, TrapInGround);
 			// a hero's bomb and boomerang hurt monsters
-			Flying.Register<Anim_Bomb>(ThrownBomb, "Bomb", HurtsMonsters);
-			Flying.Register<Anim_Boomerang>(ThrownBoomerang, "Boomerang", HurtsMonsters);
+			Flying.Register<Anim_Bomb>(ThrownBomb, "FlyingBomb", HurtsMonsters);
+			Flying.Register<Anim_Boomerang>(ThrownBoomerang, "FlyingBoomerang", HurtsMonsters);
 		}
 
 		public static Props Get(string name)

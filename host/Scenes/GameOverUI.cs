@@ -1,9 +1,8 @@
 // The death screens of LoadData's UI_Root. Under Menu_Canvas: the "game over" banner (GameOverAnim), shown once
 // every hero is down, then the game-over menu sliding up from below the screen, its restart entry with the key
 // that picks it (the picture and name InputMapping gives). Under GameUI_Canvas: the revive bar (ReviveUI) with the
-// tip over a fallen hero, and the red edge of the screen (BloodEdg) when a hero is low on hp. The game over also
-// hides the boss screen and the tip boxes: where no builder has made them yet, a bare BossUI and a TipBoxMgr with
-// its two boxes (hidden) stand in.
+// tip over a fallen hero, and the red edge of the screen (BloodEdg) when a hero is low on hp. (The game over also
+// hides the boss screen and the tip boxes, which the bosses' and items' builders make.)
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,20 +31,6 @@ namespace Solvenex.Host
 			edge.gameObject.AddComponent<RectTransform>();
 			edge.color = Color.clear;
 			blood.AddComponent<BloodEdg>();
-
-			GameObject boss = Build.At(gameCanvas, "BossUI");
-			if (boss.GetComponent<BossUICtrl>() == null)
-			{
-				boss.SetActive(false);
-				boss.AddComponent<BossUICtrl>();
-			}
-			GameObject tips = Build.At(uiRoot.Find("Other_Canvas"), "TipBoxMgr");
-			if (tips.GetComponent<TipBoxMgr>() == null)
-			{
-				Build.Child(tips.transform, "tipBox_1", 0f, 0f, false).AddComponent<TipBox>();
-				Build.Child(tips.transform, "tipBox_2", 0f, 0f, false).AddComponent<TipBox>();
-				tips.AddComponent<TipBoxMgr>();
-			}
 		}
 
 		/// <summary>The game-over menu, below the screen until every hero is down: the restart entry with

@@ -101,8 +101,8 @@ namespace Solvenex.Host
 			GeniusScene.GeniusUI(recordCanvas);
 
 			MainMenuScene.OffLineUI(uiRoot.transform);
-			BossUI.Add(uiRoot.transform);
 			GameOverUI.Add(uiRoot.transform);
+			BossUI.Add(uiRoot.transform);
 		}
 
 		/// <summary>The record screen, off screen until the records are read: four slots (name, round,
@@ -188,13 +188,15 @@ namespace Solvenex.Host
 			inNet.character_summon_prefab = new List<GameObject>();
 			inNet.character_skill_prefab = new List<GameObject>();
 			PlantPrefabs.Animals(inNet);
+			Transformations.Fill(inNet);
 			Build.Child(single.transform, "PrefabsNotInNetwork").AddComponent<PrefabsNotInNetwork>();
 
 			WeaponPrefabs.Catalogue(system.transform);
 
-			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = SkillPrefabs.Effects(Flying.WithEffects(HitEffects.List()));
+			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = MonsterEffects.With(SkillPrefabs.Effects(Flying.WithEffects(HitEffects.List())));
 			ItemPrefabs.Catalogues(system.transform);
 			PropPrefabs.Catalogue(system.transform, inNet);
+			Build.Child(system.transform, "KeyMgr").AddComponent<KeyMgr>().key_prefab_list = KeyPrefabs.List();
 			SoulMgr souls = Build.Child(system.transform, "SoulMgr").AddComponent<SoulMgr>();
 			souls.soul_prefab = EngineHost.Prefab(SoulPrefab.SoulPath).GetComponent<Soul>();
 			souls.soul_big_prefab = EngineHost.Prefab(SoulPrefab.BigSoulPath).GetComponent<Soul>();
