@@ -2,7 +2,8 @@
 // (texts at the same height share a line; an opaque full-screen background hides what was drawn before it),
 // "> " before the selected entry's text (yellow text, or an entry with its highlight mark shown), "(grey)" after a
 // greyed text, [x] or [ ] for a toggle, [TEXT] for an input field, a hero's bag ring as "bag" and its items'
-// pictures (a fully faded text is not seen); then a line per hero, per monster and per item on the ground.
+// pictures, [picture xN] for a treasure or gem of the status screen (a fully faded text is not seen); then a line
+// per hero, per monster, per elf beside its hero and per item on the ground.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
