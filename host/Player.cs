@@ -45,6 +45,7 @@ namespace Solvenex.Host
 			Traps.Register();
 			BossRooms.Register();
 			ItemPrefabs.Register();
+			PropPrefabs.Register();
 			NpcPrefabs.Register();
 			Shops.Register();
 			NpcStages.Register();

@@ -195,17 +195,7 @@ namespace Solvenex.Host
 
 			Build.Child(system.transform, "EffectsMgr").AddComponent<EffectsMgr>().effects_prefab = MonsterEffects.With(SkillPrefabs.Effects(Flying.WithEffects(HitEffects.List())));
 			ItemPrefabs.Catalogues(system.transform);
-			PropsMgr props = Build.Child(system.transform, "PropsMgr").AddComponent<PropsMgr>();
-			props.active_level_1_list = new List<Props>();
-			props.active_level_2_list = new List<Props>();
-			props.active_level_3_list = new List<Props>();
-			props.active_level_4_list = new List<Props>();
-			props.active_level_5_list = new List<Props>();
-			props.active_weight_list = new List<int>();
-			props.passive_elf_list = new List<Props>();
-			props.passive_common_list = new List<Props>();
-			props.passive_treasure_list = new List<Props>();
-			props.lock_list = new List<Props>();
+			PropPrefabs.Catalogue(system.transform, inNet);
 			Build.Child(system.transform, "KeyMgr").AddComponent<KeyMgr>().key_prefab_list = KeyPrefabs.List();
 			SoulMgr souls = Build.Child(system.transform, "SoulMgr").AddComponent<SoulMgr>();
 			souls.soul_prefab = EngineHost.Prefab(SoulPrefab.SoulPath).GetComponent<Soul>();
@@ -224,11 +214,10 @@ namespace Solvenex.Host
 
 			Build.Child(system.transform, "ItemDropSys").AddComponent<ItemDropSys>();
 			Build.Child(system.transform, "EquipmentDropSys").AddComponent<EquipmentDropSys>();
-			// no props to drop: a kill drops none (a roll drops when it is not above the chance, so only a chance
-			// below 0 never drops); potions, coins and food drop at their own chances
+			// a kill drops a gem at PropsDropSys's own chance; potions, coins and food drop at their own chances
 			Build.Child(system.transform, "PotionDropSys").AddComponent<PotionDropSys>();
 			Build.Child(system.transform, "CoinDropSys").AddComponent<CoinDropSys>();
-			Build.Child(system.transform, "PropsDropSys").AddComponent<PropsDropSys>().common_props_drop_prob = -1;
+			Build.Child(system.transform, "PropsDropSys").AddComponent<PropsDropSys>();
 			Build.Child(system.transform, "SuppliesDropSys").AddComponent<SuppliesDropSys>();
 			Build.Child(system.transform, "KeyDropSys").AddComponent<KeyDropSys>();
 
