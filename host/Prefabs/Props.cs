@@ -17,6 +17,8 @@ namespace Solvenex.Host
 	{
 		const string Folder = "Props/";
 		const string Cast = Folder + "cast";
+		/// <summary>The magic orb's crystal, which shoots at the foes near it for a while (MagicCrystal).</summary>
+		public const string Crystal = Folder + "magic_crystal";
 		const string Trap = Folder + "hunter_trap";
 		const string Bone = Folder + "bone_armlet";
 		const string PendantBullet = Folder + "pendant_bullet";
@@ -46,7 +48,7 @@ namespace Solvenex.Host
 			{ "mandara", () => Active<Mandara>("mandara", Props.ActiveCategory.Mandara, Build.Lang("Mandara", "曼陀罗"), Build.Lang("Its scent puts the monsters near you to sleep.", "香气让附近的怪物睡着。")) },
 			{ "source_of_life", () => Active<SourceOfLife>("source_of_life", Props.ActiveCategory.Dagger, Build.Lang("Source of life", "生命之源"), Build.Lang("Heals 10% of your HP.", "恢复10%的生命。")) },
 			{ "magic_orb", () => Active<MagicOrb>("magic_orb", Props.ActiveCategory.MagicOrb, Build.Lang("Magic orb", "魔法球"), Build.Lang("A crystal shoots at your foes.", "水晶射击敌人。"),
-				o => { o.magicCrystal_prefab = EngineHost.Prefab(Cast); o.damage = 15; }) },
+				o => { o.magicCrystal_prefab = EngineHost.Prefab(Crystal); o.damage = 15; }) },
 			{ "magic_pendant_a", () => Active<MagicPendantTypeA>("magic_pendant_a", Props.ActiveCategory.MagicPendantTypeA, Build.Lang("Ray pendant", "射线吊坠"), Build.Lang("A ray burns what is before you.", "射线灼烧前方。"),
 				p => p.magicPendantTypeA_ray_prefab = EngineHost.Prefab(Cast)) },
 			{ "scarecrow_doll", () => Active<ScareCrowDoll>("scarecrow_doll", Props.ActiveCategory.ScareCrowDoll, Build.Lang("Scarecrow doll", "稻草人娃娃"), Build.Lang("A scarecrow draws the monsters' blows.", "稻草人吸引怪物的攻击。"),
@@ -129,6 +131,21 @@ namespace Solvenex.Host
 				foreach (KeyValuePair<string, Func<GameObject>> kind in builders)
 					EngineHost.RegisterPrefab(Folder + kind.Key, kind.Value);
 			EngineHost.RegisterPrefab(Cast, CastThing);
+			EngineHost.RegisterAnimatorStates("MagicCrystal",
+				new EngineHost.AnimState("idle", 1f, true),
+				new EngineHost.AnimState("disappear", 0.5f, true).Event(0.5f, "DestroyObj"));
+			EngineHost.RegisterPrefab(Crystal, () =>
+			{
+				GameObject go = new GameObject("magic_crystal");
+				go.AddComponent<NetworkIdentity>();
+				Build.Animator(go, "MagicCrystal");
+				Build.Child(Build.Child(go.transform, "noumenon").transform, "damageObject").AddComponent<DamageInfo>();
+				go.transform.Find("noumenon").gameObject.AddComponent<SpriteRenderer>().sprite = Build.Sprite("magic_crystal");
+				MagicCrystal crystal = go.AddComponent<MagicCrystal>();
+				crystal.cast_audio_name = string.Empty;
+				crystal.bullet_prefab = EngineHost.Prefab(Missiles.MagicCrystal);
+				return go;
+			});
 			EngineHost.RegisterPrefab(Bone, () => CastThing().AddComponent<BoneArmlet>().gameObject);
 			Flying.Register<Anim_MagicBullet>(PendantBullet, "FlyingBullet", HurtsMonsters);
 			EngineHost.RegisterPrefab(Trap, TrapInGround);

@@ -68,7 +68,7 @@ namespace Solvenex.Host
 		public static void SystemTools(GameObject system)
 		{
 			if (Stages.Length > 0)
-				system.AddComponent<TestThings>();
+				system.AddComponent<TestThings>().magicCrystal_prefab = EngineHost.Prefab(PropPrefabs.Crystal);
 		}
 
 		/// <summary>The level a stage name carries ("level_3_..."), else the first.</summary>
