@@ -37,6 +37,7 @@ namespace Solvenex.Host
 			DialogBoxPrefab.Register();
 			MonsterPrefabs.Register();
 			MonsterKinds.Register();
+			DarkMonsters.Register();
 			TutorUIPrefab.Register();
 			DamageValuePrefab.Register();
 			HitEffects.Register();
@@ -44,6 +45,7 @@ namespace Solvenex.Host
 			Traps.Register();
 			BossRooms.Register();
 			ItemPrefabs.Register();
+			PropPrefabs.Register();
 			NpcPrefabs.Register();
 			Shops.Register();
 			NpcStages.Register();

@@ -2,7 +2,8 @@
 // (texts at the same height share a line; an opaque full-screen background hides what was drawn before it),
 // "> " before the selected entry's text (yellow text, or an entry with its highlight mark shown), "(grey)" after a
 // greyed text, [x] or [ ] for a toggle, [TEXT] for an input field, a hero's bag ring as "bag" and its items'
-// pictures (a fully faded text is not seen); then a line per hero, per monster and per item on the ground.
+// pictures, [picture xN] for a treasure or gem of the status screen (a fully faded text is not seen); then a line
+// per hero, per monster, per elf beside its hero and per item on the ground.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -65,6 +66,10 @@ namespace Solvenex.Host
 				sb.Append(CreatureLine("monster", monster).TrimEnd('\n')).Append(MonsterKinds.Seen(monster)).Append('\n');
 			foreach (Solvenex.Item item in Object.FindObjectsOfType<Solvenex.Item>())
 			{
+				Props elf = item as Props;
+				if (elf != null && elf.isPickup && elf.passive_type == Props.PassiveType.Elf && elf.owner != null)
+					sb.Append(string.Format(CultureInfo.InvariantCulture, "elf {0} beside {1} at ({2:0.0}, {3:0.0})\n",
+						elf.GetItemName(), elf.owner.name, elf.transform.position.x, elf.transform.position.y));
 				if (!item.isPickup && item.owner == null && (object)item.transform.parent != null)
 					sb.Append(string.Format(CultureInfo.InvariantCulture, "item {0} at ({1:0.0}, {2:0.0})\n",
 						item.GetItemName(), item.transform.position.x, item.transform.position.y));
@@ -98,10 +103,13 @@ namespace Solvenex.Host
 				Toggle toggle = t.GetComponent<Toggle>();
 				if (toggle != null)
 					items.Add(new Item { Y = p.y, Text = toggle.isOn ? "[x]" : "[ ]" });
+				UIPassviePropUnit prop = t.GetComponent<UIPassviePropUnit>();
+				if (prop != null && prop.icon_sprite.enabled && prop.icon_sprite.sprite != null)
+					items.Add(new Item { Y = p.y, Text = "[" + prop.icon_sprite.sprite.name + (prop.num_text.enabled ? " x" + prop.num_text.text : "") + "]" });
 				if (t.GetComponent<BagUI>() != null)
 					items.Add(new Item { Y = p.y, Text = BagLine(t.GetComponent<BagUI>()) });
 			}
-			for (int i = 0; i < t.childCount; i++)
+			for (int i = 0; i < t.childCount && t.GetComponent<UIPassviePropUnit>() == null; i++)
 			{
 				if (t.GetChild(i).GetComponent<UIBagItemUnit>() == null)
 					Walk(t.GetChild(i), marked, items);
