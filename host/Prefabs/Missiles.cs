@@ -1,6 +1,6 @@
 // The flying objects the monsters of part 2 cast (through Extra_DamageObject, which copies the caster's hit onto
 // the object's noumenon/damageObject and tags it as the enemy's): an Entity with a FlyingObj kind on the
-// "Bullet" controller (Flying.cs), born, then flying with its hit box out until it has flown its distance (fall)
+// "FlyingBullet" controller (Flying.cs), born, then flying with its hit box out until it has flown its distance (fall)
 // or met a hero or a wall (hit); each ends with DestorySelf.
 // - "Missiles/spider_venom": Anim_SpiderPoisonBullet, poisons (the venom hunter).
 // - "Missiles/ghost_fire": Anim_GhostFire, drops from above onto its target (ghosts).
@@ -53,7 +53,7 @@ namespace Solvenex.Host
 		{
 			EngineHost.RegisterPrefab(path, () =>
 			{
-				GameObject go = Blast<Entity>(path.Substring(path.IndexOf('/') + 1), "Bullet").gameObject;
+				GameObject go = Blast<Entity>(path.Substring(path.IndexOf('/') + 1), "FlyingBullet").gameObject;
 				Build.Child(go.transform, "shadow");
 				T missile = go.AddComponent<T>();
 				missile.cast_audio_name = string.Empty;
