@@ -76,6 +76,34 @@ namespace Solvenex.Tests
             Assert.Contains("> Record 1  Round  2", Screen("wait 300\n" + SinglePlayer));
         }
 
+        /// <summary>The demon lord falls, rises in his second form (body and hands), whose death opens the way.</summary>
+        [Fact]
+        public void TheDemonLordRisesInHisSecondFormAndItsDeathOpensTheWayToTheFinalRoom()
+        {
+            ToBossRoom("boss_demon_lord");
+            Player.Play("wait 300\n");
+            Monster lord = GameObject.Find("demon_lord").GetComponent<Monster>();
+            StrikeDown(lord);
+            // he goes to his place, the hero walks up and speaks, he speaks his last line and his second form is born
+            string screen = "";
+            for (int i = 0; i < 40 && !screen.Contains("This is not my true form!"); i++)
+                screen = Screen("wait 30\n");
+            Assert.Contains("This is not my true form!", screen);
+            screen = Screen("wait 200\n");
+            output.WriteLine(screen);
+            Assert.Contains("monster demon_lord_final hp 1200/1200 at (14.0, 0.0), idle", screen);
+            Assert.Contains("  boss hp [##########]", Lines(screen));
+            Assert.False(GameObject.Find("boss_gate").GetComponent<Gate>().isOpen);
+            StrikeDown(GameObject.Find("demon_lord_final").GetComponent<Monster>());
+            screen = Screen("wait 240\n");
+            output.WriteLine(screen);
+            Assert.Contains("monster demon_lord_final hp 0/1200 dead", screen);
+            Assert.True(GameObject.Find("boss_gate").GetComponent<Gate>().isOpen);
+            // the way tip shows at the way out, moved to the room's end
+            Assert.NotNull(GameObject.Find("way_tip_effect"));
+            Assert.Equal(18f, GameSystem.stageCtrl.cur_stage.exit_ways[0].transform.position.x);
+        }
+
         /// <summary>The hero stands at the boss's side and strikes until it falls.</summary>
         static void StrikeDown(Monster boss)
         {

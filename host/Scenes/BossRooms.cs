@@ -18,6 +18,7 @@ namespace Solvenex.Host
 			BossUI.Register();
 			BossPrefabs.Register();
 			FinalRoom.Register();
+			DemonLordRoom.Register();
 			EngineHost.RegisterAnimatorStates(GateController,
 				new EngineHost.AnimState("closed", 1f, true),
 				new EngineHost.AnimState("open", 0.5f, false, "opened").Event(0.45f, "HasOpened"),
