@@ -104,6 +104,32 @@ namespace Solvenex.Tests
             Assert.Equal(18f, GameSystem.stageCtrl.cur_stage.exit_ways[0].transform.position.x);
         }
 
+        /// <summary>The demon lord's evil explosion casts its field of demon power round his target only in Easy
+        /// and Nightmare; in Normal it casts nothing.</summary>
+        [Fact]
+        public void TheDemonLordsExplosionFieldIsCastOnlyOffNormal()
+        {
+            ToBossRoom("boss_demon_lord");
+            Player.Play("wait 300\n");
+            GameObject lord = GameObject.Find("demon_lord");
+            Build.Set(lord.GetComponent<AI_Boss_DemonLord>(), "atk_target", LocalHero.transform);
+            lord.SendMessage("EvtNearExplosion");
+            Player.Play("wait 1\n");
+            Assert.Equal(0, Blasts());
+            LocalHero.ChangeDifficultyModeInGame(GameDifficultyMode.DifficultyMode.Nightmare);
+            lord.SendMessage("EvtNearExplosion");
+            Player.Play("wait 1\n");
+            Assert.InRange(Blasts(), 1, 21 * 7);
+        }
+
+        static int Blasts()
+        {
+            int count = 0;
+            foreach (DemonPowerExplode blast in Object.FindObjectsOfType<DemonPowerExplode>())
+                count += blast.gameObject.activeInHierarchy ? 1 : 0;
+            return count;
+        }
+
         /// <summary>The hero stands at the boss's side and strikes until it falls.</summary>
         static void StrikeDown(Monster boss)
         {
