@@ -59,6 +59,23 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void TheScarecrowSetBeforeTheHeroDrawsTheMonstersBlows()
+        {
+            ToStartStage(("Props/scarecrow_doll", 0.6f, 0f), ("Monsters/slime", 0f, 2f));
+            WalkTo(0.6f, 0f);
+            Player.Play("wait 40\n" + PickUp + "wait 20\ntap I\nwait 10\n");
+            ScareCrow crow = Assert.Single(UnityEngine.Object.FindObjectsOfType<ScareCrow>());
+            // it stands one ahead of the hero with the hero's max hp; the hero goes off (the slime dashes at
+            // the one most level with it), the slime comes near the scarecrow
+            Assert.Equal(LocalHero.propertiesInspector.maxHp, crow.propertiesInspector.CurrentHp);
+            WalkTo(-3f, 1f);
+            GameObject.Find("slime").transform.position = crow.transform.position + new Vector3(1.5f, 0f, 0f);
+            Player.Play("wait 300\n");
+            Assert.True(crow.propertiesInspector.CurrentHp < crow.propertiesInspector.maxHp);
+            Assert.Equal(100, LocalHero.propertiesInspector.CurrentHp);
+        }
+
+        [Fact]
         public void GemsOfOneKindStackTheirAttribute()
         {
             ToStartStage(("Props/ruby", 0.6f, 0f), ("Props/ruby", 0.6f, 0f));

@@ -52,13 +52,13 @@ namespace Solvenex.Host
 			{ "magic_pendant_a", () => Active<MagicPendantTypeA>("magic_pendant_a", Props.ActiveCategory.MagicPendantTypeA, Build.Lang("Ray pendant", "射线吊坠"), Build.Lang("A ray burns what is before you.", "射线灼烧前方。"),
 				p => p.magicPendantTypeA_ray_prefab = EngineHost.Prefab(Cast)) },
 			{ "scarecrow_doll", () => Active<ScareCrowDoll>("scarecrow_doll", Props.ActiveCategory.ScareCrowDoll, Build.Lang("Scarecrow doll", "稻草人娃娃"), Build.Lang("A scarecrow draws the monsters' blows.", "稻草人吸引怪物的攻击。"),
-				d => d.scareCrow_prefab = EngineHost.Prefab(Cast)) },
+				d => d.scareCrow_prefab = EngineHost.Prefab(ScareCrows.Path)) },
 			{ "magic_pendant_b", () => Active<MagicPendantTypeB>("magic_pendant_b", Props.ActiveCategory.MagicPendantTypeB, Build.Lang("Bullet pendant", "飞弹吊坠"), Build.Lang("Bullets circle you.", "飞弹环绕着你。"),
 				p => p.magicPendantTypeB_bullet_prefab = EngineHost.Prefab(PendantBullet)) },
 			{ "summon_skull", () => Active<SummonSkull>("summon_skull", Props.ActiveCategory.SummonSkull, Build.Lang("Summoning skull", "召唤髅骨"), Build.Lang("A skull rises to fight for you.", "召唤骷髅为你战斗。"),
-				s => s.skull_prefab = EngineHost.Prefab(Cast)) },
+				s => s.skull_prefab = SkillPrefabs.Projectile(SkillPrefabs.SkullSummon)) },
 			{ "lost_pendent", () => Active<LostPendent>("lost_pendent", Props.ActiveCategory.LostPendent, Build.Lang("Lost pendant", "遗失的吊坠"), Build.Lang("Someone is looking for it.", "有人在找它。"),
-				p => { p.monster_prefab = EngineHost.Prefab(Cast); p.chest_prefab = EngineHost.Prefab(Cast); }) },
+				p => { p.monster_prefab = EngineHost.Prefab(Ghosts.PendentGhostPath); p.chest_prefab = EngineHost.Prefab(ChestPrefabs.BornChestPath); }) },
 			{ "spell_book", () => Active<SpellBook>("spell_book", Props.ActiveCategory.SpellBook, Build.Lang("Spell book", "魔法书"), Build.Lang("A spell: if it fails, you become an animal.", "施放法术：失败就会变成动物。")) },
 			{ "weird_blood", () => Active<WeirdBlood>("weird_blood", Props.ActiveCategory.WeirdBlood, Build.Lang("Weird blood", "异兽之血"), Build.Lang("You may turn into a beast.", "你可能变成野兽。")) },
 
@@ -90,7 +90,7 @@ namespace Solvenex.Host
 			{ "flintstone", () => Treasure<Flintstone>("flintstone", Props.TreasureCategory.Flintstone, Build.Lang("Flintstone", "燧石"), Build.Lang("Your blows may set fires.", "攻击可能点燃火焰。"),
 				t => t.fire_prefab = EngineHost.Prefab(Cast)) },
 			{ "ghost_armour", () => Treasure<GhostArmour>("ghost_armour", Props.TreasureCategory.GhostArmour, Build.Lang("Ghost armour", "幽灵护甲"), Build.Lang("Ghosts guard you.", "幽灵守护着你。"),
-				t => t.ghost_prefab_list = new List<GameObject> { EngineHost.Prefab(Cast) }) },
+				t => t.ghost_prefab_list = new List<GameObject> { EngineHost.Prefab(Ghosts.ServantPath + 1), EngineHost.Prefab(Ghosts.ServantPath + 2), EngineHost.Prefab(Ghosts.ServantPath + 3) }) },
 			{ "heart_of_revenge", () => Treasure<HeartOfRevenge>("heart_of_revenge", Props.TreasureCategory.HeartOfRevenge, Build.Lang("Heart of revenge", "复仇者之心"), Build.Lang("A blow taken may strike back.", "受到攻击时可能反击。"),
 				t => t.revenge_prefab = EngineHost.Prefab(Cast)) },
 			{ "hunter_sight", () => Treasure<HunterSight>("hunter_sight", Props.TreasureCategory.HunterSight, Build.Lang("Hunter's sight", "猎手的视线"), Build.Lang("You see the monsters' weak spots.", "看穿怪物的弱点。")) },
@@ -131,6 +131,7 @@ namespace Solvenex.Host
 				foreach (KeyValuePair<string, Func<GameObject>> kind in builders)
 					EngineHost.RegisterPrefab(Folder + kind.Key, kind.Value);
 			EngineHost.RegisterPrefab(Cast, CastThing);
+			ScareCrows.Register();
 			EngineHost.RegisterAnimatorStates("MagicCrystal",
 				new EngineHost.AnimState("idle", 1f, true),
 				new EngineHost.AnimState("disappear", 0.5f, true).Event(0.5f, "DestroyObj"));
