@@ -76,6 +76,17 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void TheSummoningSkullRaisesASkullArcherThatShootsTheMonsters()
+        {
+            ToStartStage(("Props/summon_skull", 0.6f, 0f), ("Monsters/slime", 0f, 2f));
+            WalkTo(0.6f, 0f);
+            string[] screen = Lines(Screen("wait 40\n" + PickUp + "wait 20\ntap I\nwait 300\n"));
+            Assert.Contains(screen, l => l.StartsWith("monster skull_bow_servant hp "));
+            Assert.Contains(screen, l => l.StartsWith("monster slime hp ") && !l.StartsWith("monster slime hp 20/20"));
+            Assert.Contains(screen, l => l.StartsWith("hero ") && l.Contains(" hp 100/100"));
+        }
+
+        [Fact]
         public void GemsOfOneKindStackTheirAttribute()
         {
             ToStartStage(("Props/ruby", 0.6f, 0f), ("Props/ruby", 0.6f, 0f));

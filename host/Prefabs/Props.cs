@@ -55,8 +55,8 @@ namespace Solvenex.Host
 				d => d.scareCrow_prefab = EngineHost.Prefab(ScareCrows.Path)) },
 			{ "magic_pendant_b", () => Active<MagicPendantTypeB>("magic_pendant_b", Props.ActiveCategory.MagicPendantTypeB, Build.Lang("Bullet pendant", "飞弹吊坠"), Build.Lang("Bullets circle you.", "飞弹环绕着你。"),
 				p => p.magicPendantTypeB_bullet_prefab = EngineHost.Prefab(PendantBullet)) },
-			{ "summon_skull", () => Active<SummonSkull>("summon_skull", Props.ActiveCategory.SummonSkull, Build.Lang("Summoning skull", "召唤髅骨"), Build.Lang("A skull rises to fight for you.", "召唤骷髅为你战斗。"),
-				s => s.skull_prefab = SkillPrefabs.Projectile(SkillPrefabs.SkullSummon)) },
+			{ "summon_skull", () => Active<SummonSkull>("summon_skull", Props.ActiveCategory.SummonSkull, Build.Lang("Summoning skull", "召唤髅骨"), Build.Lang("A skull archer rises to fight for you.", "召唤骷髅弓手为你战斗。"),
+				s => s.skull_prefab = SkillPrefabs.Projectile(Summons.SkullBowSummon)) },
 			{ "lost_pendent", () => Active<LostPendent>("lost_pendent", Props.ActiveCategory.LostPendent, Build.Lang("Lost pendant", "遗失的吊坠"), Build.Lang("Someone is looking for it.", "有人在找它。"),
 				p => { p.monster_prefab = EngineHost.Prefab(Ghosts.PendentGhostPath); p.chest_prefab = EngineHost.Prefab(ChestPrefabs.BornChestPath); }) },
 			{ "spell_book", () => Active<SpellBook>("spell_book", Props.ActiveCategory.SpellBook, Build.Lang("Spell book", "魔法书"), Build.Lang("A spell: if it fails, you become an animal.", "施放法术：失败就会变成动物。")) },
@@ -132,6 +132,7 @@ namespace Solvenex.Host
 					EngineHost.RegisterPrefab(Folder + kind.Key, kind.Value);
 			EngineHost.RegisterPrefab(Cast, CastThing);
 			ScareCrows.Register();
+			Summons.Register();
 			EngineHost.RegisterAnimatorStates("MagicCrystal",
 				new EngineHost.AnimState("idle", 1f, true),
 				new EngineHost.AnimState("disappear", 0.5f, true).Event(0.5f, "DestroyObj"));

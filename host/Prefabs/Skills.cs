@@ -264,7 +264,7 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>A networked cast object with no hit of its own, its fields set by set.</summary>
-		static void CastPrefab<T>(string name, System.Action<T> set) where T : ExtraObjInNet
+		internal static void CastPrefab<T>(string name, System.Action<T> set) where T : ExtraObjInNet
 		{
 			Prefab(name, () =>
 			{
