@@ -59,6 +59,34 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void TheScarecrowSetBeforeTheHeroDrawsTheMonstersBlows()
+        {
+            ToStartStage(("Props/scarecrow_doll", 0.6f, 0f), ("Monsters/slime", 0f, 2f));
+            WalkTo(0.6f, 0f);
+            Player.Play("wait 40\n" + PickUp + "wait 20\ntap I\nwait 10\n");
+            ScareCrow crow = Assert.Single(UnityEngine.Object.FindObjectsOfType<ScareCrow>());
+            // it stands one ahead of the hero with the hero's max hp; the hero goes off (the slime dashes at
+            // the one most level with it), the slime comes near the scarecrow
+            Assert.Equal(LocalHero.propertiesInspector.maxHp, crow.propertiesInspector.CurrentHp);
+            WalkTo(-3f, 1f);
+            GameObject.Find("slime").transform.position = crow.transform.position + new Vector3(1.5f, 0f, 0f);
+            Player.Play("wait 300\n");
+            Assert.True(crow.propertiesInspector.CurrentHp < crow.propertiesInspector.maxHp);
+            Assert.Equal(100, LocalHero.propertiesInspector.CurrentHp);
+        }
+
+        [Fact]
+        public void TheSummoningSkullRaisesASkullArcherThatShootsTheMonsters()
+        {
+            ToStartStage(("Props/summon_skull", 0.6f, 0f), ("Monsters/slime", 0f, 2f));
+            WalkTo(0.6f, 0f);
+            string[] screen = Lines(Screen("wait 40\n" + PickUp + "wait 20\ntap I\nwait 300\n"));
+            Assert.Contains(screen, l => l.StartsWith("monster skull_bow_servant hp "));
+            Assert.Contains(screen, l => l.StartsWith("monster slime hp ") && !l.StartsWith("monster slime hp 20/20"));
+            Assert.Contains(screen, l => l.StartsWith("hero ") && l.Contains(" hp 100/100"));
+        }
+
+        [Fact]
         public void GemsOfOneKindStackTheirAttribute()
         {
             ToStartStage(("Props/ruby", 0.6f, 0f), ("Props/ruby", 0.6f, 0f));
