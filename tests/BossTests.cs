@@ -131,6 +131,22 @@ namespace Solvenex.Tests
         }
 
         /// <summary>The hero stands at the boss's side and strikes until it falls.</summary>
+        [Fact]
+        public void TheGoblinKingsIntroVideoPlaysOutAndClosesItsGateOnce()
+        {
+            ToBossRoom("boss_goblin_king");
+            Transform king = GameObject.Find("video_goblin_king").transform;
+            float start = king.localPosition.x;
+            Player.Play("wait 600\n");
+            Assert.True(king.localPosition.x < start - 9f);
+            Animator gate = GameObject.Find("video_gate").GetComponent<Animator>();
+            Assert.True(gate.GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash("Base Layer.opened"));
+            Player.Play("wait 360\n");
+            Assert.Equal(1f, GameObject.Find("video_defier").transform.localScale.x);
+            Assert.False(gate.GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash("Base Layer.opened"));
+            Assert.True(GameObject.Find("video_tank_chase/tank").transform.localPosition.x < -10f);
+        }
+
         static void StrikeDown(Monster boss)
         {
             boss.propertiesInspector.CurrentHp = 15;

@@ -18,6 +18,7 @@ namespace Solvenex.Host
 			BossUI.Register();
 			BossPrefabs.Register();
 			FinalRoom.Register();
+			BossExtras.Register();
 			DemonLordRoom.Register();
 			EngineHost.RegisterAnimatorStates(GateController,
 				new EngineHost.AnimState("closed", 1f, true),
