@@ -3,6 +3,10 @@
 // "videos": the king walking in, firing at a defier and walking out as his gate closes (VideoGoblinKing,
 // VideoGoblinKingDefier), and the tank chase (VideoGoblinTank: the tank fires, rolls left pushed by three
 // drudges while the king cheers, a fleeing hero stand-in ahead of it and the video's own camera panning).
+// - "Monsters/Bosses/big_head" (AI_Boss_Big_Head), the rooted plant head behind the nightmare gate: the room is
+//   entered from the left and he sits right of the slime king, firing left; when a hero comes within 12 on x
+//   he grows brambles near the heroes (bramble_attacker), plant shooters on his four places, and sprays 10-15
+//   poisonous shots (attack0, EvtBornBullet). He is one of the room's bosses: the chest waits for both.
 using UnityEngine;
 
 namespace Solvenex.Host
@@ -10,6 +14,7 @@ namespace Solvenex.Host
 	internal static class BossExtras
 	{
 		public const string VideoGateController = "VideoGate";
+		public const string BigHeadPath = "Monsters/Bosses/big_head";
 
 		public static void Register()
 		{
@@ -18,6 +23,30 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("close", 0.5f, false, "closed"),
 				new EngineHost.AnimState("closed", 1f, true));
 			StageContents.Add("boss_goblin_king", GoblinKingVideos);
+			EngineHost.RegisterAnimatorStates("BigHead", BossPrefabs.States(
+				new EngineHost.AnimState("attack0", 1f, false, "idle").Event(0.5f, "EvtBornBullet")));
+			EngineHost.RegisterPrefab(BigHeadPath, () =>
+			{
+				GameObject go = BossPrefabs.Boss<MonsterAnim>("big_head", "BigHead", new Vector2(2f, 2f), 450, 12, 0);
+				AI_Boss_Big_Head ai = go.AddComponent<AI_Boss_Big_Head>();
+				ai.born_PlantShooter_pos1 = Build.Child(go.transform, "shooter_pos1", 4f, 2f).transform;
+				ai.born_PlantShooter_pos2 = Build.Child(go.transform, "shooter_pos2", 4f, -2f).transform;
+				ai.born_PlantShooter_pos3 = Build.Child(go.transform, "shooter_pos3", 7f, 2.5f).transform;
+				ai.born_PlantShooter_pos4 = Build.Child(go.transform, "shooter_pos4", 7f, -2.5f).transform;
+				ai.BrambleAttacker_prefab = EngineHost.Prefab(PlantPrefabs.Bramble);
+				ai.PlantShooter_prefab = EngineHost.Prefab(PlantPrefabs.Shooter);
+				ai.boss_bullet_prefab = EngineHost.Prefab(Flying.ThrowingBullet);
+				return go;
+			});
+			StageContents.Add("boss_demon_after_guard_1", BigHeadJoins);
+		}
+
+		/// <summary>Big head right of the slime king, one more boss of the room.</summary>
+		static void BigHeadJoins(GameStage stage)
+		{
+			Monster bigHead = BossRooms.Boss(stage, BigHeadPath, 9f, 2f);
+			GameObject.Find("BossStageCtrl").GetComponent<BossStageCtrl>().boss_list.Add(bigHead);
+			GameObject.Find("BossStageCtrl").GetComponent<BossStageUI>().boss_list.Add(bigHead);
 		}
 
 		/// <summary>The goblin king's intro videos, far right of his hall.</summary>

@@ -18,7 +18,6 @@ namespace Solvenex.Host
 			BossUI.Register();
 			BossPrefabs.Register();
 			FinalRoom.Register();
-			BossExtras.Register();
 			DemonLordRoom.Register();
 			EngineHost.RegisterAnimatorStates(GateController,
 				new EngineHost.AnimState("closed", 1f, true),
@@ -34,6 +33,7 @@ namespace Solvenex.Host
 			StageContents.Add("boss_demon_Beettarius_D", stage => Room(stage, Boss(stage, BossPrefabs.BeettariusDPath, 4f, 0f)));
 			StageContents.Add("boss_demon_Beettarius_CD", stage => Room(stage, Boss(stage, BossPrefabs.BeettariusCPath, 4f, 1f),
 				Boss(stage, BossPrefabs.BeettariusDPath, 4f, -1f)));
+			BossExtras.Register();
 		}
 
 		/// <summary>The goblin king's room: the tank comes from the right; the camera carries the "run!" tip
