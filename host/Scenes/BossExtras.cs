@@ -61,7 +61,8 @@ namespace Solvenex.Host
 			king.gameObject.AddComponent<VideoGoblinKing>().gate = gate;
 			BossPrefabs.GoblinCrew(videos, "video_defier", -2f, 1f).gameObject.AddComponent<VideoGoblinKingDefier>();
 
-			Transform chase = Build.Child(videos, "video_tank_chase", 40f, 0f).transform;
+			// far off: the chase removes the stage's passing things right of the tank as it rolls left (3.5 a second)
+			Transform chase = Build.Child(videos, "video_tank_chase", 3000f, 0f).transform;
 			GameObject tank = Build.Child(chase, "tank");
 			tank.AddComponent<SpriteRenderer>().sprite = Build.Sprite("goblin_tank");
 			VideoGoblinTank video = tank.AddComponent<VideoGoblinTank>();
