@@ -28,7 +28,7 @@ namespace Solvenex.Host
 		/// <summary>The effects of EffectsMgr (by name) that these monsters ask for.</summary>
 		static readonly string[] EffectNames =
 		{
-			"runningEffect", "SE_Pon", "SE_Boom", "getSupplyEffect", "blood_spread_effect", "worm_break", "beHit", "JumpOnGroundEffect",
+			"runningEffect", "SE_Pon", "SE_Boom", "blood_spread_effect", "worm_break", "beHit",
 			// and the werewolf's (Transformations)
 			"movingEffect", "beScratch"
 		};

@@ -101,7 +101,6 @@ namespace Solvenex.Host
 			EngineHost.RegisterPrefab("Effects/fart_effect", FartCloud);
 			EngineHost.RegisterPrefab("Effects/ignition_fire", Flame);
 			EngineHost.RegisterPrefab("Effects/colorExplodeEffect", ColorBurst);
-			EngineHost.RegisterPrefab("Effects/summon_effect", () => ItemPrefabs.Effect<Effect_Animator>("summon_effect"));
 		}
 
 		public static Potion Get(string name)
@@ -127,7 +126,7 @@ namespace Solvenex.Host
 		public static List<GameObject> Effects()
 		{
 			List<GameObject> list = new List<GameObject>();
-			foreach (string name in new[] { "fart_effect", "ignition_fire", "colorExplodeEffect", "summon_effect" })
+			foreach (string name in new[] { "fart_effect", "ignition_fire", "colorExplodeEffect" })
 				list.Add(EngineHost.Prefab("Effects/" + name));
 			return list;
 		}
