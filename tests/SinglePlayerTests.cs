@@ -150,6 +150,15 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void AComboChainsItsBlowsAndTheNextPressStartsAgainAtTheFirst()
+        {
+            ToStartStage();
+            string wait = "wait 10\n";
+            Assert.Contains(", attacking (sword_attackAAA)", Screen(Attack + wait + Attack + wait + Attack + "wait 15\n"));
+            Assert.Contains(", attacking (sword_attackA)", Screen("wait 60\n" + Attack + "wait 3\n"));
+        }
+
+        [Fact]
         public void WalkingThroughTheGateTakesTheHeroToTheHall()
         {
             ToStartStage();

@@ -12,6 +12,9 @@ namespace Solvenex.Host
 	{
 		public const string Path = "Characters/Hero";
 		public const string Controller = "Hero";
+		/// <summary>The normalized time at which a blow hands on to what a press queued (HeroAnim plays the
+		/// next blow itself from 0.7 on).</summary>
+		const float BlowExit = 0.75f;
 
 		/// <summary>The clips of the base controller: a state each.</summary>
 		static readonly string[] Clips =
@@ -39,7 +42,7 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("jump", 0.5f, true).When("jump_idle", true, "idle").When("jump_move", true, "move"),
 				new EngineHost.AnimState("jump_attack", 0.3f, false, "jump_attack_end"),
 				new EngineHost.AnimState("jump_attack_end", 0.2f, false, "idle"),
-				new EngineHost.AnimState("dashAttack", 0.4f, false, "idle").When("to_sp", true, "specialAction"),
+				new EngineHost.AnimState("dashAttack", 0.4f, false, "idle").When("to_sp", true, "specialAction", BlowExit),
 				Attack("attackA", "a_aa", "attackAA"),
 				Attack("attackAA", "aa_aaa", "attackAAA"),
 				Attack("attackAAA", "aaa_aaaa", "attackAAAA"),
@@ -62,14 +65,14 @@ namespace Solvenex.Host
 			return states;
 		}
 
-		/// <summary>A combo step: the next step while its flag is set, the special move, or the skill.</summary>
+		/// <summary>A combo step: at its exit, the next step if its flag is set, the special move, or the skill.</summary>
 		static EngineHost.AnimState Attack(string name, string flag, string next)
 		{
 			// the blow's hit window
 			EngineHost.AnimState state = new EngineHost.AnimState("attack." + name, 0.4f, false, "idle").Enable("noumenon/damageObject", 0.1f, 0.25f);
 			if (flag != null)
-				state.When(flag, true, "attack." + next);
-			return state.When("to_sp", true, "specialAction").When("attack_2_skill", true, "skill.skill");
+				state.When(flag, true, "attack." + next, BlowExit);
+			return state.When("to_sp", true, "specialAction", BlowExit).When("attack_2_skill", true, "skill.skill", BlowExit);
 		}
 
 		/// <summary>An override of the Hero controller for a weapon category: the named states get clips of

@@ -6,11 +6,13 @@
 // As in Unity, Play/CrossFade take effect at the animator's next update (the frame loop's, before
 // LateUpdate, or Animator.Update); CrossFade switches at once (no blending, never in transition); a played
 // state that is already current is not restarted unless a normalizedTime is given; normalizedTime grows
-// past 1 once a state has run its length; a state that ends goes to its next state if it has one; events
-// fire by SendMessage on the animator's object when the state's time passes them; a state's windows (a
-// clip's curve on a collider's enabled flag, such as a hit window) enable a collider below the animator's
-// object while its time is inside them, and every other state of the controller disables it; the animator
-// starts over (default state, parameters cleared) when it is re-enabled or its controller changes.
+// past 1 once a state has run its length; a state that ends goes to its next state if it has one; a
+// transition on a parameter is looked at from the update after its state was entered, and taken as soon as
+// the parameter holds or, with an exit time, only if it holds in the update the state's time passes that
+// point; events fire by SendMessage on the animator's object when the state's time passes them; a state's
+// windows (a clip's curve on a collider's enabled flag, such as a hit window) enable a collider below the
+// animator's object while its time is inside them, and every other state of the controller disables it; the
+// animator starts over (default state, parameters cleared) when it is re-enabled or its controller changes.
 using System;
 using System.Collections.Generic;
 
@@ -449,12 +451,10 @@ namespace UnityEngine
 			}
 			if (m_Current == null)
 				return;
+			// a state entered in this step (by Play or CrossFade) takes none of its transitions before the next
 			foreach (EngineHost.AnimTransition tr in m_Current.transitions)
 			{
-				object v;
-				if (!m_Params.TryGetValue(tr.Parameter, out v))
-					v = tr.Value is bool ? (object)false : (object)0;
-				if (Equals(v, tr.Value))
+				if (!m_Fresh && tr.ExitTime < 0f && Holds(tr))
 				{
 					Enter(Resolve(tr.Target), 0f);
 					break;
@@ -465,14 +465,44 @@ namespace UnityEngine
 			if (!Fire(m_Current, from, m_Time, m_Fresh))
 				return;
 			m_Fresh = false;
-			for (int guard = 0; guard < 100 && !m_Current.loop && m_Current.next != null && m_Current.length > 0f && m_Time >= m_Current.length; guard++)
+			for (int guard = 0; guard < 100; guard++)
 			{
-				float over = m_Time - m_Current.length;
-				Enter(Resolve(m_Current.next), over);
+				float at;
+				State to = Exit(from, out at);
+				if (to == null)
+					return;
+				float over = m_Time - at;
+				Enter(to, over);
+				from = 0f;
 				if (!Fire(m_Current, 0f, over, true))
 					return;
 				m_Fresh = false;
 			}
+		}
+
+		bool Holds(EngineHost.AnimTransition tr)
+		{
+			object v;
+			if (!m_Params.TryGetValue(tr.Parameter, out v))
+				v = tr.Value is bool ? (object)false : (object)0;
+			return Equals(v, tr.Value);
+		}
+
+		/// <summary>The state the current one leaves for now that its time went from from to m_Time, and
+		/// the time it left at: a transition whose exit time was passed and whose parameter holds, else its
+		/// next state once it has run its length; null if it stays.</summary>
+		State Exit(float from, out float at)
+		{
+			foreach (EngineHost.AnimTransition tr in m_Current.transitions)
+			{
+				at = tr.ExitTime * m_Current.length;
+				if (tr.ExitTime >= 0f && from < at && at <= m_Time && Holds(tr))
+					return Resolve(tr.Target);
+			}
+			at = m_Current.length;
+			if (m_Current.loop || m_Current.next == null || at <= 0f || m_Time < at)
+				return null;
+			return Resolve(m_Current.next);
 		}
 
 		/// <summary>Sends the state's events whose time lies in (from, to] ([from, to] for a state just

@@ -152,10 +152,11 @@ namespace UnityEngine
 				return this;
 			}
 
-			/// <summary>Adds a transition: go to target as soon as the bool or int parameter equals value.</summary>
-			public AnimState When(string parameter, object value, string target)
+			/// <summary>Adds a transition: go to target as soon as the bool or int parameter equals value or, with
+			/// an exit time (normalized, as Unity's), only if it does when the state's time passes that point.</summary>
+			public AnimState When(string parameter, object value, string target, float exitTime = -1f)
 			{
-				Transitions.Add(new AnimTransition { Parameter = parameter, Value = value, Target = target });
+				Transitions.Add(new AnimTransition { Parameter = parameter, Value = value, Target = target, ExitTime = exitTime });
 				return this;
 			}
 		}
@@ -179,6 +180,7 @@ namespace UnityEngine
 			public string Parameter;
 			public object Value;
 			public string Target;
+			public float ExitTime;
 		}
 	}
 }
