@@ -1,7 +1,8 @@
 // The input script, one command a line: `press KEY`, `release KEY`, `tap KEY` (pressed for one frame, then
 // released for one), `wait N` (frames of 1/60 s), `screen` (prints what a player sees), `quit`; `plug NAME`
-// and `unplug NAME` attach and detach a pad (a device; NAME is one word), whose controls are keys named
-// NAME.CONTROL (InControl's InputControlType names, e.g. pad1.DPadDown). KEY is a Unity KeyCode name.
+// and `unplug NAME` attach and detach a pad (a device; NAME is one word; plugged back, it is the same device),
+// whose controls are keys named NAME.CONTROL (InControl's InputControlType names, e.g. pad1.DPadDown). KEY is a
+// Unity KeyCode name.
 // The mouse: `point TARGET` moves the pointer onto a UI object, `click TARGET` clicks it (TARGET: the object's
 // path, or the text it shows); `type TEXT` writes TEXT into the input field that has the focus (`type` alone
 // empties it). `sleep SECONDS` lets real time pass with no frame run (for what runs on threads of its own, such as
@@ -17,6 +18,8 @@ namespace Solvenex.Host
 {
 	public static class Script
 	{
+		static readonly Dictionary<string, InputDevice> Pads = new Dictionary<string, InputDevice>();
+
 		/// <summary>Runs one line; false once the program is to end (`quit`, or the game quit).</summary>
 		public static bool Run(string line, TextWriter output)
 		{
@@ -58,7 +61,7 @@ namespace Solvenex.Host
 					output.Write(Screenshot.Take());
 					break;
 				case "plug":
-					InputManager.AttachDevice(new InputDevice(Word(argument, line)));
+					InputManager.AttachDevice(Plugged(Word(argument, line)));
 					PadNames();
 					break;
 				case "unplug":
@@ -116,6 +119,19 @@ namespace Solvenex.Host
 					return device;
 			}
 			throw new FormatException("no pad plugged in as " + name);
+		}
+
+		/// <summary>The pad of that name: the one plugged in under it before, as a pad's slot gives it back,
+		/// else a new one.</summary>
+		static InputDevice Plugged(string name)
+		{
+			InputDevice pad;
+			if (!Pads.TryGetValue(name, out pad))
+			{
+				pad = new InputDevice(name);
+				Pads[name] = pad;
+			}
+			return pad;
 		}
 
 		/// <summary>Unity's joystick names follow the attached pads.</summary>

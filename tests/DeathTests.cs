@@ -185,6 +185,16 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void APadPluggedBackMovesItsHeroAgain()
+        {
+            ToCoopStartStage();
+            Hero pad = GameSystem.heros[1];
+            float x = pad.transform.position.x;
+            Player.Play("unplug " + Pad + "\nwait 2\nplug " + Pad + "\nwait 2\npress " + Pad + ".DPadRight\nwait 20\nrelease " + Pad + ".DPadRight\n");
+            Assert.True(pad.transform.position.x > x + 0.5f);
+        }
+
+        [Fact]
         public void TheScreenEdgeReddensOnlyWhileTheHeroIsBelowHalfItsHp()
         {
             ToStartStage();
