@@ -2,7 +2,7 @@
 // built here for LoadData's UI_Root), or first plays "firstDeathAnim" after a record's first death. The talent
 // screen shows the four trees of RecordMgrPrefab: slots 0-5 are the first tree's cells, 6-17 the second's,
 // 18-26 the third's, 27-30 the fourth's (GeniusUI moves between them in these blocks), and 31 is the sacrifice
-// that ends the turn.
+// that ends the turn. Its camera is a plain MainCamera: nothing follows a hero here (a dead one is still kept).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,7 +23,7 @@ namespace Solvenex.Host
 
 		static void Create()
 		{
-			LoadDataScene.GameCamera();
+			MainMenuScene.MainCamera();
 			GameObject firstDeath = new GameObject("firstDeathAnim");
 			firstDeath.AddComponent<FirstDeathAnimCtrl>();
 			Build.Text(Build.Child(firstDeath.transform, "scene", 0f, 0f, false).transform, "text", "You died. The demon smiles: your soul is his now.");
