@@ -2,8 +2,9 @@
 // (texts at the same height share a line; an opaque full-screen background hides what was drawn before it),
 // "> " before the selected entry's text (yellow text, or an entry with its highlight mark shown), "(grey)" after a
 // greyed text, [x] or [ ] for a toggle, [TEXT] for an input field, a hero's bag ring as "bag" and its items'
-// pictures, [picture xN] for a treasure or gem of the status screen (a fully faded text is not seen); then a line
-// per hero, per monster, per elf beside its hero and per item on the ground.
+// pictures, [picture xN] for a treasure or gem of the status screen (a fully faded text is not seen); then the
+// stage, the legacy network test tools' info, a line per gate, per hero, per monster, per elf beside its hero and
+// per item on the ground.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -52,6 +53,11 @@ namespace Solvenex.Host
 			GameObject stage = GameObject.Find("stage");
 			if (stage != null && stage.GetComponent<GameStage>() != null && stage.GetComponent<GameStage>().stage_name != null)
 				sb.Append("stage ").Append(stage.GetComponent<GameStage>().stage_name[GameSettingMgr.singleton.language]).Append('\n');
+			// the legacy network's test tools: the info their inspector shows
+			foreach (TestNetServer server in Object.FindObjectsOfType<TestNetServer>())
+				sb.Append("server ").Append(server.serverInfo).Append('\n');
+			foreach (TestNetClient client in Object.FindObjectsOfType<TestNetClient>())
+				sb.Append("client ").Append(client.clientInfo).Append('\n');
 			foreach (Gate gate in Object.FindObjectsOfType<Gate>())
 				sb.Append(string.Format(CultureInfo.InvariantCulture, "gate {0} at ({1:0.0}, {2:0.0})\n", gate.isOpen ? "open" : gate.gateType.ToString().ToLower(), gate.transform.position.x, gate.transform.position.y));
 			foreach (Hero hero in Object.FindObjectsOfType<Hero>())
