@@ -5,7 +5,8 @@ using UnityEngine.Networking;
 namespace Solvenex
 {
     /// <summary>
-    /// Chases the nearest hero using only the base movement and attack.
+    /// Chases the nearest hero along the grid path MyAStarPathFind finds around the marked colliders,
+    /// found again each second.
     /// </summary>
     public class AI_FindPath : MonsterAI
     {
@@ -33,6 +34,7 @@ namespace Solvenex
         protected override void move()
         {
             base.move();
+            beginFindPath(1f);
         }
 
         protected override void attack()

@@ -148,6 +148,22 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void AChargingBoarIsStoppedByTheRoomsWall()
+        {
+            // it charges at the hero (at 0) from the left and runs on past it, toward the room's right wall (x 8)
+            InStartStage((BeastPrefabs.ZombieBoar, -5f, 0f));
+            Monster boar = Find("zombie_boar");
+            float farthest = float.MinValue;
+            for (int i = 0; i < 900; i++)
+            {
+                Player.Play("wait 1");
+                farthest = Math.Max(farthest, boar.transform.position.x);
+            }
+            Assert.True(farthest > 6f, "it runs up to the wall: " + farthest);
+            Assert.True(farthest < 8f, "the wall stops it: " + farthest);
+        }
+
+        [Fact]
         public void ASlainBatFallsBeforeItLiesDeadAndDropsItsSoul()
         {
             InStartStage((BeastPrefabs.Bat, 2f, 0f));

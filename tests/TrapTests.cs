@@ -8,8 +8,8 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// Traps, hazards and transformations (issue 21), played as a player would: a trap's strike, a barrel set
-    /// off, and a hero turned into a dog and back.
+    /// Traps, hazards and transformations (issues 21 and 27), played as a player would: a trap's strike and its
+    /// burn, a barrel set off, a hero turned into a dog and back, and a monster into a frog and back.
     /// </summary>
     public class TrapTests
     {
@@ -31,6 +31,20 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void ATrapsHitGivesTheHeroWhoWalksIntoItItsDebuff()
+        {
+            GameObject trap = StartWithTrap(Traps.Fire, 1.5f);
+            // a burning hit, as a creature's code gives its own hit box one (AI_Dragon)
+            trap.transform.Find("noumenon/damageObject").GetComponent<DamageInfo>().debuff_obj = Debuff.DebuffInfo.getBurnedInstance(2);
+            int hp = LocalHero.propertiesInspector.CurrentHp;
+            string screen = Screen("press RightArrow\nwait 32\nrelease RightArrow\n");
+            for (int i = 0; i < 30 && !screen.Contains(", burned"); i++)
+                screen = Screen("wait 5\n");
+            Assert.Contains(", burned", screen);
+            Assert.True(LocalHero.propertiesInspector.CurrentHp < hp);
+        }
+
+        [Fact]
         public void AHitPowderBarrelBlowsUpAndHurtsTheHeroBesideIt()
         {
             GameObject barrel = StartWithTrap(Traps.PowderBarrel, 0.5f);
@@ -40,14 +54,30 @@ namespace Solvenex.Tests
             Assert.True(LocalHero.propertiesInspector.CurrentHp < hp);
         }
 
-        [Fact]
-        public void TheDogHotkeyTurnsTheHeroIntoADogUntilItsTimeIsUp()
+        /// <summary>A played record into the start stage (with the part given, if any) with the developers' hotkeys
+        /// on (TEST_SCENE), then the keys given; the test goes on with the tools on.</summary>
+        static void WithHotkeys(Action<GameStage> part, string keys, Action test)
         {
             Environment.SetEnvironmentVariable("TEST_SCENE", "level_1_stage_UP_Right");
             try
             {
                 StartAtMenu(Played(0));
-                Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro + "tap P\nwait 30\n");
+                if (part != null)
+                    StageContents.Add(StartStage, part);
+                Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro + keys);
+                test();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TEST_SCENE", null);
+            }
+        }
+
+        [Fact]
+        public void TheDogHotkeyTurnsTheHeroIntoADogUntilItsTimeIsUp()
+        {
+            WithHotkeys(null, "tap P\nwait 30\n", () =>
+            {
                 CharacterAnimal dog = UnityEngine.Object.FindObjectsOfType<CharacterAnimal>().Single();
                 Assert.Equal(PlayerType.CharaDog, dog.playerType);
                 float x = LocalHero.transform.position.x;
@@ -61,11 +91,24 @@ namespace Solvenex.Tests
                 Assert.True(LocalHero.transform.Find("noumenon/body").GetComponent<SpriteRenderer>().enabled);
                 Player.Play(Attack + "wait 5\n");
                 Assert.Contains(", attacking", Screen(""));
-            }
-            finally
+            });
+        }
+
+        [Fact]
+        public void TheFrogHotkeyTurnsAMonsterIntoAFrogThatTurnsBackWhenItsTimeIsUp()
+        {
+            WithHotkeys(stage => MonsterKinds.Spawn(stage, MonsterPrefabs.GuardPath, 3f, 0f), "tap U\nwait 30\n", () =>
             {
-                Environment.SetEnvironmentVariable("TEST_SCENE", null);
-            }
+                MonsterAI guard = GameObject.Find("castle_guard").GetComponent<MonsterAI>();
+                Assert.Single(UnityEngine.Object.FindObjectsOfType<MonsterAnimal>());
+                Assert.False(guard.enabled);
+
+                // 6 s give or take a fifth, then its die clip gives the monster back
+                Player.Play("wait 480\n");
+                Assert.Empty(UnityEngine.Object.FindObjectsOfType<MonsterAnimal>());
+                Assert.True(guard.enabled);
+                Assert.True(guard.transform.Find("noumenon/body").GetComponent<SpriteRenderer>().enabled);
+            });
         }
     }
 }

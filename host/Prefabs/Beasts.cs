@@ -2,12 +2,13 @@
 // - wolf: comes at the hero most level with it and lunges; werewolf: strikes, dashes from a run, and bites
 //   (skill), healing itself on a bite that lands;
 // - zombie_boar: charges from afar (its run hurts) and gores; ostricock: circles the hero and pecks three times;
-// - rollingmon: rolls (its run hurts) or hops at the hero, and gets up again (born);
+// - rollingmon: rolls (its run hurts) or hops at the hero, and gets up again (born); a wall turns its roll
+//   (CollideWithWallDetector on its shadow, as the giant_digge_mon's);
 // - missle_tortoise: shoots burning bullets (Anim_FireBullet) and hides in its shell (unactivated, run) when
 //   low, taking a fifth of the damage;
 // - bat: hangs (unactivated) until a hero comes near, swoops, and falls when slain (bat_die);
 // - worm: digs about throwing up small stones, and bursts out of the ground at the hero (attack1);
-// - dragon: bites, and breathes fire that burns (attack1 with a Burned debuff);
+// - dragon: bites, and breathes fire that burns (attack1 with a Burned debuff, its hit box 7 long);
 // - giant_digge_mon (GiantDiggeMonAnim, GiantDiggeMon_HideSelf): scratches, rolls at the hero, digs under and
 //   tackles it from below; a level 2 room holds it.
 using UnityEngine;
@@ -43,7 +44,9 @@ namespace Solvenex.Host
 			Controller("Bat", Hit("attack0", 1f, 0.35f, 0.85f), S("unactivated", 1f, true), S("born", 0.6f),
 				S("beKnockedDown", 0.6f, true).When("IsDead", 1, "idle"));
 			Controller("Worm", S("attack0", 1f), Hit("attack1", 1f, 0.2f, 0.8f), S("born", 0.6f));
-			Controller("Dragon", Hit("attack0", 0.8f, 0.3f, 0.5f), Hit("attack1", 1.2f, 0.3f, 1f));
+			// the bite reaches 2, the fire breath (attack1, which it uses up to 7 away and 0.4 off in depth) 7, and wide:
+			// each clip gives the hit box its size
+			Controller("Dragon", Reach("attack0", 0.8f, 0.3f, 0.5f, new Vector2(2f, 0.4f)), Reach("attack1", 1.2f, 0.3f, 1f, new Vector2(7f, 1f)));
 			EngineHost.RegisterAnimatorStates("GiantDigge",
 				S("idle", 1f, true), S("move", 0.8f, true), S("discover", 0.4f), S("die", 1f, true),
 				S("beAttacked", 0.3f), Hit("scratch", 0.8f, 0.3f, 0.5f), S("changeAction", 0.5f, false, "rolling"),
@@ -54,7 +57,7 @@ namespace Solvenex.Host
 			EngineHost.RegisterPrefab(Werewolf, () => Kind<AI_Werewolf>("werewolf", "Werewolf", new Vector2(0.6f, 1.3f), 120, 12, 3, 130, 160, 2));
 			EngineHost.RegisterPrefab(ZombieBoar, () => Kind<AI_ZombieBoar>("zombie_boar", "ZombieBoar", new Vector2(1f, 0.8f), 80, 10, 2, 120, 180));
 			EngineHost.RegisterPrefab(Ostricock, () => Kind<AI_Ostricock>("ostricock", "Ostricock", new Vector2(0.6f, 1.1f), 50, 6, 1, 160, 130));
-			EngineHost.RegisterPrefab(Rollingmon, () => Kind<AI_Rollingmon>("rollingmon", "Rollingmon", new Vector2(0.6f, 0.6f), 45, 8, 2, 100, 100));
+			EngineHost.RegisterPrefab(Rollingmon, () => WallBouncing(Kind<AI_Rollingmon>("rollingmon", "Rollingmon", new Vector2(0.6f, 0.6f), 45, 8, 2, 100, 100)));
 			EngineHost.RegisterPrefab(Tortoise, () =>
 			{
 				GameObject go = Kind<AI_MissleTortoise>("missle_tortoise", "MissleTortoise", new Vector2(0.9f, 0.6f), 70, 8, 4, 80, 500);
@@ -70,7 +73,12 @@ namespace Solvenex.Host
 				worm.hide_sign = Build.Child(go.transform, "hide_sign").transform;
 				return go;
 			});
-			EngineHost.RegisterPrefab(Dragon, () => Kind<AI_Dragon>("dragon", "Dragon", new Vector2(1.2f, 1.2f), 150, 12, 4, 110, 200, 3));
+			EngineHost.RegisterPrefab(Dragon, () =>
+			{
+				GameObject go = Kind<AI_Dragon>("dragon", "Dragon", DragonBody, 150, 12, 4, 110, 200, 3);
+				go.GetComponent<MonsterData>().Attack_Data.Find(a => a.action == "attack1").damage_width = 0.6f;
+				return go;
+			});
 			EngineHost.RegisterPrefab(Digge, DiggeKind);
 
 			Place("level_2_stage_LEFT_Right", Wolf, 3f, 0f);
@@ -86,9 +94,25 @@ namespace Solvenex.Host
 			Place("level_2_room_UP", Digge, 4f, 0f);
 		}
 
+		static readonly Vector2 DragonBody = new Vector2(1.2f, 1.2f);
+
+		/// <summary>A dragon's blow: its clip gives the hit box that size, reaching as far as Kind lays a kind's of that
+		/// reach.</summary>
+		static EngineHost.AnimState Reach(string name, float length, float from, float to, Vector2 size)
+		{
+			return S(name, length).Enable("noumenon/damageObject", from, to, size, new Vector2((size.x - DragonBody.x) / 2f, 0f));
+		}
+
+		/// <summary>A kind that turns when it rolls into a wall: its shadow tells it which side it met ("collideWall").</summary>
+		static GameObject WallBouncing(GameObject go)
+		{
+			go.transform.Find("shadow").gameObject.AddComponent<CollideWithWallDetector>();
+			return go;
+		}
+
 		static GameObject DiggeKind()
 		{
-			GameObject go = Kind<GiantDiggeMonAI>("giant_digge_mon", "GiantDigge", new Vector2(1.4f, 1.4f), 300, 14, 5, 90, 180, 4);
+			GameObject go = WallBouncing(Kind<GiantDiggeMonAI>("giant_digge_mon", "GiantDigge", new Vector2(1.4f, 1.4f), 300, 14, 5, 90, 180, 4));
 			Anim<GiantDiggeMonAnim>(go);
 			go.GetComponent<Monster>().m_isCanKonckBack = false;
 			go.AddComponent<GiantDiggeMon_HideSelf>().hide_sign = Build.Child(go.transform, "hide_sign").transform;

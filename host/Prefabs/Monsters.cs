@@ -100,6 +100,8 @@ namespace Solvenex.Host
 			feet.isTrigger = true;
 			// its depth: a hit box reaches it 0.2 above or below its feet
 			feet.size = new Vector2(body.x, 0.4f);
+			// the walls and closed gates it meets stop its moves
+			feet.gameObject.AddComponent<MoveCollideDetector>();
 
 			MonsterData data = go.AddComponent<MonsterData>();
 			data.Name = name;

@@ -6,8 +6,10 @@
 //   stage (EvtAttackSting, the "bramble_sting" effect, which hurts);
 // - giant: slow, walks up and clubs; granite_giant: a boulder (unactivated) until a hero comes near, then rises
 //   (born), strikes, and throws rocks at a far hero (Anim_RockThrowing) that shake whom they land by;
-// - path_finder (AI_FindPath): stands by a rock that MyAStarAddCollider marks on the path grid;
-// - the dog and the frog (MonsterAnimal, BecomeAnimalCtrl) that PrefabsInNetwork hands MonsterAI.becomeAnimals.
+// - path_finder (AI_FindPath): stands by a rock that MyAStarAddCollider marks on the path grid, and walks the path
+//   around it to a hero;
+// - the dog and the frog (MonsterAnimal, BecomeAnimalCtrl) that PrefabsInNetwork hands MonsterAI.becomeAnimals: at
+//   the end of their time they die back into the monster and are gone.
 using UnityEngine;
 using UnityEngine.Networking;
 using static Solvenex.Host.MonsterKinds;
@@ -33,7 +35,10 @@ namespace Solvenex.Host
 			Controller("GraniteGiant", Hit("attack0", 1f, 0.4f, 0.6f), Hit("attack1", 1f, 0.5f, 0.7f), Cast("skill", 1.2f, 0.6f),
 				S("unactivated", 1f, true), S("born", 1f));
 			Controller("PathFinder", Hit("attack0", 0.8f, 0.3f, 0.5f));
-			EngineHost.RegisterAnimatorStates("Animal", new EngineHost.AnimState("idle", 1f, true), new EngineHost.AnimState("move", 0.6f, true));
+			EngineHost.AnimState[] animal = Transformations.AnimalStates();
+			// the monster back, its animal goes
+			animal[animal.Length - 1].Event(0.8f, "DestorySelf");
+			EngineHost.RegisterAnimatorStates("Animal", animal);
 
 			EngineHost.RegisterPrefab(Shooter, () => Rooted<AI_PlantShooter>("plant_shooter", Flying.FruitBomb));
 			EngineHost.RegisterPrefab(Spitter, () => Rooted<AI_PlantShooter>("plant_spitter", Flying.ThrowingBullet));

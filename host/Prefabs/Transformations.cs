@@ -20,14 +20,7 @@ namespace Solvenex.Host
 
 		public static void Register()
 		{
-			EngineHost.RegisterAnimatorStates("CharaAnimal",
-				new EngineHost.AnimState("idle", 1f, true),
-				new EngineHost.AnimState("move", 0.6f, true),
-				new EngineHost.AnimState("shout", 0.6f, false, "idle"),
-				new EngineHost.AnimState("beAttacked", 0.3f, false, "idle"),
-				new EngineHost.AnimState("beKnockedDown", 0.8f, true),
-				// back into the hero at the end of its fall
-				new EngineHost.AnimState("die", 0.8f).Event(0.8f, "recoverCreature"));
+			EngineHost.RegisterAnimatorStates("CharaAnimal", AnimalStates());
 			EngineHost.RegisterAnimatorStates("CharaCocoon",
 				new EngineHost.AnimState("idle", 1f, true),
 				new EngineHost.AnimState("turn_left", 0.4f, false, "idle").When("to_right", true, "turn_right"),
@@ -63,6 +56,21 @@ namespace Solvenex.Host
 				tips.AddComponent<SpriteRenderer>().sprite = Build.Sprite("cocoon_tips");
 				return tips;
 			});
+		}
+
+		/// <summary>The states BecomeAnimalCtrl plays on an animal, a hero's or a monster's; the last, die, turns it back
+		/// into the creature at its end (recoverCreature).</summary>
+		internal static EngineHost.AnimState[] AnimalStates()
+		{
+			return new[]
+			{
+				new EngineHost.AnimState("idle", 1f, true),
+				new EngineHost.AnimState("move", 0.6f, true),
+				new EngineHost.AnimState("shout", 0.6f, false, "idle"),
+				new EngineHost.AnimState("beAttacked", 0.3f, false, "idle"),
+				new EngineHost.AnimState("beKnockedDown", 0.8f, true),
+				new EngineHost.AnimState("die", 0.8f).Event(0.8f, "recoverCreature")
+			};
 		}
 
 		/// <summary>A combo bite with its hit window, the next bite while its flag is set, or the howl.</summary>
@@ -107,6 +115,8 @@ namespace Solvenex.Host
 		static GameObject Werewolf()
 		{
 			GameObject go = Character("chara_werewolf", "CharaWerewolf", new Vector2(0.6f, 1f));
+			// the body its bites are looked up by (a bite's effect shows by it)
+			go.AddComponent<Rigidbody2D>();
 			GameObject damage = Build.Child(go.transform.Find("noumenon"), "damageObject", 0.3f, 0.5f);
 			BoxCollider2D hit = damage.AddComponent<BoxCollider2D>();
 			hit.isTrigger = true;

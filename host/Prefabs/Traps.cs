@@ -1,5 +1,5 @@
-// The traps and hazards of the stages. Each is a trap of the plain layout the code looks up (the body,
-// noumenon/damageObject whose clip's window hurts what stands in it, and a shadow), with its animator table:
+// The traps and hazards of the stages. Each is a trap of the plain layout the code looks up (a kinematic body on
+// its root, noumenon/damageObject whose clip's window hurts what stands in it, and a shadow), with its animator table:
 // - the spear trap strikes every few seconds; the sting trap strikes when a hero steps on it, or on its
 //   TrapTrigger plate; the fire trap burns on its cycle, after its start delay;
 // - the huge axe and the pendant fall on the first hero under them, shake the camera as they land
@@ -58,12 +58,14 @@ namespace Solvenex.Host
 			EngineHost.RegisterPrefab(Spear, () =>
 			{
 				GameObject go = Trap("spear_trap", "StrikeTrap", 25, "eDamage_collider");
+				go.AddComponent<Entity>();
 				go.AddComponent<SpearTrap>().m_interval_time = 3f;
 				return go;
 			});
 			EngineHost.RegisterPrefab(Sting, () =>
 			{
 				GameObject go = Trap("sting_trap", "StrikeTrap", 15, "eDamage_collider");
+				go.AddComponent<Entity>();
 				Reach(go.transform, 0.6f);
 				go.AddComponent<StingTrap>().damage = 15;
 				// the plate in front of it sets it off too
@@ -74,6 +76,7 @@ namespace Solvenex.Host
 			EngineHost.RegisterPrefab(Fire, () =>
 			{
 				GameObject go = Trap("fire_trap", "FireTrap", 20, "eDamage_collider");
+				go.AddComponent<Entity>();
 				FireTrap fire = go.AddComponent<FireTrap>();
 				fire.damage = 20;
 				fire.start_delay = 0.5f;
@@ -135,7 +138,8 @@ namespace Solvenex.Host
 			{
 				Place(stage, HugeAxe, -3f, 0f);
 				Place(stage, Pendant, 0f, 0f);
-				Place(stage, PowderBarrel, 3f, 0f);
+				// off the goblins' spots, where their first blows would set it off
+				Place(stage, PowderBarrel, -5f, 2f);
 				Place(stage, LitBarrel, 5f, -1f);
 			});
 			StageContents.Add(GroundStage, stage =>
@@ -158,11 +162,13 @@ namespace Solvenex.Host
 			return go;
 		}
 
-		/// <summary>A trap on the controller of that name whose hit box, tagged as given, deals damage.</summary>
+		/// <summary>A trap on the controller of that name whose hit box, tagged as given, deals damage; a body (the
+		/// hit's effect looks the trap up through it).</summary>
 		static GameObject Trap(string name, string controller, int damage, string tag)
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<NetworkIdentity>();
+			go.AddComponent<Rigidbody2D>().isKinematic = true;
 			Build.Animator(go, controller);
 			GameObject noumenon = Build.Child(go.transform, "noumenon");
 			noumenon.AddComponent<SpriteRenderer>().sprite = Build.Sprite(name);

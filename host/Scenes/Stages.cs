@@ -169,15 +169,17 @@ namespace Solvenex.Host
 			return stage;
 		}
 
-		/// <summary>The blank parallax layers, the nearby one with the walls at the stage's ends; under the sky
-		/// (the courtyard) also the sky and the view outside.</summary>
+		/// <summary>The blank parallax layers and the stage's bounds: its walls, 1.9 beyond its ways left and right and
+		/// 0.8 beyond them up and down (the ways' triggers within reach); the nearby layer's own walls, 1 thick, stand
+		/// inside the bounds' sides, out of reach. Under the sky (the courtyard) also the sky and the view outside.</summary>
 		static void Views(Transform stage, StageLevel level)
 		{
 			Transform views = Build.Child(stage, "views").transform;
 			View<DistantView>(views, "distant_view").width = 4f * HalfWidth;
 			View<MiddleView>(views, "middle_view").width = 3f * HalfWidth;
+			Bounds(views, -HalfWidth - 1.9f, HalfWidth + 1.9f, -HalfHeight - 0.8f, HalfHeight + 0.8f);
 			NearbyView nearby = View<NearbyView>(views, "nearby_view");
-			nearby.width = 2f * HalfWidth + 4f;
+			nearby.width = 2f * (HalfWidth + 1.9f + WallThickness / 2f) - 0.8f;
 			nearby.height = 2f * HalfHeight;
 			if (level != StageLevel.level_2)
 				return;
@@ -187,6 +189,32 @@ namespace Solvenex.Host
 			outside.outside_tree = View<Transform>(outside.transform, "outside_tree").gameObject;
 			outside.sky_move_speed_factor = 0.9f;
 			outside.tree_move_speed_factor = 0.5f;
+		}
+
+		/// <summary>How thick the bounds' walls are: a body flung into one is stopped (MoveCollideDetector) before it is
+		/// past the wall's middle, where it would count as on the far side.</summary>
+		const float WallThickness = 4f;
+
+		/// <summary>Walls (tag "wall", on a kinematic body as NearbyView's) around the box from (minX, minY) to (maxX,
+		/// maxY) in the parent's space, the sides long enough to close the corners.</summary>
+		internal static void Bounds(Transform parent, float minX, float maxX, float minY, float maxY)
+		{
+			GameObject bounds = Build.Child(parent, "bounds");
+			bounds.tag = "wall";
+			bounds.AddComponent<Rigidbody2D>().isKinematic = true;
+			float t = WallThickness, midX = (minX + maxX) / 2f, midY = (minY + maxY) / 2f;
+			Vector2 across = new Vector2(maxX - minX + 2f * t, t), along = new Vector2(t, maxY - minY + 2f * t);
+			Wall(bounds, new Vector2(midX, maxY + t / 2f), across);
+			Wall(bounds, new Vector2(midX, minY - t / 2f), across);
+			Wall(bounds, new Vector2(minX - t / 2f, midY), along);
+			Wall(bounds, new Vector2(maxX + t / 2f, midY), along);
+		}
+
+		static void Wall(GameObject bounds, Vector2 center, Vector2 size)
+		{
+			BoxCollider2D wall = bounds.AddComponent<BoxCollider2D>();
+			wall.offset = center;
+			wall.size = size;
 		}
 
 		static T View<T>(Transform parent, string name) where T : Component

@@ -3,8 +3,8 @@
 // opens the room's gate and its twin in the hall (their "open" clips), then enables the gate's way out
 // (StartStageGateCollide), which takes everyone up to the hall once all heroes stand in it. The hall's exit to
 // the right leads to a stage that GameStageCtrl picks from Stages_List; the entry, on the room's left, has no
-// way back. "stage" carries GameStartStage, which
-// places the heroes; GameSceneChange moves them into the stage.
+// way back; the room and the hall each have their walls (StagesScene.Bounds). "stage" carries GameStartStage,
+// which places the heroes; GameSceneChange moves them into the stage.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,6 +18,9 @@ namespace Solvenex.Host
 		/// <summary>Where the room's way out and the hall's gate stand.</summary>
 		public static readonly Vector3 GatePosition = new Vector3(3f, 0f, 0f);
 		public static readonly Vector3 HallGatePosition = new Vector3(0f, 12f, 0f);
+
+		/// <summary>The hall's back wall, where its keepers stand: the stage's upper ground.</summary>
+		public const float HallBackY = 14.5f;
 
 		public static void Register()
 		{
@@ -33,6 +36,10 @@ namespace Solvenex.Host
 			LoadDataScene.GameCamera();
 
 			GameStage stage = LoadDataScene.Stage("stage", Build.Lang("The castle hall", "城堡大厅"));
+			stage.up_ground_y = HallBackY;
+			// the room's walls, with room to spare around its way in (left) and its gate (right), and the hall's, up to its back
+			StagesScene.Bounds(stage.transform, -8f, 8f, -3f, 3f);
+			StagesScene.Bounds(stage.transform, -10f, 8.5f, HallGatePosition.y - 1f, HallBackY + 0.5f);
 			GameStartStage start = stage.gameObject.AddComponent<GameStartStage>();
 			start.player_pos_list = new List<GameObject>
 			{

@@ -9,7 +9,8 @@
 // past 1 once a state has run its length; a state that ends goes to its next state if it has one; events
 // fire by SendMessage on the animator's object when the state's time passes them; a state's windows (a
 // clip's curve on a collider's enabled flag, such as a hit window) enable a collider below the animator's
-// object while its time is inside them, and every other state of the controller disables it; the animator
+// object while its time is inside them, and every other state of the controller disables it (a window may also
+// give a box collider its size and offset, as a clip's curves on them do); the animator
 // starts over (default state, parameters cleared) when it is re-enabled or its controller changes.
 using System;
 using System.Collections.Generic;
@@ -418,23 +419,32 @@ namespace UnityEngine
 				{
 					Transform t = transform.Find(w.Path);
 					Collider2D c = (object)t == null ? null : t.GetComponent<Collider2D>();
-					if ((object)c != null)
-						c.enabled = Inside(w.Path);
+					if ((object)c == null)
+						continue;
+					EngineHost.AnimWindow open = Open(w.Path);
+					c.enabled = open != null;
+					BoxCollider2D box = c as BoxCollider2D;
+					if (open != null && open.Size.HasValue && (object)box != null)
+					{
+						box.size = open.Size.Value;
+						box.offset = open.Offset;
+					}
 				}
 			}
 		}
 
-		bool Inside(string path)
+		/// <summary>The current state's window for the collider at path that its time is inside, if any.</summary>
+		EngineHost.AnimWindow Open(string path)
 		{
 			if (m_Current == null)
-				return false;
+				return null;
 			float t = m_Current.loop && m_Current.length > 0f ? m_Time % m_Current.length : m_Time;
 			foreach (EngineHost.AnimWindow w in m_Current.windows)
 			{
 				if (w.Path == path && t >= w.From && t < w.To)
-					return true;
+					return w;
 			}
-			return false;
+			return null;
 		}
 
 		void Step(float deltaTime)

@@ -152,6 +152,14 @@ namespace UnityEngine
 				return this;
 			}
 
+			/// <summary>Adds a window as Enable does, whose clip also curves the BoxCollider2D's size and offset: the
+			/// box takes them while the window is open and keeps them until another window gives it others.</summary>
+			public AnimState Enable(string path, float from, float to, Vector2 size, Vector2 offset)
+			{
+				Windows.Add(new AnimWindow { Path = path, From = from, To = to, Size = size, Offset = offset });
+				return this;
+			}
+
 			/// <summary>Adds a transition: go to target as soon as the bool or int parameter equals value.</summary>
 			public AnimState When(string parameter, object value, string target)
 			{
@@ -172,6 +180,8 @@ namespace UnityEngine
 			public string Path;
 			public float From;
 			public float To;
+			public Vector2? Size;
+			public Vector2 Offset;
 		}
 
 		internal sealed class AnimTransition
