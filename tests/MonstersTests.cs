@@ -110,7 +110,9 @@ namespace Solvenex.Tests
             InStartStage(GoblinPrefabs.BomberCorner);
             Monster bomber = Find("goblin_bomber");
             Anim_Goblin_Bomber anim = bomber.GetComponent<Anim_Goblin_Bomber>();
-            Until(() => anim.isHoldBomb() && GameObject.Find("bomb") == null, 600, "the bomber carries a bomb");
+            // carried (idle_sp, move_sp): at the mortar a hit no longer sets it off
+            Until(() => anim.isHoldBomb() && anim.cur_stateInfo.fullPathHash != Animator.StringToHash("Base Layer.mortar")
+                && GameObject.Find("bomb") == null, 600, "the bomber carries a bomb");
             // a blow hard enough to stagger it, as BodyCollideDetector hands it on
             bomber.HardValueHandle(3, 0.2f, new Vector3(-1f, 0f, 0f), 0.8f);
             GameObject bomb = GameObject.Find("bomb(Clone)");

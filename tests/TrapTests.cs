@@ -33,9 +33,7 @@ namespace Solvenex.Tests
         [Fact]
         public void ATrapsHitGivesTheHeroWhoWalksIntoItItsDebuff()
         {
-            GameObject trap = StartWithTrap(Traps.Fire, 1.5f);
-            // a burning hit, as a creature's code gives its own hit box one (AI_Dragon)
-            trap.transform.Find("noumenon/damageObject").GetComponent<DamageInfo>().debuff_obj = Debuff.DebuffInfo.getBurnedInstance(2);
+            StartWithTrap(Traps.Fire, 1.5f);
             int hp = LocalHero.propertiesInspector.CurrentHp;
             string screen = Screen("press RightArrow\nwait 32\nrelease RightArrow\n");
             for (int i = 0; i < 30 && !screen.Contains(", burned"); i++)

@@ -73,8 +73,8 @@ namespace Solvenex.Host
 				Anim_Throwing_Bullet spit = go.GetComponent<Anim_Throwing_Bullet>();
 				spit.speed = 3f;
 				spit.fallDown_height = 0.1f;
-				// a poisonous spit
-				go.transform.Find(Damage).GetComponent<DamageInfo>().debuff_obj = Solvenex.Debuff.DebuffInfo.getPoisonedInstance(2);
+				// a poisonous spit (a debuff set on the prefab is not copied with it: SetDebuff makes it on the copy)
+				go.AddComponent<SetDebuff>().debuffType = Solvenex.Debuff.DebuffType.Poisoned;
 			});
 			Register<Anim_fruitBomb>(FruitBomb, "FlyingBomb", null);
 			Register<Anim_Boomerang>(Boomerang, "FlyingBoomerang", null);

@@ -55,7 +55,7 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>Registers a monster controller: the common states (MonsterPrefabs.States) with the first
-		/// given, and the others, each of which replaces a common state of its name.</summary>
+		/// given, and the others, each of which replaces a common state of its name; it starts idle.</summary>
 		public static void Controller(string controller, params EngineHost.AnimState[] states)
 		{
 			HashSet<string> own = new HashSet<string>();
@@ -68,6 +68,10 @@ namespace Solvenex.Host
 				if (common[i] != states[0] && !own.Contains(CommonNames[i]))
 					all.Add(common[i]);
 			}
+			// it starts idle, not in its attack
+			EngineHost.AnimState start = own.Contains("idle") ? System.Array.Find(states, s => Names[s] == "idle") : common[0];
+			all.Remove(start);
+			all.Insert(0, start);
 			EngineHost.RegisterAnimatorStates(controller, all.ToArray());
 		}
 

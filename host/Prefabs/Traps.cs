@@ -1,7 +1,7 @@
 // The traps and hazards of the stages. Each is a trap of the plain layout the code looks up (a kinematic body on
 // its root, noumenon/damageObject whose clip's window hurts what stands in it, and a shadow), with its animator table:
 // - the spear trap strikes every few seconds; the sting trap strikes when a hero steps on it, or on its
-//   TrapTrigger plate; the fire trap burns on its cycle, after its start delay;
+//   TrapTrigger plate; the fire trap burns on its cycle, after its start delay, and sets what it hits burning;
 // - the huge axe and the pendant fall on the first hero under them, shake the camera as they land
 //   (ShakeCameraReceiver) and break (BreakableEntity);
 // - the powder barrel blows up when it is hit (BombBarrel), hurting everything near (BlurEventReceiver blurs the
@@ -80,6 +80,8 @@ namespace Solvenex.Host
 				FireTrap fire = go.AddComponent<FireTrap>();
 				fire.damage = 20;
 				fire.start_delay = 0.5f;
+				// its flames burn (SetDebuff turns the hit box's damage into a burn)
+				go.AddComponent<SetDebuff>().debuffType = Debuff.DebuffType.Burned;
 				return go;
 			});
 			EngineHost.RegisterPrefab(HugeAxe, () => Falling<HugeAxeTrap>("huge_axe", 40));
