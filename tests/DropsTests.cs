@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Solvenex.Host;
 using UnityEngine;
+using UnityEngine.Networking;
 using Xunit;
 using static Solvenex.Tests.PlayThrough;
 
@@ -111,6 +112,26 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void AStagesMonsterNowAndThenDropsAPieceOfEquipment()
+        {
+            ToStartStage();
+            // goblins of the stages, one after another, each laid low by a killing blow, until one drops equipment
+            for (int i = 0; i < 100 && Array.TrueForAll(UnityEngine.Object.FindObjectsOfType<Equipment>(), e => e.isPickup); i++)
+            {
+                GameObject go = MonsterKinds.Spawn(GameSystem.stageCtrl.cur_stage, GoblinPrefabs.Goblin, 3f, 0f);
+                NetworkServer.Spawn(go);
+                Monster goblin = go.GetComponent<Monster>();
+                Player.Play("wait 2\n");
+                goblin.DamageCalculate(goblin.propertiesInspector.CurrentHp);
+                goblin.HardValueHandle(1, 0.2f, new Vector3(1f, 0f, 0f), 0.8f);
+                Player.Play("wait 30\n");
+            }
+            Equipment drop = Array.Find(UnityEngine.Object.FindObjectsOfType<Equipment>(), e => !e.isPickup);
+            Assert.NotNull(drop);
+            Assert.Contains("item " + drop.GetItemName() + " at", Screen(""));
+        }
+
+        [Fact]
         public void ThePickUpKeyPutsFoodInTheBagWhereItStacksAndEatingHealsAndDroppingPutsItBack()
         {
             ToStartStage(("Items/supplies/Apple", 0.6f, 0f), ("Items/supplies/Apple", 0.6f, 0f), ("Items/supplies/Banana", 0.6f, 0f));
@@ -196,8 +217,8 @@ namespace Solvenex.Tests
             WalkTo(place.x, place.y);
             Assert.Contains("  Chest  1P", Lines(Screen("wait 10\n")));
             string[] screen = Lines(Screen(PickUp + "wait 120\n"));
-            // a piece of food and three coins, nearly always, and a potion half the time
-            Assert.InRange(Ground(screen).Count, 2, 5);
+            // a piece of food and three coins, nearly always, a potion half the time, now and then equipment
+            Assert.InRange(Ground(screen).Count, 2, 6);
             Chest chest = GameObject.Find("chest").GetComponent<Chest>();
             Assert.False(chest.IsCanInteraction());
             int count = Ground(screen).Count;

@@ -5,7 +5,8 @@
 // blows shake it and it breaks when its blood runs out; BarrelItemDrop then drops a coin or, failing that, food
 // (CoinDropSys and SuppliesDropSys roll for it). The start stage holds a chest, a key chest and a barrel, in
 // its first room left of where the heroes fall in; each level's stages a barrel and a chest that falls once
-// their monsters are dead; each side room a chest, the key chest in the room up.
+// their monsters are dead; each side room a chest, the key chest in the room up. A chest throws out a piece of
+// equipment now and then, the key chest more often.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -30,9 +31,9 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("open", 0.5f, false, "opened").Event(0.3f, "dropThings"),
 				new EngineHost.AnimState("opened", 1f, true),
 				new EngineHost.AnimState("fall", 0.4f, false, "closed"));
-			EngineHost.RegisterPrefab(ChestPath, () => Chest<Chest>("chest", Build.Lang("Chest", "宝箱"), 1, 3, 1).gameObject);
-			EngineHost.RegisterPrefab(KeyChestPath, () => Chest<KeyChest>("key_chest", Build.Lang("Iron chest", "铁宝箱"), 2, 5, 2).gameObject);
-			EngineHost.RegisterPrefab(BornChestPath, () => Chest<Chest>("born_chest", Build.Lang("Chest", "宝箱"), 1, 2, 1).gameObject);
+			EngineHost.RegisterPrefab(ChestPath, () => Chest<Chest>("chest", Build.Lang("Chest", "宝箱"), 1, 3, 1, 10).gameObject);
+			EngineHost.RegisterPrefab(KeyChestPath, () => Chest<KeyChest>("key_chest", Build.Lang("Iron chest", "铁宝箱"), 2, 5, 2, 30).gameObject);
+			EngineHost.RegisterPrefab(BornChestPath, () => Chest<Chest>("born_chest", Build.Lang("Chest", "宝箱"), 1, 2, 1, 10).gameObject);
 			EngineHost.RegisterPrefab(BarrelPath, Barrel);
 			StageContents.Add(StartStageScene.Name, stage =>
 			{
@@ -79,8 +80,8 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>A chest with so many pieces of food, coins and potions to throw out (nearly every piece
-		/// of food and coin comes out, a potion half the time).</summary>
-		static T Chest<T>(string name, DictionaryOfGameLanguageAndString shownName, int supplies, int coins, int potions) where T : Chest
+		/// of food and coin comes out, a potion half the time), and a piece of equipment equip times in 100.</summary>
+		static T Chest<T>(string name, DictionaryOfGameLanguageAndString shownName, int supplies, int coins, int potions, int equip) where T : Chest
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<NetworkIdentity>();
@@ -95,6 +96,7 @@ namespace Solvenex.Host
 			chest.potion_num = potions;
 			chest.drop_potion_prob = 50;
 			chest.drop_passive_common_prob = 0;
+			chest.drop_equip_prob = equip;
 			return chest;
 		}
 

@@ -92,6 +92,8 @@ namespace Solvenex.Host
 			box.size = new Vector2(reach / 100f, 0.4f);
 			box.offset = new Vector2((reach / 100f - body.x) / 2f, 0f);
 			go.GetComponent<Monster>().m_dropSoulNum = souls;
+			// one kill in twenty drops a piece of equipment (EquipmentDropSys)
+			data.Equip_Drop = 5;
 			go.AddComponent<T>();
 			return go;
 		}
