@@ -28,6 +28,8 @@ namespace Solvenex
         [Command]
         public void CmdPickUp(NetworkInstanceId item_id)
         {
+            if (!ClientScene.objects.ContainsKey(item_id))
+                return;
             Item item = ClientScene.objects[item_id].GetComponent<Item>();
             if (null == item)
                 return;

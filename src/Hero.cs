@@ -636,6 +636,8 @@ namespace Solvenex
             if (null != FocusSceneItem)
             {
                 CallCmdInteractionWithSceneItem(FocusSceneItem.netId);
+                // Its tip follows what the use changed (the gambling machine's price).
+                ShowFocusTips();
                 return;
             }
 

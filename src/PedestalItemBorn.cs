@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Networking;
 
 namespace Solvenex{
 	public class PedestalItemBorn : MonoBehaviour {
@@ -50,6 +51,8 @@ namespace Solvenex{
 				item.transform.parent = pickup_transform;
 				item.transform.localPosition = Vector3.zero;
 			}
+			if (null != item)
+				NetworkServer.Spawn(item.gameObject);
 		}
 	}
 }

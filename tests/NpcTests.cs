@@ -162,6 +162,40 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void TheGamblingMachinesThunderHurtsTheLoserAndItsTipShowsTheRisenPrice()
+        {
+            ToStartStage(Played(0), Shops.Bandit);
+            OneArmBandit bandit = Bandit();
+            bandit.drop_armor_prob = 0;
+            bandit.drop_punish_prob = 1;
+            Beside("one_arm_bandit");
+            Bag.RpcSetMoney(50);
+            Player.Play("wait 200\n");
+            Assert.Contains("  10 coins a go.", Lines(Screen("")));
+            Assert.Contains("  20 coins a go.", Lines(Screen(PickUp + "wait 10\n")));
+            Player.Play("wait 400\n");
+            Assert.True(LocalHero.propertiesInspector.CurrentHp < LocalHero.propertiesInspector.maxHp);
+        }
+
+        [Fact]
+        public void ThePedestalsWeaponIsPickedUpAndHeld()
+        {
+            ToStartStage(Played(0), stage =>
+            {
+                Shops.Gifts(stage);
+                // the pedestals that grow their wares, not the award pedestal
+                Object.DestroyImmediate(stage.transform.Find("entity/other/award_pedestal").gameObject);
+                stage.transform.Find("entity/other/gifts").GetComponent<PossibleChoiceObject>().possibleObjs_list.RemoveAt(0);
+            });
+            Equipment weapon = System.Array.Find(Object.FindObjectsOfType<Equipment>(), e => !e.isPickup && e.type == Equipment.EquipType.WEAPON);
+            Beside(weapon.gameObject);
+            Assert.Contains("  to pick up  E", Lines(Screen("")));
+            Player.Play(PickUp + "wait 30\n");
+            Assert.True(weapon.isPickup);
+            Assert.Equal(weapon, LocalHero.Weapon);
+        }
+
+        [Fact]
         public void TheAltarTradesHpForAttackOnce()
         {
             ToStartStage(Played(0), Shops.Altar);

@@ -29,7 +29,8 @@ namespace Solvenex.Host
 			return effects;
 		}
 
-		static GameObject Blast<T>(string name) where T : Effect_Animator
+		/// <summary>A blast of that kind: its hit box out for the first half of its one clip.</summary>
+		internal static GameObject Blast<T>(string name) where T : Effect_Animator
 		{
 			T blast = Missiles.Blast<T>(name, "MonsterBlast");
 			blast.effect_se = string.Empty;

@@ -30,8 +30,17 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("move", 0.8f, true),
 				new EngineHost.AnimState("talking", 1f, false, "idle"));
 			EngineHost.RegisterPrefab(ChoicePath, Choice);
-			EngineHost.RegisterPrefab(ThunderPath, () => HitEffects.Create("thunder"));
+			EngineHost.RegisterPrefab(ThunderPath, Thunder);
 			EngineHost.RegisterPrefab(AltarEffectPath, () => HitEffects.Create("altar_glow"));
+		}
+
+		/// <summary>The thunder: a blast whose hit box hurts the hero it strikes (thunderPunish sets its
+		/// damage and puts it on the hero).</summary>
+		static GameObject Thunder()
+		{
+			GameObject thunder = MonsterEffects.Blast<Effect_Animator>("thunder");
+			thunder.transform.Find(DarkMonsters.HitBox).tag = "eDamage_collider";
+			return thunder;
 		}
 
 		/// <summary>The parts of "system" that NPCs and scene items use: HumanAppearanceDataMgr, what NPC looks
