@@ -72,6 +72,9 @@ namespace Solvenex {
             // 炸弹
             if (!ddSystem.bagMgr.GetBagSystem (this.owner.name).IsFull ()) {
                 List<Props> activedBomb = ddSystem.propsMgr.GetActivedPropsByType (Props.ActiveCategory.Bomb);
+                // PropsMgr clones a bomb's whole drop (drop_num); the clones beyond those given go away.
+                for (int i = this.giveActivedPropsNum; i < activedBomb.Count; i++)
+                    Destroy(activedBomb[i].gameObject);
                 BagSystem playerBagSys = ddSystem.bagMgr.GetBagSystem (this.owner.name);
                 if (playerBagSys.IsFull ()) {
                     return;

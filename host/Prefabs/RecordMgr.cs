@@ -24,7 +24,8 @@ namespace Solvenex.Host
 			/// their costs' levels from round 2.</summary>
 			public int Levels;
 			public int Parent = -1;
-			/// <summary>The merchant a dealer talent stocks.</summary>
+			/// <summary>The merchant a dealer talent stocks; for a talent that gives props, what it gives
+			/// (Treature: the VIP card and a bomb each stage, Potion: the potion probe).</summary>
 			public NPCType Npc;
 		}
 
@@ -58,6 +59,10 @@ namespace Solvenex.Host
 				Intro = "The weapon keeper shows more weapons.\nNext level: {0}\nNow: {1}", IntroZh = "武器商人展示更多武器。\n下一级：{0}\n当前：{1}", Cost = new[] { 30, 40, 50 }, Npc = NPCType.Weapon },
 			new Talent { Tree = 3, Kind = go => go.AddComponent<NPCUnLockGenius>(), Name = "Treasure dealer", NameZh = "宝物商",
 				Intro = "The items keeper shows more chests.\nNext level: {0}\nNow: {1}", IntroZh = "道具商人展示更多宝箱。\n下一级：{0}\n当前：{1}", Cost = new[] { 30, 40, 50 }, Npc = NPCType.Treature },
+			new Talent { Tree = 3, Kind = go => go.AddComponent<NPCUnLockGenius>(), Name = "Alchemist", NameZh = "炼金术士",
+				Intro = "The alchemist waits in the hall with a potion for you.", IntroZh = "炼金术士在大厅里等你，送你一瓶药水。", Cost = new[] { 40 }, Npc = NPCType.Potion },
+			new Talent { Tree = 3, Kind = go => go.AddComponent<NpcGivePropsGenius>(), Name = "Smuggler", NameZh = "走私贩",
+				Intro = "Start with a VIP card, and find a bomb in your bag in each new stage.", IntroZh = "开局获得折扣卡，每到新关卡背包里多一颗炸弹。", Cost = new[] { 50 }, Npc = NPCType.Treature },
 		};
 
 		public static void Register()
@@ -136,6 +141,8 @@ namespace Solvenex.Host
 				((ToolMasterGenius)g).tool_damage_factor = new List<int> { 10, 20, 30, 40, 50, 60, 70 };
 			else if (g is PotionResistGenius)
 				((PotionResistGenius)g).resist_percent = 50;
+			else if (g is NpcGivePropsGenius)
+				((NpcGivePropsGenius)g).type = t.Npc;
 			else if (g is NPCUnLockGenius)
 			{
 				((NPCUnLockGenius)g).type = t.Npc;
