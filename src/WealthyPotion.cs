@@ -61,6 +61,8 @@ namespace Solvenex
 
 		IEnumerator DropMoney()
 		{
+			// The first tick comes before DrinkPotion has made the god of wealth.
+			yield return null;
 			RpcShowEffect();
 		
 			// The effect is shown first and the coins land 0.2 s later.

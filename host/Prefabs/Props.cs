@@ -45,7 +45,7 @@ namespace Solvenex.Host
 			{ "boomerang", () => Active<Boomerang>("boomerang", Props.ActiveCategory.Boomerang, Build.Lang("Boomerang", "回旋镖"), Build.Lang("It flies out and comes back.", "飞出去再飞回来。"),
 				b => b.boomerang_prefab = EngineHost.Prefab(ThrownBoomerang)) },
 			{ "hunter_trap_prop", () => Active<HunterTrap>("hunter_trap_prop", Props.ActiveCategory.HunterTrap, Build.Lang("Hunter's trap", "猎人陷阱"), Build.Lang("Set it: it holds the first monster that steps on it.", "放下后，困住踩上去的怪物。")) },
-			{ "mandara", () => Active<Mandara>("mandara", Props.ActiveCategory.Mandara, Build.Lang("Mandara", "曼陀罗"), Build.Lang("Its scent puts the monsters near you to sleep.", "香气让附近的怪物睡着。")) },
+			{ "mandara", () => Active<Mandara>("mandara", Props.ActiveCategory.Mandara, Build.Lang("Mandara", "曼陀罗"), Build.Lang("Its scent heals you to full HP.", "香气让你恢复全部生命。")) },
 			{ "source_of_life", () => Active<SourceOfLife>("source_of_life", Props.ActiveCategory.Dagger, Build.Lang("Source of life", "生命之源"), Build.Lang("Heals 10% of your HP.", "恢复10%的生命。")) },
 			{ "magic_orb", () => Active<MagicOrb>("magic_orb", Props.ActiveCategory.MagicOrb, Build.Lang("Magic orb", "魔法球"), Build.Lang("A crystal shoots at your foes.", "水晶射击敌人。"),
 				o => { o.magicCrystal_prefab = EngineHost.Prefab(Crystal); o.damage = 15; }) },
