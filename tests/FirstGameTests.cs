@@ -151,7 +151,8 @@ namespace Solvenex.Tests
             string[] screen = Lines(Screen("wait 90\n"));
             Assert.Contains("  Press  E  to pick up", screen);
             Assert.Contains("  Press  I  to use an item", screen);
-            Assert.Contains("monster slime hp 0/20 dead at", string.Join("\n", screen));
+            // its body is gone
+            Assert.DoesNotContain("monster slime", string.Join("\n", screen));
             // Chapter2MonsterItemDrop's drop, on the ground
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<Equipment>(), e => e.itemName == "great_axe" && e.owner == null);
         }

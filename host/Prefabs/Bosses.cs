@@ -72,9 +72,6 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("idle", 1f, true), new EngineHost.AnimState("move", 0.8f, true),
 				new EngineHost.AnimState("fire", 0.8f, false, "idle").Event(0.3f, "bornFlyBomb"),
 				new EngineHost.AnimState("break", 1f, true));
-			EngineHost.RegisterAnimatorStates("GoldChest",
-				new EngineHost.AnimState("idle", 1f, true),
-				new EngineHost.AnimState("fall", 0.5f, false, "idle"));
 			EngineHost.RegisterAnimatorStates("Beettarius", States(
 				new EngineHost.AnimState("attack0", 0.8f, false, "idle").Event(0.2f, "DashFront", "6_0.2").Enable("noumenon/damageObject", 0.2f, 0.45f),
 				new EngineHost.AnimState("attack1", 1f, false, "idle").Enable("noumenon/damageObject", 0.4f, 0.7f),
@@ -112,7 +109,7 @@ namespace Solvenex.Host
 			EngineHost.RegisterPrefab(GoblinKingPath, GoblinKing);
 			EngineHost.RegisterPrefab(TankBombPath, () => Cast<Anim_Bomb>("goblin_tank_bomb").gameObject);
 			EngineHost.RegisterPrefab(DeathLordPath, DeathLord);
-			EngineHost.RegisterPrefab(BoomerangPath, () => Cast<DeathLordBoomerang>("death_lord_hook").gameObject);
+			EngineHost.RegisterPrefab(BoomerangPath, () => Cast<DeathLordBoomerang>("death_lord_hook", "DeathLordHook").gameObject);
 			EngineHost.RegisterPrefab(PuppyPath, () => Puppy("the_puppy"));
 			EngineHost.RegisterPrefab(PuppyLevel2Path, () => Puppy("the_puppy_level2"));
 			EngineHost.RegisterAnimatorStates("BossEffect",
@@ -175,8 +172,8 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>A boss: a monster of that name on that controller with its anim class, hp, attack and
-		/// speed; souls drop when it dies.</summary>
-		internal static GameObject Boss<TAnim>(string name, string controller, Vector2 body, int hp, int attack, int speed)
+		/// speed, its hit box low in the heroes' reach (to reach, in hundredths); souls drop when it dies.</summary>
+		internal static GameObject Boss<TAnim>(string name, string controller, Vector2 body, int hp, int attack, int speed, int reach = 300)
 			where TAnim : MonsterAnim
 		{
 			GameObject go = MonsterPrefabs.Monster(name, controller, body);
@@ -190,7 +187,8 @@ namespace Solvenex.Host
 			data.attack = attack;
 			data.defence = 2;
 			data.Speed = speed;
-			data.Attack_Dis = 300;
+			data.Attack_Dis = reach;
+			MonsterKinds.Reach(go, body, reach);
 			Monster monster = go.GetComponent<Monster>();
 			monster.m_isBoss = true;
 			monster.m_isCanKonckBack = false;
@@ -213,12 +211,12 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>A thing a creature casts (Extra_DamageObject's extra_damageObject): a FlyingObj of type T
-		/// with the noumenon, its hit box and the shadow, on the "Bullet" controller.</summary>
-		internal static T Cast<T>(string name) where T : FlyingObj
+		/// with the noumenon, its hit box and the shadow, on the "Bullet" controller (or its own).</summary>
+		internal static T Cast<T>(string name, string controller = "Bullet") where T : FlyingObj
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<Entity>();
-			Build.Animator(go, "Bullet");
+			Build.Animator(go, controller);
 			GameObject noumenon = Build.Child(go.transform, "noumenon");
 			Build.Child(noumenon.transform, "body").AddComponent<SpriteRenderer>().sprite = Build.Sprite(name);
 			HitBox(noumenon.transform, new Vector2(0.6f, 0.4f), 0f, 0f);
@@ -232,7 +230,8 @@ namespace Solvenex.Host
 
 		static GameObject DevilSpider()
 		{
-			GameObject go = Boss<BossDevilSpiderAnim>("devil_spider", "DevilSpider", new Vector2(2.4f, 1.4f), 600, 12, 150);
+			// its bite and web reach a hero 3.5 to 7 ahead
+			GameObject go = Boss<BossDevilSpiderAnim>("devil_spider", "DevilSpider", new Vector2(2.4f, 1.4f), 600, 12, 150, 700);
 			AI_Boss_DevilSpider ai = go.AddComponent<AI_Boss_DevilSpider>();
 			ai.spider_egg_prefab = EngineHost.Prefab(SpiderEggPath);
 			Extra_DamageObject extra = go.AddComponent<Extra_DamageObject>();
@@ -384,14 +383,13 @@ namespace Solvenex.Host
 			}
 		}
 
-		/// <summary>The gold chest a boss room drops when its bosses are dead.</summary>
+		/// <summary>The gold chest a boss room drops when its bosses are dead: a chest opened with the pick-up
+		/// key, with more in it than the stages' and a piece of equipment.</summary>
 		static GameObject GoldChest()
 		{
-			GameObject go = new GameObject("gold_chest");
-			go.AddComponent<NetworkIdentity>();
-			go.AddComponent<SpriteRenderer>().sprite = Build.Sprite("gold_chest");
-			Build.Animator(go, "GoldChest");
-			return go;
+			Chest chest = ChestPrefabs.Chest<Chest>("gold_chest", Build.Lang("Gold chest", "金宝箱"), 3, 8, 2);
+			chest.drop_equip_prob = 100;
+			return chest.gameObject;
 		}
 	}
 }

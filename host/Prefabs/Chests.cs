@@ -80,7 +80,7 @@ namespace Solvenex.Host
 
 		/// <summary>A chest with so many pieces of food, coins and potions to throw out (nearly every piece
 		/// of food and coin comes out, a potion half the time).</summary>
-		static T Chest<T>(string name, DictionaryOfGameLanguageAndString shownName, int supplies, int coins, int potions) where T : Chest
+		internal static T Chest<T>(string name, DictionaryOfGameLanguageAndString shownName, int supplies, int coins, int potions) where T : Chest
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<NetworkIdentity>();

@@ -85,15 +85,21 @@ namespace Solvenex.Host
 			data.Attack_Dis = reach;
 			foreach (string action in new[] { "attack1", "attack2", "skill", "dashAttack" })
 				data.Attack_Data.Add(new MonsterData.ActionData { action = action, damage_width = 0.4f, hardValue = 2 });
-			// the hit box reaches from the body's front to the kind's reach
+			Reach(go, body, reach);
+			go.GetComponent<Monster>().m_dropSoulNum = souls;
+			go.AddComponent<T>();
+			return go;
+		}
+
+		/// <summary>Lowers the monster's hit box into the heroes' reach: low, from the body's front to reach
+		/// (in hundredths).</summary>
+		public static void Reach(GameObject go, Vector2 body, int reach)
+		{
 			Transform damage = go.transform.Find("noumenon/damageObject");
 			damage.localPosition = new Vector3(body.x / 2f, 0.2f, 0f);
 			BoxCollider2D box = damage.GetComponent<BoxCollider2D>();
 			box.size = new Vector2(reach / 100f, 0.4f);
 			box.offset = new Vector2((reach / 100f - body.x) / 2f, 0f);
-			go.GetComponent<Monster>().m_dropSoulNum = souls;
-			go.AddComponent<T>();
-			return go;
 		}
 
 		/// <summary>Swaps the kind's MonsterAnim for its own subclass.</summary>
@@ -122,8 +128,9 @@ namespace Solvenex.Host
 		{
 			GameObject go = Object.Instantiate(EngineHost.Prefab(path));
 			go.name = EngineHost.Prefab(path).name;
-			// what is no creature (a goblin gate) stands beside the monsters, which the stage's ways wait on
-			go.transform.SetParent(go.GetComponent<Creature>() != null ? stage.monster_layer : stage.other_layer);
+			// what is no creature (a goblin gate) stands beside the monsters, which the stage's ways wait on (the
+			// stage's layers are found by path: GameStage's Awake has not run yet)
+			go.transform.SetParent(stage.transform.Find(go.GetComponent<Creature>() != null ? "entity/monster" : "entity/other"));
 			go.transform.localPosition = new Vector3(x, y, 0f);
 			go.transform.localScale = new Vector3(1f, 1f, -1f);
 			return go;

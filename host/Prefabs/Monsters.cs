@@ -29,7 +29,8 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>A monster controller's states: idle first, the attack given, and the moves, hits, falls
-		/// and death MonsterAnim plays; IsDead 1 stands a fallen monster up, 2 lays it down dead.</summary>
+		/// and death MonsterAnim plays; IsDead 1 stands a fallen monster up, 2 lays it down dead, and the body
+		/// is gone 1.5 s after (DestorySelf).</summary>
 		internal static EngineHost.AnimState[] States(EngineHost.AnimState attack)
 		{
 			return new[]
@@ -42,7 +43,7 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("beAttackedA", 0.3f, false, "idle"),
 				new EngineHost.AnimState("beAttackedB", 0.3f, false, "idle"),
 				new EngineHost.AnimState("beKnockedDown", 0.6f, true).When("IsDead", 1, "idle").When("IsDead", 2, "die"),
-				new EngineHost.AnimState("die", 1f, true),
+				new EngineHost.AnimState("die", 1.5f, false).Event(1.4f, "DestorySelf"),
 				new EngineHost.AnimState("talking", 1f, false, "idle")
 			};
 		}

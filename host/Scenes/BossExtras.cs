@@ -6,7 +6,8 @@
 // - "Monsters/Bosses/big_head" (AI_Boss_Big_Head), the rooted plant head behind the nightmare gate: the room is
 //   entered from the left and he sits right of the slime king, firing left; when a hero comes within 12 on x
 //   he grows brambles near the heroes (bramble_attacker), plant shooters on his four places, and sprays 10-15
-//   poisonous shots (attack0, EvtBornBullet). He is one of the room's bosses: the chest waits for both.
+//   poisonous shots (attack0, EvtBornBullet). He is one of the room's bosses (BossRooms places him): the chest
+//   and the way out wait for both.
 using UnityEngine;
 
 namespace Solvenex.Host
@@ -38,15 +39,6 @@ namespace Solvenex.Host
 				ai.boss_bullet_prefab = EngineHost.Prefab(Flying.ThrowingBullet);
 				return go;
 			});
-			StageContents.Add("boss_demon_after_guard_1", BigHeadJoins);
-		}
-
-		/// <summary>Big head right of the slime king, one more boss of the room.</summary>
-		static void BigHeadJoins(GameStage stage)
-		{
-			Monster bigHead = BossRooms.Boss(stage, BigHeadPath, 9f, 2f);
-			GameObject.Find("BossStageCtrl").GetComponent<BossStageCtrl>().boss_list.Add(bigHead);
-			GameObject.Find("BossStageCtrl").GetComponent<BossStageUI>().boss_list.Add(bigHead);
 		}
 
 		/// <summary>The goblin king's intro videos, far right of his hall.</summary>

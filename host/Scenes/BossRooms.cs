@@ -2,7 +2,11 @@
 // intro's timers: the camera turns to the boss, the boss's own opening, the painting, then the heroes get their
 // input back; when the bosses are dead the gold chest falls at the place Boss_GoldChestPosition keeps away from
 // the boss) and BossStageUI (the boss list and its art for the boss screen); the bosses in the monster layer; and
-// a gate before the way out that GateOpenWhenBossDie opens once the boss is dead.
+// before the way out a gate per boss, which GateOpenWhenBossDie opens once its boss is dead (each holds one boss,
+// so the way opens when the room's last boss falls). Rooms whose boss's code walks farther than a stage's ends
+// are widened to it: the spider's nest (its rampage to x ±16, stage_width_half 21) and the demon lord's throne
+// (his exit moved to x 18); the goblin king's hall is a chase to the left, its floor looping under the tank
+// (GoblinKing_TileLooping) and things to pass lying on each new tile.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -23,7 +27,11 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("closed", 1f, true),
 				new EngineHost.AnimState("open", 0.5f, false, "opened").Event(0.45f, "HasOpened"),
 				new EngineHost.AnimState("opened", 1f, true));
-			StageContents.Add("boss_devil_spider", stage => Room(stage, Boss(stage, BossPrefabs.DevilSpiderPath, 5f, 0f)));
+			StageContents.Add("boss_devil_spider", stage =>
+			{
+				Room(stage, Boss(stage, BossPrefabs.DevilSpiderPath, 5f, 0f));
+				Wide(stage, 21f);
+			});
 			StageContents.Add("boss_goblin_king", GoblinKingRoom);
 			StageContents.Add("boss_demon_after_guard_1", SlimeKingRoom);
 			StageContents.Add("boss_death_lord", stage => Room(stage, Boss(stage, BossPrefabs.DeathLordPath, 4f, 0f)));
@@ -37,21 +45,58 @@ namespace Solvenex.Host
 		}
 
 		/// <summary>The goblin king's room: the tank comes from the right; the camera carries the "run!" tip
-		/// the king's chase shows.</summary>
+		/// the king's chase shows. The hall has no left end: four floor tiles loop under the chase, a barrel
+		/// to pass lies on each new one, and the way out moves onto the last tile when the tank breaks.</summary>
 		static void GoblinKingRoom(GameStage stage)
 		{
-			Room(stage, Boss(stage, BossPrefabs.GoblinKingPath, 7f, 0f));
+			Monster king = Boss(stage, BossPrefabs.GoblinKingPath, 7f, 0f);
+			Room(stage, king);
 			RunTip();
+			stage.camera_min_x = -1000f;
+			stage.transform.Find("views/nearby_view").GetComponent<NearbyView>().width = 2000f;
+			GoblinKing_TileLooping looping = Build.Child(stage.transform, "tile_looping").AddComponent<GoblinKing_TileLooping>();
+			looping.gameObject.AddComponent<NetworkIdentity>();
+			looping.Goblin_King = king.transform;
+			Transform[] tiles = new Transform[4];
+			for (int i = 0; i < 4; i++)
+			{
+				tiles[i] = Build.Child(stage.transform, "tile" + i, 15.36f * (1 - i), 0f).transform;
+				tiles[i].gameObject.AddComponent<SpriteRenderer>().sprite = Build.Sprite("goblin_hall_floor");
+			}
+			looping.tile0 = tiles[0];
+			looping.tile1 = tiles[1];
+			looping.tile2 = tiles[2];
+			looping.tile3 = tiles[3];
+			looping.WinWay = stage.exit_ways[0].transform;
+			Transform layout = Build.Child(looping.transform, "things", 0f, 0f, false).transform;
+			Build.Child(layout, "barrel", 0f, -1.5f);
+			looping.things_prefab_list = new List<Transform> { layout };
+			looping.sceneItem_prefab_list = new List<GameObject> { EngineHost.Prefab(ChestPrefabs.BarrelPath) };
+		}
+
+		/// <summary>Widens a room to halfWidth either side of its middle: the camera's bounds, the walls (at
+		/// the nearby view's ends) and the way out at the right end; the heroes still come in where they did.</summary>
+		internal static void Wide(GameStage stage, float halfWidth)
+		{
+			stage.camera_min_x = -halfWidth;
+			stage.camera_max_x = halfWidth;
+			stage.transform.Find("views/nearby_view").GetComponent<NearbyView>().width = 2f * halfWidth + 4f;
+			foreach (StageWay way in stage.exit_ways)
+			{
+				if (way.inputToMove == DIR.RIGHT)
+					way.transform.localPosition = new Vector3(halfWidth, 0f, 0f);
+			}
 		}
 
 		/// <summary>The room behind the nightmare gate: the goblin king's tank stands there with three drudges
-		/// (castle guards stand in for them); out of it the slime king is born, breaking the tank and killing
-		/// the crew (Slime_King_Break_Tank), and it is the room's boss.</summary>
+		/// (castle guards stand in for them); out of it, where the king stands, the slime king is born,
+		/// breaking the tank and killing the crew (Slime_King_Break_Tank). He and big head, rooted at the
+		/// room's right and firing left at the heroes' side, are the room's bosses.</summary>
 		static void SlimeKingRoom(GameStage stage)
 		{
 			Monster slimeKing = Boss(stage, BossPrefabs.SlimeKingPath, 4f, 6f);
-			Room(stage, slimeKing);
-			Monster goblinKing = Boss(stage, BossPrefabs.GoblinKingPath, 4f, 0f);
+			Room(stage, slimeKing, Boss(stage, BossExtras.BigHeadPath, 6f, -2f));
+			Monster goblinKing = Boss(stage, BossPrefabs.GoblinKingPath, 0f, 1f);
 			RunTip();
 			Slime_King_Break_Tank breakTank = Build.Child(stage.transform, "slime_king_break_tank").AddComponent<Slime_King_Break_Tank>();
 			breakTank.slimeKing_born_delay_timer = 2f;
@@ -60,9 +105,9 @@ namespace Solvenex.Host
 			breakTank.goblin_king_anim = goblinKing.transform.Find("king").GetComponent<Animator>();
 			breakTank.slime_king_anim = slimeKing.GetComponent<Animator>();
 			breakTank.m_breakFragmentList = new List<GameObject>();
-			breakTank.goblin_drudgery_1_anim = Boss(stage, MonsterPrefabs.GuardPath, 6f, 0.4f).GetComponent<Animator>();
-			breakTank.goblin_drudgery_2_anim = Boss(stage, MonsterPrefabs.GuardPath, 6f, 0f).GetComponent<Animator>();
-			breakTank.goblin_drudgery_3_anim = Boss(stage, MonsterPrefabs.GuardPath, 6f, -0.4f).GetComponent<Animator>();
+			breakTank.goblin_drudgery_1_anim = Boss(stage, MonsterPrefabs.GuardPath, 2f, 1.4f).GetComponent<Animator>();
+			breakTank.goblin_drudgery_2_anim = Boss(stage, MonsterPrefabs.GuardPath, 2f, 1f).GetComponent<Animator>();
+			breakTank.goblin_drudgery_3_anim = Boss(stage, MonsterPrefabs.GuardPath, 2f, 0.6f).GetComponent<Animator>();
 		}
 
 		/// <summary>The "run!" tip the goblin king's chase shows on the camera.</summary>
@@ -101,8 +146,8 @@ namespace Solvenex.Host
 			return boss.GetComponent<Monster>();
 		}
 
-		/// <summary>The room's controller and boss screen for these bosses, the gold chest's place and the
-		/// gate of the way out.</summary>
+		/// <summary>The room's controller and boss screen for these bosses, the gold chest's place and a gate
+		/// per boss before the way out.</summary>
 		internal static BossStageCtrl Room(GameStage stage, params Monster[] bosses)
 		{
 			BossPrefabs.GiveEffects();
@@ -141,21 +186,30 @@ namespace Solvenex.Host
 			foreach (StageWay way in stage.exit_ways)
 			{
 				if (way.inputToMove == DIR.RIGHT)
-					Gate(way, bosses[bosses.Length - 1]);
+				{
+					foreach (Monster boss in bosses)
+						Gate(way, boss);
+				}
 			}
 			return ctrl;
 		}
 
-		/// <summary>A closed gate before the way, opened when the boss dies.</summary>
+		/// <summary>A closed gate before the way, opened when the boss dies; until then its block stands
+		/// between the room and the way's trigger, from side to side.</summary>
 		static void Gate(StageWay way, Monster boss)
 		{
 			GameObject go = Build.Child(way.transform, "boss_gate");
 			go.AddComponent<NetworkIdentity>();
 			go.AddComponent<SpriteRenderer>().sprite = Build.Sprite("gate");
 			Build.Animator(go, GateController);
+			GameObject block = Build.Child(go.transform, "move_collide");
+			block.tag = "move_collider";
 			Gate gate = go.AddComponent<Gate>();
 			gate.stageWay = way;
 			gate.gateType = Solvenex.Gate.GateType.Closed;
+			gate.move_collide = block.AddComponent<BoxCollider2D>();
+			gate.move_collide.size = new Vector2(2.1f, 2f * StagesScene.HalfHeight + 1f);
+			gate.move_collide.offset = new Vector2(0.85f, 0f);
 			go.AddComponent<GateOpenWhenBossDie>().boss = boss;
 		}
 	}

@@ -95,13 +95,15 @@ namespace Solvenex.Host
 			return go;
 		}
 
-		/// <summary>The room: the demon lord on his platform, his second form parked in the monster layer, the
-		/// wall that closes the fight, the places he goes to and the burning floor.</summary>
+		/// <summary>The room, 20 either side: the demon lord on his platform, his second form parked in the
+		/// monster layer, the wall that closes the fight, the places he goes to and the burning floor.</summary>
 		static void Room(GameStage stage)
 		{
 			Monster lord = BossRooms.Boss(stage, DemonLordPath, 8f, 1f);
 			Monster final = BossRooms.Boss(stage, FinalPath, 30f, 0f);
 			BossRooms.Room(stage, lord);
+			// his code moves the way out to x 18 when the second form dies
+			BossRooms.Wide(stage, 20f);
 			foreach (StageWay way in stage.exit_ways)
 			{
 				if (way.GetComponentInChildren<GateOpenWhenBossDie>() != null)

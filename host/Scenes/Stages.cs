@@ -165,6 +165,10 @@ namespace Solvenex.Host
 			stage.camera_min_y = -HalfHeight;
 			stage.up_ground_y = HalfHeight;
 			stage.entry_way = Way(stage, "entry_way", side);
+			// after a level change the stage left is gone: the way in leads nowhere and is no way
+			GameStageCtrl ctrl = GameObject.Find("system").GetComponent<DDSystem>().stageCtrl;
+			if (ctrl.cur_stage != null && ctrl.cur_stage.lasted_activated_stageWay != null && ctrl.cur_stage.lasted_activated_stageWay.isToNextLayer)
+				stage.entry_way.GetComponent<Collider2D>().enabled = false;
 			Views(stage.transform, level);
 			return stage;
 		}
