@@ -46,12 +46,20 @@ namespace Solvenex.Host
 
 		/// <summary>The goblin king's room: the tank comes from the right; the camera carries the "run!" tip
 		/// the king's chase shows. The hall has no left end: four floor tiles loop under the chase, a barrel
-		/// to pass lies on each new one, and the way out moves onto the last tile when the tank breaks.</summary>
+		/// to pass lies on each new one, and the way out moves onto the last tile when the tank breaks; the
+		/// gold chest falls beside the king.</summary>
 		static void GoblinKingRoom(GameStage stage)
 		{
 			Monster king = Boss(stage, BossPrefabs.GoblinKingPath, 7f, 0f);
 			Room(stage, king);
 			RunTip();
+			// the gold chest's places go with the chase
+			foreach (Transform place in GameObject.Find("BossStageCtrl/born_gold_chest_pos").GetComponent<Boss_GoldChestPosition>().goldChestPos_list)
+			{
+				Vector3 at = place.localPosition;
+				place.SetParent(king.transform);
+				place.localPosition = at;
+			}
 			stage.camera_min_x = -1000f;
 			stage.transform.Find("views/nearby_view").GetComponent<NearbyView>().width = 2000f;
 			GoblinKing_TileLooping looping = Build.Child(stage.transform, "tile_looping").AddComponent<GoblinKing_TileLooping>();

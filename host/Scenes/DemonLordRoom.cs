@@ -5,7 +5,8 @@
 //   (its controller "DemonLordFly": crystal bullets, attack0/attack2 with EvtFlyBulletAtk, a charge attack1,
 //   the evil explosion of EvtNearExplosion, whose field only Easy and Nightmare cast) and walks ("DemonLordWalk":
 //   demon orbs, EvtWalkCastBullet, and a strike), each ended by discover. Beaten, he goes to his phase 3 place, the
-//   heroes walk up to him, one of them speaks, he speaks his last lines and dies (die: EvtTurnToP2, EvtChangePhase3).
+//   heroes walk up to him, one of them speaks, he speaks his last lines and dies (die: EvtTurnToP2, EvtChangePhase3),
+//   then is gone (DestorySelf).
 // - The second form: a body (AI_Boss_DemonLord_Final, on "DemonLordFinal") and two hands (AI_Boss_Demonlord_LHand
 //   on the left, "DemonLordHand") parked in the monster layer, born when the first form dies; the boss bar turns
 //   to the body; the hands charge and smash, the body casts crystal bullets and demon power (Nightmare faster and
@@ -28,18 +29,18 @@ namespace Solvenex.Host
 				new EngineHost.AnimState("attack0", 1.2f, false, "idle").Event(0.6f, "EvtPhase1AtkCastExplosion"),
 				new EngineHost.AnimState("attack1", 0.8f, false, "idle"),
 				new EngineHost.AnimState("discover", 1f, false, "idle").Event(0.95f, "EvtOvrdToFlyAnim"),
-				new EngineHost.AnimState("die", 1f, false).Event(0.3f, "EvtTurnToP2").Event(0.6f, "EvtChangePhase3")));
+				FirstFormDies()));
 			EngineHost.RegisterAnimatorStates("DemonLordFly", BossPrefabs.States(
 				new EngineHost.AnimState("attack0", 1f, false, "idle").Event(0.5f, "EvtFlyBulletAtk"),
 				new EngineHost.AnimState("attack1", 1.2f, false, "idle").Enable("noumenon/damageObject", 0.3f, 0.9f),
 				new EngineHost.AnimState("attack2", 1.2f, false, "idle").Event(0.6f, "EvtNearExplosion"),
 				new EngineHost.AnimState("discover", 0.8f, false, "idle").Event(0.75f, "EvtOvrdToWalkAnim"),
-				new EngineHost.AnimState("die", 1f, false).Event(0.3f, "EvtTurnToP2").Event(0.6f, "EvtChangePhase3")));
+				FirstFormDies()));
 			EngineHost.RegisterAnimatorStates("DemonLordWalk", BossPrefabs.States(
 				new EngineHost.AnimState("attack0", 1f, false, "idle").Event(0.5f, "EvtWalkCastBullet"),
 				new EngineHost.AnimState("attack1", 1f, false, "idle").Enable("noumenon/damageObject", 0.3f, 0.7f),
 				new EngineHost.AnimState("discover", 0.8f, false, "idle").Event(0.75f, "EvtOvrdToFlyAnim"),
-				new EngineHost.AnimState("die", 1f, false).Event(0.3f, "EvtTurnToP2").Event(0.6f, "EvtChangePhase3")));
+				FirstFormDies()));
 			EngineHost.RegisterAnimatorStates("DemonLordFinal", BossPrefabs.States(
 				new EngineHost.AnimState("born", 1.5f, false, "idle").Event(0.2f, "flashScreen"),
 				new EngineHost.AnimState("attack0", 1.2f, false, "idle").Event(0.6f, "EvtChargeMiddleExplosion"),
@@ -60,6 +61,13 @@ namespace Solvenex.Host
 			EngineHost.RegisterPrefab(DemonLordPath, DemonLord);
 			EngineHost.RegisterPrefab(FinalPath, () => BossPrefabs.Boss<MonsterAnim>("demon_lord_final", "DemonLordFinal", new Vector2(3f, 3f), 1200, 16, 0));
 			StageContents.Add("boss_demon_lord", Room);
+		}
+
+		/// <summary>The first form's death: it turns into the second (EvtTurnToP2, EvtChangePhase3, whose input
+		/// comes back 2.5 s later) and is gone after that (DestorySelf), its body no more to strike.</summary>
+		static EngineHost.AnimState FirstFormDies()
+		{
+			return new EngineHost.AnimState("die", 3.5f, false).Event(0.3f, "EvtTurnToP2").Event(0.6f, "EvtChangePhase3").Event(3.3f, "DestorySelf");
 		}
 
 		static AnimatorOverrideController Override(string controller)
@@ -130,6 +138,8 @@ namespace Solvenex.Host
 			environment.fire_down_db = Fire(fire, "fire_down", -3.5f);
 			environment.fire_right_db = Fire(fire, "fire_right", 0f);
 			environment.fire_right_db.transform.localPosition = new Vector3(11f, 0f, 0f);
+			// the right one stands across the floor's end
+			environment.fire_right_db.size = new Vector2(0.5f, 6f);
 			ai.p2_environment = fire;
 
 			AI_Boss_DemonLord_Final body = final.gameObject.AddComponent<AI_Boss_DemonLord_Final>();
