@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using MiniJSON;
 using Solvenex.Host;
 using UnityEngine;
@@ -53,6 +54,19 @@ namespace Solvenex.Tests
             Gate gate = GameObject.Find("boss_gate").GetComponent<Gate>();
             Assert.True(gate.isOpen);
             Assert.True(gate.stageWay.GetComponent<Collider2D>().enabled);
+        }
+
+        /// <summary>The nightmare guard walks up to the hero standing at the way in and strikes: his blow lands
+        /// (his attack of 14 against the hero's defence).</summary>
+        [Fact]
+        public void ABosssBlowHurtsTheHero()
+        {
+            ToBossRoom("boss_demon_Beettarius_C");
+            int full = LocalHero.propertiesInspector.CurrentHp;
+            for (int i = 0; i < 1200 && LocalHero.propertiesInspector.CurrentHp == full; i++)
+                Player.Play("wait 1");
+            Assert.Equal(full - 12, LocalHero.propertiesInspector.CurrentHp);
+            Assert.Matches(@"^monster Beettarius_C hp 500/500 at .*, attack\d$", Lines(Screen("")).Single(l => l.StartsWith("monster Beettarius_C")));
         }
 
         [Fact]

@@ -96,6 +96,29 @@ namespace Solvenex.Tests
             Assert.Equal(1, Ctrl.stageIndex);
         }
 
+        /// <summary>A stage's way out stays shut while a killed monster's body lies in the monster layer, and opens
+        /// once the body is gone (its death clip's DestorySelf), without leaving the stage.</summary>
+        [Fact]
+        public void AKilledMonstersBodyGoesAndTheStagesWayOutOpens()
+        {
+            ToHall();
+            MonsterKinds.Place(StagesScene.LockedGateStage, MonsterPrefabs.GuardPath, 3f, 0f);
+            GoOn();
+            Monster guard = GameObject.Find("castle_guard").GetComponent<Monster>();
+            Collider2D way = Ctrl.cur_stage.exit_ways.Single(w => w.inputToMove == DIR.RIGHT).GetComponent<Collider2D>();
+            Assert.False(way.enabled);
+            // a killing blow, as BodyCollideDetector hands on a landed one
+            int damage = guard.BeAttacked(100, 0.2f, false, 1, LocalHero.transform);
+            guard.HardValueHandle(1, 0.2f, new Vector3(1f, 0f, 0f), 0.8f, damage);
+            Player.Play("wait 30");
+            Assert.False(way.enabled);
+            for (int i = 0; i < 120 && guard != null; i++)
+                Player.Play("wait 1");
+            Assert.True(guard == null);
+            Player.Play("wait 1");
+            Assert.True(way.enabled);
+        }
+
         [Fact]
         public void ALockedGateRefusesAHeroWithoutAKeyAndOpensWithOne()
         {

@@ -297,7 +297,8 @@ namespace Solvenex.Host
 			tank.AddComponent<SpriteRenderer>().sprite = Build.Sprite("goblin_tank");
 			ai.tank = tank.transform;
 			Build.Animator(tank, "GoblinTank");
-			GameObject axe = HitBox(Build.Child(tank.transform, "noumenon").transform, new Vector2(0.8f, 1f), -1.6f, 0.5f);
+			// the axe sweeps the hall from side to side (its damage_width reaches every depth)
+			GameObject axe = HitBox(Build.Child(tank.transform, "noumenon").transform, new Vector2(0.8f, 2f * StagesScene.HalfHeight), -1.6f, 0f);
 			axe.GetComponent<BoxCollider2D>().enabled = true;
 			axe.tag = "eDamage_collider";
 			axe.AddComponent<GoblinKing_AxeCollideDetector>();
