@@ -60,8 +60,7 @@ namespace Solvenex.Host
 				place.SetParent(king.transform);
 				place.localPosition = at;
 			}
-			stage.camera_min_x = -1000f;
-			stage.transform.Find("views/nearby_view").GetComponent<NearbyView>().width = 2000f;
+			Ends(stage, 1000f, 0f);
 			GoblinKing_TileLooping looping = Build.Child(stage.transform, "tile_looping").AddComponent<GoblinKing_TileLooping>();
 			looping.gameObject.AddComponent<NetworkIdentity>();
 			looping.Goblin_King = king.transform;
@@ -82,18 +81,35 @@ namespace Solvenex.Host
 			looping.sceneItem_prefab_list = new List<GameObject> { EngineHost.Prefab(ChestPrefabs.BarrelPath) };
 		}
 
-		/// <summary>Widens a room to halfWidth either side of its middle: the camera's bounds, the walls (at
-		/// the nearby view's ends) and the way out at the right end; the heroes still come in where they did.</summary>
+		/// <summary>Widens a room to halfWidth either side of its middle, the way out at its right end; the heroes
+		/// still come in where they did.</summary>
 		internal static void Wide(GameStage stage, float halfWidth)
 		{
-			stage.camera_min_x = -halfWidth;
-			stage.camera_max_x = halfWidth;
-			stage.transform.Find("views/nearby_view").GetComponent<NearbyView>().width = 2f * halfWidth + 4f;
+			Ends(stage, halfWidth - StagesScene.HalfWidth, halfWidth - StagesScene.HalfWidth);
 			foreach (StageWay way in stage.exit_ways)
 			{
 				if (way.inputToMove == DIR.RIGHT)
 					way.transform.localPosition = new Vector3(halfWidth, 0f, 0f);
 			}
+		}
+
+		/// <summary>Moves a room's ends out, the left by left and the right by right: the walls of its bounds, the
+		/// camera's bounds, and the nearby view's walls (which stand alike at both ends) by the more of the two.</summary>
+		static void Ends(GameStage stage, float left, float right)
+		{
+			foreach (BoxCollider2D wall in stage.transform.Find("views/bounds").GetComponents<BoxCollider2D>())
+			{
+				if (wall.size.x > wall.size.y)
+				{
+					wall.size += new Vector2(left + right, 0f);
+					wall.offset += new Vector2((right - left) / 2f, 0f);
+				}
+				else
+					wall.offset += new Vector2(wall.offset.x > 0f ? right : -left, 0f);
+			}
+			stage.transform.Find("views/nearby_view").GetComponent<NearbyView>().width += 2f * Mathf.Max(left, right);
+			stage.camera_min_x -= left;
+			stage.camera_max_x += right;
 		}
 
 		/// <summary>The room behind the nightmare gate: the goblin king's tank stands there with three drudges
@@ -216,7 +232,7 @@ namespace Solvenex.Host
 			gate.stageWay = way;
 			gate.gateType = Solvenex.Gate.GateType.Closed;
 			gate.move_collide = block.AddComponent<BoxCollider2D>();
-			gate.move_collide.size = new Vector2(2.1f, 2f * StagesScene.HalfHeight + 1f);
+			gate.move_collide.size = new Vector2(2.1f, 2f * StagesScene.HalfHeight + 2f);
 			gate.move_collide.offset = new Vector2(0.85f, 0f);
 			go.AddComponent<GateOpenWhenBossDie>().boss = boss;
 		}
