@@ -81,7 +81,7 @@ namespace Solvenex.Host
 
 		/// <summary>A chest with so many pieces of food, coins and potions to throw out (nearly every piece
 		/// of food and coin comes out, a potion half the time), and a piece of equipment equip times in 100.</summary>
-		static T Chest<T>(string name, DictionaryOfGameLanguageAndString shownName, int supplies, int coins, int potions, int equip) where T : Chest
+		internal static T Chest<T>(string name, DictionaryOfGameLanguageAndString shownName, int supplies, int coins, int potions, int equip) where T : Chest
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<NetworkIdentity>();
