@@ -134,9 +134,8 @@ namespace Solvenex.Host
 		{
 			GameObject go = Object.Instantiate(EngineHost.Prefab(path));
 			go.name = EngineHost.Prefab(path).name;
-			// what is no creature (a goblin gate) stands beside the monsters, which the stage's ways wait on (the
-			// stage's layers are found by path: GameStage's Awake has not run yet)
-			go.transform.SetParent(stage.transform.Find(go.GetComponent<Creature>() != null ? "entity/monster" : "entity/other"));
+			// what is no creature (a goblin gate) stands beside the monsters, which the stage's ways wait on
+			go.transform.SetParent(go.GetComponent<Creature>() != null ? stage.monster_layer : stage.other_layer);
 			go.transform.localPosition = new Vector3(x, y, 0f);
 			go.transform.localScale = new Vector3(1f, 1f, -1f);
 			return go;

@@ -29,8 +29,9 @@ namespace Solvenex.Host
 
 		public static void Register()
 		{
-			Controller("PlantShooter", Cast("attack0", 0.9f, 0.5f));
-			Controller("Bramble", S("attack0", 0.8f).Event(0.4f, "EvtAttackSting"));
+			// both rise out of the ground ("born") where big head plants them
+			Controller("PlantShooter", Cast("attack0", 0.9f, 0.5f), S("born", 0.8f));
+			Controller("Bramble", S("attack0", 0.8f).Event(0.4f, "EvtAttackSting"), S("born", 0.8f));
 			Controller("Giant", Hit("attack0", 1.2f, 0.5f, 0.8f));
 			Controller("GraniteGiant", Hit("attack0", 1f, 0.4f, 0.6f), Hit("attack1", 1f, 0.5f, 0.7f), Cast("skill", 1.2f, 0.6f),
 				S("unactivated", 1f, true), S("born", 1f));

@@ -66,6 +66,9 @@ namespace Solvenex.Host
 			stage.camera_max_x = 1000f;
 			stage.camera_min_y = -24f;
 			stage.exit_ways = new List<StageWay>();
+			// the layers the builders place things in, as the stage's Awake (after the scene is built) finds them
+			stage.monster_layer = entity.Find("monster");
+			stage.other_layer = entity.Find("other");
 			return stage;
 		}
 
