@@ -2,11 +2,14 @@
 // (texts at the same height share a line; an opaque full-screen background hides what was drawn before it),
 // "> " before the selected entry's text (yellow text, or an entry with its highlight mark shown), "(grey)" after a
 // greyed text, [x] or [ ] for a toggle, [TEXT] for an input field, a hero's bag ring as "bag" and its items'
-// pictures, [picture xN] for a treasure or gem of the status screen (a fully faded text is not seen); then a line
-// per hero, per monster, per elf beside its hero and per item on the ground.
+// pictures, [picture xN] for a treasure or gem of the status screen (a fully faded text is not seen; rich-text tags
+// are not printed); then a line per hero, per monster (", held" when it cannot move), per thing set or flying (a
+// hunter's trap, what is thrown or shot, the magic orb's crystal, a cast playing its blow), per elf beside its
+// hero and per item on the ground.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -63,7 +66,20 @@ namespace Solvenex.Host
 					sb.Append(string.Format(CultureInfo.InvariantCulture, "character {0} at ({1:0.0}, {2:0.0})\n", other.name, other.transform.position.x, other.transform.position.y));
 			}
 			foreach (Monster monster in Object.FindObjectsOfType<Monster>())
-				sb.Append(CreatureLine("monster", monster).TrimEnd('\n')).Append(MonsterKinds.Seen(monster)).Append('\n');
+				sb.Append(CreatureLine("monster", monster).TrimEnd('\n')).Append(MonsterKinds.Seen(monster))
+					.Append(monster.isAlive && monster.moveSpeed_factor == 0f ? ", held" : "").Append('\n');
+			foreach (HunterTrapInGround trap in Object.FindObjectsOfType<HunterTrapInGround>())
+				Thing(sb, "trap", trap);
+			foreach (FlyingObj flying in Object.FindObjectsOfType<FlyingObj>())
+				Thing(sb, "flying", flying);
+			foreach (MagicCrystal crystal in Object.FindObjectsOfType<MagicCrystal>())
+				Thing(sb, "crystal", crystal);
+			foreach (Effect_Animator effect in Object.FindObjectsOfType<Effect_Animator>())
+			{
+				Transform blow = effect.transform.Find("noumenon/damageObject");
+				if (blow != null && blow.gameObject.activeInHierarchy && !effect.can_reues)
+					Thing(sb, "cast", effect);
+			}
 			foreach (Solvenex.Item item in Object.FindObjectsOfType<Solvenex.Item>())
 			{
 				Props elf = item as Props;
@@ -75,6 +91,16 @@ namespace Solvenex.Host
 						item.GetItemName(), item.transform.position.x, item.transform.position.y));
 			}
 			return sb.ToString();
+		}
+
+		/// <summary>Unity's rich-text tags, which a Text draws as formatting.</summary>
+		static readonly Regex RichTags = new Regex("</?(b|i|size|color|material|quad)(=[^>]*)?>");
+
+		/// <summary>A thing set or flying: its kind, name and place.</summary>
+		static void Thing(StringBuilder sb, string kind, Component thing)
+		{
+			Vector3 p = thing.transform.position;
+			sb.Append(string.Format(CultureInfo.InvariantCulture, "{0} {1} at ({2:0.0}, {3:0.0})\n", kind, thing.name.Replace("(Clone)", string.Empty), p.x, p.y));
 		}
 
 		static void Walk(Transform t, HashSet<Text> marked, List<Item> items)
@@ -95,7 +121,7 @@ namespace Solvenex.Host
 					Color c = text.color;
 					bool grey = c.r == c.g && c.g == c.b && c.r < 0.9f;
 					bool yellow = c.r > 0.99f && Mathf.Abs(c.g - Color.yellow.g) < 0.01f && c.b < 0.05f;
-					items.Add(new Item { Y = p.y, Text = text.text + (grey ? " (grey)" : ""), Selected = yellow || marked.Contains(text) });
+					items.Add(new Item { Y = p.y, Text = RichTags.Replace(text.text, "") + (grey ? " (grey)" : ""), Selected = yellow || marked.Contains(text) });
 				}
 				InputField field = t.GetComponent<InputField>();
 				if (field != null)

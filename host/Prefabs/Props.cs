@@ -3,9 +3,10 @@
 // the ground, pendants, orbs, a scarecrow, a summon, a book or blood that changes the hero); PropsMgr picks their
 // tier by active_weight_list. Passive ones stay with the hero: the four gems (common, stacked attributes), the
 // treasures (each listening for its trigger: a kill, a hit taken, money picked up...) and the elves, which follow
-// the hero and act (the cure elf heals a hurt hero, the flame elf burns monsters). A treasure already held is
-// refused with BagMgr's "already had" line. Also the parts props bring along: the trap in the ground and the
-// blank effect that stands for the other things a prop casts.
+// the hero and act (the cure elf heals a hurt hero, the flame elf throws a burning shot at the monsters). A
+// treasure already held is refused with BagMgr's "already had" line. Also the parts props bring along: the trap in
+// the ground, the blank effect that stands for the other things a prop casts and the blank look a treasure puts on
+// its hero.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,6 +18,8 @@ namespace Solvenex.Host
 	{
 		const string Folder = "Props/";
 		const string Cast = Folder + "cast";
+		/// <summary>The look a treasure puts on its hero (a shield, a glow): it plays and hurts no one.</summary>
+		const string Look = Folder + "look";
 		/// <summary>The magic orb's crystal, which shoots at the foes near it for a while (MagicCrystal).</summary>
 		public const string Crystal = Folder + "magic_crystal";
 		const string Trap = Folder + "hunter_trap";
@@ -70,7 +73,8 @@ namespace Solvenex.Host
 			{ "cure_elf", () => Elf<CureElf>("cure_elf", Props.ElfCategory.Cure_Elf, Build.Lang("Cure elf", "疗愈小精灵"), Build.Lang("It heals you while you are hurt.", "受伤时为你治疗。"),
 				e => { e.cure_value = 10; e.cure_interval = 3f; e.light_obj = e.transform.Find("light").gameObject; }) },
 			{ "flame_elf", () => Elf<Flame_Elf>("flame_elf", Props.ElfCategory.Flame_Elf, Build.Lang("Flame elf", "火焰小精灵"), Build.Lang("It burns the monsters near you.", "灼烧你身边的怪物。"),
-				e => { e.damage = 5; e.light_obj = e.transform.Find("light").gameObject; }) },
+				e => { e.damage = 5; e.light_obj = e.transform.Find("light").gameObject;
+					e.gameObject.AddComponent<Extra_DamageObject>().extra_damageObject = EngineHost.Prefab(Flying.FireBullet); }) },
 		};
 
 		/// <summary>The treasures, each with its kind; those TreasureCategory has no kind for stand under DemonFoot,
@@ -97,7 +101,7 @@ namespace Solvenex.Host
 			{ "fire_scroll", () => Treasure<ImbueWeaponWithElementForce>("fire_scroll", Props.TreasureCategory.ForceOfFireElemntScroll, Build.Lang("Fire element scroll", "火焰元素卷轴"), Build.Lang("Your weapon burns.", "武器附上火焰。"),
 				t => t.element_type = WeaponImbue.WeaponImbueType.fire) },
 			{ "life_protector", () => Treasure<LifeProtector>("life_protector", Props.TreasureCategory.LifeProtector, Build.Lang("Life protector", "生命守护者"), Build.Lang("A killing blow is held off once.", "抵挡一次致命一击。"),
-				t => t.protect_effect_prefab = EngineHost.Prefab(Cast)) },
+				t => t.protect_effect_prefab = EngineHost.Prefab(Look)) },
 			{ "luxury_backpack", () => Treasure<LuxuryBackpack>("luxury_backpack", Props.TreasureCategory.LuxuryBackpack, Build.Lang("Luxury backpack", "豪华的背包"), Build.Lang("Your bag holds more.", "背包更大。")) },
 			{ "money_duplicator", () => Treasure<MoneyDuplicator>("money_duplicator", Props.TreasureCategory.DemonFoot, Build.Lang("Money duplicator", "金钱复制器"), Build.Lang("Money picked up may count twice.", "捡到的钱可能翻倍。")) },
 			{ "money_is_power", () => Treasure<MoneyIsPower>("money_is_power", Props.TreasureCategory.DemonFoot, Build.Lang("Money is power", "金钱就是力量"), Build.Lang("The more money, the harder you hit.", "钱越多，攻击越强。")) },
@@ -107,7 +111,7 @@ namespace Solvenex.Host
 				t => t.potionProbe_effect_prefab = EngineHost.Prefab(Cast)) },
 			{ "price_of_blood", () => Treasure<PriceOfBlood>("price_of_blood", Props.TreasureCategory.DemonFoot, Build.Lang("Price of blood", "血之代价"), Build.Lang("A blow taken may drop coins.", "受到攻击时可能掉落钱币。")) },
 			{ "shield_armlet", () => Treasure<ShieldArmlet>("shield_armlet", Props.TreasureCategory.ShieldArmlet, Build.Lang("Shield armlet", "盾臂"), Build.Lang("A shield holds off blows.", "护盾抵挡攻击。"),
-				t => t.shield_armlet_effect_prefab = EngineHost.Prefab(Cast)) },
+				t => t.shield_armlet_effect_prefab = EngineHost.Prefab(Look)) },
 			{ "vip_card", () => Treasure<ShopVIPCard>("vip_card", Props.TreasureCategory.DiscountCard, Build.Lang("VIP card", "折扣卡"), Build.Lang("Shops sell for 80%.", "商店八折。"),
 				t => t.disCountTips_prefab = EngineHost.Prefab(Cast)) },
 			{ "source_of_resistance", () => Treasure<SourceOfResistance>("source_of_resistance", Props.TreasureCategory.SourceOfFlame, Build.Lang("Source of resistance", "抗性之源"), Build.Lang("Burns hurt you half as much.", "灼烧伤害减半。"),
@@ -119,7 +123,7 @@ namespace Solvenex.Host
 				t => { t.jump_effect_prefab = EngineHost.Prefab(Cast); t.titanPower_prefab = EngineHost.Prefab(Cast); }) },
 			{ "vampire_tooth", () => Treasure<VampireTooth>("vampire_tooth", Props.TreasureCategory.VampireTooth, Build.Lang("Vampire tooth", "吸血鬼之牙"), Build.Lang("Each kill heals you.", "每次击杀恢复生命。")) },
 			{ "weird_carapax", () => Treasure<WeirdCarapax>("weird_carapax", Props.TreasureCategory.WeirdCarapax, Build.Lang("Weird carapax", "奇怪的外壳"), Build.Lang("Blows hurt you 30% less.", "受到的伤害减少30%。"),
-				t => t.effect_prefab = EngineHost.Prefab(Cast)) },
+				t => t.effect_prefab = EngineHost.Prefab(Look)) },
 		};
 
 		public static void Register()
@@ -131,6 +135,7 @@ namespace Solvenex.Host
 				foreach (KeyValuePair<string, Func<GameObject>> kind in builders)
 					EngineHost.RegisterPrefab(Folder + kind.Key, kind.Value);
 			EngineHost.RegisterPrefab(Cast, CastThing);
+			EngineHost.RegisterPrefab(Look, () => ItemPrefabs.Effect<Effect_Animator>("prop_look"));
 			ScareCrows.Register();
 			Summons.Register();
 			EngineHost.RegisterAnimatorStates("MagicCrystal",
@@ -214,8 +219,8 @@ namespace Solvenex.Host
 				c => c.attr = new Equipment.EquipAttribute { type = type, value = value }).gameObject;
 		}
 
-		/// <summary>An elf: it flies beside its hero (its light on once picked up), and its attack clip
-		/// acts (heals or burns) through its damageObject.</summary>
+		/// <summary>An elf: it flies beside its hero (its light on once picked up), and its attack clip's
+		/// event acts (the cure elf heals, the flame elf's Extra_DamageObject throws its shot from its damageObject).</summary>
 		static GameObject Elf<T>(string name, Props.ElfCategory category, DictionaryOfGameLanguageAndString shownName,
 			DictionaryOfGameLanguageAndString intro, Action<T> set) where T : NetworkBehaviour
 		{
