@@ -188,6 +188,16 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void HairDyeTellsWhatItDidAndGivesTheHeroItsControlsBack()
+        {
+            ToStartStage(("Items/potions/hair_dye_potion", 0.6f, 0f));
+            WalkTo(0.6f, 0f);
+            Player.Play("wait 40\n" + PickUp + "wait 10\n");
+            Assert.Contains("  Your hair changes colour.", Lines(Screen("tap I\nwait 90\n")));
+            WalkTo(-1f, 0f);
+        }
+
+        [Fact]
         public void AFullBagRefusesTheItemAndTheHeroSaysSo()
         {
             string[] kinds = { "healing_potion", "strength_potion", "rotten_potion", "natural_potion", "shield_potion", "rum", "poison" };

@@ -1,8 +1,8 @@
 // The Hero prefab (MyNetworkManager.playerPrefab) and the "Hero" animator controller's states. The root holds
 // the body (Rigidbody2D), the Animator on an override controller (HeroAnim asks for one), HeroAnim, Hero,
 // Extra_DamageObject and NetworkTransform; the children are the layout the code looks up: noumenon (the body
-// collider, raised by the fake height) with damageObject, dialogBox, body (with head and hair), the hands with their
-// weapon slots, the feet and revive_effect; and shadow, the trigger that gates and items meet.
+// collider, raised by the fake height) with damageObject, dialogBox, body (with head, hair and face feature), the
+// hands with their weapon slots, the feet and revive_effect; and shadow, the trigger that gates and items meet.
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -118,7 +118,7 @@ namespace Solvenex.Host
 			GameObject head = Build.Child(body.transform, "head", 0f, 0.6f);
 			head.AddComponent<SpriteRenderer>().sprite = Build.Sprite("hero_head");
 			// the looks' parts, which an armour dresses
-			foreach (string part in new[] { "head/hair", "head/helmet", "clothes", "shoulderArmor" })
+			foreach (string part in new[] { "head/hair", "head/faceFeature", "head/helmet", "clothes", "shoulderArmor" })
 				Build.At(body.transform, part).AddComponent<SpriteRenderer>();
 			foreach (string hand in new[] { "Lhand", "Rhand" })
 			{
