@@ -56,6 +56,27 @@ namespace Solvenex.Tests
             Assert.True(gate.stageWay.GetComponent<Collider2D>().enabled);
         }
 
+        /// <summary>The devil spider's venom falls on the hero: it hurts and poisons him (the hit's spark, before the
+        /// poison, reads the cast's body).</summary>
+        [Fact]
+        public void TheDevilSpidersVenomHurtsAndPoisonsTheHero()
+        {
+            ToBossRoom("boss_devil_spider");
+            GameObject spider = GameObject.Find("devil_spider");
+            spider.GetComponent<AI_Boss_DevilSpider>().enabled = false;
+            Extra_DamageObject cast = spider.GetComponent<Extra_DamageObject>();
+            // the venom falls where it is cast, on the hero standing there
+            Anim_SpiderPoisonBullet_DevilSpider venom = cast.extra_damageObject.GetComponent<Anim_SpiderPoisonBullet_DevilSpider>();
+            venom.center_offset = Vector2.zero;
+            venom.radius = 0f;
+            LocalHero.transform.position = spider.transform.Find("noumenon/damageObject").position;
+            int hp = LocalHero.propertiesInspector.CurrentHp;
+            cast.bornExtraDamageObj(Creature.CreatureType.Enemy);
+            string screen = Screen("wait 90\n");
+            Assert.True(LocalHero.propertiesInspector.CurrentHp < hp);
+            Assert.Contains(", poisoned", screen);
+        }
+
         /// <summary>The nightmare guard walks up to the hero standing at the way in and strikes: his blow lands
         /// (his attack of 14 against the hero's defence).</summary>
         [Fact]

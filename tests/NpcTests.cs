@@ -111,6 +111,19 @@ namespace Solvenex.Tests
             Assert.Equal(GameDifficultyMode.DifficultyMode.Normal, GameDifficultyMode.getSingleton().Mode);
         }
 
+        /// <summary>The evil mage walks straight at the hall's back wall for three seconds: it stops him.</summary>
+        [Fact]
+        public void AWanderingNpcIsStoppedByTheWall()
+        {
+            ToStartStage(RoundUp());
+            NpcMoveAI mage = GameObject.Find("npc_evilMage").GetComponent<NpcMoveAI>();
+            Build.Set(mage, "notFound_idle_time", 0f);
+            Build.Set(mage, "notFound_move_time", 3f);
+            Build.Set(mage, "notFound_move_dir", Mathf.PI / 2f);
+            Player.Play("wait 180\n");
+            Assert.InRange(mage.transform.position.y, 14f, StartStageScene.HallBackY + 0.5f);
+        }
+
         [Fact]
         public void AWareIsRefusedWithoutTheMoneyAndBoughtWithIt()
         {

@@ -37,6 +37,28 @@ namespace Solvenex.Tests
             Assert.Contains(screen, l => l.StartsWith("monster slime hp 0/20 dead"));
         }
 
+        /// <summary>The looks the demon hand, the fighting horn and the titan stomp put on the hero hurt no monster
+        /// beside him; the stomp's landing from a jump does, and a blow that lands hastens him (the horn).</summary>
+        [Fact]
+        public void TreasureLooksHurtNoOneTheStompsLandingDoesAndTheHornHastens()
+        {
+            ToStartStage(("Props/fighting_horn", 0.6f, 0f), ("Props/demon_hand", -0.6f, 0f), ("Props/titan_stomp", -1.8f, 0f), ("Monsters/slime", 0f, 2f));
+            foreach (float x in new[] { 0.6f, -0.6f, -1.8f })
+            {
+                WalkTo(x, 0f);
+                Player.Play("wait 40\n" + PickUp + "wait 20\n");
+            }
+            Monster slime = SlimeAt(LocalHero.transform.position.x + 0.4f * LocalHero.getDir());
+            Player.Play("wait 120\n");
+            Assert.Equal(20, slime.propertiesInspector.CurrentHp);
+            Player.Play("tap Space\nwait 60\n");
+            int hp = slime.propertiesInspector.CurrentHp;
+            Assert.True(hp < 20);
+            Player.Play(Attack + "wait 5\n");
+            Assert.True(slime.propertiesInspector.CurrentHp < hp);
+            Assert.True(LocalHero.moveSpeed_factor > 1f);
+        }
+
         [Fact]
         public void AHuntersTrapSetWhereTheHeroStandsHoldsTheMonsterThatStepsOnIt()
         {

@@ -216,6 +216,8 @@ namespace Solvenex.Host
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<Entity>();
+			// a hit shows its spark where the cast's body is (BodyCollideDetector.ShowEffect)
+			go.AddComponent<Rigidbody2D>();
 			Build.Animator(go, controller);
 			GameObject noumenon = Build.Child(go.transform, "noumenon");
 			Build.Child(noumenon.transform, "body").AddComponent<SpriteRenderer>().sprite = Build.Sprite(name);

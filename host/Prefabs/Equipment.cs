@@ -72,6 +72,7 @@ namespace Solvenex.Host
 			DictionaryOfGameLanguageAndString shownName, DictionaryOfGameLanguageAndString intro)
 		{
 			GameObject go = new GameObject(name);
+			go.transform.position = ItemPrefabs.Parked;
 			go.AddComponent<NetworkIdentity>();
 			go.AddComponent<Rigidbody2D>();
 			go.AddComponent<NetworkTransform>();

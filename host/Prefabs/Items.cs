@@ -16,6 +16,10 @@ namespace Solvenex.Host
 	{
 		const string EffectController = "ItemEffect";
 		const string PropUnitPath = "UI/Game/passive_prop";
+		/// <summary>Where an item of a catalogue stands, far from any stage: a copy lies there until the code places
+		/// it (a chest's or the gambling machine's prizes until they are thrown out, a shop's stack), as the shop
+		/// parks its copies at (100, 100, 100).</summary>
+		internal static readonly Vector3 Parked = new Vector3(100f, 100f, 100f);
 
 		/// <summary>The effects EffectsMgr hands out by name for items: each plays its clip once.</summary>
 		static readonly string[] EffectNames =
@@ -113,6 +117,7 @@ namespace Solvenex.Host
 			DictionaryOfGameLanguageAndString intro) where T : Item
 		{
 			GameObject go = new GameObject(name);
+			go.transform.position = Parked;
 			go.AddComponent<NetworkIdentity>();
 			go.AddComponent<Rigidbody2D>();
 			go.AddComponent<NetworkTransform>();

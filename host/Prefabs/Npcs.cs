@@ -103,6 +103,8 @@ namespace Solvenex.Host
 			BoxCollider2D feet = Build.Child(go.transform, "shadow").AddComponent<BoxCollider2D>();
 			feet.isTrigger = true;
 			feet.size = new Vector2(0.4f, 0.2f);
+			// the walls it meets stop its wandering
+			feet.gameObject.AddComponent<MoveCollideDetector>();
 
 			go.AddComponent<NpcAnim>();
 			Npc npc = go.AddComponent<Npc>();

@@ -86,11 +86,11 @@ namespace Solvenex.Host
 			{ "brambles_flower", () => Treasure<BramblesFlower>("brambles_flower", Props.TreasureCategory.BramblesFlower, Build.Lang("Brambles flower", "荆棘之花"), Build.Lang("Who hits you may be poisoned.", "攻击你的敌人可能中毒。")) },
 			{ "calf_shoes", () => Treasure<CalfShoes>("calf_shoes", Props.TreasureCategory.IronCaliga, Build.Lang("Iron caliga", "铁质蹄甲"), Build.Lang("Traps hurt you no more.", "陷阱不再伤害你。")) },
 			{ "demon_hand", () => Treasure<DemonHand>("demon_hand", Props.TreasureCategory.DemonHand, Build.Lang("Demon hand", "魔王之手"), Build.Lang("Your hands hold a demon's power.", "双手握有魔王之力。"),
-				t => t.devilPower_prefab = EngineHost.Prefab(Cast)) },
+				t => t.devilPower_prefab = EngineHost.Prefab(Look)) },
 			{ "dexterity_shoes", () => Treasure<DexterityShoes>("dexterity_shoes", Props.TreasureCategory.DexterityShoes, Build.Lang("Dexterity shoes", "敏捷之鞋"), Build.Lang("You move 20% faster.", "移动速度+20%。")) },
 			{ "eyepatch", () => Treasure<Eyepatch>("eyepatch", Props.TreasureCategory.Eyepatch, Build.Lang("Eyepatch", "独眼眼罩"), Build.Lang("Critical +10.", "暴击+10。")) },
 			{ "fighting_horn", () => Treasure<FightingHorn>("fighting_horn", Props.TreasureCategory.FightingHorn, Build.Lang("Fighting horn", "战斗之角"), Build.Lang("A kill makes you faster for a while.", "击杀后加速一段时间。"),
-				t => t.move_tail_effect_prefab = EngineHost.Prefab(Cast)) },
+				t => t.move_tail_effect_prefab = EngineHost.Prefab(Look)) },
 			{ "flintstone", () => Treasure<Flintstone>("flintstone", Props.TreasureCategory.Flintstone, Build.Lang("Flintstone", "燧石"), Build.Lang("Your blows may set fires.", "攻击可能点燃火焰。"),
 				t => t.fire_prefab = EngineHost.Prefab(Cast)) },
 			{ "ghost_armour", () => Treasure<GhostArmour>("ghost_armour", Props.TreasureCategory.GhostArmour, Build.Lang("Ghost armour", "幽灵护甲"), Build.Lang("Ghosts guard you.", "幽灵守护着你。"),
@@ -108,19 +108,19 @@ namespace Solvenex.Host
 			{ "mysterious_bone", () => Treasure<MysteriousBone>("mysterious_bone", Props.TreasureCategory.DemonFoot, Build.Lang("Mysterious bone", "奇异骨"), Build.Lang("Bones circle you and block blows.", "骨头环绕你，挡下攻击。"),
 				t => t.bone_prefab = EngineHost.Prefab(Bone)) },
 			{ "potion_probe", () => Treasure<PotionProbe>("potion_probe", Props.TreasureCategory.PotionProbe, Build.Lang("Potion probe", "药水探测仪"), Build.Lang("You know the potions you find.", "识别找到的药水。"),
-				t => t.potionProbe_effect_prefab = EngineHost.Prefab(Cast)) },
+				t => t.potionProbe_effect_prefab = EngineHost.Prefab(Look)) },
 			{ "price_of_blood", () => Treasure<PriceOfBlood>("price_of_blood", Props.TreasureCategory.DemonFoot, Build.Lang("Price of blood", "血之代价"), Build.Lang("A blow taken may drop coins.", "受到攻击时可能掉落钱币。")) },
 			{ "shield_armlet", () => Treasure<ShieldArmlet>("shield_armlet", Props.TreasureCategory.ShieldArmlet, Build.Lang("Shield armlet", "盾臂"), Build.Lang("A shield holds off blows.", "护盾抵挡攻击。"),
 				t => t.shield_armlet_effect_prefab = EngineHost.Prefab(Look)) },
 			{ "vip_card", () => Treasure<ShopVIPCard>("vip_card", Props.TreasureCategory.DiscountCard, Build.Lang("VIP card", "折扣卡"), Build.Lang("Shops sell for 80%.", "商店八折。"),
-				t => t.disCountTips_prefab = EngineHost.Prefab(Cast)) },
+				t => t.disCountTips_prefab = EngineHost.Prefab(Look)) },
 			{ "source_of_resistance", () => Treasure<SourceOfResistance>("source_of_resistance", Props.TreasureCategory.SourceOfFlame, Build.Lang("Source of resistance", "抗性之源"), Build.Lang("Burns hurt you half as much.", "灼烧伤害减半。"),
-				t => { t.anti_type = Debuff.DebuffType.Burned; t.resist_effect_prefab = EngineHost.Prefab(Cast); }) },
+				t => { t.anti_type = Debuff.DebuffType.Burned; t.resist_effect_prefab = EngineHost.Prefab(Look); }) },
 			{ "thief_ring", () => Treasure<ThiefRing>("thief_ring", Props.TreasureCategory.ThiefRing, Build.Lang("Thief ring", "窃贼戒指"), Build.Lang("Your blows may steal coins.", "攻击可能偷到钱币。")) },
 			{ "thrall_hammer", () => Treasure<ThrallHammer>("thrall_hammer", Props.TreasureCategory.ThrallHammer, Build.Lang("Thrall hammer", "奴役之锤"), Build.Lang("A hammer falls on your foes now and then.", "锤子不时砸向敌人。"),
 				t => t.thrall_hammer_prefab = EngineHost.Prefab(Cast)) },
 			{ "titan_stomp", () => Treasure<TitanStomp>("titan_stomp", Props.TreasureCategory.DemonFoot, Build.Lang("Titan stomp", "泰坦践踏"), Build.Lang("Landing from a jump shakes the ground.", "跳跃落地震动大地。"),
-				t => { t.jump_effect_prefab = EngineHost.Prefab(Cast); t.titanPower_prefab = EngineHost.Prefab(Cast); }) },
+				t => { t.jump_effect_prefab = EngineHost.Prefab(Cast); t.titanPower_prefab = EngineHost.Prefab(Look); }) },
 			{ "vampire_tooth", () => Treasure<VampireTooth>("vampire_tooth", Props.TreasureCategory.VampireTooth, Build.Lang("Vampire tooth", "吸血鬼之牙"), Build.Lang("Each kill heals you.", "每次击杀恢复生命。")) },
 			{ "weird_carapax", () => Treasure<WeirdCarapax>("weird_carapax", Props.TreasureCategory.WeirdCarapax, Build.Lang("Weird carapax", "奇怪的外壳"), Build.Lang("Blows hurt you 30% less.", "受到的伤害减少30%。"),
 				t => t.effect_prefab = EngineHost.Prefab(Look)) },
@@ -135,7 +135,13 @@ namespace Solvenex.Host
 				foreach (KeyValuePair<string, Func<GameObject>> kind in builders)
 					EngineHost.RegisterPrefab(Folder + kind.Key, kind.Value);
 			EngineHost.RegisterPrefab(Cast, CastThing);
-			EngineHost.RegisterPrefab(Look, () => ItemPrefabs.Effect<Effect_Animator>("prop_look"));
+			EngineHost.RegisterPrefab(Look, () =>
+			{
+				GameObject look = ItemPrefabs.Effect<Effect_Animator>("prop_look");
+				// the trail the fighting horn plays
+				look.AddComponent<ParticleSystem>();
+				return look;
+			});
 			ScareCrows.Register();
 			Summons.Register();
 			EngineHost.RegisterAnimatorStates("MagicCrystal",
@@ -184,6 +190,8 @@ namespace Solvenex.Host
 			// unlocked by records: the last tiers and the money treasures
 			props.lock_list = new List<Props> { Get("spell_book"), Get("weird_blood"), Get("money_is_power") };
 			inNet.hunter_trap_prefab = EngineHost.Prefab(Trap);
+			// the titan stomp's landing takes its blow from EffectsMgr by the cast's name
+			system.Find("EffectsMgr").GetComponent<EffectsMgr>().effects_prefab.Add(EngineHost.Prefab(Cast));
 		}
 
 		/// <summary>A prop of that name, shown with that name and intro, with its effect's component.</summary>

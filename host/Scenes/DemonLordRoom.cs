@@ -151,7 +151,10 @@ namespace Solvenex.Host
 			body.boss_atk_bottom_p = Build.Child(other, "boss_atk_bottom_p", 12f, -1f).transform;
 			body.common_move_collider_obj = Build.Child(other, "common_move_collider", 14f, 0f);
 			body.common_move_collider_obj.AddComponent<BoxCollider2D>().size = new Vector2(2f, 6f);
+			// they stop the heroes' moves (MoveCollideDetector)
+			body.common_move_collider_obj.tag = "move_collider";
 			body.skull_move_collider = Build.Child(other, "skull_move_collider", 14f, 0f).AddComponent<BoxCollider2D>();
+			body.skull_move_collider.tag = "move_collider";
 			body.skull_move_collider.enabled = false;
 			body.way_tip_effect_obj = Build.Child(other, "way_tip_effect", 17f, 0f, false);
 			body.screen_cover = Build.Animator(Build.Child(GameObject.Find("MainCamera").transform, "screen_cover"), "ScreenCover");
