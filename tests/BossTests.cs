@@ -77,6 +77,23 @@ namespace Solvenex.Tests
             Assert.Contains(", poisoned", screen);
         }
 
+        /// <summary>The goblin tank's bomb falls where it is fired and bursts on the hero standing there (the hall's
+        /// looping keeps it).</summary>
+        [Fact]
+        public void TheGoblinTanksBombBurstsOnTheHero()
+        {
+            ToBossRoom("boss_goblin_king");
+            Player.Play("wait 1000\n");
+            GoblinKing_TankFire tank = Object.FindObjectsOfType<GoblinKing_TankFire>().Single();
+            tank.king_ai.enabled = false;
+            tank.GetComponent<Animator>().Play("fire");
+            Player.Play("wait 60\n");
+            LocalHero.transform.position = Object.FindObjectsOfType<Anim_Bomb>().Single().transform.position;
+            int hp = LocalHero.propertiesInspector.CurrentHp;
+            Player.Play("wait 120\n");
+            Assert.True(LocalHero.propertiesInspector.CurrentHp < hp);
+        }
+
         /// <summary>The nightmare guard walks up to the hero standing at the way in and strikes: his blow lands
         /// (his attack of 14 against the hero's defence).</summary>
         [Fact]

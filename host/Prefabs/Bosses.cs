@@ -107,7 +107,16 @@ namespace Solvenex.Host
 				return go;
 			});
 			EngineHost.RegisterPrefab(GoblinKingPath, GoblinKing);
-			EngineHost.RegisterPrefab(TankBombPath, () => Cast<Anim_Bomb>("goblin_tank_bomb").gameObject);
+			EngineHost.RegisterPrefab(TankBombPath, () =>
+			{
+				// the tank throws it with its damage set, its burst hurts heroes at the blasts' depth; the hall's
+				// looping keeps what is named "Bomb" (GoblinKing_TileLooping)
+				Anim_Bomb bomb = Cast<Anim_Bomb>("goblin_tank_Bomb");
+				Transform burst = bomb.transform.Find("noumenon/damageObject");
+				burst.tag = "eDamage_collider";
+				burst.GetComponent<DamageInfo>().damage_width = 0.6f;
+				return bomb.gameObject;
+			});
 			EngineHost.RegisterPrefab(DeathLordPath, DeathLord);
 			EngineHost.RegisterPrefab(BoomerangPath, () => Cast<DeathLordBoomerang>("death_lord_hook", "DeathLordHook").gameObject);
 			EngineHost.RegisterPrefab(PuppyPath, () => Puppy("the_puppy"));
