@@ -37,6 +37,7 @@ namespace Solvenex
             {
                 // A key is not kept in the bag: the hero counts it and it goes away.
                 Networkgate_key_num = gate_key_num + 1;
+                FocusItemOnGround = null;
                 item.DestorySelf();
             }
         }

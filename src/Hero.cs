@@ -1440,7 +1440,9 @@ namespace Solvenex
                     }
                 }
             }
-            setToNextStageParam(0.5f, offset, true);
+            // The start stage gives the input back at the end of its intro (StartStageCtrl); the way back to its hall
+            // gives it back here.
+            setToNextStageParam(0.5f, offset, null == stage || null != stage.lasted_activated_stageWay || null == stage.GetComponent<GameStartStage>());
         }
 
         /// <summary>

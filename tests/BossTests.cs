@@ -146,6 +146,10 @@ namespace Solvenex.Tests
             Assert.Contains("monster demon_lord_final hp 1200/1200 at (14.0, 0.0), idle", screen);
             Assert.Contains("  boss hp [##########]", Lines(screen));
             Assert.False(GameObject.Find("boss_gate").GetComponent<Gate>().isOpen);
+            // the hero walking at the body stops in front of it
+            Player.Play("press RightArrow\nwait 120\nrelease RightArrow\n");
+            output.WriteLine(Screen(""));
+            Assert.InRange(LocalHero.transform.position.x, 11f, 13.1f);
             StrikeDown(GameObject.Find("demon_lord_final").GetComponent<Monster>());
             screen = Screen("wait 240\n");
             output.WriteLine(screen);
@@ -154,6 +158,41 @@ namespace Solvenex.Tests
             // the way tip shows at the way out, moved to the room's end
             Assert.NotNull(GameObject.Find("way_tip_effect"));
             Assert.Equal(18f, GameSystem.stageCtrl.cur_stage.exit_ways[0].transform.position.x);
+        }
+
+        /// <summary>The demon lord's first form, flying, reaches the far corner he dashes to (his second form waits
+        /// out of his way till it is born).</summary>
+        [Fact]
+        public void TheDemonLordsFirstFormFliesToHisFarCorner()
+        {
+            ToBossRoom("boss_demon_lord");
+            Player.Play("wait 300\n");
+            GameObject lord = GameObject.Find("demon_lord");
+            lord.SendMessage("EvtOvrdToFlyAnim");
+            AI_Boss_DemonLord ai = lord.GetComponent<AI_Boss_DemonLord>();
+            Build.Set(ai, "isAnother_fly", true);
+            Build.Set(ai, "to_corner_p", new Vector2(17f, 0f));
+            for (int i = 0; i < 600 && Vector2.Distance(lord.transform.position, new Vector2(17f, 0f)) >= 0.2f; i++)
+                Player.Play("wait 1\n");
+            Assert.True(Vector2.Distance(lord.transform.position, new Vector2(17f, 0f)) < 0.2f, lord.transform.position.ToString());
+        }
+
+        /// <summary>Big head's spit, fired at the heroes' side, falls on the hero standing there: it hurts and
+        /// poisons him.</summary>
+        [Fact]
+        public void BigHeadsSpitHurtsAndPoisonsTheHero()
+        {
+            ToBossRoom("boss_demon_after_guard_1");
+            AI_Boss_Big_Head head = GameObject.Find("big_head").GetComponent<AI_Boss_Big_Head>();
+            head.enabled = false;
+            // it leaves his mouth 1.5 to his left and flies left at 5 a second, down to the ground some 3.7 further
+            LocalHero.transform.position = head.transform.position - new Vector3(5f, 0.05f, 0f);
+            int hp = LocalHero.propertiesInspector.CurrentHp;
+            head.CallRpcBornBullet(new Vector2(-1f, 0f), 5f);
+            string screen = Screen("wait 60\n");
+            output.WriteLine(screen);
+            Assert.True(LocalHero.propertiesInspector.CurrentHp < hp);
+            Assert.Contains(", poisoned", screen);
         }
 
         /// <summary>The demon lord's evil explosion casts its field of demon power round his target only in Easy

@@ -109,6 +109,8 @@ namespace Solvenex.Tests
             Player.Play(PickUp + "wait 10\n");
             Assert.Equal(1, LocalHero.Networkgate_key_num);
             Assert.Empty(Bag.item_list);
+            // its tip goes with it
+            Assert.DoesNotContain("  Gate key  1P", Lines(Screen("wait 30\n")));
         }
 
         [Fact]

@@ -264,11 +264,25 @@ namespace Solvenex.Tests
         [Fact]
         public void TheGiftRoomKeepsOneOfItsTwoGifts()
         {
-            ToStartStage(Played(0), Shops.Gifts);
+            StartAtMenu(Played(0));
+            StageContents.Add(StartStageScene.Name, Shops.Gifts);
+            Player.Play(SinglePlayer + StartSlot(1) + Exit + PickUp);
+            while (GameObject.Find("gifts") == null)
+                Player.Play("wait 1\n");
+            // a few frames in, the server's seed picks the award pedestal
+            Player.Play("wait 2\n");
+            Build.Set(GameObject.Find("gifts").GetComponent<PossibleChoiceObject>(), "random_seed", 4);
+            Player.Play("wait 300\n" + Intro);
             bool award = GameObject.Find("award_pedestal") != null;
             bool born = GameObject.Find("weapon_pedestal") != null;
             Assert.Equal(born, GameObject.Find("armor_pedestal") != null);
             Assert.NotEqual(award, born);
+            // and only its ware: the pedestals that were not chosen grew none
+            int wares = 0;
+            foreach (Item item in Object.FindObjectsOfType<Item>())
+                wares += Vector3.Distance(item.transform.position, Shops.RoomPartPosition) < 2f ? 1 : 0;
+            Assert.True(award);
+            Assert.Equal(1, wares);
         }
     }
 }

@@ -158,6 +158,19 @@ namespace Solvenex.Tests
             Assert.Contains(", attacking (sword_attackA)", Screen("wait 60\n" + Attack + "wait 3\n"));
         }
 
+        /// <summary>Right held from the sacrifice on, and Escape under the cover: the hero stays at its place and
+        /// the game is not paused until the intro ends with the gates opening.</summary>
+        [Fact]
+        public void TheStartStageGivesTheKeysBackOnlyWhenItsGatesOpen()
+        {
+            StartAtMenu(Played(0));
+            Player.Play(SinglePlayer + StartSlot(1) + Exit + PickUp + "press RightArrow\nwait 160\n" + Exit + "wait 200\n");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(0f, LocalHero.transform.position.x, 1);
+            Player.Play("wait 300\n");
+            Assert.True(LocalHero.transform.position.x > 1f);
+        }
+
         [Fact]
         public void WalkingThroughTheGateTakesTheHeroToTheHall()
         {

@@ -20,6 +20,7 @@ namespace Solvenex.Host
 		public const string MortarBomb = "Flying/mortar_bomb";
 		public const string Rock = "Flying/rock";
 		public const string ThrowingBullet = "Flying/poison_spit";
+		public const string BossSpit = "Flying/big_head_spit";
 		public const string FruitBomb = "Flying/fruit_bomb";
 		public const string Boomerang = "Flying/boomerang";
 		public const string BombWarning = "Flying/bomb_warning";
@@ -68,13 +69,14 @@ namespace Solvenex.Host
 			Register<Anim_MortarBomb>(MortarBomb, "FlyingBomb", go => go.GetComponent<Anim_MortarBomb>().bomb_warning_prefab = EngineHost.Prefab(BombWarning));
 			Register<Anim_RockThrowing>(Rock, "FlyingRock", null);
 			// it flies its fixed way (move_dir), up and to the right
-			Register<Anim_Throwing_Bullet>(ThrowingBullet, "FlyingShot", go =>
+			Register<Anim_Throwing_Bullet>(ThrowingBullet, "FlyingShot", Spit);
+			// big head's spits: what they do to a hero is their own (RpcBornBullet sets up no hit, unlike Extra_DamageObject)
+			Register<Anim_Throwing_Bullet>(BossSpit, "FlyingShot", go =>
 			{
-				Anim_Throwing_Bullet spit = go.GetComponent<Anim_Throwing_Bullet>();
-				spit.speed = 3f;
-				spit.fallDown_height = 0.1f;
-				// a poisonous spit (a debuff set on the prefab is not copied with it: SetDebuff makes it on the copy)
-				go.AddComponent<SetDebuff>().debuffType = Solvenex.Debuff.DebuffType.Poisoned;
+				Spit(go);
+				DamageInfo hit = go.transform.Find(Damage).GetComponent<DamageInfo>();
+				hit.tag = "eDamage_collider";
+				hit.damage = 8;
 			});
 			Register<Anim_fruitBomb>(FruitBomb, "FlyingBomb", null);
 			Register<Anim_Boomerang>(Boomerang, "FlyingBoomerang", null);
@@ -102,6 +104,18 @@ namespace Solvenex.Host
 				go.GetComponent<DebuffElectrical>().particle_sys = go.transform.Find("debuff_effect").GetComponent<ParticleSystem>();
 				return go;
 			});
+		}
+
+		/// <summary>A poisonous spit, its body at its launch height (the plant spitter's shots get theirs from
+		/// Extra_DamageObject).</summary>
+		static void Spit(GameObject go)
+		{
+			Anim_Throwing_Bullet spit = go.GetComponent<Anim_Throwing_Bullet>();
+			spit.speed = 3f;
+			spit.fallDown_height = 0.1f;
+			go.transform.Find("noumenon").localPosition = new Vector3(0f, spit.init_height, 0f);
+			// a debuff set on the prefab is not copied with it: SetDebuff makes it on the copy
+			go.AddComponent<SetDebuff>().debuffType = Solvenex.Debuff.DebuffType.Poisoned;
 		}
 
 		static EngineHost.AnimState[] Concat(this EngineHost.AnimState[] first, EngineHost.AnimState[] second)

@@ -36,7 +36,7 @@ namespace Solvenex.Host
 				ai.born_PlantShooter_pos4 = Build.Child(go.transform, "shooter_pos4", 7f, -2.5f).transform;
 				ai.BrambleAttacker_prefab = EngineHost.Prefab(PlantPrefabs.Bramble);
 				ai.PlantShooter_prefab = EngineHost.Prefab(PlantPrefabs.Shooter);
-				ai.boss_bullet_prefab = EngineHost.Prefab(Flying.ThrowingBullet);
+				ai.boss_bullet_prefab = EngineHost.Prefab(Flying.BossSpit);
 				return go;
 			});
 		}

@@ -149,11 +149,11 @@ namespace Solvenex.Host
 			body.bullet_prefab = EngineHost.Prefab(Missiles.MagicCrystal);
 			body.boss_atk_top_p = Build.Child(other, "boss_atk_top_p", 12f, 1f).transform;
 			body.boss_atk_bottom_p = Build.Child(other, "boss_atk_bottom_p", 12f, -1f).transform;
-			body.common_move_collider_obj = Build.Child(other, "common_move_collider", 14f, 0f);
+			// they stop the heroes' moves (MoveCollideDetector); they go with the body, parked until it comes
+			body.common_move_collider_obj = Build.Child(final.transform, "common_move_collider");
 			body.common_move_collider_obj.AddComponent<BoxCollider2D>().size = new Vector2(2f, 6f);
-			// they stop the heroes' moves (MoveCollideDetector)
 			body.common_move_collider_obj.tag = "move_collider";
-			body.skull_move_collider = Build.Child(other, "skull_move_collider", 14f, 0f).AddComponent<BoxCollider2D>();
+			body.skull_move_collider = Build.Child(final.transform, "skull_move_collider").AddComponent<BoxCollider2D>();
 			body.skull_move_collider.tag = "move_collider";
 			body.skull_move_collider.enabled = false;
 			body.way_tip_effect_obj = Build.Child(other, "way_tip_effect", 17f, 0f, false);

@@ -106,7 +106,8 @@ namespace Solvenex.Host
 			PossibleChoiceObject.PossibleList born = new PossibleChoiceObject.PossibleList();
 			foreach (PedestalItemBorn.PedestalItemType kind in new[] { PedestalItemBorn.PedestalItemType.Weapon, PedestalItemBorn.PedestalItemType.Armor })
 			{
-				GameObject stand = Build.Child(other, kind.ToString().ToLowerInvariant() + "_pedestal", RoomPartPosition.x - 1.5f * born.obj_list.Count, RoomPartPosition.y);
+				// out until the choice shows them: they grow their wares on their first frame
+				GameObject stand = Build.Child(other, kind.ToString().ToLowerInvariant() + "_pedestal", RoomPartPosition.x - 1.5f * born.obj_list.Count, RoomPartPosition.y, false);
 				stand.AddComponent<SpriteRenderer>().sprite = Build.Sprite("pedestal");
 				PedestalItemBorn grows = stand.AddComponent<PedestalItemBorn>();
 				grows.itemType = kind;
