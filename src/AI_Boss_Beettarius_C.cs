@@ -140,11 +140,12 @@ namespace Solvenex
 					}
 				}
 
-				// Any damage taken while in Ready wakes the boss at once, keeping whatever timer
-				// is left, so Rest may move on immediately.
+				// Any damage taken while in Ready wakes the boss at once and clears the timer, so
+				// Rest may move on immediately.
 				if (monster.propertiesInspector.CurrentHp < monster.propertiesInspector.maxHp)
 				{
 					m_state = BeettariusState.Rest;
+					m_state_timer = 0;
 				}
 				else if (m_state_timer < 0)
 				{
