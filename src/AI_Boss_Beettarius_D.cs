@@ -530,7 +530,7 @@ namespace Solvenex{
 			}
 			// While the run animation plays, getting within 4.5 units overall or 3 units
 			// horizontally turns the charge into the dash attack.
-			if (!monsterAnim.isNotInState ("run")) {
+			if (dashAtkTarget != null && !monsterAnim.isNotInState ("run")) {
 				//------------------距离够近，停止冲撞
 				float hero_dis = MyMath.Distance (transform.position, dashAtkTarget.position);
 				float hero_dis_x = Mathf.Abs (transform.position.x - dashAtkTarget.position.x);
