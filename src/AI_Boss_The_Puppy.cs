@@ -170,6 +170,7 @@ namespace Solvenex
                     m_state = ThePuppyState.Dash;
                     m_state_timer = Random.Range(4f, 6f);
                     attack_target = null;
+                    return;
                 }
 
                 UpdateBattleMove();
@@ -512,9 +513,15 @@ namespace Solvenex
                 }
 
                 move_away_timer -= Time.deltaTime;
-                if (move_away_timer < 0)
+                if (isMoveAway && move_away_timer < 0)
                 {
                     isMoveAway = false;
+
+                    run_dir = new Vector2(monster.getDir(), 0);
+
+                    run_timer = Random.Range(2f, 3f);
+                    run_timer_add = 0;
+                    monster.CallRpcDoAttack("run");
                 }
             }
             else
@@ -672,6 +679,7 @@ namespace Solvenex
             // Meat that is gone or already picked up turns the failed meal into a charge.
             if (meat_transform == null || meat_transform.GetComponent<Supply>().isPickup)
             {
+                meat_transform = null;
                 m_state = ThePuppyState.Dash;
                 m_state_timer = Random.Range(3f, 6f);
                 attack_target = null;
