@@ -54,7 +54,7 @@ namespace Solvenex
         {
             // Spacing between spikes; e.g. a straight-right aim (x = 1) gives 1.5 units, and a
             // vertical aim gives 0.5.
-            float gradient = 0.5f+attack_dir.x / 1;
+            float gradient = 0.5f+Mathf.Abs(attack_dir.x) / 1;
             yield return new WaitForEndOfFrame();
             for (int i = 0; i < 6; i++)
             {
