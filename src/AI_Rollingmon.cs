@@ -168,11 +168,11 @@ namespace Solvenex
                     {
                         jumping_once_timer = 0;
                         Vector2 new_dir = (Vector2)(attack_target.position - base.transform.position);
-                        // x is raised to at least y before normalizing. For example, (-3, 1)
-                        // becomes (1, 1).
-                        if (new_dir.x < new_dir.y)
+                        // The size of x is raised to at least y, keeping its sign, before
+                        // normalizing. For example, (-1, 3) becomes (-3, 3).
+                        if (Mathf.Abs(new_dir.x) < new_dir.y)
                         {
-                            new_dir.x = new_dir.y;
+                            new_dir.x = Mathf.Sign(new_dir.x) * new_dir.y;
                         }
                         jumping_dir = new_dir.normalized;
                     }
@@ -225,9 +225,9 @@ namespace Solvenex
                     m_moveType = MonsterAI.MonsterMoveType.None;
 
                     Vector2 new_dir = (Vector2)(attack_target.position - base.transform.position);
-                    if (new_dir.x < new_dir.y)
+                    if (Mathf.Abs(new_dir.x) < new_dir.y)
                     {
-                        new_dir.x = new_dir.y;
+                        new_dir.x = Mathf.Sign(new_dir.x) * new_dir.y;
                     }
                     rolling_dir = new_dir.normalized;
                     // The roll lasts between 3 and 6 seconds.
