@@ -18,11 +18,12 @@ namespace Solvenex
 
 
             int dir = GetComponent<Entity>().getDir();
-            // Negating speed for a left facing makes angle 0 point left.
+            // Negating speed for a left facing makes the start heading point left.
             if (dir < 0)
                 speed *= -1;
-            // speed_vector starts at zero, so Atan2 gives 0 on the first turn and the start
-            // heading follows the sign of speed.
+            // speed_vector starts along the facing, so the first turn begins from the start
+            // heading, which follows the sign of speed.
+            speed_vector.x = speed;
             speed_vector.y = 0;
 
             //播放特效
@@ -60,8 +61,8 @@ namespace Solvenex
                     var current_angle = Mathf.Atan2(speed_vector.y, speed_vector.x);
                     // Turns by up to ±30° each time, every 0.2–0.8 s.
                     var new_angle = current_angle + Random.Range(0 - (Mathf.PI / 6), Mathf.PI / 6);
-                    speed_vector.x = speed * Mathf.Cos(new_angle);
-                    speed_vector.y = speed * Mathf.Sin(new_angle);
+                    speed_vector.x = Mathf.Abs(speed) * Mathf.Cos(new_angle);
+                    speed_vector.y = Mathf.Abs(speed) * Mathf.Sin(new_angle);
 
                     seed = Random.seed;
                     Random.seed = origin_seed;
