@@ -40,7 +40,7 @@ namespace Solvenex
                 }
             }
 
-            startPos = transform.localPosition;
+            startPos = transform.position;
             target_pos.y = target_pos.y - 0.15f;
             start_dist = MyMath.Distance(startPos, target_pos);
             Vector3 pn = noumenon.localPosition;
@@ -69,11 +69,11 @@ namespace Solvenex
             base.Update();
             if (!isBombed)
             {
-                Vector3 delta = target_pos - transform.localPosition;
+                Vector3 delta = target_pos - transform.position;
                 delta = delta.normalized * move_speed * Time.deltaTime;
-                transform.localPosition = transform.localPosition + delta;
+                transform.position = transform.position + delta;
 
-                float dist = MyMath.Distance(target_pos, transform.localPosition);
+                float dist = MyMath.Distance(target_pos, transform.position);
                 // Progress is (K + travelled)/(K + start_dist), so it ends at phase π with height
                 // 0 at the target.
                 float height = A * Mathf.Sin(Mathf.PI * ((K + start_dist - dist) / (K + start_dist)));
