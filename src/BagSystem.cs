@@ -149,8 +149,8 @@ namespace Solvenex
 			if (item is Props) {
 				Props props = (Props)item;
 				if (props.props_type == Props.PropsType.Active) {
-					if (item_stack.ContainsKey (props.name)) {
-						if (item_stack [props.name] >= item_stack_max_num) {
+					if (item_stack.ContainsKey (props.itemName)) {
+						if (item_stack [props.itemName] >= item_stack_max_num) {
 							DropItem (props);
 							if (owner.isLocalPlayer) {
 								string info = string.Format (ddSystem.bagMgr.commonPropFullDialog [GameSettingMgr.singleton.language], props.GetItemName ());
@@ -158,7 +158,7 @@ namespace Solvenex
 							}
 							return;
 						} else {
-							item_stack [props.name]++;
+							item_stack [props.itemName]++;
 							// A stack keeps one entry per name in item_list, while every copy
 							// stays a child of this transform. The newest older copy is taken out
 							// of the list, and the new one is inserted at current_index. The old
@@ -171,7 +171,7 @@ namespace Solvenex
 						}
 					} else {
 						if (AddItem (props)) {
-							item_stack.Add (props.name, 1);
+							item_stack.Add (props.itemName, 1);
 						} else {
 							DropItem (props);
 							return;
@@ -367,7 +367,7 @@ namespace Solvenex
 
 		/// <summary>
 		/// This uses an explicit index, and -1 is ignored so that a failed UseItem() result can be
-		/// passed straight in. Only Supply is counted as stacked here.
+		/// passed straight in. Supply and props are counted as stacked, as in UseItem().
 		/// </summary>
 		public void UseItem(int use_index,int seed){
 			if (use_index == -1) {
@@ -375,13 +375,16 @@ namespace Solvenex
 			}
 			Item item = item_list [use_index];
 			if (item != null) {
-				if (item is Supply) {
+				if (item is Supply||item is Props) {
 					int num = --item_stack [item.itemName];
 
 					if (num <= 0) {
 						item.UseItem (seed);
 						item_stack.Remove (item.itemName);
 						item_list.Remove (item);
+						if (current_index == item_list.Count) {
+							current_index = 0;
+						}
 
 					} else {
 						item = getItemInBagByName (item.itemName);
@@ -390,6 +393,9 @@ namespace Solvenex
 				} else {
 					item.UseItem (seed);
 					item_list.Remove (item);
+					if (current_index == item_list.Count) {
+						current_index = 0;
+					}
 				}
 			} else {
 				item_list.Remove (item);
@@ -463,7 +469,8 @@ namespace Solvenex
 		}
 
 		/// <summary>
-		/// An index of -1 is ignored. Only Supply is treated as stacked.
+		/// An index of -1 is ignored. Supply and active props are treated as stacked, as in
+		/// DiscardItem().
 		/// </summary>
 		public void DiscardItem(int use_index){
 			if (use_index == -1) {
@@ -471,7 +478,7 @@ namespace Solvenex
 			}
 			Item item = item_list [use_index];
 			if (item != null) {
-				if (item is Supply) {
+				if (item is Supply|| ((item is Props)&&((Props)item).props_type == Props.PropsType.Active)) {
 					int num = --item_stack [item.itemName];
 
 					if (num <= 0) {
