@@ -334,7 +334,7 @@ namespace Solvenex
         {
             // Turns literal backslash-n sequences into real line breaks.
             intro = intro.Replace("\\n", "\n");
-            intro_text.text = name;
+            intro_text.text = name + "\n" + intro;
             isShowIntro = true;
             showIntroTimer = showIntroTime;
             hideIntroTimer = 0.0f;
