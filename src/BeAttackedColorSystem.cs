@@ -310,11 +310,7 @@ public class BeAttackedColorSystem : MonoBehaviour
 
 		public void RecoverAllSpriteRendererColor()
 		{
-			// A deferred Init runs before the colours are restored, and then Init is allowed
-			// again.
-			if (isNeedToInit) {
-				Init (obj);
-			}
+			// Init is allowed again, the colours are restored, and then a deferred Init runs.
 			isCanInit = true;
 			for(int i = 0; i < alpha_render_list.Count; ++i)
 			{
@@ -324,6 +320,10 @@ public class BeAttackedColorSystem : MonoBehaviour
 				{				
 					sp.color = s_color;
 				}
+			}
+			if (isNeedToInit) {
+				isNeedToInit = false;
+				Init (obj);
 			}
 		}
 	}
