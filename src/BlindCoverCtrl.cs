@@ -61,7 +61,7 @@ namespace Solvenex
 				return;
 			}
 
-			if (isBegin)
+			if (isBegin && !toOver)
 			{
 				Color c = sr.color;
 				// At 1.5 alpha per second the fade-in takes about 0.67 s, and the fade-out takes
