@@ -251,7 +251,7 @@ public class BodyCollideDetector : MonoBehaviour {
             damageValue = (int)(creature.damage_factor * damageValue); 
 
             // Only "mDamage_collider" hits fill attackInfo and pick a spark. attackInfo is reused,
-            // so other tags pass creature.BeAttacked the critical flag left by an earlier hit.
+            // and is not read for other tags.
             if (other.tag == "mDamage_collider") {
                 attackInfo.damage = damageValue;
                 attackInfo.isCritial = isCritical;
@@ -268,6 +268,8 @@ public class BodyCollideDetector : MonoBehaviour {
                 }
                 attackInfo.injurer = creature.transform;
                 CharacterAttackSub.GetInstance().CharacterAttack(attackInfo);
+                // A listener (the eyepatch) may have made the hit critical.
+                isCritical = attackInfo.isCritial;
 
                 if (attackInfo.isCritial) {
                     if (damage_info.back_dis > 0) {
@@ -314,7 +316,7 @@ public class BodyCollideDetector : MonoBehaviour {
 
             // creature.BeAttacked gets the raw damage_info.damage, not damageValue; the value it
             // returns replaces damageValue and goes to HardValueHandle.
-            damageValue = creature.BeAttacked(damage_info.damage, damage_info.back_dis, attackInfo.isCritial,
+            damageValue = creature.BeAttacked(damage_info.damage, damage_info.back_dis, isCritical,
                                                 damage_info.hard_value, other_transform);
 
             Vector3 attackDir = GetAttackDir(other_transform, damage_info.back_dis);
