@@ -203,14 +203,14 @@ public class BreakableEntityCollideDetector : MonoBehaviour {
         if (isFelldown && IsAttacked(lvMon.transform, size.z))  {
             if (breakableEntity.GetComponent<BombBarrel>() != null) {
                 breakableEntity.GetComponent<BombBarrel>().Bomb();
-                breakableEntity.Break(lvMon.transform.localPosition.x > transform.localPosition.x ? -1 : 1, 100);
+                breakableEntity.Break(lvMon.transform.position.x > transform.position.x ? -1 : 1, 100);
             }
             else {
                 Vector3 lvCenter = other.bounds.center;
                 Vector3 ImpactCenter = GetComponent<BoxCollider2D>().bounds.center;
                 Vector3 lvImpactPos = new Vector3((lvCenter.x + ImpactCenter.x) / 2.0f, (lvCenter.y + ImpactCenter.y) / 2.0f);
                 lvImpactPos -= this.breakableEntity.transform.localPosition;
-                int dir = lvMon.transform.localPosition.x > transform.localPosition.x ? -1 : 1;
+                int dir = lvMon.transform.position.x > transform.position.x ? -1 : 1;
                 breakableEntity.BeAttackedByEntity(dir, lvImpactPos);
             }
         }
