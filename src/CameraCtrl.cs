@@ -205,6 +205,11 @@ namespace Solvenex{
 
 			if(focus_hero_list.Count<=0){//若增加监视的角色为0，即监视对象为场景中少于两个角色
 				lu_pos=rd_pos=focus_hero.transform.localPosition;
+				foreach(Hero hero in ddSystem.heros){
+					if(hero.isAlive==true){
+						focus_hero_list.Add(hero);
+					}
+				}
 			}
 			else{
 				
