@@ -304,7 +304,7 @@ namespace Solvenex
         {
             if (!endChoiceDialog) {
                 isHadChoiceDialog = true;
-                if (npc.dialogBox.isTalkingEnd) {
+                if (null == npc.dialogBox || npc.dialogBox.isTalkingEnd) {
                     npc.Talking(string.Format(m_choiceDiaolog[GameSettingMgr.singleton.language], GetPrice()),
                                 false, focus_hero.isUseJoystick,
                                 isNeedTurn);
