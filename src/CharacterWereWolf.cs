@@ -23,6 +23,7 @@ public class CharacterWereWolf : Entity , Observer{
     private List<SpriteRenderer> sr_all_list;                               // 所有的渲染组件列表
     private bool isWolfStart;                                               // 是否开始狼身
     private bool isWolfOver;                                                // 狼身结束
+    private bool isRecoverRequested;                                        // 已请求结束狼身
     private Vector3 lastFrame_pos;                                          // 上帧位置
     private float wolf_move_timer;                                          // 与狼身奔跑相关
     private float wolf_true_speed;                                          // 狼身真实移动速度
@@ -254,7 +255,7 @@ public class CharacterWereWolf : Entity , Observer{
             }
 
             wolf_timer += Time.deltaTime;
-            if (wolf_timer > duration)
+            if (wolf_timer > duration && !isRecoverRequested)
             {
                 // Once time is up, the form only ends in idle, move or run, so an attack, jump or
                 // hurt animation is never cut off. The end waits until the wolf gets back to one
@@ -264,6 +265,7 @@ public class CharacterWereWolf : Entity , Observer{
                     wolf_asi.fullPathHash == Animator.StringToHash("Base Layer.run"))
                 {
                     // Ending goes through the server so that every client runs recoverHero.
+                    isRecoverRequested = true;
                     CmdRecoverHero();
                 }
             }
