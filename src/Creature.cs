@@ -341,8 +341,9 @@ namespace Solvenex
         {
             NetworkisAlive = false;
 
-            foreach (Transform child in m_BodyTransform)
+            for (int i = m_BodyTransform.childCount - 1; i >= 0; --i)
             {
+                Transform child = m_BodyTransform.GetChild(i);
                 if (child.name.StartsWith("Debuff"))
                 {
                     Debuff debuff = child.GetComponent<Debuff>();
