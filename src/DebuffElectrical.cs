@@ -25,7 +25,7 @@ namespace Solvenex
 		{
 			base.init();
 
-			if(!isOver)
+			if(!isOver && !needInit)
 			{
                 // Movement is set to 0 and back to 1 at end, not restored to any earlier value.
                 creature.moveSpeed_factor = 0;
