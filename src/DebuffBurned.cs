@@ -29,8 +29,9 @@ namespace Solvenex
         {
             base.init();
 
-            // Records the achievement only for the local player's hero.
-            if (creature != null && creature.isLocalPlayer && creature is Hero)
+            // Records the achievement only for the local player's hero, once init has attached the
+            // debuff.
+            if (!needInit && creature != null && creature.isLocalPlayer && creature is Hero)
             {
                 ddSystem.achievementMgr.SaveAchievementDataInPrefs(AchievementType.Too_Darn_Hot, 1);
             }

@@ -30,6 +30,11 @@ namespace Solvenex
         protected override void init()
         {
 			base.init();
+
+			if (transform.parent == null || transform.parent.parent == null)
+			{
+				return;
+			}
 		
 			animator = creature.GetComponent<Animator>();
             

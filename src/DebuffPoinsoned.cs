@@ -25,7 +25,7 @@ namespace Solvenex
         {
             base.init();
 
-            if (creature != null && creature.isLocalPlayer && creature is Hero)
+            if (!needInit && creature != null && creature.isLocalPlayer && creature is Hero)
             {
                 ddSystem.achievementMgr.SaveAchievementDataInPrefs(AchievementType.Poisonous, 1);
             }
