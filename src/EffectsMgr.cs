@@ -14,12 +14,12 @@ namespace Solvenex
         /// <summary>
         /// 当前正在使用的effects
         /// </summary>
-        private List<Effect> effects_working;
+        private List<Effect> effects_working = new List<Effect>();
 
         /// <summary>
         /// 缓存中的effects
         /// </summary>
-        private Dictionary<string, List<Effect>> effects_cache;
+        private Dictionary<string, List<Effect>> effects_cache = new Dictionary<string, List<Effect>>();
 
         private DDSystem ddSystem;
 
