@@ -211,10 +211,10 @@ namespace Solvenex
 				}
 				
 				// Compared with a single space, not with the empty default.
-				if( skill != " " )
+				if( skill != " " && null != villagerSkillList )
 				{
-					// This loop runs even when villagerSkillList is null, whenever skill is not a
-					// single space.
+					// This loop runs only when villagerSkillList exists and skill is not a single
+					// space.
 					foreach( ActionInfo ai in villagerSkillList )
 					{
 						if( ai.name.Equals( skill ) )
