@@ -27,8 +27,11 @@ namespace Solvenex {
 				return null;	
 			}
 			Equipment equipment = loadFromEquipmentMgr(mv);
-			// The equipment is passed on without a null check, unlike in GetAllEquipment.
-			DropItem(equipment,mv.position);
+			// The equipment is passed on only when one was found, as in GetAllEquipment.
+			if( null != equipment )
+			{
+				DropItem(equipment,mv.position);
+			}
 			return equipment;
 		}
 		

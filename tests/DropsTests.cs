@@ -134,6 +134,15 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void AKillInTheFifthLevelWhichHasNoWeaponToDropDropsNoEquipment()
+        {
+            ToStartStage();
+            GameSystem.stageCtrl.level = StageLevel.level_5;
+            GameSystem.equipMgr.weapon_percent = 100;
+            Assert.Null(GameSystem.itemDropSys.equip_dropSys.EnemyKilled(new MonsterValue { equipDrop = 100 }));
+        }
+
+        [Fact]
         public void ThePickUpKeyPutsFoodInTheBagWhereItStacksAndEatingHealsAndDroppingPutsItBack()
         {
             ToStartStage(("Items/supplies/Apple", 0.6f, 0f), ("Items/supplies/Apple", 0.6f, 0f), ("Items/supplies/Banana", 0.6f, 0f));
