@@ -65,6 +65,9 @@ namespace Solvenex
         public override void Start()
         {
             base.Start();
+            // With no intro lines the talk starts at the question.
+            if (!IsHasIntroDialog())
+                m_currentState = TalkingState.ChoiceTalk;
         }
 
         /// <summary>
@@ -284,7 +287,7 @@ namespace Solvenex
             if (!endChoiceDialog)
             {
                 isHadChoiceDialog = true;
-                if (npc.dialogBox.isTalkingEnd)
+                if (null == npc.dialogBox || npc.dialogBox.isTalkingEnd)
                 {
                     npc.Talking(m_choiceDiaolog[GameSettingMgr.singleton.language], false, focus_hero.isUseJoystick, isNeedTurn);
                 }
