@@ -54,7 +54,7 @@ namespace Solvenex
             // 5, the hit is 14+5=19.
             int damage = (int)(0.10f * hero.propertiesInspector.maxHp);
 
-            if (damage > hero.propertiesInspector.CurrentHp)
+            if (damage >= hero.propertiesInspector.CurrentHp)
             {
                 damage = hero.propertiesInspector.CurrentHp-1;
             }
