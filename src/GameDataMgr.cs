@@ -204,9 +204,9 @@ namespace Solvenex
         {
             if (!isLocalGame)
             {
-                foreach (RecordMgr r in recordMgr_list)
+                for (int i = 0; i < connId_list.Count; i++)
                 {
-                    for (int i = 0; i < connId_list.Count; i++)
+                    RecordMgr r = recordMgr_list[i];
                     {
                         foreach (Hero h in ddSystem.heros)
                         {
