@@ -86,6 +86,9 @@ public class GameDataPersistance{
 				if (localTime == "0000/00/00 00:00") {
 					localTime = "1970/01/01 00:00";
 				}
+				if (recordTime == "0000/00/00 00:00") {
+					recordTime = "1970/01/01 00:00";
+				}
 
 				DateTime dt_r = Convert.ToDateTime(recordTime, dtFormat);
 				DateTime dt_l = Convert.ToDateTime(localTime, dtFormat);
