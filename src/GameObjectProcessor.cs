@@ -46,7 +46,9 @@ public class GameObjectProcessor {
 		if (null != sr) {
 			sr.sortingLayerName = sortingLayer;
 			sr.sortingOrder = order;
-			sr.material = material;
+			if (material != null) {
+				sr.material = material;
+			}
 		}
 		foreach (Transform tran in obj.transform) {
 			ChangeObjectLayer (tran.gameObject, layerName, sortingLayer, material, order);
