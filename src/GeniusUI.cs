@@ -89,6 +89,10 @@ namespace Solvenex
             {
                 genius_root = transform.FindChild("genius_list");
             }
+            if (null == evilTalk)
+            {
+                evilTalk = transform.FindChild("Evil").GetComponent<EvilTalk>();
+            }
 
             controllType_list = GameSettingMgr.singleton.type_list;
             connID_list = ddSystem.gameDataMgr.connId_list;
