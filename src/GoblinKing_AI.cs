@@ -537,7 +537,7 @@ public class GoblinKing_AI : BossAI{
 
 		// for animation, sometimes enemy go straight to tank rather than stop!
 		foreach (var item in soldiers) {
-			if (item.moveHandler.isBlock () ) {
+			if (item != null && item.moveHandler.isBlock () ) {
 				// One shared timer drives all blocked soldiers. Each frame a soldier is blocked it
 				// counts down, and when it runs out that soldier attacks and the timer resets to 2
 				// s.
