@@ -49,6 +49,7 @@ namespace Solvenex
 			// Only the last hero past the first quarter is removed each frame; others stay and get
 			// removed on later frames.
 			Animator temp_animator = null;
+			bool protecting_hero = false;
 			for (int i=0; i<knock_down_hero.Count; i++)    //击倒英雄的list处理
 			{
 				Animator anim = knock_down_hero[i];
@@ -63,10 +64,11 @@ namespace Solvenex
 					{
 						hero_collide_break_ent.transform.position = anim.transform.localPosition;
 						hero_collide_break_ent.enabled = true;
+						protecting_hero = true;
 					}
 					else 
 					{
-						hero_collide_break_ent.enabled = false;
+						if (!protecting_hero) hero_collide_break_ent.enabled = false;
 						temp_animator = anim;
 					}
 				}
