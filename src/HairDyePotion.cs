@@ -25,7 +25,10 @@ namespace Solvenex
         protected override void ShowEffect()
         {
             if (effectName.Equals(string.Empty))
+            {
+                StartCoroutine(HairDye(0f));
                 return;
+            }
 
             GameObject obj = this.ddSystem.effectsMgr.getEffectByName(effectName);
             obj.transform.parent = this.ddSystem.stageCtrl.cur_stage.effect_layer;
