@@ -650,7 +650,7 @@ namespace Solvenex
                 {
                     // Comparison is by name, so an override clip named like the base clip also
                     // counts as not existing.
-                    if (clipPair.originalClip.name.Equals(clipPair.overrideClip.name))
+                    if (null == clipPair.overrideClip || clipPair.originalClip.name.Equals(clipPair.overrideClip.name))
                         return false;
                     else
                         return true;
