@@ -408,8 +408,8 @@ namespace Solvenex
         [Command]
         private void CmdChangeAppearance(int dna)
         {
-            // Cleared only on the server; clients redo setup only when the flag is also clear
-            // there.
+            // Cleared here on the server; clients clear it when the new DNA arrives in
+            // OnDeserialize.
             isSetupAppearance = false;
             NetworkDNA = dna;
         }
@@ -463,6 +463,7 @@ namespace Solvenex
             if ((num & 1) != 0)
             {
                 DNA = (int)reader.ReadPackedUInt32();
+                isSetupAppearance = false;
             }
         }
 
