@@ -76,8 +76,10 @@ public class HunterTrapInGround : NetworkBehaviour {
 	[ClientRpc]
 	void RpcSetMonMoveSpeed(NetworkInstanceId mon_id, float move_speed)
 	{
-		// Assumes the monster still exists on the client; the lookup by net id is not checked.
-		ClientScene.objects [mon_id].GetComponent<Monster> ().moveSpeed_factor = move_speed;
+		// The monster may already be gone on the client, so the lookup by net id is checked.
+		NetworkIdentity mon_identity;
+		if (ClientScene.objects.TryGetValue (mon_id, out mon_identity) && mon_identity != null)
+			mon_identity.GetComponent<Monster> ().moveSpeed_factor = move_speed;
 	}
 
 	/// <summary>

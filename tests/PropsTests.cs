@@ -81,6 +81,24 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void AHuntersTrapWhoseMonsterIsSlainMeanwhileIsGoneWhenItsTimeIsUp()
+        {
+            ToStartStage(("Props/hunter_trap_prop", 0.6f, 0f), ("Monsters/slime", 0f, 2f));
+            WalkTo(0.6f, 0f);
+            Player.Play("wait 40\n" + PickUp + "wait 20\n");
+            Monster slime = SlimeAt(-3f);
+            Player.Play("tap I\nwait 10\n");
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<HunterTrapInGround>());
+            slime.moveSpeed_factor = 1f;
+            slime.transform.position = LocalHero.transform.position;
+            Player.Play("wait 5\n");
+            Assert.Equal(0f, slime.moveSpeed_factor);
+            slime.die();
+            Player.Play("wait 250\n");
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<HunterTrapInGround>());
+        }
+
+        [Fact]
         public void TheScarecrowSetBeforeTheHeroDrawsTheMonstersBlows()
         {
             ToStartStage(("Props/scarecrow_doll", 0.6f, 0f), ("Monsters/slime", 0f, 2f));
