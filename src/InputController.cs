@@ -91,8 +91,9 @@ namespace Solvenex
 
         /// <summary>
         /// Each frame: handle pause and resume on device-count changes, then route each player's
-        /// input to the active layer. A `return` inside a layer ends the whole frame, so any
-        /// players after the one that triggered it are not read until the next frame.
+        /// input to the active layer. In GAME a handled press ends only that player's turn; in the
+        /// other layers a `return` ends the whole frame, so any players after the one that
+        /// triggered it are not read until the next frame.
         /// </summary>
         void Update()
         {
@@ -224,7 +225,7 @@ namespace Solvenex
                                                     break;
                                                 }
                                         }
-                                        return;
+                                        break;
                                     }
                                 }
                             }
@@ -278,14 +279,15 @@ namespace Solvenex
                                                     }
                                             }
                                             isInput = true;
-                                            return;
+                                            break;
                                         }
                                     }
                                 }
 
                                 // m_isLongDown is true only when a direction passed the dead zone
-                                // this frame, so releasing movement returns the hero to idle.
-                                if (!m_isLongDown)
+                                // this frame, so releasing movement returns the hero to idle. A
+                                // press handled this frame leaves the hero's state as it is.
+                                if (!m_isLongDown && !isInput)
                                 {
                                     m_isLongDown = false;
                                     localPlayer.ToIdleState(); //站立动画
@@ -685,8 +687,8 @@ namespace Solvenex
             for (; index < num; index++)
             {
                 BindingKey binding_key = key_mapping[index];
-                // Only the first 15 actions are cleared. Keyboard bindings added later to actions
-                // 15..29 are not cleared here.
+                // The first 15 actions are cleared here; actions 15..29 are cleared below when the
+                // keyboard keeps its own block there.
                 playerInput.Actions[index].ClearBindings();
                 if (binding_key.bindings == null)
                 {
@@ -706,6 +708,10 @@ namespace Solvenex
             for (; index < num * 2; index++)
             {
                 BindingKey binding_key = key_mapping[index];
+                if (default_num == 0)
+                {
+                    playerInput.Actions[index].ClearBindings();
+                }
                 if (binding_key.bindings == null)
                 {
                     continue;
