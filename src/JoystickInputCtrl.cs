@@ -43,8 +43,8 @@ namespace Solvenex
         void Init()
         {
             menu_count = menu_list.Count;
-            // The duplicate check treats key_mapping entries 0 to 14 as gamepad bindings.
-            action_count = 15;
+            // The duplicate check treats key_mapping entries 0 to 13 as gamepad bindings.
+            action_count = 14;
 
             // Show can run before Start while the panel is inactive, so Init may run twice. The
             // null checks keep later calls from searching the hierarchy again.
@@ -65,6 +65,13 @@ namespace Solvenex
             {
                 // Polling pauses while the duplicate prompt is open, so a press meant for the
                 // prompt cannot start another rebind.
+                if (InControl.InputManager.Devices.Count == 0)
+                {
+                    isListenToChangeKey = false;
+                    tip_obj.SetActive(false);
+                    return;
+                }
+
                 foreach (var key in ddSystem.inputMapping.joystickSprite_mapping.Keys)
                 {
                     // Only the first device in InputManager.Devices is read. Controls is indexed

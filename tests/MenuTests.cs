@@ -233,6 +233,13 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void WithNoPadPluggedAControllerRebindEndsAndEscapeStillGoesBack()
+        {
+            StartAtMenu();
+            Assert.Contains("> Controller", Lines(Screen(OpenSettings + Down + Down + PickUp + ToUpRow + PickUp + "wait 2\n" + Exit)));
+        }
+
+        [Fact]
         public void QuitEndsTheProgram()
         {
             StartAtMenu();
