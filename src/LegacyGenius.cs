@@ -12,19 +12,19 @@ namespace Solvenex {
         
         protected override void Start () {
             base.Start ();
-            // For example, level 2 with 10 per level gives 100 - 30 = 70% removed.
-            geniusMgr.recover_soul_percent = 100 - ((level + 1) * soul_recover_percent);
+            // For example, level 2 with 10 per level gives 100 - 20 = 80% removed.
+            geniusMgr.recover_soul_percent = 100 - (level * soul_recover_percent);
             geniusMgr.recover_mini_soul = recover_mini_soul[this.level - 1];
         }
         public override void TakeEffect (Hero h) {
             base.TakeEffect (h);
-            geniusMgr.recover_soul_percent = 100 - ((level + 1) * soul_recover_percent);
+            geniusMgr.recover_soul_percent = 100 - (level * soul_recover_percent);
             geniusMgr.recover_mini_soul = recover_mini_soul[this.level - 1];
         }
         
         public override void LevelUp () {
             base.LevelUp ();
-            geniusMgr.recover_soul_percent = 100 - ((level + 1) * soul_recover_percent);
+            geniusMgr.recover_soul_percent = 100 - (level * soul_recover_percent);
             geniusMgr.recover_mini_soul = recover_mini_soul[this.level - 1];
         }
         /// <summary>
