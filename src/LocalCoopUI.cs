@@ -56,16 +56,22 @@ namespace Solvenex
             {
                 if (InControl.InputManager.Devices.Count != max_controller_count - 1)
                 {
+                    ShowSelected(false);
                     max_controller_count = InControl.InputManager.Devices.Count + 1;
                     ShowControllerList();
+                    current_index = 0;
+                    ShowSelected(true);
                 }
             }
             else
             {
                 if (max_controller_count != 1)
                 {
+                    ShowSelected(false);
                     max_controller_count = 1;
                     ShowControllerList();
+                    current_index = 0;
+                    ShowSelected(true);
                 }
             }
         }
@@ -117,9 +123,9 @@ namespace Solvenex
                     }
                     else
                     {
-                        if (current_index == max_controller_count)
+                        if (current_index == total_list.Count - 2)
                         {
-                            current_index = (max_controller_count + 1);
+                            current_index = (total_list.Count - 1);
                         }else
                         {
                             current_index--;
@@ -148,9 +154,9 @@ namespace Solvenex
                     }
                     else
                     {
-                        if (current_index == (max_controller_count + 1))
+                        if (current_index == (total_list.Count - 1))
                         {
-                            current_index = max_controller_count;
+                            current_index = total_list.Count - 2;
                         }
                        else
                         {
@@ -408,13 +414,16 @@ namespace Solvenex
         {
             isCanInput = true;
             gameObject.SetActive(true);
+            // The highlight is cleared at the old index before the reset; otherwise it would stay
+            // lit on a stale entry.
+            if (total_list != null)
+            {
+                ShowSelected(false);
+            }
             // Syncing the count here keeps Update from rebuilding the rows again on the next
             // frame.
             max_controller_count = InControl.InputManager.Devices.Count+1;
             ShowControllerList();
-            // The highlight is cleared at the old index before the reset; otherwise it would stay
-            // lit on a stale entry.
-            ShowSelected(false);
             current_index = 0;
             ShowSelected(true);
         }

@@ -233,6 +233,15 @@ namespace Solvenex.Tests
         }
 
         [Fact]
+        public void LocalCoopsRightOnBackGoesToStartWithTwoPads()
+        {
+            StartAtMenu();
+            Player.Play("plug pad1\nplug pad2\n" + Down + PickUp + "wait 100\n");
+            // back, Right to start, Up to player 2's row
+            Assert.Contains("> Player 2  Keyboard", Lines(Screen(Down + Down + Down + Right + Up)));
+        }
+
+        [Fact]
         public void WithNoPadPluggedAControllerRebindEndsAndEscapeStillGoesBack()
         {
             StartAtMenu();
