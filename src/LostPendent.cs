@@ -51,7 +51,7 @@ public class LostPendent : PropActive {
 
 		chest_obj.GetComponent<Chest> ().RpcFallToGround(chest_pos);
 
-		Destroy (this.gameObject);
+		NetworkServer.Destroy (this.gameObject);
 	}
 
 	public override void Use ()
