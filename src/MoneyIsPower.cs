@@ -15,7 +15,7 @@ namespace Solvenex
             int add_atk = Mathf.CeilToInt(money * this.atk_add_per_coin);
             props.owner.Attribute.Attack += add_atk;
 
-            ddSystem.bagMgr.GetBagSystem(props.owner.name).SetMoney(money, false);
+            ddSystem.bagMgr.GetBagSystem(props.owner.name).SetMoney(-money, true);
         }
     }
 }
