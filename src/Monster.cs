@@ -113,6 +113,7 @@ namespace Solvenex
             actionData.hardValue = hard_value;
             actionData.back_dis = backDist;
             actionData.fell_down_dis = fellDist;
+            m_attackData.Add(actionData);
         }
 
         public bool IsInitData
