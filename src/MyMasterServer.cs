@@ -308,5 +308,10 @@ namespace Solvenex
 				StopServer();
 			}
 		}
+
+		private void OnDestroy()
+		{
+			CloseServer();
+		}
 	}
 }
