@@ -21,8 +21,8 @@ namespace Solvenex
 
         private List<BoneArmlet> bone_list = null;
         /// <summary>
-        /// True while no block is in effect; WithStandDamage clears it on the last charge so Update
-        /// undoes the block exactly once.
+        /// True while no block is in effect; WithStandDamage clears it when it applies the block so
+        /// Update undoes the block exactly once.
         /// </summary>
         private bool m_isSetAttack = true;
 
@@ -175,12 +175,16 @@ namespace Solvenex
         /// </summary>
         void WithStandDamage()
         {
-            // Each absorbed hit multiplies the hard-value factor by 20 and makes the owner
+            // The first absorbed hit multiplies the hard-value factor by 20; each hit makes the owner
             // unhittable; armlets break from the highest index down.
             if (m_withStandTimes >= 1)
             {
                 m_withStandTimes--;
-                props.owner.beAttacked_hardValue_factor *= 20;
+                if (m_isSetAttack)
+                {
+                    m_isSetAttack = false;
+                    props.owner.beAttacked_hardValue_factor *= 20;
+                }
                 props.owner.ResetHardValueByArmor();
                 props.owner.SetIsCanBeAttacked(false);
                 bone_list[m_withStandTimes].Break();
