@@ -84,16 +84,18 @@ namespace Solvenex
             if (other.tag.Equals("hero_shadow"))
             {
                 Hero hero = other.attachedRigidbody.GetComponent<Hero>();
-                if (hero.FocusNpc == npc)
+                if (hero.FocusNpc == npc || focus_list.Contains(hero))
                 {
                     focus_list.Remove(hero);
-                    hero.FocusNpc = null;
                     // Returns to its normal state only when no focused hero remains in range.
                     if (focus_list.Count == 0)
                     {
                         npc_func.recoverNormal();
                     }
-                    hero.FocusNpc = null;
+                    if (hero.FocusNpc == npc)
+                    {
+                        hero.FocusNpc = null;
+                    }
                 }
                 // Leaving range ends an ongoing conversation with that hero.
                 if (npc_func.focus_hero == hero)

@@ -126,7 +126,7 @@ namespace Solvenex
             {
                 Hero hero = other.attachedRigidbody.GetComponent<Hero>();
 
-                if (hero.FocusNpc == npc)
+                if (hero.FocusNpc == npc || focus_list.Contains(hero))
                 {
                     focus_list.Remove(hero);
                     // The NPC returns to wandering only once no bound hero remains.
@@ -136,7 +136,10 @@ namespace Solvenex
                     }
                 }
 
-                hero.FocusNpc = null;
+                if (hero.FocusNpc == npc)
+                {
+                    hero.FocusNpc = null;
+                }
 
                 // Leaving the trigger ends a conversation with that hero.
                 if (npc_func.focus_hero == hero)
