@@ -310,6 +310,7 @@ namespace Solvenex
         [ClientRpc]
         void RpcRolling(int rolling_1, int rolling_2, int rolling_3)
         {
+            rollindEndNum = 0;
             rollingBarList[0].Roll(rolling_1);
             rollingBarList[1].Roll(rolling_2);
             rollingBarList[2].Roll(rolling_3);
