@@ -384,9 +384,9 @@ namespace Solvenex
                 case TalkingState.DefaultTalk:
                     npc.Talking();
                     break;
-                // Deliberately plays nothing; the transition above has already changed this state
-                // to EndTalk before the switch runs.
+                // Plays the closing line after payment when no reward will be dropped.
                 case TalkingState.AskedItemEndTalk:
+                    AskedItemEndTalking(isNeedTurn);
                     break;
             }
             return true;
