@@ -51,19 +51,18 @@ namespace Solvenex
         protected void DropMoney(AttackInfo attackInfo)
         {
             if (!attackInfo.injurer.name.Equals(props.owner.transform.name)) return;
-            // Rolls with the shared seed and then restores the global seed, so other users of
+            // Rolls with the shared seed and then restores the global state, so other users of
             // Random are unaffected and every peer gets the same roll.
-            int rand_seed = Random.seed;
+            Random.State rand_state = Random.state;
             Random.seed = calcul_seed;
             int result = Random.Range(0, 100);
-            // The server broadcasts its prior global seed as the next shared seed; clients use it
+            Random.state = rand_state;
+            // The server draws the next shared seed from its global generator; clients use it
             // on the following hit, so peers agree only once that RPC has arrived.
             if (isServer)
             {
-                CallRpcCalculSeed(rand_seed);
+                CallRpcCalculSeed(Random.Range(int.MinValue, int.MaxValue));
             }
-            
-            Random.seed = rand_seed;
 
             if (result <= coin_drop_rate)
             {

@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.Random with its own deterministic generator (a counter hashed by a 32-bit
-// mixer). seed reads and sets the whole state, so saving it and setting it back resumes the same numbers;
+// mixer). seed and state read and set the whole state, so saving it and setting it back resumes the same numbers;
 // the same seed always gives the same sequence. Range(int, int) excludes max, Range(float, float)
 // includes both ends, as in Unity.
 using System;
@@ -13,6 +13,11 @@ namespace UnityEngine
 		internal static void Reset() { s_State = 0u; }
 
 		public static int seed { get { return (int)s_State; } set { s_State = (uint)value; } }
+
+		[Serializable]
+		public struct State { internal uint m_Value; }
+
+		public static State state { get { return new State { m_Value = s_State }; } set { s_State = value.m_Value; } }
 
 		static uint Next()
 		{
