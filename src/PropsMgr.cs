@@ -284,8 +284,9 @@ public class PropsMgr : MonoBehaviour
 
 			if( ( p.isCanDrop ) &&
 			   ( GameSettingMgr.singleton.gameRound >= p.m_dropConditions.gameRound ) &&
-			   ( ddSystem.stageCtrl.level >= p.m_dropConditions.stageLevel ) &&
-			   ( ddSystem.stageCtrl.stageIndex >= p.m_dropConditions.stageIndex )   ) 
+			   ( ( ddSystem.stageCtrl.level > p.m_dropConditions.stageLevel ) ||
+			     ( ddSystem.stageCtrl.level == p.m_dropConditions.stageLevel &&
+			       ddSystem.stageCtrl.stageIndex >= p.m_dropConditions.stageIndex ) )   ) 
 			{
 				propList.Add(p);
 			}
