@@ -225,6 +225,7 @@ namespace Solvenex
             ddSystem.inputCtrl.inputLayer = InputController.InputLayer.RecordUI;
             connID_list = connId_list;
             isLocal = false;
+            selected_index_list = new List<int>();
 
             item_index = 0;
 
