@@ -31,6 +31,7 @@ namespace Solvenex
 		/// Set only when StartRoutine finishes and stays 0 until then.
 		/// </summary>
 		private float screenAspect;
+		private Coroutine resizeWatcher;
 		
 		void Awake()
 		{
@@ -110,18 +111,17 @@ namespace Solvenex
 			Vector2 resolution=new Vector2();
 			if(index==0)//full
 			{
-				// Example: 2560x1080 takes this branch, giving 2560x1440, which the caps reduce to
-				// 1920x1080. 1280x1024 takes the other branch, giving 1820x1024, which is left as
-				// is.
-				if (this.screenAspect > ResolutionMgr.targetAspectRatio)
+				// Example: 2560x1080 takes the other branch, giving 1920x1080. 1280x1024 takes this
+				// branch, giving 1280x720.
+				if (this.screenAspect < ResolutionMgr.targetAspectRatio)
 				{
-					// pillarbox ： height 
+					// letterbox ： height 
 					resolution.y = Mathf.RoundToInt(disPlayResolution.width/ResolutionMgr.targetAspectRatio	);
 					resolution.x = disPlayResolution.width;
 				}
 				else
 				{
-					// letterbox : width
+					// pillarbox : width
 					resolution.y = disPlayResolution.height;
 					resolution.x = Mathf.RoundToInt(ResolutionMgr.targetAspectRatio * disPlayResolution.height);
 				}
@@ -172,9 +172,10 @@ namespace Solvenex
 						
 			if (Application.platform == RuntimePlatform.OSXPlayer)
 			{
-				StopCoroutine("SetResolutionAfterResizeTimer");
+				if (this.resizeWatcher != null)
+					StopCoroutine(this.resizeWatcher);
                 if(fullscreen2windowed)
-				StartCoroutine(this.SetResolutionAfterResizeTimer(resolution));
+				this.resizeWatcher = StartCoroutine(this.SetResolutionAfterResizeTimer(resolution));
 			}
 			
 		}
@@ -243,9 +244,10 @@ namespace Solvenex
 		// This code is required for OS X arround changing between windowed mode and fullscreen at runtime
 		private void SetResolutionAfterResize(bool fullscreen2windowed,Vector2 resolution)
 		{
-			StopCoroutine("SetResolutionAfterResizeTimer");
+			if (this.resizeWatcher != null)
+				StopCoroutine(this.resizeWatcher);
 			if (fullscreen2windowed)
-				StartCoroutine(this.SetResolutionAfterResizeTimer(resolution));
+				this.resizeWatcher = StartCoroutine(this.SetResolutionAfterResizeTimer(resolution));
 		}
 
 		// This code is required for OS X arround changing between windowed mode and fullscreen at runtime

@@ -32,6 +32,8 @@ namespace UnityEngine
 		/// starts none that way, so this finds none to stop, as in Unity.</summary>
 		public void StopCoroutine(string methodName) { }
 
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_Done = true; }
+
 		public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
 		/// <summary>Calls the method (any access, no arguments) after time seconds of scaled time.</summary>
