@@ -71,8 +71,8 @@ namespace Solvenex
         // Use this for initialization
         void Start()
         {
-            // Init is also called from ShowTips and ReviveOver, which may run before Start, so
-            // each lookup only fills a field that is still null.
+            // Init is also called from StartRevive, ShowTips and ReviveOver, which may run before
+            // Start, so each lookup only fills a field that is still null.
             Init();
         }
 
@@ -126,6 +126,8 @@ namespace Solvenex
             saver = ClientScene.objects[saver_id].GetComponent<Hero>();
 
             gameObject.SetActive(true);
+
+            Init();
 
             isShowTips = false;
             isUsing = true;
