@@ -77,7 +77,7 @@ namespace UnityEngine
 		/// <summary>Reparents keeping the world position, rotation and scale.</summary>
 		public void SetParent(Transform parent) { SetParent(parent, true); }
 
-		internal void SetParent(Transform parent, bool worldPositionStays)
+		public void SetParent(Transform parent, bool worldPositionStays)
 		{
 			if ((object)parent == m_Parent)
 				return;
