@@ -666,7 +666,7 @@ namespace Solvenex
             if (isLocalPlayer)
                 StartCoroutine(recoverHero());
             // 显示装备
-            hero.GetComponent<HumanAppearance>().ShowWeapon();
+            animalCtrl.origin_creature.GetComponent<HumanAppearance>().ShowWeapon();
         }
 
         IEnumerator recoverHero()
