@@ -85,7 +85,7 @@ public class TestSceneBatch : MonoBehaviour
 
 		// On the first pass check_scene_timer is 0, so the first scene loads without a check
 		// window.
-		while( cur_scene_index < testScenes_list.Count )
+		while( cur_scene_index <= testScenes_list.Count )
 		{
 			//检查场景是否通关
 			while( check_scene_timer > 0 )
@@ -191,6 +191,9 @@ public class TestSceneBatch : MonoBehaviour
 			if( !isStartTest )
 				break;
 				
+			if( cur_scene_index >= testScenes_list.Count )
+				break;
+
 			// A paused batch waits here each frame until resumed or stopped.
 			while( !isTesting )
 			{
