@@ -81,6 +81,14 @@ namespace Solvenex
 		[ClientRpc]
 		void RpcShowEffect()
 		{
+			if (!isServer && owner != null && owner.isLocalPlayer)
+			{
+				ddSystem.achievementMgr.GainAchievement( Solvenex.AchievementType.Lucky_Angel);
+			}
+			if (null == godOfWeathObj)
+			{
+				return;
+			}
 			GameObject effect = ddSystem.effectsMgr.getEffectByName("getMoneyEffect");
 			effect.transform.parent = godOfWeathObj.transform ;
 			Vector3 pos = Vector3.zero;
