@@ -171,6 +171,7 @@ namespace Solvenex
             ParticleSystem ps = go.GetComponent<ParticleSystem>();
             if (ps != null)
             {
+                ps_wait_to_unactive.Remove(ps);
                 ps.Play();
                 ps.startLifetime = ps.startLifetime;
             }
