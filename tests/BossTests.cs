@@ -11,7 +11,7 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// The bosses, the final room and a new round (issue 16), played as a player would: the hall's way out is
+    /// The bosses, the final room and a new round, played as a player would: the hall's way out is
     /// pointed at a boss room (the stage rule reaches it only after four stages), the boss fought to its death.
     /// </summary>
     public class BossTests

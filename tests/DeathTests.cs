@@ -9,7 +9,7 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// Death, game over and revive (issue 22), and local co-op played with two devices, the keyboard and a pad:
+    /// Death, game over and revive, and local co-op played with two devices, the keyboard and a pad:
     /// a fallen single player ends in the game-over menu, whose restart goes to the talent screen (after the
     /// first-death scene, once); in co-op a fallen hero waits for the other, who revives it with a timed press,
     /// and only both fallen is game over.

@@ -8,7 +8,7 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// The developers' own tools (issue 12), turned on by the TEST_SCENE setting as a developer pressed Play
+    /// The developers' own tools, turned on by the TEST_SCENE setting as a developer pressed Play
     /// with them in the scene: the stage jump and the server's hotkeys.
     /// </summary>
     public class DevToolsTests

@@ -9,7 +9,7 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// Drops, pick-up and the bag (issue 17), played in the start stage: a slime killed for its drops, items
+    /// Drops, pick-up and the bag, played in the start stage: a slime killed for its drops, items
     /// and chests put where the hero stands, picked up with E (Return), used with I, dropped with R, the next
     /// item with O, the status screen with Tab.
     /// </summary>

@@ -8,7 +8,7 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// Equipment and the hero's moves (issue 18): a weapon of each category taken from the ground and
+    /// Equipment and the hero's moves: a weapon of each category taken from the ground and
     /// swung, its skill cast and refused while it cools down, an armour's defence against a monster's blow,
     /// the sword's shield, and the catalogue's rules (drop tiers, the armour's bonus for a weapon category).
     /// </summary>

@@ -11,9 +11,9 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// A record's first game (issue 9): the chapter-0 story and the tutorial between the record screen and the
+    /// A record's first game: the chapter-0 story and the tutorial between the record screen and the
     /// start stage, played with keys, and the rules that path rests on: the earl's dialog, a hero's blows on
-    /// the tutorial's slime, the gates that wait for every hero, and the slime's AI choosing a move (issue 5).
+    /// the tutorial's slime, the gates that wait for every hero, and the slime's AI choosing a move.
     /// </summary>
     public class FirstGameTests
     {

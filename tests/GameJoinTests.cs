@@ -10,9 +10,9 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// The earlier issues' jobs in the single-player game the host builds: the UNet stand-in carrying the
-    /// game's commands, rpcs and messages (issue 3), the menu's single player as a local game (issue 5), the
-    /// hero (issue 6) and the records and stage choice (issue 7).
+    /// The jobs beneath the single-player game the host builds: the UNet stand-in carrying the
+    /// game's commands, rpcs and messages, the menu's single player as a local game, the
+    /// hero and the records and stage choice.
     /// </summary>
     public class GameJoinTests
     {
@@ -35,7 +35,7 @@ namespace Solvenex.Tests
             return hero.transform.FindChild("noumenon/damageObject").GetComponent<DamageInfo>();
         }
 
-        // issue 3
+        // the UNet stand-in
 
         [Fact]
         public void AHeroCommandRunsOnTheServerAndItsRpcOnTheClient()
@@ -66,7 +66,7 @@ namespace Solvenex.Tests
             Assert.Contains("> Record 2  New game", Lines(Screen("")));
         }
 
-        // issue 5
+        // single player as a local game
 
         [Fact]
         public void TheMenusSinglePlayerIsALocalGameOnTheHostsConnection()
@@ -77,7 +77,7 @@ namespace Solvenex.Tests
             Assert.Equal(InputController.InputLayer.RecordUI, GameSystem.inputCtrl.inputLayer);
         }
 
-        // issue 6
+        // the hero
 
         [Fact]
         public void AttackHandedToTheHeroStartsTheSwordsFirstBlow()
@@ -132,7 +132,7 @@ namespace Solvenex.Tests
             Assert.Equal(6, Blow(hero).hard_value);
         }
 
-        // issue 7
+        // the records and stage choice
 
         [Fact]
         public void ARecordChangedInPlayIsSavedAndReadBackTheSame()

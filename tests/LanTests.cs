@@ -10,7 +10,7 @@ using Xunit;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// LAN co-op (issue 23), reached by mouse as a player would: discovery between two programs on this
+    /// LAN co-op, reached by mouse as a player would: discovery between two programs on this
     /// machine, the names a host needs, and the lobby that starts a game once the second player is in.
     /// </summary>
     public class LanTests

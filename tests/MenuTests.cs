@@ -6,7 +6,7 @@ using Xunit;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// The program from its first scene to the main menu and its screens (issue 8), played through the host
+    /// The program from its first scene to the main menu and its screens, played through the host
     /// as a player would: keys pressed and released, frames waited, the screen read.
     /// </summary>
     public class MenuTests

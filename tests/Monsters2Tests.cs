@@ -9,7 +9,7 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// Monsters, part 2 (issue 15): the rules of the spiders, skeletons and demons that go beyond an attack and a
+    /// Monsters, part 2: the rules of the spiders, skeletons and demons that go beyond an attack and a
     /// kill: eggs that hatch, a summoner that summons, a monster that turns into another, met in the start stage.
     /// </summary>
     public class Monsters2Tests

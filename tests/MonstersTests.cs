@@ -8,7 +8,7 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// The monsters of issue 14 met in the start stage, where each test puts the kinds it needs beside the hero
+    /// The monsters met in the start stage, where each test puts the kinds it needs beside the hero
     /// (at (0, 0)): a strike and a shot that hurt the hero, a kill, and the rules of the kinds' own branches.
     /// </summary>
     public class MonstersTests

@@ -7,8 +7,8 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// The NPCs, the shop, the gambling machine, the altar and the difficulty choice in the start stage's hall
-    /// (issue 20), played with the pick-up key as a player would; the hero is put beside each part. The side rooms'
+    /// The NPCs, the shop, the gambling machine, the altar and the difficulty choice in the start stage's hall,
+    /// played with the pick-up key as a player would; the hero is put beside each part. The side rooms'
     /// parts are put in the start stage for the tests.
     /// </summary>
     public class NpcTests

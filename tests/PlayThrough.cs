@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// A single-player game played through the host as a player would (issue 9): the keys of the menus and
+    /// A single-player game played through the host as a player would: the keys of the menus and
     /// of the game, the script steps from the main menu to the start stage, the records written to
     /// PlayerPrefs "data" the way the game saves them, and the objects the game runs on.
     /// </summary>

@@ -8,7 +8,7 @@ using static Solvenex.Tests.DropsTests;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// Props (issue 19), played in the start stage: props put where the hero stands and picked up with E
+    /// Props, played in the start stage: props put where the hero stands and picked up with E
     /// (Return), an active one used with I, the treasures on the status screen (Tab).
     /// </summary>
     public class PropsTests

@@ -9,7 +9,7 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// Single player from the main menu to a playable start stage (issue 9), through the record screen, the
+    /// Single player from the main menu to a playable start stage, through the record screen, the
     /// talent screen and the start stage, played with keys as a player would.
     /// </summary>
     public class SinglePlayerTests

@@ -9,7 +9,7 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// Stage progression (issue 13): from the start stage's hall through the stages GameStageCtrl picks, the
+    /// Stage progression: from the start stage's hall through the stages GameStageCtrl picks, the
     /// way back, the level change and the locked gate, played with keys as a player would.
     /// </summary>
     public class StageProgressionTests
@@ -18,7 +18,7 @@ namespace Solvenex.Tests
         static void ToHall()
         {
             StartAtMenu(Played(0));
-            // the stages as this issue builds them, without the monsters, NPCs and chests of the other issues
+            // the bare stages, without their monsters, NPCs and chests
             StageContents.Clear();
             Player.Play(SinglePlayer + StartSlot(1) + Sacrifice + Intro + "press RightArrow\nwait 120\nrelease RightArrow\nwait 90\n");
         }

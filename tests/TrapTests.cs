@@ -8,7 +8,7 @@ using static Solvenex.Tests.PlayThrough;
 namespace Solvenex.Tests
 {
     /// <summary>
-    /// Traps, hazards and transformations (issues 21 and 27), played as a player would: a trap's strike and its
+    /// Traps, hazards and transformations, played as a player would: a trap's strike and its
     /// burn, a barrel set off, a hero turned into a dog and back, and a monster into a frog and back.
     /// </summary>
     public class TrapTests
