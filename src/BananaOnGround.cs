@@ -66,11 +66,11 @@ namespace Solvenex
                     }
                     
 
-                    Vector3 soa = new Vector3(cr.moveHandler.offset_x, cr.moveHandler.offset_y, 0);
-                    soa = Vector3.Normalize(soa);
+                    Vector3 slideDir = new Vector3(cr.moveHandler.offset_x, cr.moveHandler.offset_y, 0);
+                    slideDir = Vector3.Normalize(slideDir);
                     // Slide offset grows with x movement, offset_x/20, capped at 0.3.
                     float offset = Mathf.Min(cr.moveHandler.offset_x / 20f, 0.3f);
-                    cr.HardValueHandle(25, 0.1f, soa, offset, 10);
+                    cr.HardValueHandle(25, 0.1f, slideDir, offset, 10);
                     cr.moveHandler.needTurn = false;
                 }
                 

@@ -403,20 +403,20 @@ public class BodyCollideDetector : MonoBehaviour {
                 }
 
                 if (creature != null) {
-                    Vector3 ztmPoint = transform.position;
+                    Vector3 debuffPos = transform.position;
                     // Places the debuff at the body's feet, mirroring the body offset's x with
                     // facing and moving it 0.1 toward the camera in z.
-                    ztmPoint.y = ztmPoint.y - creature.M_noumenon_originLocalPos.y - 0.05f;
-                    ztmPoint.z = ztmPoint.z - 0.1f;
+                    debuffPos.y = debuffPos.y - creature.M_noumenon_originLocalPos.y - 0.05f;
+                    debuffPos.z = debuffPos.z - 0.1f;
 
                     if (creature.getDir() > 0) {
-                        ztmPoint.x -= creature.M_noumenon_originLocalPos.x;
+                        debuffPos.x -= creature.M_noumenon_originLocalPos.x;
                     }
                     else {
-                        ztmPoint.x += creature.M_noumenon_originLocalPos.x;
+                        debuffPos.x += creature.M_noumenon_originLocalPos.x;
                     }
 
-                    debuff.transform.position = ztmPoint;
+                    debuff.transform.position = debuffPos;
                 }
 
                 debuff.PreInit();
@@ -455,10 +455,10 @@ public class BodyCollideDetector : MonoBehaviour {
                 Vector3 lvImpactPos = new Vector3((lvCenter.x + ImpactCenter.x) / 2.0f, (lvCenter.y + ImpactCenter.y) / 2.0f);
                 lvImpactPos -= this.creature.transform.localPosition;
 
-                Vector3 lvval = GetAttackDirFromEntity(tf);
-                (creature as Monster).BeAttackedByFlyingEntity(monster.AttackByWallDamge, lvval, lvImpactPos);
+                Vector3 attackDir = GetAttackDirFromEntity(tf);
+                (creature as Monster).BeAttackedByFlyingEntity(monster.AttackByWallDamge, attackDir, lvImpactPos);
                 lvImpactPos = lvCenter - tf.localPosition;
-                monster.AttackedOther(lvval.x > 0 ? 1 : -1, lvImpactPos);
+                monster.AttackedOther(attackDir.x > 0 ? 1 : -1, lvImpactPos);
             }
         }
     }

@@ -54,8 +54,8 @@ public class CharacterWereWolf : Entity , Observer{
         DDSystem ddsys = GameObject.Find("system").GetComponent<DDSystem>();
         // The hero is looked up by this object's player controller id minus 4, so the wolf's id
         // must always be exactly 4 above the id of the hero it belongs to.
-        short viewId = (short)(playerControllerId - 4);
-        hero = ddsys.GetLocalPlayerByPlayerControllerID(viewId);
+        short heroControllerId = (short)(playerControllerId - 4);
+        hero = ddsys.GetLocalPlayerByPlayerControllerID(heroControllerId);
         hero.SetCharacterWerewolf(gameObject);
 
         // The setup is relayed through the server so that every client links this wolf to the same

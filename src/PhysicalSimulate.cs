@@ -276,22 +276,22 @@ namespace Solvenex{
 				// These are the diagonal angles of the obstacle's box. Comparing the contact angle
 				// against them decides whether the hit was on a top/bottom face (flip z) or a side
 				// face (flip x).
-				Vector2 ogphic = new Vector2 (Mathf.Atan (other_size.y / other_size.x), Mathf.Atan (other_size.y / -other_size.x));
+				Vector2 cornerAngles = new Vector2 (Mathf.Atan (other_size.y / other_size.x), Mathf.Atan (other_size.y / -other_size.x));
 				// When x is exactly equal the division is by zero, so that case is handled by the
 				// pos.y branches below.
 				float a = Mathf.Atan ((pos.y - o_pos.y) / (pos.x - o_pos.x));
 				if (pos.x > o_pos.x) {
-					if (a > ogphic.x) {
+					if (a > cornerAngles.x) {
 						m_force.z = Mathf.Abs (m_force.z);
-					} else if (a < ogphic.y) {
+					} else if (a < cornerAngles.y) {
 						m_force.z = -Mathf.Abs (m_force.z);
 					} else {
 						m_force.x = Mathf.Abs (m_force.x);
 					}
 				} else if (pos.x < o_pos.x) {
-					if (a < ogphic.y) {
+					if (a < cornerAngles.y) {
 						m_force.z = Mathf.Abs (m_force.z);
-					} else if (a > ogphic.x) {
+					} else if (a > cornerAngles.x) {
 						m_force.z = -Mathf.Abs (m_force.z);
 					} else {
 						m_force.x = -Mathf.Abs (m_force.x);
@@ -313,20 +313,20 @@ namespace Solvenex{
 					Vector3 pos = transform.localPosition;
 					Vector3 o_pos = other.bounds.center;
 					Vector3 other_size = other.bounds.extents;
-					Vector2 ogphic = new Vector2 (Mathf.Atan (other_size.y / other_size.x), Mathf.Atan (other_size.y / -other_size.x));
+					Vector2 cornerAngles = new Vector2 (Mathf.Atan (other_size.y / other_size.x), Mathf.Atan (other_size.y / -other_size.x));
 					float a = Mathf.Atan ((pos.y - o_pos.y) / (pos.x - o_pos.x));
 					if (pos.x > o_pos.x) {
-						if (a > ogphic.x) {
+						if (a > cornerAngles.x) {
 							m_force.z = Mathf.Abs (m_force.z);
-						} else if (a < ogphic.y) {
+						} else if (a < cornerAngles.y) {
 							m_force.z = -Mathf.Abs (m_force.z);
 						} else {
 							m_force.x = Mathf.Abs (m_force.x);
 						}
 					} else if (pos.x < o_pos.x) {
-						if (a < ogphic.y) {
+						if (a < cornerAngles.y) {
 							m_force.z = Mathf.Abs (m_force.z);
-						} else if (a > ogphic.x) {
+						} else if (a > cornerAngles.x) {
 							m_force.z = -Mathf.Abs (m_force.z);
 						} else {
 							m_force.x = -Mathf.Abs (m_force.x);
