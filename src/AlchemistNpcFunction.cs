@@ -74,7 +74,7 @@ namespace Solvenex
         void BornPotion() {
             string data = givePostionDict[focus_hero];
             SetPrepareMessage setPrepareInfo = new SetPrepareMessage(netId, data);
-            NetworkManager.singleton.client.Send(53, setPrepareInfo);
+            NetworkManager.singleton.client.Send(MyNetworkMessage.SetPrepare, setPrepareInfo);
         }
 
         public void GetPrepareData(SetPrepareMessage data) {

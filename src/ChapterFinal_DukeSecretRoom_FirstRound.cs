@@ -110,7 +110,7 @@ namespace Solvenex {
 					yield return new WaitForSeconds(0.5f);
 					string data = "hero arrive";
 					SetPrepareMessage msg = new SetPrepareMessage(netId, data);
-					NetworkManager.singleton.client.Send(53, msg);
+					NetworkManager.singleton.client.Send(MyNetworkMessage.SetPrepare, msg);
 					yield break;
 				}
 				timer+=Time.deltaTime;

@@ -63,8 +63,8 @@ namespace Solvenex {
             base.OnStartLocalPlayer();
 
             DDSystem dd_system = GameObject.Find("system").GetComponent<DDSystem>();
-            // playerControllerId is treated as 1-based here, and the lookup takes a 0-based index.
-            short player_idx = (short)(playerControllerId - 1);
+            // The cocoon's player controller id is its hero's plus PlayerType.CharaCocoon (Hero.BecomeOther).
+            short player_idx = (short)(playerControllerId - (short)PlayerType.CharaCocoon);
             hero = dd_system.GetLocalPlayerByPlayerControllerID(player_idx);
 	        hero.SetCharacterCocoon(this.gameObject);
 

@@ -54,7 +54,7 @@ public class CharacterWereWolf : Entity , Observer{
         DDSystem ddsys = GameObject.Find("system").GetComponent<DDSystem>();
         // The hero is looked up by this object's player controller id minus 4, so the wolf's id
         // must always be exactly 4 above the id of the hero it belongs to.
-        short heroControllerId = (short)(playerControllerId - 4);
+        short heroControllerId = (short)(playerControllerId - (short)PlayerType.CharaWerewolf);
         hero = ddsys.GetLocalPlayerByPlayerControllerID(heroControllerId);
         hero.SetCharacterWerewolf(gameObject);
 

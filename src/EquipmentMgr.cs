@@ -478,14 +478,14 @@ namespace Solvenex
 
 
         /// <summary>
-        /// Exact level match. Levels above (StageLevel)3, level_4, are clamped to it, so level_5
-        /// requests return the level_4 set.
+        /// Exact level match. Levels above level_4 are clamped to it, so level_5 requests return the
+        /// level_4 set.
         /// </summary>
         public List<Equipment> GetEquipmentListEqualStageLevel(Equipment.EquipType type, StageLevel stage_level)
         {
             List<Equipment> sourceList = new List<Equipment>();
             List<Equipment> list = getEquipmentList(type);
-            stage_level = (int)stage_level > 3 ? (StageLevel)3 : stage_level;
+            stage_level = stage_level > StageLevel.level_4 ? StageLevel.level_4 : stage_level;
             int count = list.Count;
             for (int i = 0; i < count; i++)
             {

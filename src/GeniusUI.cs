@@ -126,7 +126,7 @@ namespace Solvenex
                     msg.connection_id = connID_list[player_index];
                     msg.input_key = input;
                     msg.net_id = netId;
-                    NetworkManager.singleton.client.Send(50, msg);
+                    NetworkManager.singleton.client.Send(MyNetworkMessage.UIInput, msg);
                 }
             }
         }

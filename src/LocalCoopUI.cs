@@ -201,7 +201,7 @@ namespace Solvenex
                     int controllerIndex = selected_index[i];
                     if (controllerIndex == 0)
                     {
-                        controllerIndex = 4;
+                        controllerIndex = (int)ControllerType.KeyBoard;
                     }
                     else
                     {

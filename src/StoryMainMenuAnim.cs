@@ -41,7 +41,7 @@ namespace Solvenex
             SetPrepareMessage info = new SetPrepareMessage(netId, str);
             // Message id 53 must match the handler registered for SetPrepareMessage, which calls
             // GetPrepareData on the server.
-            NetworkManager.singleton.client.Send(53, info);
+            NetworkManager.singleton.client.Send(MyNetworkMessage.SetPrepare, info);
         }
 
         [Server]

@@ -76,7 +76,7 @@ namespace Solvenex
 					// 6 items rem is 2 and index becomes 1; with 8 items it becomes 3.
 					if (index == 0)
 					{
-						int rem = item_list_size % 4;
+						int rem = item_list_size % per_list_num;
 						if (rem != 0)
 						{
 							index += rem - 1;
@@ -97,7 +97,7 @@ namespace Solvenex
 					// goes to 4; with a full last row it goes back 3.
 					if (index == item_list_size - 1)
 					{
-						int rem = item_list_size % 4;
+						int rem = item_list_size % per_list_num;
 						if (rem != 0)
 						{
 							index -= rem - 1;
