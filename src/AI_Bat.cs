@@ -124,11 +124,9 @@ namespace Solvenex
 
         public override bool OnSerialize(NetworkWriter writer, bool forceAll)
         {
-            bool bbbb = false;
             //两个类里都写是因为如果N个类都有序列化方法，只调用自己的序列化无法执行他类的序列化方法
             bool ret=base.OnSerialize(writer, forceAll);//this call  MonsterAI' base.OnSerialize
-            // bbbb is always false, so the dirty result comes only from the base call.
-            return bbbb || ret;
+            return ret;
         }
         public override void OnDeserialize(NetworkReader reader, bool initialState)
         {
