@@ -107,13 +107,13 @@ namespace Solvenex
                                 // max HP of 100 gives all = 10 and per second = 3. The first tick
                                 // is then 10 - 3·2 = 4, followed by 3 and 3.
                                 int all = (int)((float)powerValue / 100 * owner.propertiesInspector.maxHp);//总的值
-                                int add = (int)((float)power / 100 * owner.propertiesInspector.maxHp);//每秒的值
+                                int add = (int)(power / 100 * owner.propertiesInspector.maxHp);//每秒的值
                                 add *= (duration - 1);//正常持续的扣除值
                                 add_hp = all - add;//最终的值
                             }
                             else//药剂后续生效
                             {
-                                add_hp = (int)((float)power / 100 * this.owner.propertiesInspector.maxHp);//每秒叠加的值
+                                add_hp = (int)(power / 100 * this.owner.propertiesInspector.maxHp);//每秒叠加的值
                             }
                         }
 

@@ -51,8 +51,8 @@ namespace Solvenex
 				newItem.transform.localPosition = this.transform.localPosition;
 				DropEntity newItemScript = newItem.GetComponent<DropEntity> ();
 				// Each item gets a random x and y speed between -3 and 3.
-				float index_SpeedX = (float)Random.Range(-3f, 3f);
-				float index_SpeedY = (float)Random.Range(-3f, 3f);
+				float index_SpeedX = Random.Range(-3f, 3f);
+				float index_SpeedY = Random.Range(-3f, 3f);
 				newItemScript.SetSpeed(index_SpeedX, index_SpeedY);
 				// The speed is set before Spawn so the item is configured before it goes out over
 				// the network, and RpcDrop is sent after Spawn.

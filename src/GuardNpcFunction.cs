@@ -33,7 +33,7 @@ namespace Solvenex
             base.EndFirstMeeting();
             // Heals only up to half max HP. Example: maxHp 200 and CurrentHp 60 gives hp1 100, so
             // 40 is added; at 120 nothing changes.
-            int hp1 = (int)((float)0.5f * (float)focus_hero.propertiesInspector.maxHp);
+            int hp1 = (int)(0.5f * focus_hero.propertiesInspector.maxHp);
             int hp2 = focus_hero.propertiesInspector.CurrentHp;
             if (hp1 > hp2)
             {

@@ -291,7 +291,7 @@ namespace Solvenex
             // The invoke handlers run only where a client is active, which includes the host.
             if (!NetworkClient.active)
             {
-                Debug.LogError((object)"RPC RpcBornBlood called on server.");
+                Debug.LogError("RPC RpcBornBlood called on server.");
                 return;
             }
             ((ThePuppyEatGoblinKing)obj).RpcBornBlood();
@@ -301,7 +301,7 @@ namespace Solvenex
         {
             if (!NetworkClient.active)
             {
-                Debug.LogError((object)"RPC RpcAddArriveGoblin called on server.");
+                Debug.LogError("RPC RpcAddArriveGoblin called on server.");
                 return;
             }
             ((ThePuppyEatGoblinKing)obj).RpcAddArriveGoblin((int)reader.ReadPackedUInt32());
@@ -311,7 +311,7 @@ namespace Solvenex
         {
             if (!NetworkServer.active)
             {
-                Debug.LogError((object)"RPC Function RpcBornBlood called on client.");
+                Debug.LogError("RPC Function RpcBornBlood called on client.");
                 return;
             }
             NetworkWriter writer = new NetworkWriter();
@@ -328,7 +328,7 @@ namespace Solvenex
         {
             if (!NetworkServer.active)
             {
-                Debug.LogError((object)"RPC Function RpcAddArriveGoblin called on client.");
+                Debug.LogError("RPC Function RpcAddArriveGoblin called on client.");
                 return;
             }
             NetworkWriter writer = new NetworkWriter();
