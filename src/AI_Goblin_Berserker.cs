@@ -80,7 +80,8 @@ namespace Solvenex
             }
             else if (MonsterMoveType.RunToTargetYPrefered == m_moveType)
             {
-                // While running, switches to a slow approach within 4 units unless knocked down.
+                // While running, a berserker knocked down within 4 units goes back to a slow
+                // approach; otherwise the run goes on into the dash attack of attack().
                 if (!monsterAnim.isNotInState("beKnockedDown") && diff_x_abs < 4f)
                 {
                     this.beginMoveToTargetYPrefered(1, 5, 1.2f);
