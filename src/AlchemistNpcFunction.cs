@@ -81,7 +81,12 @@ namespace Solvenex
             
             if (isServer)
             {
-                string strData = data.data;
+                // The server spawns what it granted the talking hero itself, whatever the message claims.
+                string strData;
+                if (focus_hero_netId == NetworkInstanceId.Invalid || !givePostionDict.TryGetValue(ClientScene.objects[focus_hero_netId].GetComponent<Hero>(), out strData))
+                {
+                    return;
+                }
                 string[] strs = strData.Split('_');
                 bool isPositive = bool.Parse(strs[1]);
                 int num = int.Parse(strs[0]);
