@@ -37,8 +37,8 @@ namespace Solvenex
 				GameObject newV = Instantiate(this.gameObject) as GameObject;
 				// The copies lose this script so they do not tile again or scroll themselves.
 				DestroyImmediate(newV.GetComponent<DistantView>());
+				newV.transform.SetParent(transform.parent, false);
 				newV.transform.localPosition = new Vector3((width - 0.01f) * (index - (tile_num - 1) / 2f), init_y, 0.5f + 0.002f * tile_num);
-				newV.transform.parent = transform.parent;
 
 				distanV_list.Add(newV);
 			}

@@ -35,8 +35,8 @@ namespace Solvenex
 				GameObject newV = Instantiate(this.gameObject) as GameObject;
 				// Copies drop MiddleView so only this instance moves the whole list.
 				DestroyImmediate(newV.GetComponent<MiddleView>());
+				newV.transform.SetParent(transform.parent, false);
 				newV.transform.localPosition = new Vector3((width - 0.01f) * (index - (tile_num - 1) / 2f), init_y, 0.5f + 0.002f * tile_num);
-				newV.transform.parent = transform.parent;
 
 				middleV_list.Add(newV);
 			}		
