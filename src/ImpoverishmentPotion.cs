@@ -106,6 +106,11 @@ namespace Solvenex
         void RpcDropMoney()
         {
             ShowEffect();
+            // The owner on another machine than the server gains it here.
+            if (!isServer && null != this.owner && this.owner.isLocalPlayer)
+            {
+                this.ddSystem.achievementMgr.GainAchievement(AchievementType.Give_Me_the_Money_Back);
+            }
         }
 
         protected override void StopEffect()
