@@ -439,6 +439,11 @@ namespace Solvenex
                         Destroy(go);
                         menuCount = menu_list.Count;
                     }
+                    // A selection on a row that is gone moves to the last entry left.
+                    if (current_index >= menuCount)
+                    {
+                        current_index = menuCount - 1;
+                    }
                 }
 
                 // Row i shows the i-th key of the dictionary, so row order follows dictionary

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Sockets;
+using System.Text;
 using Solvenex.Host;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -57,6 +59,28 @@ namespace Solvenex.Tests
             Assert.Contains("Enter a server name and a player name.", screen);
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
             Assert.Equal("Player", PlayerPrefs.GetString("PlayerName", "Player"));
+        }
+
+        [Fact]
+        public void AGameThatClosesWhileItsRowIsSelectedLeavesTheListWorking()
+        {
+            PlayThrough.StartAtMenu();
+            Player.Play(OpenLan);
+            // what a game hosted on this machine announces, then announces when it closes
+            Announce("AddServer:Room_1:127.0.0.1");
+            Assert.Contains("> Room  1 / 2", PlayThrough.Lines(Player.Play("sleep 0.5\nwait 5\n" + PlayThrough.Left + "screen\n")));
+            Announce("DeleteServer:_1:127.0.0.1");
+            Assert.Contains("> Player name  > [Player]", PlayThrough.Lines(Player.Play("sleep 0.5\nwait 5\n" + PlayThrough.Up + "screen\n")));
+            Assert.Contains("> LAN co-op", PlayThrough.Lines(Player.Play(Back + "wait 100\nscreen\n")));
+        }
+
+        static void Announce(string text)
+        {
+            using (UdpClient server = new UdpClient())
+            {
+                byte[] data = Encoding.ASCII.GetBytes(text);
+                server.Send(data, data.Length, "127.0.0.1", 54034);
+            }
         }
 
         [Fact]
