@@ -550,11 +550,11 @@ namespace Solvenex
 			
 			if(bo)
 			{
-				return false;
+				return true;
 			}
 			else
 			{
-				return true;
+				return false;
 			}
 			
 		}
