@@ -160,9 +160,9 @@ namespace Solvenex
             {
                 uiMgr.sceneChange.loadScene = SceneChange.LoadScene.MainMenu;
                 uiMgr.sceneChange.Cover();
-                NetworkManager.singleton.client.Disconnect();
-
                 SendDisconnectMsg("DisConnect");
+
+                NetworkManager.singleton.client.Disconnect();
             }
             //server
             else
