@@ -745,11 +745,12 @@ namespace Solvenex
 
         /// <summary>
         /// Hover moves the selection the same way key navigation does. Its index must be within
-        /// menu_list.
+        /// menu_list. In a LAN game it would move it on this machine alone, so there only keys,
+        /// which go through the server, move it.
         /// </summary>
         public void MouseOver(int index)
         {
-            if (!isCanInput)
+            if (!isCanInput || !isLocalGame)
             {
                 return;
             }
@@ -759,11 +760,12 @@ namespace Solvenex
         }
 
         /// <summary>
-        /// Same action as PickUp, but called locally, with no controller check and no RPC.
+        /// Same action as PickUp, but called locally, with no controller check and no RPC, so it
+        /// acts in a local game only: in a LAN game the clients would fall out of step.
         /// </summary>
         public void MouseClick()
         {
-            if (!isCanInput)
+            if (!isCanInput || !isLocalGame)
             {
                 return;
             }
